@@ -1,0 +1,12 @@
+namespace SylaTra.Application.Common.Enums
+{
+    /// <summary>
+    /// The sections that the profile details page can open.
+    /// </summary>
+    public enum ProfileDetailsPageOption
+    {
+        FirstSecurityQuestion,
+        SecondSecurityQuestion,
+        PasswordReset
+    }
+}

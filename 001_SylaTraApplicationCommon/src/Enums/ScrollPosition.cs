@@ -1,0 +1,13 @@
+namespace SylaTra.Application.Common.Enums
+{
+    /// <summary>
+    /// None is the zero value, meaning no scroll target.
+    /// </summary>
+    public enum ScrollPosition
+    {
+        None,
+        Top,
+        Middle,
+        Bottom
+    }
+}

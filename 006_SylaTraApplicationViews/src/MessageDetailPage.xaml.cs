@@ -1,0 +1,14 @@
+using Xamarin.Forms.Xaml;
+
+namespace SylaTra.Application.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MessageDetailPage : BaseContentPage
+    {
+        public MessageDetailPage()
+        {
+            // Only builds the XAML layout; there is no other code-behind here.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,113 @@
+using Telerik.XamarinForms.Input;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+
+namespace SylaTra.Application.Views.ResourceDictionaries
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ControlTemplates : ResourceDictionary
+	{
+		public ControlTemplates ()
+		{
+			InitializeComponent ();
+		}
+
+		/// <summary>
+		/// Pages resolve these templates by the string keys passed to Add, so renaming a key breaks
+		/// every lookup that uses the old name.
+		/// </summary>
+		private void InitializeComponent ()
+		{
+			// Each apply calls CreateBackOnlyContent again, so every page gets its own grid and
+			// button rather than sharing one instance.
+			Add ("BackOnlyTemplate", new ControlTemplate (CreateBackOnlyContent));
+
+			var backWithHeader = new ControlTemplate ();
+			((IDataTemplate)backWithHeader).LoadTemplate = new z { root = this, parentValues = ParentValues (backWithHeader) }.LoadDataTemplate;
+			Add ("BackWithHeaderTemplate", backWithHeader);
+
+			var headerOnly = new ControlTemplate ();
+			((IDataTemplate)headerOnly).LoadTemplate = new aa { root = this, parentValues = ParentValues (headerOnly) }.LoadDataTemplate;
+			Add ("HeaderOnlyTemplate", headerOnly);
+
+			var closeBack = new ControlTemplate ();
+			((IDataTemplate)closeBack).LoadTemplate = new ab { root = this, parentValues = ParentValues (closeBack) }.LoadDataTemplate;
+			Add ("CloseBackTemplate", closeBack);
+
+			var closeWithHeader = new ControlTemplate ();
+			((IDataTemplate)closeWithHeader).LoadTemplate = new ac { root = this, parentValues = ParentValues (closeWithHeader) }.LoadDataTemplate;
+			Add ("CloseWithHeaderTemplate", closeWithHeader);
+
+			var closeBackWithHeader = new ControlTemplate ();
+			((IDataTemplate)closeBackWithHeader).LoadTemplate = new ad { root = this, parentValues = ParentValues (closeBackWithHeader) }.LoadDataTemplate;
+			Add ("CloseBackWithHeaderTemplate", closeBackWithHeader);
+
+			var homeTitle = new ControlTemplate ();
+			((IDataTemplate)homeTitle).LoadTemplate = new ae { root = this, parentValues = ParentValues (homeTitle) }.LoadDataTemplate;
+			Add ("HomeTitleControlTemplate", homeTitle);
+
+			var mainTitle = new ControlTemplate ();
+			((IDataTemplate)mainTitle).LoadTemplate = new af { root = this, parentValues = ParentValues (mainTitle) }.LoadDataTemplate;
+			Add ("MainTitleControlTemplate", mainTitle);
+
+			var cartOnlyTitle = new ControlTemplate ();
+			((IDataTemplate)cartOnlyTitle).LoadTemplate = new ag { root = this, parentValues = ParentValues (cartOnlyTitle) }.LoadDataTemplate;
+			Add ("CartOnlyTitleControlTemplate", cartOnlyTitle);
+
+			var messagesOnlyTitle = new ControlTemplate ();
+			((IDataTemplate)messagesOnlyTitle).LoadTemplate = new ah { root = this, parentValues = ParentValues (messagesOnlyTitle) }.LoadDataTemplate;
+			Add ("MessagesOnlyTitleControlTemplate", messagesOnlyTitle);
+
+			var greenlightTitle = new ControlTemplate ();
+			((IDataTemplate)greenlightTitle).LoadTemplate = new ai { root = this, parentValues = ParentValues (greenlightTitle) }.LoadDataTemplate;
+			Add ("GreenlightTitleControlTemplate", greenlightTitle);
+		}
+
+		private object[] ParentValues (ControlTemplate template)
+		{
+			return new object[] { template, this };
+		}
+
+		private static object CreateBackOnlyContent ()
+		{
+			// The text is a single glyph code. It only renders as intended when the
+			// FontAwesomeRegular font is available.
+			var backButton = new RadButton {
+				Text = "\uF060",
+				BackgroundColor = Color.Transparent,
+				Margin = new Thickness (20, 0, 0, 0),
+				HorizontalContentAlignment = TextAlignment.Start,
+				VerticalContentAlignment = TextAlignment.Center,
+				FontFamily = "FontAwesomeRegular",
+				TextColor = Color.Black
+			};
+			// The binding source is the templated parent, the page using the template, so the
+			// "BindingContext." prefix reaches that page's view model. Without it the path would
+			// resolve against the page itself.
+			backButton.SetBinding (VisualElement.IsVisibleProperty, new Binding ("BindingContext.BackVisible", source: RelativeBindingSource.TemplatedParent));
+			backButton.SetBinding (Button.CommandProperty, new Binding ("BindingContext.BackCommand", source: RelativeBindingSource.TemplatedParent));
+
+			var presenter = new ContentPresenter ();
+			// The back button stays in the default row 0 (Auto height), and the page content fills
+			// the star-sized row 1 beneath it.
+			Grid.SetRow (presenter, 1);
+
+			return new Grid {
+				RowSpacing = 10,
+				BackgroundColor = Color.Transparent,
+				RowDefinitions = {
+					new RowDefinition { Height = GridLength.Auto },
+					new RowDefinition { Height = GridLength.Star }
+				},
+				Children = { backButton, presenter }
+			};
+		}
+
+		private sealed partial class z
+		{
+			internal object[] parentValues;
+			internal ControlTemplates root;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using SylaTra.Application.Common;
+using Xamarin.Forms.Xaml;
+
+namespace SylaTra.Application.Views.Styles
+{
+    [XamlFilePath("Styles/BadgeViews.xaml")]
+    public partial class BadgeViews
+    {
+        /// <summary>
+        /// Code-behind only loads the badge styles declared in XAML.
+        /// </summary>
+        public BadgeViews()
+        {
+            InitializeComponent();
+        }
+    }
+}

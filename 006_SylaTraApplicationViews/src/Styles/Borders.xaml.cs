@@ -1,0 +1,17 @@
+using SylaTra.Application.Common;
+using Xamarin.Forms.Xaml;
+
+namespace SylaTra.Application.Views.Styles
+{
+    [XamlFilePath("Styles/Borders.xaml")]
+    public partial class Borders
+    {
+        /// <summary>
+        /// Code-behind only loads the border styles declared in XAML.
+        /// </summary>
+        public Borders()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using SylaTra.Application.Common;
+using Xamarin.Forms.Xaml;
+
+namespace SylaTra.Application.Views.Styles
+{
+    [XamlFilePath("Styles/Inputs.xaml")]
+    public partial class Inputs
+    {
+        /// <summary>
+        /// Code-behind only loads the input styles declared in XAML.
+        /// </summary>
+        public Inputs()
+        {
+            InitializeComponent();
+        }
+    }
+}

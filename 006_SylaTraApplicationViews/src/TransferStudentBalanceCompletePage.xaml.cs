@@ -1,0 +1,20 @@
+using SylaTra.Application.Common;
+using SylaTra.ViewModel.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SylaTra.Application.Views
+{
+    [XamlFilePath("TransferStudentBalanceCompletePage.xaml")]
+    public partial class TransferStudentBalanceCompletePage : BaseContentPage
+    {
+
+        /// <summary>
+        /// Only loads the XAML; the page has no code-behind logic.
+        /// </summary>
+        public TransferStudentBalanceCompletePage()
+        {
+            InitializeComponent();
+        }
+    }
+}
