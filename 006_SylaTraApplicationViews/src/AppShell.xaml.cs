@@ -23,10 +23,13 @@ namespace SylaTra.Application.Views
             vm?.Start();
             BindingContext = vm;
 
-            Routing.RegisterRoute("signupcomplete", typeof(SignUpCompletePage));
-            Routing.RegisterRoute("valueaddstudents", typeof(ValueAddStudentsPage));
-            Routing.RegisterRoute("addstudent", typeof(AddStudentPage));
-            Routing.RegisterRoute("transactioncomplete", typeof(TransferStudentBalanceCompletePage));
+            // These four pages are not in the build yet; the job issues for SignUpCompletePage,
+            // ValueAddStudentsPage, AddStudentPage and TransferStudentBalanceCompletePage restore
+            // their routes.
+            //Routing.RegisterRoute("signupcomplete", typeof(SignUpCompletePage));
+            //Routing.RegisterRoute("valueaddstudents", typeof(ValueAddStudentsPage));
+            //Routing.RegisterRoute("addstudent", typeof(AddStudentPage));
+            //Routing.RegisterRoute("transactioncomplete", typeof(TransferStudentBalanceCompletePage));
 
             // Flips the status bar to light content while the flyout is open and back to the
             // default when it closes.

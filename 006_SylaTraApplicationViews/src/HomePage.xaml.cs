@@ -21,7 +21,6 @@ using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Forms.Internals;
 using Telerik.XamarinForms.Primitives;
 
 namespace SylaTra.Application.Views
@@ -41,7 +40,7 @@ namespace SylaTra.Application.Views
 
 			InitializeComponent();
 
-			SetBackButton("\uF0C9", null);
+			SetBackButton("\uF0C9", (string)null);
 
 			if (!SystemConfiguration.SessionState.DisplayStore)
 			{

@@ -273,19 +273,19 @@ namespace SylaTra.Service
             var authToken = DummyUserManager.Instance.GetUser(token);
             var profile = DummyUserManager.Instance.GetParentProfile(token);
             // Each field keeps its stored value unless the request supplies one.
-            profile.MobilePhone = Nullable(profile.MobilePhone, request.MobilePhone);
+            profile.MobilePhone = UpdateValue(profile.MobilePhone, request.MobilePhone);
             profile.ContactInfoLastUpdated = DateTime.Now;
-            profile.UserLoginID = Nullable(profile.UserLoginID, request.UserLoginID);
-            profile.FirstName = Nullable(profile.FirstName, request.FirstName);
-            profile.LastName = Nullable(profile.LastName, request.LastName);
-            profile.EmailAddress = Nullable(profile.EmailAddress, request.EmailAddress);
-            profile.UserPrefConfirmPayment = Nullable(profile.UserPrefConfirmPayment, request.UserPrefConfirmPayment);
-            profile.UserPrefEmailNews = Nullable(profile.UserPrefEmailNews, request.UserPrefEmailNews);
-            profile.SecurityQuestion = Nullable(profile.SecurityQuestion, request.SecurityQuestion);
-            profile.SecurityQuestion2 = Nullable(profile.SecurityQuestion2, request.SecurityQuestion2);
-            profile.SecurityAnswer = Nullable(profile.SecurityAnswer, request.SecurityAnswer);
-            profile.SecurityAnswer2 = Nullable(profile.SecurityAnswer2, request.SecurityAnswer2);
-            profile.MobileOptIn = Nullable(profile.MobileOptIn, request.MobileOptIn);
+            profile.UserLoginID = UpdateValue(profile.UserLoginID, request.UserLoginID);
+            profile.FirstName = UpdateValue(profile.FirstName, request.FirstName);
+            profile.LastName = UpdateValue(profile.LastName, request.LastName);
+            profile.EmailAddress = UpdateValue(profile.EmailAddress, request.EmailAddress);
+            profile.UserPrefConfirmPayment = UpdateValue(profile.UserPrefConfirmPayment, request.UserPrefConfirmPayment);
+            profile.UserPrefEmailNews = UpdateValue(profile.UserPrefEmailNews, request.UserPrefEmailNews);
+            profile.SecurityQuestion = UpdateValue(profile.SecurityQuestion, request.SecurityQuestion);
+            profile.SecurityQuestion2 = UpdateValue(profile.SecurityQuestion2, request.SecurityQuestion2);
+            profile.SecurityAnswer = UpdateValue(profile.SecurityAnswer, request.SecurityAnswer);
+            profile.SecurityAnswer2 = UpdateValue(profile.SecurityAnswer2, request.SecurityAnswer2);
+            profile.MobileOptIn = UpdateValue(profile.MobileOptIn, request.MobileOptIn);
             // These flags are recomputed from the merged answers, so they stay consistent with
             // them.
             profile.HasSecurityAnswerOne = !string.IsNullOrEmpty(profile.SecurityAnswer);

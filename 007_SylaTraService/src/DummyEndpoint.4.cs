@@ -270,7 +270,7 @@ namespace SylaTra.Service
             };
         }
 
-        public (AddStoreBasketItemsResponse Response, StatusResponseV2 ErrorResponse) AddStoreBasketItem(string token, string basketKey, StoreBasketItemAdd basketItem, CancellationToken cancellationToken)
+        public (AddStoreBasketItemsResponse Result, StatusResponseV2 Status) AddStoreBasketItem(string token, string basketKey, StoreBasketItemAdd basketItem, CancellationToken cancellationToken)
         {
             var _product = DummyClientData.Products.Where(x => x.ProductKey == basketItem.ProductKey).FirstOrDefault();
             // An unknown ProductKey leaves _product null, and this line throws.
@@ -299,7 +299,7 @@ namespace SylaTra.Service
             }, null);
         }
 
-        public (AddStoreBasketItemsResponse Response, StatusResponseV2 ErrorResponse) AddMealPaymentBasketItem(string token, string basketKey, List<MealPaymentBasketItemAdd> basketItem, CancellationToken cancellationToken)
+        public (AddStoreBasketItemsResponse Result, StatusResponseV2 Status) AddMealPaymentBasketItem(string token, string basketKey, List<MealPaymentBasketItemAdd> basketItem, CancellationToken cancellationToken)
         {
             foreach (var item in basketItem)
             {
@@ -332,7 +332,7 @@ namespace SylaTra.Service
             }, null);
         }
 
-        public (AddInvoiceBasketItemsResponse Response, StatusResponseV2 ErrorResponse) AddInvoiceBasketItems(string token, string basketKey, List<MobileInvoiceBasketItemAdd> basketItems, CancellationToken cancellationToken)
+        public (AddInvoiceBasketItemsResponse Result, StatusResponseV2 Status) AddInvoiceBasketItems(string token, string basketKey, List<MobileInvoiceBasketItemAdd> basketItems, CancellationToken cancellationToken)
         {
             foreach (var item in basketItems)
             {

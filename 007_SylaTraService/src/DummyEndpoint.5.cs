@@ -75,7 +75,7 @@ namespace SylaTra.Service
             return response;
         }
 
-        public (GetBasketPreviewResponse Response, PromoCodeFailedResponse Error) AddPromoCode(string token, string basketKey, string promoCode, CancellationToken cancellationToken)
+        public (GetBasketPreviewResponse result, PromoCodeFailedResponse promoCodeFailedResponse) AddPromoCode(string token, string basketKey, string promoCode, CancellationToken cancellationToken)
         {
             var isValid = promoCode?.ToLower() == "save $2" || promoCode?.ToLower() == "save$2" || promoCode?.ToLower() == "minfive$2" || promoCode?.ToLower() == "save %2" || promoCode?.ToLower() == "save%2";
             // Keeps the rejected code so the error section can tell a minimum-order failure apart

@@ -1,7 +1,5 @@
 using CALNOREN.JsonService.Client;
-using SylaTra.Service.BusinessLogic;
 using SylaTra.Service.Enums;
-using SylaTra.Service.Exceptions;
 using SylaTra.Service.Interfaces;
 using SylaTra.Service.Models;
 using Newtonsoft.Json;
@@ -12,7 +10,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using static SylaTra.Service.GlobalConst;
 
 namespace SylaTra.Service
 {
@@ -75,10 +72,10 @@ namespace SylaTra.Service
         private void SetupDepartments()
         {
             // Runs once. A non-null list is kept as is.
-            if (GlobalConst.DummyClientData.DepartmentList != null) return;
+            if (DummyClientData.DepartmentList != null) return;
             // This empty list is replaced on the next line.
-            GlobalConst.DummyClientData.DepartmentList = new List<MobileDepartment>();
-            GlobalConst.DummyClientData.DepartmentList = new List<MobileDepartment>()
+            DummyClientData.DepartmentList = new List<MobileDepartment>();
+            DummyClientData.DepartmentList = new List<MobileDepartment>()
             {
                 new MobileDepartment(){ Name = "Food Services", EmailAddress = "demofoodservices@schooldemo.example", ContactPhone = "555-123-4567"},
                 new MobileDepartment(){ Name = "Before & After Care", EmailAddress = "demobeforeaftercare@schooldemo.example", ContactPhone = "555-234-5678"},
@@ -93,7 +90,7 @@ namespace SylaTra.Service
         {
             return new GetDepartmentsResponse()
             {
-                Departments = GlobalConst.DummyClientData.DepartmentList
+                Departments = DummyClientData.DepartmentList
             };
 
         }
@@ -106,8 +103,8 @@ namespace SylaTra.Service
         {
             // Runs once. Groups are appended to this list, so it must be created before the first
             // Add.
-            if (GlobalConst.DummyClientData.QuickLinksHomeItems != null) return;
-            GlobalConst.DummyClientData.QuickLinksHomeItems = new List<MobileQuickLinkGroups>();
+            if (DummyClientData.QuickLinksHomeItems != null) return;
+            DummyClientData.QuickLinksHomeItems = new List<MobileQuickLinkGroups>();
 
             var dummyquickLinkItems  = new List<MobileQuickLinkItems>();
           
@@ -120,7 +117,7 @@ namespace SylaTra.Service
             }
             );
             
-            GlobalConst.DummyClientData.QuickLinksHomeItems.Add(new MobileQuickLinkGroups() { Title = "Lakeside High School", CardList = dummyquickLinkItems });
+            DummyClientData.QuickLinksHomeItems.Add(new MobileQuickLinkGroups() { Title = "Lakeside High School", CardList = dummyquickLinkItems });
 
             // A new list is needed for each group. Reusing the previous one would make two groups
             // share the same cards.
@@ -138,7 +135,7 @@ namespace SylaTra.Service
                 Link = new MobileQuickLinkItemLink() { Text = "Grades" },
                 Badge = new MobileQuickLinkItemBadge() { type = "BASE" }
             });
-            GlobalConst.DummyClientData.QuickLinksHomeItems.Add(new MobileQuickLinkGroups() { Title = "Riverbend County School District", CardList = dummyquickLinkItems });
+            DummyClientData.QuickLinksHomeItems.Add(new MobileQuickLinkGroups() { Title = "Riverbend County School District", CardList = dummyquickLinkItems });
 
 
             dummyquickLinkItems = new List<MobileQuickLinkItems>();
@@ -190,7 +187,7 @@ namespace SylaTra.Service
                 Image = new MobileQuickLinkItemImage() { Source = "GreenLightLink" },
                 Badge = new MobileQuickLinkItemBadge() { type = "LITE_BLUE" }
             });
-            GlobalConst.DummyClientData.QuickLinksHomeItems.Add(new MobileQuickLinkGroups() { Title = "Tools", CardList = dummyquickLinkItems });
+            DummyClientData.QuickLinksHomeItems.Add(new MobileQuickLinkGroups() { Title = "Tools", CardList = dummyquickLinkItems });
 
             dummyquickLinkItems = new List<MobileQuickLinkItems>();
 
@@ -201,7 +198,7 @@ namespace SylaTra.Service
                 Link = new MobileQuickLinkItemLink() { Text = "Teacher List" },
                 Badge = new MobileQuickLinkItemBadge() { type = "BASE" }            });
 
-            GlobalConst.DummyClientData.QuickLinksHomeItems.Add(new MobileQuickLinkGroups() { Title = "Partners", CardList = dummyquickLinkItems });
+            DummyClientData.QuickLinksHomeItems.Add(new MobileQuickLinkGroups() { Title = "Partners", CardList = dummyquickLinkItems });
 
 
         }
@@ -213,8 +210,8 @@ namespace SylaTra.Service
         {
             return new GetQuickLinkResponse()
             {
-                Count = GlobalConst.DummyClientData.QuickLinksHomeItems.Count.ToString(),
-                Items = GlobalConst.DummyClientData.QuickLinksHomeItems
+                Count = DummyClientData.QuickLinksHomeItems.Count.ToString(),
+                Items = DummyClientData.QuickLinksHomeItems
             };
         }
 
@@ -229,22 +226,22 @@ namespace SylaTra.Service
         /// </summary>
         private void SetupGreenlightCards()
         {
-            if (GlobalConst.DummyClientData.GreenlightCards != null)
+            if (DummyClientData.GreenlightCards != null)
             {
                 return;
             }
 
-            GlobalConst.DummyClientData.GreenlightCards = new List<MobileGreenlightCard>();
+            DummyClientData.GreenlightCards = new List<MobileGreenlightCard>();
 
             //Build cards for 2 linked students
-            GlobalConst.DummyClientData.Students.Take(2).ToList().ForEach(s =>
+            DummyClientData.Students.Take(2).ToList().ForEach(s =>
             {
                 // One draw between 1 and 200 feeds both Balance (as text) and Spending of the
                 // balance entry. The card's own Balance is a separate draw between 100 and 300, so
                 // the two figures differ.
                 var balance = RandomDouble(1, 200).ToString();
                 string cardString = GenerateRandomNumberString(10);
-                GlobalConst.DummyClientData.GreenlightCards.Add(
+                DummyClientData.GreenlightCards.Add(
                     new MobileGreenlightCard()
                     {
                         Id = cardString,
@@ -257,7 +254,7 @@ namespace SylaTra.Service
                         BalanceLastUpdated = DateTime.Now.AddDays(-2)
                     });
 
-                GlobalConst.DummyClientData.GreenlightStudentBalances.Add(new MobileGreenlightStudentBalances()
+                DummyClientData.GreenlightStudentBalances.Add(new MobileGreenlightStudentBalances()
                 {
                     HouseholdId = s.HouseholdId,
                     ChildId = cardString,
@@ -270,10 +267,10 @@ namespace SylaTra.Service
             });
 
             //build remaining cards to be unlinked
-            GlobalConst.DummyClientData.Students.Skip(2).ToList().ForEach(s =>
+            DummyClientData.Students.Skip(2).ToList().ForEach(s =>
             {
                 var cardString = GenerateRandomNumberString(10);
-                GlobalConst.DummyClientData.GreenlightCards.Add(
+                DummyClientData.GreenlightCards.Add(
                     new MobileGreenlightCard()
                     {
                         Id = cardString,
@@ -286,7 +283,7 @@ namespace SylaTra.Service
                     });
 
                 // Unlinked entries get zero amounts and no HouseholdId until a link fills them in.
-                GlobalConst.DummyClientData.GreenlightStudentBalances.Add(new MobileGreenlightStudentBalances()
+                DummyClientData.GreenlightStudentBalances.Add(new MobileGreenlightStudentBalances()
                 {
                     ChildId = cardString,
                     Balance = Convert.ToDecimal("0.00").ToString(),
@@ -299,23 +296,23 @@ namespace SylaTra.Service
         }
         public GetGreenlightCardResponse GetGreenlightCards(string token, CancellationToken cancellationToken, bool invalidateCache = false)
         {
-            return new GetGreenlightCardResponse() { MobileGreenlightChild = GlobalConst.DummyClientData.GreenlightCards };
+            return new GetGreenlightCardResponse() { MobileGreenlightChild = DummyClientData.GreenlightCards };
         }
         /// <summary>
         /// Moves the card to the household that owns the student. The response is always success
         /// with an empty error, even when the card or the student is not found and nothing changes.
         /// </summary>
-        public (GreenlightLinkingResponse response, ErrorResponseMessage errorResponse) LinkGreenlightCardToStudent(string householdId, string childId, string clientKey, string token, CancellationToken cancellationToken)
+        public (GreenlightLinkingResponse Result, ErrorResponseMessage Error) LinkGreenlightCardToStudent(string householdId, string childId, string clientKey, string token, CancellationToken cancellationToken)
         {
-            var glCard = GlobalConst.DummyClientData.GreenlightCards.FirstOrDefault(x => x.Id == childId);
-            var student = GlobalConst.DummyClientData.Students.Where(x => x.HouseholdId == householdId).FirstOrDefault();
+            var glCard = DummyClientData.GreenlightCards.FirstOrDefault(x => x.Id == childId);
+            var student = DummyClientData.Students.Where(x => x.HouseholdId == householdId).FirstOrDefault();
             if (glCard != null && student != null)
             {
                 // This is read before glCard changes, so it can be glCard itself when the card is
                 // already linked to this household. In that case it is detached here and relinked
                 // at the end of the block.
-                var linkedCard = GlobalConst.DummyClientData.GreenlightCards.FirstOrDefault(x => x.HouseholdId == householdId && x.LinkedToHousehold);
-                var childBalance = GlobalConst.DummyClientData.GreenlightStudentBalances.FirstOrDefault(x => x.ChildId == childId);
+                var linkedCard = DummyClientData.GreenlightCards.FirstOrDefault(x => x.HouseholdId == householdId && x.LinkedToHousehold);
+                var childBalance = DummyClientData.GreenlightStudentBalances.FirstOrDefault(x => x.ChildId == childId);
 
                 if (linkedCard != null)
                 {
@@ -332,7 +329,7 @@ namespace SylaTra.Service
                 // lookup finds the new student, and the previous household's student keeps its
                 // GreenLight flag and balance. When the card has no household yet, this matches a
                 // student whose HouseholdId is also null, if there is one.
-                var oldStudent = GlobalConst.DummyClientData.Students.Where(x => x.HouseholdId == glCard.HouseholdId).FirstOrDefault();
+                var oldStudent = DummyClientData.Students.Where(x => x.HouseholdId == glCard.HouseholdId).FirstOrDefault();
                 if (oldStudent != null)
                 {
                     oldStudent.IsGreenLightEnabled = false;
@@ -359,13 +356,13 @@ namespace SylaTra.Service
         /// Detaches the first card linked to the household. The response is success whether or not
         /// a card or student matched.
         /// </summary>
-        public (GreenlightLinkingResponse response, ErrorResponseMessage errorResponse) UnLinkGreenlightCardForStudent(string householdId, string token, CancellationToken cancellationToken = default)
+        public (GreenlightLinkingResponse Result, ErrorResponseMessage Error) UnLinkGreenlightCardForStudent(string householdId, string token, CancellationToken cancellationToken = default)
         {
-            var glCard = GlobalConst.DummyClientData.GreenlightCards.FirstOrDefault(x => x.HouseholdId == householdId);
-            var student = GlobalConst.DummyClientData.Students.Where(x => x.HouseholdId == householdId).FirstOrDefault();
+            var glCard = DummyClientData.GreenlightCards.FirstOrDefault(x => x.HouseholdId == householdId);
+            var student = DummyClientData.Students.Where(x => x.HouseholdId == householdId).FirstOrDefault();
             // This is looked up by household on its own, not through the card. Entries built for
             // unlinked students have no HouseholdId until a link sets one.
-            var glBalances = GlobalConst.DummyClientData.GreenlightStudentBalances.FirstOrDefault(x => x.HouseholdId == householdId);
+            var glBalances = DummyClientData.GreenlightStudentBalances.FirstOrDefault(x => x.HouseholdId == householdId);
 
             if (glCard != null && student != null)
             {
@@ -387,9 +384,9 @@ namespace SylaTra.Service
         /// card, so a card with a null Id would throw. Cards built in SetupGreenlightCards always
         /// get an Id.
         /// </summary>
-        public (GreenlightLinkingResponse response, ErrorResponseMessage errorResponse) RejectGreenlightCardForStudent(string childId, string token, CancellationToken cancellationToken = default)
+        public (GreenlightLinkingResponse Result, ErrorResponseMessage Error) RejectGreenlightCardForStudent(string childId, string token, CancellationToken cancellationToken = default)
         {
-            var glCard = GlobalConst.DummyClientData.GreenlightCards.Where(x => x.Id.Equals(childId)).FirstOrDefault();
+            var glCard = DummyClientData.GreenlightCards.Where(x => x.Id.Equals(childId)).FirstOrDefault();
             if (glCard != null)
             {
                 glCard.GreenlightChildLinkRejected = true;
@@ -424,7 +421,7 @@ namespace SylaTra.Service
             }
 
             // The list is replaced on every call, unlike the once-only setups.
-            GlobalConst.DummyClientData.GreenlightStudentTransactions = new List<MobileGreenlightStudentTransaction>()
+            DummyClientData.GreenlightStudentTransactions = new List<MobileGreenlightStudentTransaction>()
             {
                 new MobileGreenlightStudentTransaction() {
                           Message = string.Format("{0:C} spent at McDonalds", student1Spending),
@@ -450,12 +447,12 @@ namespace SylaTra.Service
         { 
             
             // Null when no entry has this card Id.
-            var studentBal = GlobalConst.DummyClientData.GreenlightStudentBalances.Where(x => x.ChildId == childId).FirstOrDefault();
+            var studentBal = DummyClientData.GreenlightStudentBalances.Where(x => x.ChildId == childId).FirstOrDefault();
 
             return studentBal;
         }
 
-        public (StudentBalanceTransferResponse response, StatusResponseV2 errorMessage) RefundStudentBalance(
+        public (StudentBalanceTransferResponse Response, StatusResponseV2 Status) RefundStudentBalance(
             string token, 
             string clientKey,
             string studentKey, 
@@ -473,7 +470,7 @@ namespace SylaTra.Service
         {
 
             // The same list is returned for every childId.
-            return GlobalConst.DummyClientData.GreenlightStudentTransactions;
+            return DummyClientData.GreenlightStudentTransactions;
         }
         public MobileGreenlightHouseholdBalances GetGreenlightStudentAccountBalances(
             string token, 
@@ -484,7 +481,7 @@ namespace SylaTra.Service
             var result = new MobileGreenlightHouseholdBalances()
             {
                 FamilyId = GenerateRandomNumberString(8),
-                ChildAccountBalances = GlobalConst.DummyClientData.GreenlightStudentBalances
+                ChildAccountBalances = DummyClientData.GreenlightStudentBalances
             };
 
             return result;
@@ -494,9 +491,9 @@ namespace SylaTra.Service
         #region Payment Methods
         public IEnumerable<MobilePaymentMethod> GetPaymentMethods(string token, string clientKey, bool validACHOnly, CancellationToken cancellationToken)
         {
-            var user = GlobalConst.DummyUserManager.Instance.GetParentProfile(token);
+            var user = DummyUserManager.Instance.GetParentProfile(token);
 
-            var dummyPaymentMethods = GlobalConst.DummyClientData.PaymentMethods;
+            var dummyPaymentMethods = DummyClientData.PaymentMethods;
 
             // ToList builds a new list, so filtering does not change the shared payment methods.
             if (validACHOnly)
@@ -511,7 +508,7 @@ namespace SylaTra.Service
                 // This writes back to shared data, so every later call for any user sees only
                 // these methods. If validACHOnly was set, the stored list also holds echeck
                 // methods only.
-                GlobalConst.DummyClientData.PaymentMethods = dummyPaymentMethods;
+                DummyClientData.PaymentMethods = dummyPaymentMethods;
             }
             return dummyPaymentMethods;
                 
@@ -519,22 +516,22 @@ namespace SylaTra.Service
         #endregion
 
         #region User Account Settings
-        public (MobileRegisterGreenLightAccountResponse response, StatusResponseV3 errorMessage) RegisterGreenLightAccount(
+        public (MobileRegisterGreenLightAccountResponse Response, StatusResponseV3 Status) RegisterGreenLightAccount(
             MobileGreenLightAccountInfo value,
             string token,
             CancellationToken cancellationToken = default)
         {
             // The stored account is returned whatever value is passed.
-            return (response: GlobalConst.DummyClientData.MobileGreenLightAccount, errorMessage: null);
+            return (response: DummyClientData.MobileGreenLightAccount, errorMessage: null);
         }
 
-        public (MobileRegisterGreenLightAccountResponse response, StatusResponseV3 errorMessage) GetGreenLightRegistrationStatus(
+        public (MobileRegisterGreenLightAccountResponse Response, StatusResponseV3 Status) GetGreenLightRegistrationStatus(
             string token,
             CancellationToken cancellationToken = default)
         {
             // This stays null until something assigns MobileGreenLightAccount, and then the caller
             // gets only the status message.
-            if (GlobalConst.DummyClientData.MobileGreenLightAccount == null)
+            if (DummyClientData.MobileGreenLightAccount == null)
             {
                 var ersp = new StatusResponseV3();
                 ersp.Message = "No registration found for the user";
@@ -542,7 +539,7 @@ namespace SylaTra.Service
                 return (null, ersp);
             }
 
-            return (response: GlobalConst.DummyClientData.MobileGreenLightAccount, errorMessage: null);
+            return (response: DummyClientData.MobileGreenLightAccount, errorMessage: null);
         }
 
         /// <summary>
@@ -550,35 +547,35 @@ namespace SylaTra.Service
         /// </summary>
         public bool GetParentOption(string name, string token, CancellationToken cancellationToken)
         {
-            return GlobalConst.DummyClientData.GreenlightAdLargeHide;
+            return DummyClientData.GreenlightAdLargeHide;
         }
         public void UpdateParentOption(string token, string name, bool val, CancellationToken cancellationToken)
         {
-            GlobalConst.DummyClientData.GreenlightAdLargeHide = true;
+            DummyClientData.GreenlightAdLargeHide = true;
         }
         #endregion
 
         #region AutoPay
-        public (IEnumerable<MobileAutopaySubscription> response, StatusResponseV3 errorMessage) GetAutopaySubscriptions(string clientKey, string token, CancellationToken cancellationToken = default)
+        public (IEnumerable<MobileAutopaySubscription> Response, StatusResponseV3 Status) GetAutopaySubscriptions(string clientKey, string token, CancellationToken cancellationToken = default)
         {
-              return (response:GlobalConst.DummyClientData.AutopaySubscriptions, errorMessage:null);
+              return (response:DummyClientData.AutopaySubscriptions, errorMessage:null);
 
         }
-        public (MobileAutopaySubscription response, StatusResponseV3 errorMessage) GetAutopaySubscriptionByKey(string autopaySubscriptionKey, string clientKey, string token, CancellationToken cancellationToken = default)
+        public (MobileAutopaySubscription Response, StatusResponseV3 Status) GetAutopaySubscriptionByKey(string autopaySubscriptionKey, string clientKey, string token, CancellationToken cancellationToken = default)
         {
                // Null response when no subscription has this key.
-               return (response:GlobalConst.DummyClientData.AutopaySubscriptions.FirstOrDefault(x => x.AutopaySubscriptionKey == autopaySubscriptionKey), errorMessage:null);
+               return (response:DummyClientData.AutopaySubscriptions.FirstOrDefault(x => x.AutopaySubscriptionKey == autopaySubscriptionKey), errorMessage:null);
         }
 
-        public (StatusResponse response, ErrorResponseMessage errorMessage) UpdateAutopaySubscriptionPaymentMethod(string autopaySubscriptionKey, string paymentMethodKey, string cardVerificationCode, string clientKey, string token, CancellationToken cancellationToken = default)
+        public (StatusResponse Response, ErrorResponseMessage Error) UpdateAutopaySubscriptionPaymentMethod(string autopaySubscriptionKey, string paymentMethodKey, string cardVerificationCode, string clientKey, string token, CancellationToken cancellationToken = default)
         {
 
-            var newMethod = GlobalConst.DummyClientData.PaymentMethods.FirstOrDefault(x => x.PaymentMethodKey == paymentMethodKey);
+            var newMethod = DummyClientData.PaymentMethods.FirstOrDefault(x => x.PaymentMethodKey == paymentMethodKey);
             // An unknown payment method or subscription key is ignored, and success is still
             // returned.
             if (newMethod != null)
             {
-                var subscription = GlobalConst.DummyClientData.AutopaySubscriptions.FirstOrDefault(x => x.AutopaySubscriptionKey == autopaySubscriptionKey);
+                var subscription = DummyClientData.AutopaySubscriptions.FirstOrDefault(x => x.AutopaySubscriptionKey == autopaySubscriptionKey);
                 if (subscription != null)
                 {
                     // A method of type "echeck" with account number "1234" gives "echeck  *1234",

@@ -27,7 +27,7 @@ namespace SylaTra.Service
 
 		public (MobileAutoPaySettings, StatusResponseV3) GetAutopaySettings(string clientKey, string token, CancellationToken cancellationToken = default)
 		{
-			LoginResponse response = DummyUserManager.Instance.GetParentProfile(token);
+			var response = DummyUserManager.Instance.GetParentProfile(token);
 
 			// For the "noautopay" login this zeroes every student payment amount in all shared
 			// settings, not just this client's, and nothing restores them, so later calls by any

@@ -205,7 +205,7 @@ namespace SylaTra.Service
             return new MobileSecurityQuestionValidation { Validated = ValidationResultType.Successful, PasswordResetKey = "Hah" };
         }
 
-        public (StatusResponseV2 successResult, StatusResponseV2 errorResult) ValidatePassword(string username, string password)
+        public (StatusResponseV2 status, StatusResponseV2 passwordValidation) ValidatePassword(string username, string password)
         {
             // Checks run in this order and only the first failing rule is reported. For example, a
             // 5-character password that also contains the username returns LENGTH_TOO_SHORT only.
@@ -530,7 +530,7 @@ namespace SylaTra.Service
             return true;
         }
 
-        public (bool Success, StatusResponseV3 ErrorResponse) DeletePaymentMethod(string paymentMethodKey, string token, CancellationToken cancellationToken)
+        public (bool Suceeded, StatusResponseV3 DeleteError) DeletePaymentMethod(string paymentMethodKey, string token, CancellationToken cancellationToken)
         {
             // Reports success even when no method had this key.
             DummyClientData.PaymentMethods.RemoveAll(b => b.PaymentMethodKey == paymentMethodKey);

@@ -6,7 +6,6 @@ namespace SylaTra.Application.Views.ResourceDictionaries;
 /// <summary>
 /// Control templates
 /// </summary> 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class ControlTemplates : ResourceDictionary
 {
 

@@ -12,7 +12,6 @@ using SylaTra.Application.Common.Models;
 
 namespace SylaTra.Application.Views.ResourceDictionaries
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ControlTemplates: ResourceDictionary
 	{
 		private View CreateCartToolbarContent()

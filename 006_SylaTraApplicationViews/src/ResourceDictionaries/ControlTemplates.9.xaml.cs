@@ -92,12 +92,9 @@ namespace SylaTra.Application.Views.ResourceDictionaries
           // shadows the same key further along.
           foreach (object parent in parentValues)
           {
-            // A provider's Resources are read only once IsResourcesCreated is true, so the lookup
-            // never forces an empty dictionary into existence; anything else is tried directly as
-            // a ResourceDictionary.
-            ResourceDictionary resources = parent is IResourcesProvider provider && provider.IsResourcesCreated
-              ? provider.Resources
-              : parent as ResourceDictionary;
+            // Only dictionaries among the parents are searched (IResourcesProvider is internal to
+            // Xamarin.Forms), so the lookup never forces an empty dictionary into existence.
+            ResourceDictionary resources = parent as ResourceDictionary;
             if (resources != null && resources.TryGetValue(key, out object value))
               return value;
           }

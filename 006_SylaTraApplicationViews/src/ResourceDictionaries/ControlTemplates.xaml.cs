@@ -19,6 +19,10 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 		/// </summary>
 		private void InitializeComponent ()
 		{
+			// The toolbar builders read ToolbarBadgeView and ToolbarButton from this dictionary.
+			MergedDictionaries.Add (new Styles.BadgeViews ());
+			MergedDictionaries.Add (new Styles.Buttons ());
+
 			// Each apply calls CreateBackOnlyContent again, so every page gets its own grid and
 			// button rather than sharing one instance.
 			Add ("BackOnlyTemplate", new ControlTemplate (CreateBackOnlyContent));
@@ -105,6 +109,81 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 		}
 
 		private sealed partial class z
+		{
+			internal object[] parentValues;
+			internal ControlTemplates root;
+		}
+
+		private sealed partial class ad
+		{
+			internal object LoadDataTemplate () => root.LoadPageHeaderTemplate ();
+		}
+
+		private sealed partial class ae
+		{
+			internal object[] parentValues;
+			internal ControlTemplates root;
+		}
+
+		private sealed class af
+		{
+			internal object[] parentValues;
+			internal ControlTemplates root;
+
+			internal object LoadDataTemplate () => root.LoadDataTemplate ();
+		}
+
+		private sealed class ag
+		{
+			internal object[] parentValues;
+			internal ControlTemplates root;
+
+			internal object LoadDataTemplate () => root.CreateCartToolbarContent ();
+		}
+
+		private sealed class ah
+		{
+			internal object[] parentValues;
+			internal ControlTemplates root;
+
+			/// <summary>
+			/// The messages half of the main toolbar: the bell badge bound to the page's unread
+			/// count and message command.
+			/// </summary>
+			internal object LoadDataTemplate ()
+			{
+				var layout = new StackLayout {
+					Orientation = StackOrientation.Horizontal,
+					HorizontalOptions = LayoutOptions.End,
+					VerticalOptions = LayoutOptions.Center,
+					Spacing = 10d
+				};
+				if (Device.RuntimePlatform == Device.Android) {
+					layout.Padding = new Thickness (0, 0, 10, 0);
+				}
+
+				var badge = new Telerik.XamarinForms.Primitives.RadBadgeView {
+					Style = root.FindStyle ("ToolbarBadgeView"),
+					BadgeOffsetX = Device.RuntimePlatform == Device.Android ? -1d : -8d
+				};
+				badge.SetBinding (Telerik.XamarinForms.Primitives.RadBadgeView.BadgeTextProperty, new Binding ("BindingContext.UnreadMessagesCount", source: RelativeBindingSource.TemplatedParent));
+				var tapGesture = new TapGestureRecognizer ();
+				tapGesture.SetBinding (TapGestureRecognizer.CommandProperty, new Binding ("BindingContext.MessageCommand", source: RelativeBindingSource.TemplatedParent));
+				badge.GestureRecognizers.Add (tapGesture);
+
+				var messagesButton = new RadButton {
+					Text = "\uF0F3",
+					Style = root.FindStyle ("ToolbarButton")
+				};
+				messagesButton.SetBinding (Button.CommandProperty, new Binding ("BindingContext.MessageCommand", source: RelativeBindingSource.TemplatedParent));
+
+				badge.Content = messagesButton;
+				layout.Children.Add (badge);
+				return layout;
+			}
+		}
+
+		private sealed partial class ai
 		{
 			internal object[] parentValues;
 			internal ControlTemplates root;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SylaTra.Application.Views.StyleControls
 {
-    [XamlFilePath("StyleControls/Button.xaml")]
     public partial class Button : CustomRadButton
     {
         /// <summary>

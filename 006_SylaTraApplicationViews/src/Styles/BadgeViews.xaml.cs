@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SylaTra.Application.Views.Styles
 {
-    [XamlFilePath("Styles/BadgeViews.xaml")]
     public partial class BadgeViews
     {
         /// <summary>

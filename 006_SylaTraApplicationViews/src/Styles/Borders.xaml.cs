@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SylaTra.Application.Views.Styles
 {
-    [XamlFilePath("Styles/Borders.xaml")]
     public partial class Borders
     {
         /// <summary>

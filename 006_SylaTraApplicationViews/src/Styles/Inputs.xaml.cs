@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SylaTra.Application.Views.Styles
 {
-    [XamlFilePath("Styles/Inputs.xaml")]
     public partial class Inputs
     {
         /// <summary>

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SylaTra.Application.Views.Styles
 {
-    [XamlFilePath("Styles/Labels.xaml")]
     public partial class Labels
     {
         /// <summary>

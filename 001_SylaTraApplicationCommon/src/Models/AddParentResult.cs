@@ -1,0 +1,10 @@
+namespace SylaTra.Application.Common.Models
+{
+    public enum AddParentResult
+    {
+        None,
+        Successful,
+        AlreadyExists,
+        FailedValidation
+    }
+}

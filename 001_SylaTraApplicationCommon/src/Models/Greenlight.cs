@@ -1,0 +1,24 @@
+namespace SylaTra.Application.Common.Models
+{
+    /// <summary>
+    /// A Greenlight debit card of a child.
+    /// </summary>
+    public class GreenlightCard
+    {
+    }
+
+    public class GreenlightStudentBalances
+    {
+    }
+
+    public class GreenlightStudentTransaction
+    {
+    }
+
+    /// <summary>
+    /// The parent's details sent to register a Greenlight account.
+    /// </summary>
+    public class GreenLightAccountInfo
+    {
+    }
+}

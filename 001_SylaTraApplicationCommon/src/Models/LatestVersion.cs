@@ -1,0 +1,9 @@
+namespace SylaTra.Application.Common.Models
+{
+    /// <summary>
+    /// The newest app version offered.
+    /// </summary>
+    public class LatestVersion
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace SylaTra.Application.Common.Models
+{
+    public class ProductSummary
+    {
+        public string ProductKey { get; set; }
+        public string ClientKey { get; set; }
+    }
+}

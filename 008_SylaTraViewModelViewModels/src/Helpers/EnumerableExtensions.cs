@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace SylaTra.ViewModel.Helpers
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// Runs the action on each item in order.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source)
+                action(item);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+// Stands in for Telerik UI for Xamarin's RadButton (Telerik.XamarinForms.Input): a Xamarin.Forms Button with content alignment.
+using Xamarin.Forms;
+
+namespace Telerik.XamarinForms.Input
+{
+    public class RadButton : Button
+    {
+        public static readonly BindableProperty HorizontalContentAlignmentProperty =
+            BindableProperty.Create(nameof(HorizontalContentAlignment), typeof(TextAlignment), typeof(RadButton), TextAlignment.Center);
+
+        public static readonly BindableProperty VerticalContentAlignmentProperty =
+            BindableProperty.Create(nameof(VerticalContentAlignment), typeof(TextAlignment), typeof(RadButton), TextAlignment.Center);
+
+        public TextAlignment HorizontalContentAlignment
+        {
+            get => (TextAlignment)GetValue(HorizontalContentAlignmentProperty);
+            set => SetValue(HorizontalContentAlignmentProperty, value);
+        }
+
+        public TextAlignment VerticalContentAlignment
+        {
+            get => (TextAlignment)GetValue(VerticalContentAlignmentProperty);
+            set => SetValue(VerticalContentAlignmentProperty, value);
+        }
+    }
+}
