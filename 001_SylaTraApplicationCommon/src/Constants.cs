@@ -2,6 +2,14 @@ using System;
 
 namespace SylaTra.Application.Common
 {
+    public static class Constants
+    {
+        /// <summary>
+        /// The service address that relative links are resolved against.
+        /// </summary>
+        public static string WebServiceUrl => Global.Settings.EndpointUrl;
+    }
+
     /// <summary>
     /// Values are implicitly numbered from zero in declaration order, so
     /// default(VersionNotificationType) is Never. Append new members at the end to keep stored or

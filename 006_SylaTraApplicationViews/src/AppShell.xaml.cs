@@ -37,7 +37,7 @@ namespace SylaTra.Application.Views
             {
                 if (e.PropertyName == FlyoutIsPresentedProperty.PropertyName)
                 {
-                    StatusBar.SetStatusBarStyle(CurrentPage, FlyoutIsPresented ? StatusBarStyle.LightContent : StatusBarStyle.Default);
+                    StatusBar.SetStatusBarStyle(CurrentPage, FlyoutIsPresented ? StatusBarStyle.WhiteText : StatusBarStyle.Default);
                 }
             };
 		}

@@ -18,7 +18,7 @@ namespace SylaTra.Application.Views
             InitializeComponent();
             // Set after InitializeComponent so this page shows dark status bar content regardless
             // of the shell's setting.
-            StatusBar.SetStatusBarStyle(this, StatusBarStyle.DarkContent);
+            StatusBar.SetStatusBarStyle(this, StatusBarStyle.DarkText);
         }
 	}
 }

@@ -87,7 +87,7 @@ namespace SylaTra.Application.Views
 		{
 			Log.Debug("[HomePage] OnAppearing");
 			Shell.SetNavBarIsVisible(this, true);
-			StatusBar.SetStatusBarStyle(this, StatusBarStyle.DarkContent);
+			StatusBar.SetStatusBarStyle(this, StatusBarStyle.DarkText);
 			base.OnAppearing();
 			Log.Debug("[HomePage] OnAppearing complete");
 		}

@@ -1,4 +1,3 @@
-using SylaTra.Application.Common.Constants;
 using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.Application.Views.Behaviors;
@@ -61,11 +60,11 @@ namespace SylaTra.Application.Views
 
                     switch (vm.Parameter.EntryMask)
                     {
-                        case EntryMask.PhoneNumber:
+                        case EntryMask.Phone:
                             var maskedBehavior = new RadPhoneNumberMaskBehavior();
                             String_Entry.Behaviors.Add(maskedBehavior);
                             break;
-                        case EntryMask.Zip:
+                        case EntryMask.ZipCode:
                             var zipBehavior = new RadZipCodeBehavior();
                             String_Entry.Behaviors.Add(zipBehavior);
                             // Clearing the text first makes the next assignment a real change, so
@@ -77,7 +76,7 @@ namespace SylaTra.Application.Views
                             var creditCardBehavior = new RadCreditCardBehavior();
                             String_Entry.Behaviors.Add(creditCardBehavior);
                             break;
-                        case EntryMask.ExpDate:
+                        case EntryMask.ExpirationDate:
                             var expirationDateBehavior = new RadExpirationDateBehavior();
                             String_Entry.Behaviors.Add(expirationDateBehavior);
                             // Caps expiry input at five characters.

@@ -1,4 +1,4 @@
-using SylaTra.Application.Common.Global;
+using static SylaTra.Application.Common.Global;
 using Xamarin.Forms;
 
 namespace SylaTra.Application.Views

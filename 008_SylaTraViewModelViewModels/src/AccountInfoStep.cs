@@ -1,9 +1,9 @@
 using SylaTra.Application.Common.Models;
 using SylaTra.Application.Common.Models.DropDown;
 using SylaTra.Localization.Interfaces;
-using SylaTra.ViewModel.ViewModels.DropDown;
 using Newtonsoft.Json;
 using Xamarin.Forms;
+using Region = SylaTra.Application.Common.Models.Region;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +13,6 @@ using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Keys;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.FeatureFlags;
-using SylaTra.Service.Contracts;
 using System.Collections.ObjectModel;
 
 namespace SylaTra.ViewModel.ViewModels

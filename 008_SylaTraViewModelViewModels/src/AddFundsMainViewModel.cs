@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Models;
-using SylaTra.Application.Common.SystemConfiguration;
+using static SylaTra.Application.Common.SystemConfiguration;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.FeatureFlags.Common;

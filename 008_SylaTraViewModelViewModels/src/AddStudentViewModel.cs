@@ -12,6 +12,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
+using Region = SylaTra.Application.Common.Models.Region;
 
 namespace SylaTra.ViewModel.ViewModels {
     public class AddStudentViewModel: Application.Common.ViewModels.BaseFormsViewModel
@@ -583,7 +584,7 @@ namespace SylaTra.ViewModel.ViewModels {
 
                                                          NavAction(5);
                                                          break;
-                                                     case Application.Common.Enums.StudentIdResponseType.EmailAddressInvalid:
+                                                     case Application.Common.Enums.StudentIdResponseType.EmailInvalid:
 
                                                          Application.Common.Logging.Log.Debug("[AddStudentViewModel] ExecuteNextCommand. Unable to request Student ID: Invalid Email Address.");
 

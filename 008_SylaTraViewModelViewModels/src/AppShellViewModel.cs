@@ -54,7 +54,7 @@ namespace SylaTra.ViewModel.ViewModels
             var platformSettings = Ioc.Resolve<IPlatformSettings>();
             // In Canada " CA" is added to the version text; if IPlatformSettings does not resolve,
             // only the suffix is left.
-            VersionNumber = platformSettings?.GetAppVersion() + (Global.Settings.Country == ApplicationCountry.Canada ? " CA" : string.Empty);
+            VersionNumber = platformSettings?.GetAppVersion() + (Global.Settings.Country == ApplicationCountry.CA ? " CA" : string.Empty);
             
             // _messengerHub is set by RegisterDependencies above, so this subscribe must come
             // after it.

@@ -3,7 +3,7 @@ using SylaTra.Application.Common.Helpers;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Logging;
 using SylaTra.Application.Common.Models;
-using SylaTra.Application.Common.SystemConfiguration;
+using static SylaTra.Application.Common.SystemConfiguration;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.ViewModel.Helpers;
 using SylaTra.ViewModel.Models;
@@ -259,7 +259,7 @@ namespace SylaTra.ViewModel.ViewModels
 
             var paymentMethods = new List<PaymentMethod>();
 
-            var getPaymentMethodsResults = client.GetPaymentMethods(SessionState.SecurityContext.SessionToken);
+            var getPaymentMethodsResults = client.GetPaymentMethods(SessionState.SecurityContext.SessionToken, AutopaySubscription.ClientKey);
             paymentMethods.AddRange(getPaymentMethodsResults);
             // The add-method placeholder is always appended after the saved methods, so it is
             // always the last entry. The tap command checks for it by type.

@@ -17,7 +17,6 @@ using SylaTra.Application.Common.ViewModels;
 using SylaTra.FeatureFlags;
 using SylaTra.FeatureFlags.Common;
 using SylaTra.ViewModel.Helpers;
-using SylaTra.ViewModel.Messages;
 using SylaTra.ViewModel.Models;
 using TinyMessenger;
 using Xamarin.Forms;
@@ -56,7 +55,7 @@ namespace SylaTra.ViewModel.ViewModels
         {
             Ioc.TryResolve(out _messenger);
             Ioc.TryResolve(out _messageDialog);
-            ViewType = ViewType.BasketPage;
+            ViewType = ViewType.List;
         }
 
         public decimal ProgramFees

@@ -1,10 +1,9 @@
-using SylaTra.Application.Common.Global;
+using static SylaTra.Application.Common.Global;
 using System.Collections.Generic;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using SylaTra.Localization;
-using SylaTra.Service.Client;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
 using System.Windows.Input;
@@ -359,7 +358,7 @@ namespace SylaTra.ViewModel.ViewModels
         public override async Task Start()
         {
             // Chat setup only matters for the contact screen.
-            if (_parameters?.DisclaimerType == DisclaimerType.ContactStatement)
+            if (_parameters?.DisclaimerType == DisclaimerType.ContactUs)
             {
                 // we need to wait for config before we can check if aws chat is enabled
                 await Settings.AwsConfig.Load().ContinueWith(t => IsChatEnabled = !t.IsFaulted);
@@ -389,25 +388,25 @@ namespace SylaTra.ViewModel.ViewModels
 
             switch (type)
             {
-                case DisclaimerType.ContactStatement:
+                case DisclaimerType.ContactUs:
                     Title = TextProvider.GetText<DisclaimerViewModel>("vPQ4fmEzS7");
                     // The Canadian build is marked by appending " CA", for example "5.2.1 CA".
-                    VersionNumber = platformSettings?.GetAppVersion() + (Settings.Country == ApplicationCountry.CANADA ? " CA" : "");
+                    VersionNumber = platformSettings?.GetAppVersion() + (Settings.Country == ApplicationCountry.CA ? " CA" : "");
                     message = disclaimer.ReadAllText(SystemConfiguration.CONTACT_STATEMENT_FILENAME);
                     ShowContactUsButton = true;
                     ShowVersionNumber = true;
                     break;
-                case DisclaimerType.PrivacyPolicy:
+                case DisclaimerType.PrivacyStatement:
                     Title = TextProvider.GetText<DisclaimerViewModel>("iIAVmIC9SK");
                     formattedUrl = formattedUrl + _tosClientKey;
                     Url = string.Format(formattedUrl, "getprivacy");
                     break;
-                case DisclaimerType.TermsConditions:
+                case DisclaimerType.TermsAndConditions:
                     Title = TextProvider.GetText<DisclaimerViewModel>("SMGw8okWCN");
                     formattedUrl = formattedUrl + _tosClientKey;
                     Url = string.Format(formattedUrl, "getterms");
                     break;
-                case DisclaimerType.LicenseStatement:
+                case DisclaimerType.LicensingStatement:
                     Title = TextProvider.GetText<DisclaimerViewModel>("Sga6M3k4RW");
                     message = disclaimer.ReadAllText(SystemConfiguration.LICENSING_STATEMENT_FILENAME);
                     break;
@@ -466,7 +465,7 @@ namespace SylaTra.ViewModel.ViewModels
             // being set here.
             DisclaimerMessage = GetDisclaimerText(_parameters.DisclaimerType);
                         
-             if (_parameters?.DisclaimerType == DisclaimerType.ContactStatement)
+             if (_parameters?.DisclaimerType == DisclaimerType.ContactUs)
              {
 
                 await GetDepartmentInfo();

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Input;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Models;
-using SylaTra.Application.Common.SystemConfiguration;
+using static SylaTra.Application.Common.SystemConfiguration;
 using SylaTra.Application.Common.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -166,7 +166,7 @@ namespace SylaTra.ViewModel.ViewModels
             if (SelectedPaymentMethod != null)
             {
                 // ECheck never asks for a security code, whatever the session setting says.
-                if (_selectedPaymentMethod.PaymentMethodType == PaymentMethodType.ECheck)
+                if (_selectedPaymentMethod.PaymentMethodType == PaymentMethodType.eCheck)
                 {
                     DisplayCvv = false;
                 }
@@ -221,7 +221,7 @@ namespace SylaTra.ViewModel.ViewModels
             // SelectedPaymentMethod for null.
             if (!SelectedPaymentMethod.IsVerified)
             {
-                if (SelectedPaymentMethod.PaymentMethodType == PaymentMethodType.ECheck)
+                if (SelectedPaymentMethod.PaymentMethodType == PaymentMethodType.eCheck)
                 {
                     // Not awaited, so the drawer closes before registration finishes, and errors
                     // are reported by the callback in ExecuteJoinNowCommandAsync.
@@ -435,7 +435,7 @@ namespace SylaTra.ViewModel.ViewModels
             var paymentList = new List<PaymentMethod>();
 
             var items = client
-                .GetPaymentMethods(SystemConfiguration.SessionState.SecurityContext.SessionToken).Where(x => x.PaymentMethodType != PaymentMethodType.ECheck);
+                .GetPaymentMethods(SystemConfiguration.SessionState.SecurityContext.SessionToken, null).Where(x => x.PaymentMethodType != PaymentMethodType.eCheck);
 
             paymentList.AddRange(items);
             paymentList.Add(new AddPaymentMethodPlaceHolder());

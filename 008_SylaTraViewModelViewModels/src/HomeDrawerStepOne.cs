@@ -6,7 +6,6 @@ using SylaTra.Application.Common.Models;
 using SylaTra.ViewModel.Models;
 using Xamarin.Forms;
 
-using static SylaTra.ViewModel.ViewModels.AddStudentViewModelStep;
 
 namespace SylaTra.ViewModel.ViewModels;
 
@@ -28,8 +27,6 @@ public class HomeDrawerStepOne : ObservableViewModel, IStep
     {
         this.SelectedStudentCommand = selectedStudentCommand;
     }
-
-    private StudentInfo _studentInfo;
 
     private bool _canAddSelectedStudent;
     public bool CanAddSelectedStudent

@@ -23,7 +23,6 @@ using SylaTra.Localization;
 using SylaTra.Service;
 using SylaTra.ViewModel.Loader;
 using SylaTra.ViewModel.Models;
-using SylaTra.ViewModel.Views;
 using SylaTra.ViewModel.ViewModels.AddStudentViewModelStep;
 
 using static SylaTra.Application.Common.SystemConfiguration;

@@ -77,7 +77,7 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
                         // show the modal
                         if (showMissingFields)
                         {
-                            await MainThread.InvokeOnMainThreadAsync(() => ShowViewModel<MissingProfileInfoModalViewModel>(vm));
+                            await MainThread.InvokeOnMainThreadAsync(() => ShowViewModel<MissingProfileInfoViewModel>(vm));
 
                             // The continuation runs only if the modal's task completes normally. A
                             // cancelled or faulted source skips the follow-up steps.
@@ -119,7 +119,7 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
                             return !showMissingPhoneNumber;
                         }));
 
-                        startTask.ContinueWith(_ => _cartPage.LoadCart1(),
+                        startTask.ContinueWith(_ => _cartPage.Refresh(),
                                 TaskContinuationOptions.OnlyOnRanToCompletion);
                     }
 
@@ -133,6 +133,7 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
                 }
 
                 _semaphore.Release();
+                _loading = false;
                 _isStudentRemoved = false;
 
                 // This is set even when the pass failed, so the home screen counts as loaded
@@ -157,8 +158,8 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
     /// </summary>
     private async Task InternalRefreshNextSteps()
     {
-        if (SystemConfiguration.SessionState.EnableGreenLight && (SystemConfiguration.SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.PinValidation ||
-                                              SystemConfiguration.SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.Validate))
+        if (SystemConfiguration.SessionState.EnableGreenLight && (SystemConfiguration.SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.Pending ||
+                                              SystemConfiguration.SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.Pending))
         {
             if (!SystemConfiguration.SessionState.IsUnlinkedCardExecuted)
             {
@@ -211,6 +212,7 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
             };
             dailySpendingLimit.OnChange = () =>
             {
+                DailySpendingLimit = dailySpendingLimit.Value;
                 Presentation.PresentationControls.Toast.Make(TextProvider.GetText<HomeViewModel>("DailyLimitSaved"));
             };
 
@@ -236,6 +238,7 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
             };
             weeklySpendingLimit.OnChange = () =>
             {
+                WeeklySpendingLimit = weeklySpendingLimit.Value;
                 Presentation.PresentationControls.Toast.Make(TextProvider.GetText<HomeViewModel>("WeeklyLimitSaved"));
             };
             await ShowViewModel<InputModalViewModel>(weeklySpendingLimit);

@@ -6,13 +6,13 @@ using System.Windows.Input;
 using CALNOREN.JsonService.Client;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
-using SylaTra.Application.Common.Global.Settings;
+using static SylaTra.Application.Common.Global.Settings;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Logging;
 using SylaTra.Application.Common.Messages;
 using SylaTra.Application.Common.Models;
 using SylaTra.Application.Common.Static;
-using SylaTra.Application.Common.SystemConfiguration;
+using static SylaTra.Application.Common.SystemConfiguration;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.ViewModel.Helpers;
 using SylaTra.ViewModel.Models;
@@ -390,13 +390,13 @@ namespace SylaTra.ViewModel.ViewModels
     /// <summary>
     /// Method to show/hide Greenlight Marketing Banner on Home Page.
     /// </summary>
-    private void ShowHideMarketingBanner()
+    private async Task ShowHideMarketingBanner()
     {
       // Toggles the drawer rather than setting it, so each call flips its state.
       if (IsStudentAvailableExecuted && HouseholdStudents.Count > 0)
         DrawerOpen = !DrawerOpen;
       //Added logic to display assign a card only if the RegisterGL Status in NoOp(4) And Need Agreement(2)
-      if (SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.NoOp || SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.NeedsAgreement)
+      if (SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.AlreadyRegistered || SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.Complete)
       {
         // SessionState.IsUnlinkedCardExecuted limits the assign-card prompt to once per session,
         // whichever of the two call sites reaches it first.
@@ -424,7 +424,7 @@ namespace SylaTra.ViewModel.ViewModels
         if (HouseholdStudents == null || HouseholdStudents.Count <= 0)
         {
           //Added logic to display assign a card only if the RegisterGL Status in NoOp(4) And Need Agreement(2)
-          if (SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.NoOp || SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.NeedsAgreement)
+          if (SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.AlreadyRegistered || SessionState.RegisterGreenLightAccount?.Status == GreenlightRegistrationStatus.Complete)
           {
             if (!SessionState.IsUnlinkedCardExecuted && UnlinkedCards.Any() && IsGreenLightEnabled)
             {

@@ -6,7 +6,7 @@ using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.Localization.Interfaces;
 using System.Text.RegularExpressions;
-using SylaTra.Application.Common.Global;
+using static SylaTra.Application.Common.Global;
 using SylaTra.Application.Common.Logging;
 
 namespace SylaTra.ViewModel.ViewModels

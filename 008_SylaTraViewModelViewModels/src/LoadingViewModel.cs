@@ -99,7 +99,7 @@ namespace SylaTra.ViewModel.ViewModels
             }
             // Extra verification is handed off to the MFA screen, whose result comes back through
             // ApplyQueryAttributes.
-            if (loginResult == LoginResult.MfaRequired)
+            if (loginResult == LoginResult.IncompleteMFA)
             {
                 await LoginHelper.Instance.HandleMfa(model, () => ShowViewModel<MFAViewModel>());
                 return;
@@ -120,7 +120,7 @@ namespace SylaTra.ViewModel.ViewModels
             {
                 m = new LoginModel
                 {
-                    Result = LoginResult.Unknown,
+                    Result = LoginResult.Undefined,
                     ReturnedAccount = SystemConfiguration.SessionState.Parent,
                     SecurityToken = SystemConfiguration.SessionState.SecurityContext.SessionToken
                 };
@@ -137,7 +137,7 @@ namespace SylaTra.ViewModel.ViewModels
             }
             
             // Unknown means no confirmed login, so only a known result opens the main section.
-            if (m.Result == LoginResult.Unknown)
+            if (m.Result == LoginResult.Undefined)
             {
                 await Shell.Current.GoToAsync("//loginpage");
             }
@@ -162,10 +162,10 @@ namespace SylaTra.ViewModel.ViewModels
             if (!ParameterHelper.Instance.TryGetParameter("mfaResult", out LoginResult mfaResult)) return;
 
             // If the MFA fails, start it over.
-            if (mfaResult != LoginResult.PasswordValid)
+            if (mfaResult != LoginResult.Success)
             {
                 // Passing clearOnFail false makes RunIt go straight to the login page.
-                await RunIt((null, false, LoginResult.Unknown));
+                await RunIt((null, false, LoginResult.Undefined));
                 return;
             }
 

@@ -11,7 +11,6 @@ using SylaTra.Application.Common.Logging;
 using SylaTra.Application.Common.Models;
 using static SylaTra.Application.Common.SystemConfiguration;
 using SylaTra.Application.Common.ViewModels;
-using SylaTra.ViewModel.Cells;
 using SylaTra.ViewModel.Helpers;
 using SylaTra.ViewModel.Models;
 using Telerik.XamarinForms.DataControls.ListView.Commands;
@@ -147,7 +146,7 @@ namespace SylaTra.ViewModel.ViewModels
             var paymentMethods = new List<PaymentMethod>();
             await this.DoApiWorkAsync(client =>
             {
-                paymentMethods.AddRange(client.GetPaymentMethods(SessionState.SecurityContext.SessionToken));
+                paymentMethods.AddRange(client.GetPaymentMethods(SessionState.SecurityContext.SessionToken, null));
             }, (task) =>
             {
                 if (task.IsFaulted)

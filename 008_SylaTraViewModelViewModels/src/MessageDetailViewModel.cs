@@ -111,7 +111,7 @@ public class MessageDetailViewModel : ParameterViewModel<MessageDetailViewModelP
         Message = parameter.Message;
         ((AsyncCommand)DeleteCommand).ChangeCanExecute();
 
-        MessageFromText = _message.MessageType == SylaTra.Application.Common.Enums.MessageType.SchoolWide
+        MessageFromText = _message.MessageType == SylaTra.Application.Common.Enums.MessageType.SchoolAnnouncement
                 ? TextProvider.GetText<MessageDetailViewModel>("SchoolLabel") + _message.SchoolName
                 : TextProvider.GetText<MessageDetailViewModel>("DistrictLabel") + _message.DistrictName;            
 

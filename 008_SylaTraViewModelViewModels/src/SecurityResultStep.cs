@@ -3,7 +3,6 @@ using System.Windows.Input;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.ViewModels;
 using Xamarin.Forms;
-using ISignUpResult = SylaTra.Service.Contracts.ISignUpResult;
 
 namespace SylaTra.ViewModel.ViewModels
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Input;
 using SylaTra.Application.Common.Interfaces;
-using SylaTra.Service.Contracts;
 using System;
 using SylaTra.Application.Common.ViewModels;
 

@@ -15,6 +15,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Region = SylaTra.Application.Common.Models.Region;
 
 namespace SylaTra.ViewModel.ViewModels
 {
@@ -191,9 +192,9 @@ namespace SylaTra.ViewModel.ViewModels
                 },
                 arg =>
                 {
-                    // Only the NonTextualPattern result blocks progress; other blacklist results
+                    // Only the Blacklisted result blocks progress; other blacklist results
                     // are ignored. A null result counts as not blacklisted.
-                    IsPasswordBlacklisted = result?.Contains(BlacklistPasswordResult.NonTextualPattern) ?? false;
+                    IsPasswordBlacklisted = result?.Contains(BlacklistPasswordResult.Blacklisted) ?? false;
                 });
 
                 IsBusy = false;
@@ -263,7 +264,7 @@ namespace SylaTra.ViewModel.ViewModels
                                 switch (loginResponse.Result)
                                 {
                                     // Successful login
-                                    case LoginResult.Successful:
+                                    case LoginResult.Success:
                                         {
                                             Log.Debug("[SignUpStep3ViewModel] ExecuteNextCommand. Auto-login successful.");
 
@@ -294,7 +295,7 @@ namespace SylaTra.ViewModel.ViewModels
                                     // A second-factor login still accepts the terms, but it skips
                                     // the basket lookup and shows a toast before opening the
                                     // completion page.
-                                    case LoginResult.RequiresSecondFactor:
+                                    case LoginResult.IncompleteMFA:
                                         {
                                             Log.Debug("[SignUpStep3ViewModel] ExecuteNextCommand. Auto-login successful.");
 

@@ -10,7 +10,7 @@ using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Logging;
 using SylaTra.Application.Common.Messages;
 using SylaTra.Application.Common.Models;
-using SylaTra.Application.Common.SystemConfiguration;
+using static SylaTra.Application.Common.SystemConfiguration;
 using TinyMessenger;
 using SylaTra.Application.Common.ViewModels;
 using CALNOREN.JsonService.Client;

@@ -8,6 +8,7 @@ namespace SylaTra.Application.Common.Enums
         ContactUs,
         PrivacyStatement,
         TermsAndConditions,
-        LicensingStatement
+        LicensingStatement,
+        EnrollStudent
     }
 }

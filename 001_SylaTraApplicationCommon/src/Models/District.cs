@@ -119,5 +119,12 @@ namespace SylaTra.Application.Common.Models
 
             return true;
         }
+
+        /// <summary>
+        /// A setting of the district; no member of it is read yet.
+        /// </summary>
+        public class DistrictSetting
+        {
+        }
     }
 }

@@ -14,7 +14,7 @@ using Xamarin.Essentials;
 using System.Linq.Expressions;
 using SylaTra.Application.Common.DirtyMonitoring;
 using SylaTra.Localization.Interfaces;
-using Telerik.XamarinForms.Primitives;
+using SylaTra.Application.Common.Helpers;
 
 namespace SylaTra.Application.Common.ViewModels
 {
@@ -66,7 +66,7 @@ namespace SylaTra.Application.Common.ViewModels
         /// <returns>Value determining 'true' or 'false'.</returns>
 
         public virtual bool CloseVisible => true;
-        TinyMessenger.ITinyMessengerHub _messenger;
+        protected TinyMessenger.ITinyMessengerHub _messenger;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="T:SylaTra.Application.Common.ViewModels.BaseFormsViewModel" /> class.
@@ -385,6 +385,72 @@ namespace SylaTra.Application.Common.ViewModels
                 action.Invoke();
             else
                 Device.BeginInvokeOnMainThread(action);
+        }
+
+        /// <summary>
+        /// Runs the work with the registered IEndpointClient on the thread pool, with IsBusy set.
+        /// The continuation then gets the finished task, faulted or not; onErrorContinuation gets
+        /// it only when it did not run to completion. A failure that neither handles is shown in
+        /// the message dialog. With useInitializingBusyIndicator, IsBusy stays set for the caller
+        /// to clear; otherwise it goes back to its earlier value.
+        /// </summary>
+        public async Task DoApiWorkAsync(Action<IEndpointClient> work, Action<Task> continuation = null, Action<Task> onErrorContinuation = null, bool useInitializingBusyIndicator = false)
+        {
+            Task task = await RunWorkAsync(() => work(Ioc.Resolve<IEndpointClient>()), true, useInitializingBusyIndicator);
+
+            continuation?.Invoke(task);
+
+            if (task.IsCompletedSuccessfully)
+                return;
+
+            if (onErrorContinuation != null)
+                onErrorContinuation(task);
+            else if (continuation == null)
+                Ioc.Resolve<IMessageDialog>().SendMessage(TextProvider.GetText<BaseFormsViewModel>(LocalizationKeys.ERROR_UNKNOWN));
+        }
+
+        /// <summary>
+        /// Runs the work on the thread pool (with IsBusy set when showBusy), then the
+        /// continuation with the finished task.
+        /// </summary>
+        public async Task DoWorkAsync(Action work, Action<Task> continuation, bool showBusy)
+        {
+            Task task = await RunWorkAsync(work, showBusy, false);
+
+            continuation?.Invoke(task);
+        }
+
+        /// <summary>
+        /// Returns the work's task once it has ended; its exception is logged, not thrown.
+        /// </summary>
+        private async Task<Task> RunWorkAsync(Action work, bool showBusy, bool keepBusy)
+        {
+            bool wasBusy = IsBusy;
+            if (showBusy)
+                IsBusy = true;
+
+            Task task = Task.Run(work);
+            try
+            {
+                await task;
+            }
+            catch (Exception ex)
+            {
+                Log.Error($"[{GetType().Name}] Work failed.", ex);
+            }
+
+            if (showBusy && !keepBusy)
+                IsBusy = wasBusy;
+
+            return task;
+        }
+
+        /// <summary>
+        /// Ends the session and returns to the login page (see LogoutHelper).
+        /// </summary>
+        public void Logout(bool skipServerLogout = false, string message = null, bool showMessage = false)
+        {
+            LogoutHelper.Instance.Logout(skipServerLogout, message, showMessage);
         }
 
         private ICommand _messageCommand;

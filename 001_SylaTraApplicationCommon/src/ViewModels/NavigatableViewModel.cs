@@ -65,7 +65,7 @@ namespace SylaTra.Application.Common.ViewModels
             INavigationService navigationService = Ioc.Resolve<INavigationService>();
             // Replaces the root rather than pushing onto the current stack. The master-detail
             // layout is fixed to true for every root.
-            navigationService.PushRoot(viewModel, isMasterDetail: true, parameter);
+            navigationService.PushRoot(viewModel, wrapInNavigation: true, parameter);
         }
 
         public async Task PopModalViewModel(object parameter = default(object))

@@ -65,7 +65,6 @@ namespace Android.Content
 
     public interface ISharedPreferences
     {
-        bool Contains(string key);
         string GetString(string key, string defValue);
         bool GetBoolean(string key, bool defValue);
         ISharedPreferencesEditor Edit();
@@ -75,7 +74,6 @@ namespace Android.Content
     {
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor Remove(string key);
         void Apply();
         bool Commit();
     }
@@ -83,12 +81,6 @@ namespace Android.Content
     sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences
     {
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-
-        public bool Contains(string key)
-        {
-            lock (_values)
-                return _values.ContainsKey(key);
-        }
 
         public string GetString(string key, string defValue)
         {
@@ -126,19 +118,13 @@ namespace Android.Content
                 return this;
             }
 
-            /// <summary>A null change removes the key; a null string put does the same on Android.</summary>
-            public ISharedPreferencesEditor Remove(string key)
-            {
-                _changes[key] = null;
-                return this;
-            }
-
             public void Apply() => Commit();
 
             public bool Commit()
             {
                 lock (_preferences._values)
                 {
+                    // A null string put removes the key, as on Android.
                     foreach (var change in _changes)
                     {
                         if (change.Value == null)

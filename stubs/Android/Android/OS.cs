@@ -16,7 +16,13 @@ namespace Android.OS
         {
             /// <summary>The headless device runs Android 13.</summary>
             public static BuildVersionCodes SdkInt => BuildVersionCodes.Tiramisu;
+
+            public static string Release => "13";
         }
+
+        public static string Manufacturer => "Headless";
+
+        public static string Model => "Host";
     }
 
     public class Handler : Java.Lang.Object

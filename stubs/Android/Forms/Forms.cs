@@ -250,18 +250,74 @@ namespace Xamarin.Forms
 
 namespace Xamarin.Forms.Platform.Android
 {
-    /// <summary>The activity that hosts a Xamarin.Forms Application.</summary>
+    /// <summary>
+    /// The activity that hosts a Xamarin.Forms Application. In place of renderers it does what they do for the
+    /// page tree: every element put on screen is platform-enabled (so alerts are sent), the main page appears
+    /// and disappears as it is set and replaced, and a Shell's current content page is created when the Shell
+    /// shows it (as its section renderer does), which makes that page appear.
+    /// </summary>
     public class FormsAppCompatActivity : global::Android.App.Activity
     {
         Application _application;
+        Page _mainPage;
         bool _paused;
 
-        /// <summary>Makes the app the current one and starts it.</summary>
+        /// <summary>Makes the app the current one, starts it and shows its main page.</summary>
         protected void LoadApplication(Application application)
         {
             _application = application ?? throw new ArgumentNullException(nameof(application));
             Application.Current = application;
+            application.DescendantAdded += (sender, e) => Enable(e.Element);
+            application.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage))
+                    SetMainPage(application.MainPage);
+            };
             application.SendStart();
+            SetMainPage(application.MainPage);
+        }
+
+        void SetMainPage(Page page)
+        {
+            if (_mainPage == page)
+                return;
+
+            if (_mainPage is Shell oldShell)
+                oldShell.PropertyChanged -= OnShellPropertyChanged;
+            if (_mainPage != null)
+                ((IPageController)_mainPage).SendDisappearing();
+
+            _mainPage = page;
+            if (page == null)
+                return;
+
+            Enable(page);
+            if (page is Shell shell)
+            {
+                shell.PropertyChanged += OnShellPropertyChanged;
+                ShowShellContent(shell);
+            }
+            ((IPageController)page).SendAppearing();
+        }
+
+        void OnShellPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == Shell.CurrentStateProperty.PropertyName || e.PropertyName == Shell.CurrentItemProperty.PropertyName)
+                ShowShellContent((Shell)sender);
+        }
+
+        static void ShowShellContent(Shell shell)
+        {
+            if (shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content)
+                content.GetOrCreateContent();
+        }
+
+        static void Enable(Element element)
+        {
+            if (element is VisualElement visualElement)
+                visualElement.IsPlatformEnabled = true;
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                Enable(child);
         }
 
         protected override void OnPause()

@@ -1,6 +1,6 @@
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Models;
-using SylaTra.Application.Common.SystemConfiguration;
+using static SylaTra.Application.Common.SystemConfiguration;
 using System.Threading.Tasks;
 
 namespace SylaTra.ViewModel.Loader

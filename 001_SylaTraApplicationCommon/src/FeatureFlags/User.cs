@@ -1,0 +1,7 @@
+namespace SylaTra.FeatureFlags.Common
+{
+    public class User
+    {
+        public string Token { get; set; }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Threading.Tasks;
+using SylaTra.Application.Common.Enums;
+using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Common.Logging;
+using SylaTra.Application.Common.Models;
+
+namespace SylaTra.Application.Common.Helpers
+{
+    /// <summary>
+    /// Signs in and restores a saved session through IEndpointClient. A successful sign-in starts
+    /// the session and keeps its token in the platform settings for the next start.
+    /// </summary>
+    public class LoginHelper
+    {
+        public static LoginHelper Instance { get; } = new LoginHelper();
+
+        public Task<LoginModel> Auth(string userName, string password)
+        {
+            return Task.Run(() =>
+            {
+                Ioc.TryResolve(out IPlatformSettings platformSettings);
+                LoginModel model = Ioc.Resolve<IEndpointClient>().Login(userName, password, true, platformSettings?.GetAppVersion(), GetDeviceDescription(platformSettings));
+
+                if (model.Result == LoginResult.Success)
+                    StartSession(model, platformSettings);
+
+                return model;
+            });
+        }
+
+        /// <summary>
+        /// Signs in again with the saved token. clearOnFail is true when the session is restored
+        /// or only awaits MFA; false (no saved token, refused, or unreachable) means the login
+        /// page.
+        /// </summary>
+        public Task<(LoginModel model, bool clearOnFail, LoginResult result)> RestoreSavedSession()
+        {
+            return Task.Run(() =>
+            {
+                Ioc.TryResolve(out IPlatformSettings platformSettings);
+                string token = platformSettings?.GetValue(SystemConfiguration.SESSION_TOKEN_KEY);
+
+                if (string.IsNullOrEmpty(token))
+                    return ((LoginModel)null, false, LoginResult.Undefined);
+
+                try
+                {
+                    LoginModel model = Ioc.Resolve<IEndpointClient>().TokenAuth(token, platformSettings.GetAppVersion(), GetDeviceDescription(platformSettings));
+
+                    if (model.Result == LoginResult.Success)
+                        StartSession(model, platformSettings);
+                    else if (model.Result != LoginResult.IncompleteMFA)
+                        platformSettings.SetValue(SystemConfiguration.SESSION_TOKEN_KEY, string.Empty);
+
+                    return (model, model.Result == LoginResult.Success || model.Result == LoginResult.IncompleteMFA, model.Result);
+                }
+                catch (Exception ex)
+                {
+                    Log.Error("[LoginHelper] RestoreSavedSession failed.", ex);
+                    return ((LoginModel)null, false, LoginResult.CommunicationError);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Leaves the login model under "mfaLoginModel" for the MFA screen, then opens it.
+        /// </summary>
+        public async Task HandleMfa(LoginModel model, Func<Task> showMfa)
+        {
+            ParameterHelper.Instance.SetParameter("mfaLoginModel", model);
+            await showMfa();
+        }
+
+        private static void StartSession(LoginModel model, IPlatformSettings platformSettings)
+        {
+            SystemConfiguration.SessionState.SecurityContext.SessionToken = model.SecurityToken;
+            SystemConfiguration.SessionState.Parent = model.ReturnedAccount;
+            SystemConfiguration.SessionState.IsAuthenticated = true;
+            platformSettings?.SetValue(SystemConfiguration.SESSION_TOKEN_KEY, model.SecurityToken);
+        }
+
+        private static string GetDeviceDescription(IPlatformSettings platformSettings)
+        {
+            return $"{platformSettings?.GetDeviceManufacturer()} {platformSettings?.GetDeviceModel()}";
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using TinyMessenger;
+
+namespace SylaTra.Application.Common.Messages
+{
+    public class CardLinkChangedMessage : TinyMessageBase
+    {
+        public CardLinkChangedMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

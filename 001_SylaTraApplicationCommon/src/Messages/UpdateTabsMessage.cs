@@ -1,0 +1,11 @@
+using TinyMessenger;
+
+namespace SylaTra.Application.Common.Messages
+{
+    public class UpdateTabsMessage : TinyMessageBase
+    {
+        public UpdateTabsMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

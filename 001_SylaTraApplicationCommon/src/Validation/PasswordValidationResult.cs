@@ -1,0 +1,26 @@
+namespace SylaTra.Application.Common
+{
+    public class PasswordValidationResult
+    {
+        public bool Success { get; set; }
+
+        public string Message { get; set; }
+
+        public ValidationGroup Group { get; set; }
+    }
+
+    public enum ValidationGroup
+    {
+        Input
+    }
+
+    /// <summary>
+    /// A rule in the password help list, ticked off when the password passes it.
+    /// </summary>
+    public class InputErrors
+    {
+        public string ErrorMessage { get; set; }
+
+        public bool IsPassed { get; set; }
+    }
+}

@@ -1,0 +1,372 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using SylaTra.Application.Common;
+using SylaTra.Application.Common.Enums;
+using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Common.Messages;
+using SylaTra.Application.Common.Models;
+using SylaTra.Application.Common.ViewModels;
+using SylaTra.ViewModel.Loader;
+using Xamarin.CommunityToolkit.UI.Views;
+
+namespace SylaTra.ViewModel.ViewModels;
+
+/// <summary>
+/// The main part of HomeViewModel: the selected student's meal controls and low-balance settings,
+/// the drawer that adds household students, and the loading that each refresh pass asks for by
+/// publishing RefreshHomeMessage.
+/// </summary>
+public partial class HomeViewModel
+{
+    private readonly IEndpointClient _client;
+    private readonly IMessageDialog _messageDialog;
+    private readonly IEventTracker _tracker;
+    private readonly LoadHandler _handler;
+    private readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1, 1);
+    private readonly BasketViewModel _cartPage = new BasketViewModel();
+    private bool _loading;
+    private bool _isStudentRemoved;
+    private Student _student;
+    private IEnumerable<SchoolFilter> _schoolFilterItems;
+    private ICommand _lowBalanceWarningCommand;
+    private ICommand _summaryCommand;
+    private ICommand _saveCommand;
+    private ICommand<QuickLinkSchoolCardItems> _quickLinkTappedCommand;
+    private bool _willReceiveLowBalanceWarning;
+    private bool _allowAlaCarte;
+    private decimal _dailySpendingLimit;
+    private decimal _weeklySpendingLimit;
+    private bool _dailySpendsToggleEnabled;
+    private bool _weeklySpendsToggleEnabled;
+    private bool _isPageDirty;
+    private bool _drawerOpen;
+    private int _drawerStep;
+    private int _orderSteps;
+    private List<StudentRegistration> _householdStudents = new List<StudentRegistration>();
+    private LayoutState _studentLayoutState = LayoutState.Loading;
+    private Student _photoEditedStudent;
+    private bool _showImageEditor;
+
+    public HomeViewModel(IEndpointClient client, IMessageDialog messageDialog)
+    {
+        _client = client;
+        _messageDialog = messageDialog;
+        Ioc.TryResolve(out _tracker);
+
+        _handler = new LoadHandler(client);
+        _handler.StudentsLoaded += OnStudentsLoaded;
+        _handler.GreenlightRegistrationLoaded += (s, registration) => RaisePropertyChanged(() => GreenLightMarketingEnabled);
+
+        _messenger?.Subscribe<CardLinkChangedMessage>(OnCardLinkChanged);
+        _messenger?.Subscribe<RefreshHomeMessage>(_ => LoadHome());
+
+        // DrawerStep indexes this list. Step one adds the ticked household students, step two
+        // follows while they are added, step three sums up, step four offers the unlinked
+        // Greenlight cards and step five follows a photo edit.
+        DrawerSteps = new List<IStep>
+        {
+            new HomeDrawerStepOne(_ => this.DoApiWorkAsync(FinishAddingStudent)),
+            new HomeDrawerStepTwo(),
+            new HomeDrawerStepThree(() =>
+            {
+                DrawerStep = 0;
+                RaisePropertyChanged(() => DrawerLength);
+            }, () => DrawerOpen = false),
+            new HomeDrawerStepFour(),
+            new HomeDrawerStepFive()
+        };
+    }
+
+    public override async Task Start()
+    {
+        await base.Start();
+        await Refresh();
+    }
+
+    public override Task Refresh(bool showLoadingIndicator) => InternalRefreshTask();
+
+    /// <summary>
+    /// Loads the Greenlight registration, the students and, once, the household students. Runs
+    /// for every RefreshHomeMessage: at the end of a refresh pass, after a student was added and
+    /// after a photo was edited. With no students and no households, the add-students modal
+    /// follows.
+    /// </summary>
+    private void LoadHome()
+    {
+        _handler.GetLoader<GreenlightRegistrationLoader>().Load();
+        _handler.GetLoader<StudentLoader>().Load().ContinueWith(ValueAddStudentsRepeater);
+
+        if (!IsStudentAvailableExecuted)
+        {
+            this.DoApiWorkAsync(client =>
+            {
+                HouseholdStudents = client.GetHouseholdStudents(SystemConfiguration.SessionState.SecurityContext.SessionToken).ToList();
+                IsStudentAvailableExecuted = true;
+            });
+        }
+    }
+
+    /// <summary>
+    /// Keeps the selected student when the new list still has them, and otherwise selects the
+    /// first one.
+    /// </summary>
+    private void OnStudentsLoaded(object sender, IEnumerable<Student> students)
+    {
+        RunOnUiThread(() =>
+        {
+            if (!students.Any(s => s.StudentSID == _student?.StudentSID))
+                selectStudent(students.FirstOrDefault());
+
+            UpdateStudentCollection();
+            StudentLayoutState = students.Any() ? LayoutState.Success : LayoutState.Empty;
+        });
+    }
+
+    /// <summary>
+    /// Shows the student's saved settings; unsaved changes of the previous student are dropped.
+    /// </summary>
+    private void selectStudent(Student student)
+    {
+        _student = student;
+        if (student != null)
+        {
+            LowBalanceWarningAmount = student.LowBalanceWarningAmount;
+            WillReceiveLowBalanceWarning = student.WillReceiveLowBalanceWarning;
+            DailySpendingLimit = student.MealControlDailySpendingLimit;
+            WeeklySpendingLimit = student.MealControlWeeklySpendingLimit;
+            AllowAlaCarte = string.Compare("mealsoralc", student.MealOption, StringComparison.CurrentCultureIgnoreCase) == 0;
+            DailySpendsToggleEnabled = student.MealControlDailySpendingLimit > 0;
+            WeeklySpendsToggleEnabled = student.MealControlWeeklySpendingLimit > 0;
+        }
+
+        IsPageDirty = IsLowBalanceChanged = false;
+        // Every value shown depends on the student, so all bindings are read again.
+        RaisePropertyChanged(string.Empty);
+    }
+
+    /// <summary>
+    /// Runs the next steps once canContinue gives true.
+    /// </summary>
+    private async Task InternalRefreshNextSteps(Task<bool> canContinue)
+    {
+        if (await canContinue)
+            await InternalRefreshNextSteps();
+    }
+
+    /// <summary>
+    /// Opens the drawer on the step that offers the unlinked Greenlight cards.
+    /// </summary>
+    private Task AssignCardPrompt()
+    {
+        DrawerStep = 3;
+        RaisePropertyChanged(() => DrawerLength);
+        DrawerOpen = true;
+        return Task.CompletedTask;
+    }
+
+    private void UpdateStudentCollection() => RaisePropertyChanged(() => HomeItems);
+
+    /// <summary>
+    /// Refills cards with the household's Greenlight cards that are neither linked nor rejected.
+    /// </summary>
+    private void UpdateGreenlightCardCollection(List<GreenlightCard> cards)
+    {
+        var loaded = _client.GetGreenlightCards(SystemConfiguration.SessionState.SecurityContext.SessionToken);
+        cards.Clear();
+        cards.AddRange(loaded.Where(c => !c.LinkedToHousehold && !c.GreenlightChildLinkRejected));
+        RaisePropertyChanged(() => UnlinkedCards);
+    }
+
+    #region Meal controls and low balance
+
+    public Student SelectedStudent
+    {
+        get => _student;
+        set => selectStudent(value);
+    }
+
+    public District CurrentDistrict => SystemConfiguration.SessionState.AssociatedDistricts?.FirstOrDefault(d => d.DistrictKey == _student?.ClientKey);
+
+    public bool HasMealControls => (CurrentDistrict?.MealControlAccess ?? MealControlAccess.None) != MealControlAccess.None;
+
+    public bool CanEditMealControls => CurrentDistrict?.MealControlAccess == MealControlAccess.Edit;
+
+    public bool CanEditAlaCarte => CanEditMealControls && CurrentDistrict.MealOptionsEnabled;
+
+    public bool PushNotificationsEnabled => Ioc.TryResolve(out IPlatformNotificationsRegistrar registrar) && registrar.IsPushNotificationsEnabled;
+
+    public decimal LowBalanceWarningAmount { get; set; }
+
+    // The four settings below mark their change, and the page dirty, when they differ from the
+    // selected student's saved value.
+    public bool WillReceiveLowBalanceWarning
+    {
+        get => _willReceiveLowBalanceWarning;
+        set
+        {
+            _willReceiveLowBalanceWarning = value;
+            IsPageDirty |= IsReceiveLowBalanceWarningChanged = _student != null && value != _student.WillReceiveLowBalanceWarning;
+        }
+    }
+
+    public bool AllowAlaCarte
+    {
+        get => _allowAlaCarte;
+        set
+        {
+            _allowAlaCarte = value;
+            IsPageDirty |= IsAllowAlaCarteToggleChanged = _student != null && value != (string.Compare("mealsoralc", _student.MealOption, StringComparison.CurrentCultureIgnoreCase) == 0);
+        }
+    }
+
+    public decimal DailySpendingLimit
+    {
+        get => _dailySpendingLimit;
+        set
+        {
+            _dailySpendingLimit = value;
+            IsPageDirty |= IsDailySpendingLimitChanged = _student != null && value != _student.MealControlDailySpendingLimit;
+        }
+    }
+
+    public decimal WeeklySpendingLimit
+    {
+        get => _weeklySpendingLimit;
+        set
+        {
+            _weeklySpendingLimit = value;
+            IsPageDirty |= IsWeeklySpendingLimitChanged = _student != null && value != _student.MealControlWeeklySpendingLimit;
+        }
+    }
+
+    public bool DailySpendsToggleEnabled
+    {
+        get => _dailySpendsToggleEnabled;
+        set => SetProperty(ref _dailySpendsToggleEnabled, value);
+    }
+
+    public bool WeeklySpendsToggleEnabled
+    {
+        get => _weeklySpendsToggleEnabled;
+        set => SetProperty(ref _weeklySpendsToggleEnabled, value);
+    }
+
+    public bool IsPageDirty
+    {
+        get => _isPageDirty;
+        set => SetProperty(ref _isPageDirty, value);
+    }
+
+    public bool IsLowBalanceChanged { get; set; }
+
+    public bool IsReceiveLowBalanceWarningChanged { get; set; }
+
+    public bool IsAllowAlaCarteToggleChanged { get; set; }
+
+    public bool IsDailySpendingLimitChanged { get; set; }
+
+    public bool IsWeeklySpendingLimitChanged { get; set; }
+
+    /// <summary>
+    /// The same bounds as the low-balance input modal: 0 to 30.
+    /// </summary>
+    public bool IsLowBalanceValid => LowBalanceWarningAmount >= 0 && LowBalanceWarningAmount <= 30;
+
+    public bool IsDailySpendingLimitValid => IsLimitValid(DailySpendingLimit, CurrentDistrict?.MealControlDailySpendingLimitMin ?? 0, CurrentDistrict?.MealControlDailySpendingLimitMax ?? 0);
+
+    public bool IsWeeklySpendingLimitValid => IsLimitValid(WeeklySpendingLimit, CurrentDistrict?.MealControlWeeklySpendingLimitMin ?? 0, CurrentDistrict?.MealControlWeeklySpendingLimitMax ?? 0);
+
+    public string DailySpendingLimitValidationMessage => LimitValidationMessage(CurrentDistrict?.MealControlDailySpendingLimitMin ?? 0, CurrentDistrict?.MealControlDailySpendingLimitMax ?? 0);
+
+    public string WeeklySpendingLimitValidationMessage => LimitValidationMessage(CurrentDistrict?.MealControlWeeklySpendingLimitMin ?? 0, CurrentDistrict?.MealControlWeeklySpendingLimitMax ?? 0);
+
+    /// <summary>
+    /// A limit of 0 means no limit. Otherwise it lies within the district's bounds, where a
+    /// maximum of 0 means no upper bound, as in SetMealControlDailyMax.
+    /// </summary>
+    private static bool IsLimitValid(decimal limit, decimal min, decimal max) => limit == 0 || (limit >= min && (max == 0 || limit <= max));
+
+    private string LimitValidationMessage(decimal min, decimal max) => max == 0
+        ? TextProvider.GetText<HomeViewModel>("GreaterThan", min.ToString("C"))
+        : TextProvider.GetText<HomeViewModel>("Between", min.ToString("C"), max.ToString("C"));
+
+    #endregion
+
+    #region Students, drawer and Greenlight
+
+    public IEnumerable<Student> HomeItems => SystemConfiguration.SessionState.Students;
+
+    public LayoutState StudentLayoutState
+    {
+        get => _studentLayoutState;
+        set => SetProperty(ref _studentLayoutState, value);
+    }
+
+    public bool HasProfileLoaded => SystemConfiguration.SessionState.Parent?.ProfileOrValueAddedPageLoaded == true;
+
+    public List<StudentRegistration> HouseholdStudents
+    {
+        get => _householdStudents;
+        set => SetProperty(ref _householdStudents, value);
+    }
+
+    public bool IsStudentAvailableExecuted { get; set; }
+
+    public IList<IStep> DrawerSteps { get; }
+
+    public bool DrawerOpen
+    {
+        get => _drawerOpen;
+        set => SetProperty(ref _drawerOpen, value);
+    }
+
+    public int DrawerStep
+    {
+        get => _drawerStep;
+        set => SetProperty(ref _drawerStep, value);
+    }
+
+    /// <summary>
+    /// Drawer height for each DrawerStep: 0 the household students 700, 2 the summary 620, any
+    /// other step -1, its own height.
+    /// </summary>
+    public double DrawerLength => DrawerStep switch
+    {
+        0 => 700,
+        2 => 620,
+        _ => -1
+    };
+
+    public List<GreenlightCard> UnlinkedCards { get; } = new List<GreenlightCard>();
+
+    public int OrderSteps
+    {
+        get => _orderSteps;
+        set => SetProperty(ref _orderSteps, value);
+    }
+
+    public bool IsGreenLightEnabled => SystemConfiguration.SessionState.EnableGreenLight;
+
+    /// <summary>
+    /// The Greenlight banner invites a parent who has no registration yet.
+    /// </summary>
+    public bool GreenLightMarketingEnabled => IsGreenLightEnabled && SystemConfiguration.SessionState.RegisterGreenLightAccount == null;
+
+    public Student PhotoEditedStudent
+    {
+        get => _photoEditedStudent;
+        set => SetProperty(ref _photoEditedStudent, value);
+    }
+
+    public bool ShowImageEditor
+    {
+        get => _showImageEditor;
+        set => SetProperty(ref _showImageEditor, value);
+    }
+
+    #endregion
+}

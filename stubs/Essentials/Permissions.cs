@@ -1,0 +1,39 @@
+// Stands in for Xamarin.Essentials.Permissions and PermissionStatus: every permission is granted.
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public enum PermissionStatus
+    {
+        Unknown,
+        Granted
+    }
+
+    public static class Permissions
+    {
+        public static Task<PermissionStatus> CheckStatusAsync<TPermission>()
+            where TPermission : BasePermission, new()
+        {
+            return new TPermission().CheckStatusAsync();
+        }
+
+        public static Task<PermissionStatus> RequestAsync<TPermission>()
+            where TPermission : BasePermission, new()
+        {
+            return new TPermission().RequestAsync();
+        }
+
+        public abstract class BasePermission
+        {
+            public virtual Task<PermissionStatus> CheckStatusAsync()
+            {
+                return Task.FromResult(PermissionStatus.Granted);
+            }
+
+            public virtual Task<PermissionStatus> RequestAsync()
+            {
+                return Task.FromResult(PermissionStatus.Granted);
+            }
+        }
+    }
+}

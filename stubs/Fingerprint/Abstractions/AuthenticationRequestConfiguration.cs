@@ -1,0 +1,16 @@
+// Stands in for Plugin.Fingerprint.Abstractions.AuthenticationRequestConfiguration: the title and reason shown with the fingerprint prompt.
+namespace Plugin.Fingerprint.Abstractions
+{
+    public class AuthenticationRequestConfiguration
+    {
+        public AuthenticationRequestConfiguration(string title, string reason)
+        {
+            Title = title;
+            Reason = reason;
+        }
+
+        public string Title { get; }
+
+        public string Reason { get; }
+    }
+}

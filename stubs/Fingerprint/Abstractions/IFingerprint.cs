@@ -1,0 +1,13 @@
+// Stands in for Plugin.Fingerprint.Abstractions.IFingerprint: the fingerprint reader the app asks.
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Plugin.Fingerprint.Abstractions
+{
+    public interface IFingerprint
+    {
+        Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false);
+
+        Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig, CancellationToken cancellationToken = default);
+    }
+}

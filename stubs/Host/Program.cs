@@ -1,0 +1,218 @@
+// Stand-in for the phone: it plays Android for the app (creates MainActivity and runs OnCreate), shows the
+// current page as text and takes typed input. Commands: type NAME TEXT, tap TEXT, answer TEXT, back, menu,
+// push KEY=VALUE ..., notification (taps the last one), token VALUE, quit.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Firebase.Messaging;
+using SylaTra.Android;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace SylaTra.Host
+{
+    public static class Program
+    {
+        static AlertArguments _alert;
+        static ActionSheetArguments _sheet;
+
+        public static void Main()
+        {
+            Start();
+            Settle();
+            Console.WriteLine(Screen());
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                try
+                {
+                    Console.WriteLine(Run(line.Trim()));
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine($"! {ex.Message}");
+                }
+                Settle();
+                Console.WriteLine(Screen());
+            }
+        }
+
+        /// <summary>Launches the app as Android does: the system creates MainActivity and calls OnCreate.</summary>
+        public static MainActivity Start()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Program), Page.AlertSignalName, (page, alert) => _alert = alert);
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Program), Page.ActionSheetSignalName, (page, sheet) => _sheet = sheet);
+            var activity = new MainActivity { Intent = new Intent(Intent.ActionMain) };
+            new Instrumentation().CallActivityOnCreate(activity, null);
+            return activity;
+        }
+
+        /// <summary>Gives the app's background work a moment to finish before the screen is read.</summary>
+        static void Settle() => Thread.Sleep(700);
+
+        public static string Run(string line)
+        {
+            var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+                return string.Empty;
+            var rest = line.Substring(parts[0].Length).Trim();
+            switch (parts[0])
+            {
+                case "type":
+                    var entry = Views(CurrentRoot()).OfType<InputView>().FirstOrDefault(e => NameOf(e) == parts[1] || Placeholder(e) == parts[1])
+                        ?? throw new InvalidOperationException($"no entry {parts[1]}");
+                    entry.Text = parts.Length > 2 ? parts[2] : string.Empty;
+                    return string.Empty;
+                case "tap":
+                    Tap(rest);
+                    return string.Empty;
+                case "answer":
+                    Answer(rest);
+                    return string.Empty;
+                case "back":
+                    var navigation = Shell.Current.Navigation;
+                    if (navigation.ModalStack.Count > 0)
+                        navigation.PopModalAsync();
+                    else
+                        Shell.Current.GoToAsync("..");
+                    return string.Empty;
+                case "menu":
+                    Shell.Current.FlyoutIsPresented = !Shell.Current.FlyoutIsPresented;
+                    return string.Empty;
+                case "push":
+                    var data = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=', 2))
+                        .ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : string.Empty);
+                    new SelrozoFirebaseMessagingService().OnMessageReceived(new RemoteMessage("host", data));
+                    return string.Empty;
+                case "notification":
+                    var manager = (NotificationManager)global::Android.App.Application.Context.GetSystemService(Context.NotificationService);
+                    (manager.LastNotification ?? throw new InvalidOperationException("no notification")).ContentIntent.Send();
+                    return string.Empty;
+                case "token":
+                    new SelrozoFirebaseMessagingService().OnNewToken(rest);
+                    return string.Empty;
+                default:
+                    return "commands: type NAME TEXT, tap TEXT, answer TEXT, back, menu, push KEY=VALUE ..., notification, token VALUE, quit";
+            }
+        }
+
+        /// <summary>The current page as text: title, labels, entries as [name] text, buttons and tappable items as (text), and any alert.</summary>
+        public static string Screen()
+        {
+            var lines = new List<string>();
+            var root = CurrentRoot();
+            if (root is Page page)
+                lines.Add($"== {page.Title ?? page.GetType().Name} ==");
+            Print(root, lines);
+            if (!Shell.Current.FlyoutIsPresented && Shell.Current.CurrentItem?.Items.Count(s => s.IsVisible) > 1)
+                lines.Add("tabs: " + string.Join(" ", Shell.Current.CurrentItem.Items.Where(s => s.IsVisible).Select(s => $"({s.Title})")));
+            if (_alert != null)
+                lines.Add($"! {_alert.Title}: {_alert.Message} [{_alert.Accept}] [{_alert.Cancel}]");
+            if (_sheet != null)
+                lines.Add($"! {_sheet.Title}: " + string.Join(" ", new[] { _sheet.Cancel, _sheet.Destruction }.Concat(_sheet.Buttons ?? Enumerable.Empty<string>()).Where(b => b != null).Select(b => $"[{b}]")));
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>The flyout while it is open, else the top modal page, else the Shell's current page.</summary>
+        static Element CurrentRoot()
+        {
+            var shell = Shell.Current;
+            if (shell.FlyoutIsPresented)
+                return (Element)shell.FlyoutContent ?? shell.FlyoutHeader as Element ?? shell;
+            return shell.Navigation.ModalStack.LastOrDefault() ?? shell.CurrentPage ?? (Element)shell;
+        }
+
+        static void Print(Element element, List<string> lines)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            switch (element)
+            {
+                case Label label when !string.IsNullOrEmpty(label.Text ?? label.FormattedText?.ToString()):
+                    lines.Add(label.Text ?? label.FormattedText.ToString());
+                    return;
+                case InputView input:
+                    lines.Add($"[{NameOf(input) ?? Placeholder(input)}] {input.Text}");
+                    return;
+                case Button button:
+                    lines.Add($"({button.Text ?? NameOf(button)})");
+                    return;
+                case View view when IsTappable(view):
+                    lines.Add($"({TextOf(view)})");
+                    return;
+            }
+            foreach (var child in Children(element))
+                Print(child, lines);
+        }
+
+        static IEnumerable<Element> Children(Element element) => ((IElementController)element).LogicalChildren;
+
+        static IEnumerable<Element> Views(Element root) => new[] { root }.Concat(Children(root).SelectMany(Views));
+
+        static bool IsTappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+
+        static string TextOf(Element element) =>
+            string.Join(" ", Views(element).OfType<Label>().Where(l => l.IsVisible && !string.IsNullOrEmpty(l.Text)).Select(l => l.Text)) is var text && text.Length > 0
+                ? text : NameOf(element);
+
+        static string Placeholder(InputView input) => (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder;
+
+        /// <summary>The x:Name of a view: the field of its page that holds it.</summary>
+        static string NameOf(Element element)
+        {
+            for (var parent = element.Parent; parent != null; parent = parent.Parent)
+            {
+                var field = parent.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                    .FirstOrDefault(f => ReferenceEquals(f.GetValue(parent), element));
+                if (field != null)
+                    return field.Name;
+            }
+            return null;
+        }
+
+        static void Tap(string text)
+        {
+            if (!Shell.Current.FlyoutIsPresented && Shell.Current.Navigation.ModalStack.Count == 0)
+            {
+                var tab = Shell.Current.CurrentItem?.Items.FirstOrDefault(s => s.IsVisible && s.Title == text);
+                if (tab != null)
+                {
+                    Shell.Current.CurrentItem.CurrentItem = tab;
+                    return;
+                }
+            }
+            var target = Views(CurrentRoot()).OfType<View>().FirstOrDefault(v => v.IsVisible
+                && ((v is Button b && (b.Text == text || NameOf(b) == text)) || (IsTappable(v) && (TextOf(v) == text || NameOf(v) == text))))
+                ?? throw new InvalidOperationException($"nothing to tap named {text}");
+            if (target is Button button)
+            {
+                button.SendClicked();
+                return;
+            }
+            foreach (var tap in target.GestureRecognizers.OfType<TapGestureRecognizer>())
+                typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(tap, new object[] { target });
+        }
+
+        static void Answer(string text)
+        {
+            if (_alert != null)
+            {
+                var alert = _alert;
+                _alert = null;
+                alert.SetResult(text == alert.Accept);
+            }
+            else if (_sheet != null)
+            {
+                var sheet = _sheet;
+                _sheet = null;
+                sheet.SetResult(text);
+            }
+            else
+                throw new InvalidOperationException("no alert");
+        }
+    }
+}
