@@ -1,5 +1,4 @@
 using SylaTra.Application.Common.Models;
-using SylaTra.Application.Common.Models.DropDown;
 using SylaTra.Localization.Interfaces;
 using Newtonsoft.Json;
 using Xamarin.Forms;
@@ -10,7 +9,6 @@ using System.Linq;
 using System.Windows.Input;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Interfaces;
-using SylaTra.Application.Common.Keys;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.FeatureFlags;
 using System.Collections.ObjectModel;
@@ -230,7 +228,7 @@ namespace SylaTra.ViewModel.ViewModels
         /// The text fields need a non-empty value as well as IsValid. State and District also need
         /// a non-empty Value on the selected object, not only a passing key check.
         /// </summary>
-        public bool IsValid => IsFieldValid(FirstName) && IsFieldValid(LastName) && IsFieldValid(UserName) && IsFieldValid(Password) && IsFieldValid(ConfirmPassword) && State.IsValid && !string.IsNullOrEmpty(State.Value?.Value) && District.IsValid && !string.IsNullOrEmpty(District.Value?.Value);
+        public bool IsValid => IsFieldValid(FirstName) && IsFieldValid(LastName) && IsFieldValid(UserName) && IsFieldValid(Password) && IsFieldValid(ConfirmPassword) && State.IsValid && !string.IsNullOrEmpty(State.Value?.Description) && District.IsValid && !string.IsNullOrEmpty(District.Value?.Value);
         public int Step => 1;
         /// <summary>
         /// District is interpolated via its ToString, not DistrictName.

@@ -12,7 +12,6 @@ using SylaTra.Application.Common.Interfaces;
 using CALNOREN.JsonService.Client;
 using SylaTra.Application.Common.Logging;
 using System.Linq;
-using SylaTra.Application.Common.Utilities;
 using SylaTra.Application.Common.Models;
 using SylaTra.ViewModel.Helpers;
 using Xamarin.Essentials;

@@ -6,7 +6,6 @@ using System.Linq;
 
 using Plugin.Fingerprint.Abstractions;
 
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
@@ -16,7 +15,6 @@ using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Localization;
-using SylaTra.Application.Common.Messages.Request.Meal;
 using SylaTra.Application.Common.Models;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.Localization;

@@ -213,7 +213,7 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
             dailySpendingLimit.OnChange = () =>
             {
                 DailySpendingLimit = dailySpendingLimit.Value;
-                Presentation.PresentationControls.Toast.Make(TextProvider.GetText<HomeViewModel>("DailyLimitSaved"));
+                _messageDialog.SendToastMessage(TextProvider.GetText<HomeViewModel>("DailyLimitSaved"));
             };
 
             await ShowViewModel<InputModalViewModel>(dailySpendingLimit);
@@ -239,7 +239,7 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
             weeklySpendingLimit.OnChange = () =>
             {
                 WeeklySpendingLimit = weeklySpendingLimit.Value;
-                Presentation.PresentationControls.Toast.Make(TextProvider.GetText<HomeViewModel>("WeeklyLimitSaved"));
+                _messageDialog.SendToastMessage(TextProvider.GetText<HomeViewModel>("WeeklyLimitSaved"));
             };
             await ShowViewModel<InputModalViewModel>(weeklySpendingLimit);
         }

@@ -122,7 +122,7 @@ public partial class HomeViewModel
                 selectStudent(students.FirstOrDefault());
 
             UpdateStudentCollection();
-            StudentLayoutState = students.Any() ? LayoutState.Success : LayoutState.Empty;
+            StudentLayoutState = LayoutState.Success;
         });
     }
 

@@ -11,7 +11,6 @@ using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Logging;
 using SylaTra.Application.Common.Messages;
 using SylaTra.Application.Common.Models;
-using SylaTra.Application.Common.Static;
 using static SylaTra.Application.Common.SystemConfiguration;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.ViewModel.Helpers;

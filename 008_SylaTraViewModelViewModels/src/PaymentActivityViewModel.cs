@@ -11,7 +11,6 @@ using static SylaTra.Application.Common.SystemConfiguration;
 using SylaTra.Application.Common.ViewModels;
 using CALNOREN.JsonService.Client;
 using SylaTra.ViewModel.Helpers;
-using SylaTra.Application.Common.Interfaces.Analytics;
 
 namespace SylaTra.ViewModel.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Interfaces;
-using SylaTra.Application.Common.Keys;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.Localization.Interfaces;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
-using SylaTra.Application.Common.Extensions;
 using SylaTra.Application.Common.Helpers;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Logging;

@@ -5,6 +5,8 @@ namespace SylaTra.Application.Common.Models
     /// </summary>
     public class GreenlightCard
     {
+        public bool LinkedToHousehold { get; set; }
+        public bool GreenlightChildLinkRejected { get; set; }
     }
 
     public class GreenlightStudentBalances

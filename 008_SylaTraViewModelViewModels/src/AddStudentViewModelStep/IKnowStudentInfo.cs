@@ -1,5 +1,3 @@
-using System;
-
 namespace SylaTra.ViewModel.ViewModels.AddStudentViewModelStep
 {
     /// <summary>
@@ -10,7 +8,7 @@ namespace SylaTra.ViewModel.ViewModels.AddStudentViewModelStep
         ValidationField<string> FirstName { get; }
         ValidationField<string> LastName { get; }
         ValidationField<string> StudentId { get; }
-        ValidationField<DateTime> DOB { get; }
+        ValidationField<string> DOB { get; }
     }
 
     /// <summary>
@@ -20,7 +18,7 @@ namespace SylaTra.ViewModel.ViewModels.AddStudentViewModelStep
     {
         ValidationField<string> FirstName { get; }
         ValidationField<string> LastName { get; }
-        ValidationField<DateTime> DOB { get; }
+        ValidationField<string> DOB { get; }
         ValidationField<string> Email { get; }
         ValidationField<string> Comment { get; }
     }

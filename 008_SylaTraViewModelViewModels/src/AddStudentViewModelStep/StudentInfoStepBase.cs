@@ -14,7 +14,7 @@ namespace SylaTra.ViewModel.ViewModels.AddStudentViewModelStep
         {
             FirstName = Required(BaseFormsViewModel.TextProvider.GetText<SignUpViewModel>("FirstRequired"));
             LastName = Required(BaseFormsViewModel.TextProvider.GetText<SignUpViewModel>("LastRequired"));
-            DOB = new ValidationField<DateTime>(null, DateTime.Today, RaisePropertyChanges);
+            DOB = Required(BaseFormsViewModel.TextProvider.GetText<AddStudentViewModel>("DateOfBirth"));
         }
 
         public StudentInfoStepBase StudentInfo => this;
@@ -23,9 +23,9 @@ namespace SylaTra.ViewModel.ViewModels.AddStudentViewModelStep
 
         public ValidationField<string> LastName { get; }
 
-        public ValidationField<DateTime> DOB { get; }
+        public ValidationField<string> DOB { get; }
 
-        public override bool IsValid => IsFieldValid(FirstName) && IsFieldValid(LastName);
+        public override bool IsValid => IsFieldValid(FirstName) && IsFieldValid(LastName) && IsFieldValid(DOB);
 
         /// <summary>
         /// A field that must not be left empty, with the same message as the sign-up form.

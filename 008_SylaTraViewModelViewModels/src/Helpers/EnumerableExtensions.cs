@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace SylaTra.ViewModel.Helpers
@@ -12,6 +13,17 @@ namespace SylaTra.ViewModel.Helpers
         {
             foreach (var item in source)
                 action(item);
+        }
+
+        /// <summary>
+        /// The number of items of an untyped list, such as a ListView's ItemsSource.
+        /// </summary>
+        public static int Count(this IEnumerable source)
+        {
+            var count = 0;
+            foreach (var item in source)
+                count++;
+            return count;
         }
     }
 }
