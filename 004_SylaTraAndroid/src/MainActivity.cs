@@ -11,6 +11,7 @@ using SylaTra.Application.Common.Interfaces;
 using System;
 using System.Collections.Generic;
 using TinyMessenger;
+using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
 namespace SylaTra.Android

@@ -11,7 +11,6 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Telerik.XamarinForms.Primitives;
 using System.Windows.Input;
 using Lottie.Forms;
-using SylaTra.Application.Common.Extensions;
 
 namespace SylaTra.Application.Views
 {

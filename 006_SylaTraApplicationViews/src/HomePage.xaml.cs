@@ -1,12 +1,10 @@
 using Lottie.Forms;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Controls;
-using SylaTra.Application.Common.Extensions;
 using SylaTra.Application.Common.Helpers;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Logging;
 using SylaTra.Application.Common.Messages;
-using SylaTra.Application.Common.ModelBinding;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.Application.Views.StyleControls;
 using SylaTra.Localization;

@@ -1,6 +1,8 @@
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.ViewModels;
+using SylaTra.Application.Views;
 using SylaTra.Localization;
+using SylaTra.ViewModel.ViewModels;
 using TinyMessenger;
 using Xunit;
 
@@ -8,14 +10,6 @@ namespace SylaTra.Tests
 {
     public class CommonTests
     {
-        public class SamplePage
-        {
-        }
-
-        public class SampleViewModel
-        {
-        }
-
         public class SampleMessage : TinyMessageBase
         {
             public SampleMessage(object sender) : base(sender)
@@ -31,9 +25,9 @@ namespace SylaTra.Tests
         [Fact]
         public void ResolveViewModel_MapsPageTypeToItsViewModel()
         {
-            Ioc.AddViewModelAssembly(typeof(CommonTests).Assembly);
+            StartTests.Launch();
 
-            Assert.IsType<SampleViewModel>(Ioc.ResolveViewModel(typeof(SamplePage)));
+            Assert.IsType<LoadingViewModel>(Ioc.ResolveViewModel(typeof(LoadingPage)));
         }
 
         [Fact]

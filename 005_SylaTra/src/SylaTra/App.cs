@@ -1,35 +1,48 @@
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Services;
-using SylaTra.Application.Notifications;
 using SylaTra.Application.Views;
+using SylaTra.Application.Views.ResourceDictionaries;
+using SylaTra.Application.Views.Styles;
 using SylaTra.FeatureFlags;
 using SylaTra.FeatureFlags.Common;
 using SylaTra.Localization;
 using SylaTra.Localization.Interfaces;
 using SylaTra.Service;
 using SylaTra.Service.Interfaces;
-using SylaTra.ViewModel;
+using SylaTra.ViewModel.ViewModels;
 using System.Collections.Generic;
+using System.Linq;
 using TinyMessenger;
+using Xamarin.Forms;
 
 namespace SylaTra
 {
     /// <summary>
     /// The application: the platform registers its services first, then the app registers the shared ones,
-    /// starts the notification hub and shows the shell.
+    /// starts the notification hub, loads the views' resources and shows the shell. Every page that the shell
+    /// does not hold is reached by its route, the page name in lower case.
     /// </summary>
     public class App : Xamarin.Forms.Application, IApp
     {
         private const string AppCenterSecret = "android=sylatra";
 
-        private INotificationHub _notificationHub;
-
         public App()
         {
             RegisterComponents();
             Initialize();
-            MainPage = new AppShell();
+            foreach (var resources in new ResourceDictionary[] { new Colors(), new BadgeViews(), new Borders(), new Buttons(), new Inputs(), new Labels(), new ControlTemplates(), new RadioButtonStyle(), new ProductFormResourceDictionary() })
+            {
+                Resources.MergedDictionaries.Add(resources);
+            }
+
+            var shell = new AppShell();
+            var shellRoutes = shell.Items.SelectMany(i => i.Items).SelectMany(s => s.Items).Select(Routing.GetRoute).ToList();
+            foreach (var page in typeof(AppShell).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Page)) && !t.IsAbstract && !shellRoutes.Contains(t.Name.ToLowerInvariant())))
+            {
+                Routing.RegisterRoute(page.Name.ToLowerInvariant(), page);
+            }
+            MainPage = shell;
         }
 
         public void RegisterComponents()
@@ -46,7 +59,6 @@ namespace SylaTra
             Ioc.Register<IValidator>(new GenericValidator(new List<IValidate> { new LengthValidation(8, 128) }));
             Ioc.Register<INetworkAvailability>(new NetworkAvailability());
             Ioc.Register<IDisclaimerMessage>(new DisclaimerMessage());
-            _notificationHub = new NotificationHub();
         }
 
         public void Initialize()

@@ -1,11 +1,8 @@
 using System.Diagnostics.CodeAnalysis;
 using SylaTra.Application.Common;
-using SylaTra.Application.Common.Models.DashboardModels.Parent;
 using SylaTra.ViewModel.ViewModels;
-using Telerik.XamarinForms.ConversationalUI;
 using Telerik.XamarinForms.Input;
 using Telerik.XamarinForms.Primitives;
-using Xamarin.CommunityToolkit.UI.Views.Options;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SylaTra.Application.Common.Models;

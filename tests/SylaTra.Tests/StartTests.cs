@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Firebase.Messaging;
+using Firebase.RemoteConfig;
+using SylaTra.Android;
+using SylaTra.Application.Common;
+using SylaTra.Application.Views;
+using TinyMessenger;
+using Xamarin.Forms;
+using Xunit;
+
+namespace SylaTra.Tests
+{
+    /// <summary>The app started as the host starts it: the system creates MainActivity and runs OnCreate.</summary>
+    public class StartTests
+    {
+        internal static MainActivity Launch()
+        {
+            var activity = new MainActivity { Intent = new Intent(Intent.ActionMain) };
+            new Instrumentation().CallActivityOnCreate(activity, null);
+            return activity;
+        }
+
+        internal static void WaitFor(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(10))
+                Thread.Sleep(50);
+            Assert.True(condition());
+        }
+
+        /// <summary>Records the calls made on the app's IEndpointClient and passes them on.</summary>
+        public class RecordingClient : DispatchProxy
+        {
+            public IEndpointClient Inner;
+            public List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                Calls.Add((targetMethod.Name, args));
+                return targetMethod.Invoke(Inner, args);
+            }
+        }
+
+        [Fact]
+        public void Launch_ShowsLoginPage()
+        {
+            Launch();
+
+            WaitFor(() => Shell.Current?.CurrentPage is LoginPage);
+        }
+
+        [Fact]
+        public void LowBalancePush_BuildsNotificationWhoseTapPublishesTheMessage()
+        {
+            Launch();
+            NotificationMessage received = null;
+            Ioc.Resolve<ITinyMessengerHub>().Subscribe<NotificationMessage>(m => received = m);
+
+            new SelrozoFirebaseMessagingService().OnMessageReceived(new RemoteMessage("test",
+                new Dictionary<string, string> { { "msg", "Balance low" }, { "type", "LowBalance" }, { "studentKey", "S1" } }));
+            var notification = ((NotificationManager)global::Android.App.Application.Context.GetSystemService(Context.NotificationService)).LastNotification;
+            notification.ContentIntent.Send();
+
+            Assert.Equal("Balance low", notification.ContentText);
+            Assert.Equal(PushNotificationType.LowBalance, received.NotificationType);
+            Assert.Equal("S1", received.Parameters["studentKey"]);
+        }
+
+        [Fact]
+        public void NewToken_ReachesRegisterForPushNotifications()
+        {
+            Launch();
+            var client = DispatchProxy.Create<IEndpointClient, RecordingClient>();
+            ((RecordingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
+            Ioc.Register(client);
+
+            new SelrozoFirebaseMessagingService().OnNewToken("token-1");
+
+            var call = ((RecordingClient)(object)client).Calls.Single(c => c.Name == nameof(IEndpointClient.RegisterForPushNotifications));
+            Assert.Equal("token-1", call.Args[0]);
+        }
+
+        [Fact]
+        public void ConfigStatePush_FetchesAndActivatesRemoteConfig()
+        {
+            Launch();
+            FirebaseRemoteConfig.Instance.RemoteValues["greeting"] = "hello";
+
+            new SelrozoFirebaseMessagingService().OnMessageReceived(new RemoteMessage("test", new Dictionary<string, string> { { "CONFIG_STATE", "1" } }));
+
+            WaitFor(() => FirebaseRemoteConfig.Instance.GetString("greeting") == "hello");
+        }
+    }
+}
