@@ -1,5 +1,5 @@
 // Stand-in for the phone: it plays Android for the app (creates MainActivity and runs OnCreate), shows the
-// current page as text and takes typed input. Commands: type NAME TEXT, tap TEXT, answer TEXT, back, menu,
+// current page as text and takes typed input. Commands: type NAME TEXT (an entry, picker or date), tap TEXT, answer TEXT, back, menu,
 // push KEY=VALUE ..., notification (taps the last one), token VALUE, quit.
 using System;
 using System.Collections.Generic;
@@ -63,9 +63,15 @@ namespace SylaTra.Host
             switch (parts[0])
             {
                 case "type":
-                    var entry = Views(CurrentRoot()).OfType<InputView>().FirstOrDefault(e => NameOf(e) == parts[1] || Placeholder(e) == parts[1])
+                    var text = parts.Length > 2 ? parts[2] : string.Empty;
+                    var input = Views(CurrentRoot()).FirstOrDefault(e => (e is InputView || e is Picker || e is DatePicker) && (NameOf(e) == parts[1] || Placeholder(e) == parts[1]))
                         ?? throw new InvalidOperationException($"no entry {parts[1]}");
-                    entry.Text = parts.Length > 2 ? parts[2] : string.Empty;
+                    if (input is Picker picker)
+                        picker.SelectedIndex = picker.Items.IndexOf(text);
+                    else if (input is DatePicker datePicker)
+                        datePicker.Date = DateTime.Parse(text);
+                    else
+                        ((InputView)input).Text = text;
                     return string.Empty;
                 case "tap":
                     Tap(rest);
@@ -106,7 +112,10 @@ namespace SylaTra.Host
             var lines = new List<string>();
             var root = CurrentRoot();
             if (root is Page page)
+            {
                 lines.Add($"== {page.Title ?? page.GetType().Name} ==");
+                lines.AddRange(page.ToolbarItems.Select(t => $"({t.Text})"));
+            }
             Print(root, lines);
             if (!Shell.Current.FlyoutIsPresented && Shell.Current.CurrentItem?.Items.Count(s => s.IsVisible) > 1)
                 lines.Add("tabs: " + string.Join(" ", Shell.Current.CurrentItem.Items.Where(s => s.IsVisible).Select(s => $"({s.Title})")));
@@ -138,6 +147,18 @@ namespace SylaTra.Host
                 case InputView input:
                     lines.Add($"[{NameOf(input) ?? Placeholder(input)}] {input.Text}");
                     return;
+                case Picker picker:
+                    lines.Add($"[{NameOf(picker) ?? picker.Title}] {picker.SelectedItem} {{{string.Join("|", picker.Items)}}}");
+                    return;
+                case DatePicker datePicker:
+                    lines.Add($"[{NameOf(datePicker)}] {datePicker.Date:yyyy-MM-dd}");
+                    return;
+                case Switch toggle:
+                    lines.Add($"({NameOf(toggle)}: {(toggle.IsToggled ? "on" : "off")})");
+                    return;
+                case CheckBox checkBox:
+                    lines.Add($"({NameOf(checkBox)}: {(checkBox.IsChecked ? "on" : "off")})");
+                    return;
                 case Button button:
                     lines.Add($"({button.Text ?? NameOf(button)})");
                     return;
@@ -159,7 +180,7 @@ namespace SylaTra.Host
             string.Join(" ", Views(element).OfType<Label>().Where(l => l.IsVisible && !string.IsNullOrEmpty(l.Text)).Select(l => l.Text)) is var text && text.Length > 0
                 ? text : NameOf(element);
 
-        static string Placeholder(InputView input) => (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder;
+        static string Placeholder(Element input) => (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder ?? (input as Picker)?.Title;
 
         /// <summary>The x:Name of a view: the field of its page that holds it.</summary>
         static string NameOf(Element element)
@@ -185,12 +206,29 @@ namespace SylaTra.Host
                     return;
                 }
             }
+            var toolbarItem = (CurrentRoot() as Page)?.ToolbarItems.FirstOrDefault(t => t.Text == text);
+            if (toolbarItem != null)
+            {
+                ((IMenuItemController)toolbarItem).Activate();
+                return;
+            }
             var target = Views(CurrentRoot()).OfType<View>().FirstOrDefault(v => v.IsVisible
-                && ((v is Button b && (b.Text == text || NameOf(b) == text)) || (IsTappable(v) && (TextOf(v) == text || NameOf(v) == text))))
+                && ((v is Button b && (b.Text == text || NameOf(b) == text)) || ((v is Switch || v is CheckBox) && NameOf(v) == text)
+                    || (IsTappable(v) && (TextOf(v) == text || NameOf(v) == text))))
                 ?? throw new InvalidOperationException($"nothing to tap named {text}");
             if (target is Button button)
             {
                 button.SendClicked();
+                return;
+            }
+            if (target is Switch toggle)
+            {
+                toggle.IsToggled = !toggle.IsToggled;
+                return;
+            }
+            if (target is CheckBox checkBox)
+            {
+                checkBox.IsChecked = !checkBox.IsChecked;
                 return;
             }
             foreach (var tap in target.GestureRecognizers.OfType<TapGestureRecognizer>())
