@@ -51,8 +51,20 @@ namespace SylaTra.Host
             return activity;
         }
 
-        /// <summary>Gives the app's background work a moment to finish before the screen is read.</summary>
-        static void Settle() => Thread.Sleep(700);
+        /// <summary>Waits (up to 15 s) until the app's background work is done: the screen stays the same and its view model is not busy.</summary>
+        public static void Settle()
+        {
+            string last = null;
+            for (int i = 0; i < 50; i++)
+            {
+                Thread.Sleep(300);
+                var screen = Screen();
+                var busy = (CurrentRoot()?.BindingContext as SylaTra.Application.Common.ViewModels.BaseFormsViewModel)?.IsBusy ?? false;
+                if (screen == last && !busy)
+                    return;
+                last = screen;
+            }
+        }
 
         public static string Run(string line)
         {
