@@ -8,8 +8,10 @@ using Android.App;
 using Android.Content;
 using Firebase.Messaging;
 using Firebase.RemoteConfig;
+using Microsoft.AppCenter.Crashes;
 using SylaTra.Android;
 using SylaTra.Application.Common;
+using SylaTra.Application.Common.ViewModels;
 using SylaTra.Application.Views;
 using TinyMessenger;
 using Xamarin.Forms;
@@ -96,6 +98,17 @@ namespace SylaTra.Tests
             new SelrozoFirebaseMessagingService().OnMessageReceived(new RemoteMessage("test", new Dictionary<string, string> { { "CONFIG_STATE", "1" } }));
 
             WaitFor(() => FirebaseRemoteConfig.Instance.GetString("greeting") == "hello");
+        }
+
+        [Fact]
+        public void ViewModelError_IsTrackedByTheCrashLogger()
+        {
+            Launch();
+            var error = new InvalidOperationException("view model failed");
+
+            BaseFormsViewModel.CrashLogger.LogException(error);
+
+            Assert.Contains(Crashes.TrackedErrors, report => report.Exception == error);
         }
     }
 }
