@@ -23,10 +23,10 @@ namespace SylaTra.Application.Views
             vm?.Start();
             BindingContext = vm;
 
-            // These four pages are not in the build yet; the job issues for SignUpCompletePage,
+            // Three of these pages are not in the build yet; the job issues for
             // ValueAddStudentsPage, AddStudentPage and TransferStudentBalanceCompletePage restore
             // their routes.
-            //Routing.RegisterRoute("signupcomplete", typeof(SignUpCompletePage));
+            Routing.RegisterRoute("signupcomplete", typeof(SignUpCompletePage));
             //Routing.RegisterRoute("valueaddstudents", typeof(ValueAddStudentsPage));
             //Routing.RegisterRoute("addstudent", typeof(AddStudentPage));
             //Routing.RegisterRoute("transactioncomplete", typeof(TransferStudentBalanceCompletePage));

@@ -1,0 +1,10 @@
+namespace SylaTra.Application.Views
+{
+    public partial class SignUpCompletePage : BaseContentPage
+    {
+        public SignUpCompletePage()
+        {
+            InitializeComponent();
+        }
+    }
+}
