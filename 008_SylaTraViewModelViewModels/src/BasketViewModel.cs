@@ -1194,7 +1194,7 @@ namespace SylaTra.ViewModel.ViewModels
                             if (featureRequestor?.GetFeatureFlag(FeatureFlags.Common.FeatureFlags.DisplayDonations, a.DistrictKey) ?? false)
                             {
                                 donationProduct = client.GetProducts(SessionState.SecurityContext.SessionToken, a.DistrictKey,
-                                    ProductType.Donation).FirstOrDefault();
+                                    ProductType.Donation).FirstOrDefault() ?? donationProduct;
                             }
                         });
                     }

@@ -9,7 +9,6 @@ namespace SylaTra.ViewModel.ViewModels
     public class AddFundsViewModel : BaseFormsViewModel { }
     public class AddPaymentMethodViewModel : BaseFormsViewModel { }
     public class AwsChatViewModel : BaseFormsViewModel { }
-    public class CheckoutViewModel : BaseFormsViewModel { }
     public class EditPaymentMethodViewModel : BaseFormsViewModel { }
     public class EditProfileViewModel : BaseFormsViewModel { }
     public class InputModalViewModel : BaseFormsViewModel { }
@@ -20,10 +19,8 @@ namespace SylaTra.ViewModel.ViewModels
     public class MissingPhoneViewModel : BaseFormsViewModel { }
     public class MissingProfileInfoViewModel : BaseFormsViewModel { }
     public class PaymentDetailViewModel : BaseFormsViewModel { }
-    public class ProductDetailViewModel : BaseFormsViewModel { }
     public class RefundStudentBalanceViewModel : BaseFormsViewModel { }
     public class ScheduledPaymentsViewModel : BaseFormsViewModel { }
-    public class StoreViewModel : BaseFormsViewModel { }
     public class StudentDetailViewModel : BaseFormsViewModel { }
     public class StudentSettingsViewModel : BaseFormsViewModel { }
     public class TransferStudentBalanceViewModel : BaseFormsViewModel { }

@@ -13,6 +13,7 @@ namespace SylaTra.FeatureFlags.Common
         public const string AWSInstanceId = nameof(AWSInstanceId);
         public const string AWSContactFlowId = nameof(AWSContactFlowId);
         public const string DisplayDonations = nameof(DisplayDonations);
+        public const string EnableCreditCardCVV = nameof(EnableCreditCardCVV);
         public const string EnableInvoices = "FF-EnableInvoices";
         public const string LiveAgentChat = "SF-LIVECHAT-ENABLED";
         public const string StudentBalanceTransfer = "FF-StudentBalanceTransferRequest";

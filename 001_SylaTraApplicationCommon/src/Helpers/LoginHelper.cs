@@ -77,6 +77,8 @@ namespace SylaTra.Application.Common.Helpers
             SystemConfiguration.SessionState.SecurityContext.SessionToken = model.SecurityToken;
             SystemConfiguration.SessionState.Parent = model.ReturnedAccount;
             SystemConfiguration.SessionState.IsAuthenticated = true;
+            // The card security code rule ("all", "none" or "unverified") that the payment screens read.
+            SystemConfiguration.SessionState.EnableCreditCardCVV = Ioc.Resolve<IEndpointClient>().GetFeatureFlagValue(FeatureFlags.Common.FeatureFlags.EnableCreditCardCVV, model.SecurityToken, null);
             platformSettings?.SetValue(SystemConfiguration.SESSION_TOKEN_KEY, model.SecurityToken);
         }
 

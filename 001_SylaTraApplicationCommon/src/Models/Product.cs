@@ -10,6 +10,8 @@ namespace SylaTra.Application.Common.Models
     {
         public string ProductKey { get; set; }
         public string ClientKey { get; set; }
+        public string Name { get; set; }
+        public string Desc { get; set; }
         public ProductType ProductType { get; set; }
         public decimal MinSetPrice { get; set; }
         public decimal MaxSetPrice { get; set; }

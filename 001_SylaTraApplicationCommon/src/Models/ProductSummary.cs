@@ -4,5 +4,7 @@ namespace SylaTra.Application.Common.Models
     {
         public string ProductKey { get; set; }
         public string ClientKey { get; set; }
+        public string ProductName { get; set; }
+        public string ProductDesc { get; set; }
     }
 }

@@ -13,6 +13,23 @@ namespace SylaTra.Application.Common.Models
         /// </summary>
         public StockOption StockOption { get; set; }
 
+        int _quantity;
+        /// <summary>
+        /// The basket writes a changed quantity into the row it shows, so the texts made from it
+        /// are raised as well.
+        /// </summary>
+        public override int Quantity
+        {
+            get { return _quantity; }
+            set
+            {
+                _quantity = value;
+                RaisePropertyChanged();
+                RaisePropertyChanged(nameof(QuantityText));
+                RaisePropertyChanged(nameof(SubTotal));
+            }
+        }
+
         /// <summary>
         /// True when the stock option is limited and holds fewer than the quantity in the basket.
         /// </summary>

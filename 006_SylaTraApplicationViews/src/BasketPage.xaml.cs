@@ -1,0 +1,10 @@
+namespace SylaTra.Application.Views
+{
+    public partial class BasketPage : BaseContentPage
+    {
+        public BasketPage() : base()
+        {
+            InitializeComponent();
+        }
+    }
+}

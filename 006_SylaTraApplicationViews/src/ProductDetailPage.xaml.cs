@@ -1,0 +1,10 @@
+namespace SylaTra.Application.Views
+{
+    public partial class ProductDetailPage : BaseContentPage
+    {
+        public ProductDetailPage() : base()
+        {
+            InitializeComponent();
+        }
+    }
+}

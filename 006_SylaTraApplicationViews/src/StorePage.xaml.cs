@@ -1,0 +1,10 @@
+namespace SylaTra.Application.Views
+{
+    public partial class StorePage : BaseContentPage
+    {
+        public StorePage() : base()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,120 @@
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using CALNOREN.JsonService.Client;
+using SylaTra.Application.Common;
+using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Common.Logging;
+using SylaTra.Application.Common.Messages;
+using SylaTra.Application.Common.Models;
+using SylaTra.Application.Common.ViewModels;
+using static SylaTra.Application.Common.SystemConfiguration;
+
+namespace SylaTra.ViewModel.ViewModels
+{
+    /// <summary>
+    /// A product of the store, opened from the store, a quick link or a basket line: the parent
+    /// picks a stock option and a quantity and adds the product to the basket.
+    /// </summary>
+    public class ProductDetailViewModel : ParameterViewModel<ProductDetailViewModelParameters>
+    {
+        private string ViewModelText = "[ProductDetailViewModel]";
+        private readonly IMessageDialog _messageDialog;
+        private Product _product;
+        private StockOption _selectedStockOption;
+        private int _quantity = 1;
+        private ICommand _addToBasketCommand;
+
+        public ProductDetailViewModel()
+        {
+            _messageDialog = Ioc.Resolve<IMessageDialog>();
+        }
+
+        public Product Product
+        {
+            get => _product;
+            set => SetProperty(ref _product, value);
+        }
+
+        public StockOption SelectedStockOption
+        {
+            get => _selectedStockOption;
+            set => SetProperty(ref _selectedStockOption, value);
+        }
+
+        public int Quantity
+        {
+            get => _quantity;
+            set => SetProperty(ref _quantity, value);
+        }
+
+        protected override Task OnParameterChange(ProductDetailViewModelParameters parameter)
+        {
+            Log.Debug($"{ViewModelText} OnParameterChange");
+
+            // A basket line names no district, so the district is the line's.
+            var clientKey = parameter.ClientKey ?? SessionState.Basket?.BasketItems.FirstOrDefault(b => b.BasketItemKey == parameter.BasketItemKey)?.ClientKey;
+
+            return this.DoApiWorkAsync(client =>
+            {
+                Product = client.GetProduct(SessionState.SecurityContext.SessionToken, clientKey, parameter.ProductKey);
+                SelectedStockOption = Product?.StockOptions.FirstOrDefault();
+            }, onErrorContinuation: args =>
+            {
+                if (args.Exception?.InnerException is NotAuthenticatedException)
+                {
+                    Log.Debug($"{ViewModelText} OnParameterChange. Not Authenticated. Logging out");
+                    Logout(true);
+                    return;
+                }
+
+                _messageDialog.SendMessage(TextProvider.GetText<ProductDetailViewModel>("GetProductError"),
+                    TextProvider.GetText<ProductDetailViewModel>("a1MDnZ2umo"));
+            });
+        }
+
+        public ICommand AddToBasketCommand => _addToBasketCommand ?? (_addToBasketCommand = new AsyncCommand(async () =>
+        {
+            var basketResponse = new AddBasketModel();
+
+            await this.DoApiWorkAsync(client =>
+                {
+                    basketResponse = client.AddBasketStoreItem(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey,
+                        new Service.Models.StoreBasketItemAdd
+                        {
+                            ClientKey = Product.ClientKey,
+                            ProductKey = Product.ProductKey,
+                            Quantity = Quantity,
+                            UnitPrice = string.Format("{0:G}", SelectedStockOption?.Price),
+                            StockOptionID = SelectedStockOption?.StockOptionID,
+                            EnableSchedule = false
+                        });
+                    // The basket is reloaded so the published count includes the new line.
+                    SessionState.Basket = client.GetBasket(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey);
+                },
+                async args =>
+                {
+                    if (!args.IsFaulted && basketResponse?.Succeeded == true)
+                    {
+                        _messenger?.Publish(new CartAmountMessage(this)
+                        {
+                            CartCount = SessionState.Basket.BasketItems.Count
+                        });
+                        await PopViewModel();
+                    }
+                    else
+                    {
+                        if (args.Exception?.InnerException is NotAuthenticatedException)
+                        {
+                            Log.Debug($"{ViewModelText} AddToBasketCommand. Not Authenticated. Logging out");
+                            Logout(true);
+                            return;
+                        }
+
+                        _messageDialog.SendMessage(TextProvider.GetText<ProductDetailViewModel>("OJX3aT4Z3a"),
+                            TextProvider.GetText<ProductDetailViewModel>("a1MDnZ2umo"));
+                    }
+                });
+        }));
+    }
+}

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SylaTra.Application.Common;
+using SylaTra.Application.Common.Helpers;
+using SylaTra.Application.Common.Messages;
+using SylaTra.Application.Common.Models;
+using SylaTra.Application.Views;
+using SylaTra.Service;
+using SylaTra.ViewModel.ViewModels;
+using TinyMessenger;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xunit;
+
+namespace SylaTra.Tests
+{
+    /// <summary>The school store, the basket and checkout, with the family pass offer.</summary>
+    public class ShopTests : IDisposable
+    {
+        readonly List<AlertArguments> _alerts = new List<AlertArguments>();
+
+        public ShopTests()
+        {
+            // Every alert is kept and answered with its accept button.
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) =>
+            {
+                _alerts.Add(alert);
+                alert.SetResult(true);
+            });
+        }
+
+        public void Dispose() => MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+
+        /// <summary>
+        /// Starts the app and signs "demo" in, leaving in the session what the store and the basket
+        /// read (basket key, students, districts, store tab shown); stands in for the sign-in page
+        /// until its job lands. The demo basket is emptied first.
+        /// </summary>
+        static void SignIn()
+        {
+            StartTests.Launch();
+            StartTests.WaitFor(() => Shell.Current?.CurrentPage is LoginPage);
+            DummyClientData.StoreBasketList.Clear();
+            DummyClientData.MealMoneyBasketList.Clear();
+            DummyClientData.InvoiceBasketList.Clear();
+            var model = LoginHelper.Instance.Auth("demo", "test12").Result;
+            var client = Ioc.Resolve<IEndpointClient>();
+            var session = SystemConfiguration.SessionState;
+            session.Basket = new Basket { BasketKey = client.GetBasketKey(model.SecurityToken) };
+            session.Students = client.GetStudents(model.SecurityToken);
+            session.AssociatedDistricts = client.GetAssociatedDistricts(model.SecurityToken);
+            session.DisplayStore = true;
+            // The tabs follow the session as they do when home opens after the sign-in.
+            Ioc.Resolve<ITinyMessengerHub>().Publish(new UpdateTabsMessage(session));
+        }
+
+        static void GoTo(string route) => Shell.Current.GoToAsync(route).Wait();
+
+        static T ViewModelOf<TPage, T>() where TPage : Page
+        {
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is TPage);
+            return (T)Shell.Current.CurrentPage.BindingContext;
+        }
+
+        /// <summary>"Demo Product 1" in the demo basket, at 5.00 a piece.</summary>
+        static void AddDemoProduct(string stockOption = "StockOption1", int quantity = 1)
+        {
+            Ioc.Resolve<IEndpointClient>().AddBasketStoreItem(SystemConfiguration.SessionState.SecurityContext.SessionToken, SystemConfiguration.SessionState.Basket.BasketKey,
+                new Service.Models.StoreBasketItemAdd { ProductKey = "ZZ20000001", ClientKey = "1234567", StockOptionID = stockOption, UnitPrice = "5", Quantity = quantity });
+        }
+
+        static BasketViewModel OpenBasket()
+        {
+            GoTo("//main/store");
+            GoTo("basketpage");
+            var basket = ViewModelOf<BasketPage, BasketViewModel>();
+            StartTests.WaitFor(() => basket.TableSections.Any() && basket.DonationProduct != null && !basket.IsBusy);
+            return basket;
+        }
+
+        static IEnumerable<string> Texts(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(c => c is Label label ? new[] { label.Text } : Texts(c));
+
+        [Fact]
+        public void Store_SchoolAndProduct_AddsTheItemToTheBasket()
+        {
+            SignIn();
+            GoTo("//main/store");
+            var landing = ViewModelOf<StoreLandingPage, StoreLandingViewModel>();
+            StartTests.WaitFor(() => landing.SchoolCardsItems?.Any() == true);
+
+            landing.ClickedCommand.Execute(landing.SchoolCardsItems.First());
+            var store = ViewModelOf<StorePage, StoreViewModel>();
+            StartTests.WaitFor(() => store.Products.Any());
+            store.ProductSelectedCommand.Execute(store.Products.Single(p => p.ProductName == "Demo Product 1"));
+            var detail = ViewModelOf<ProductDetailPage, ProductDetailViewModel>();
+            StartTests.WaitFor(() => detail.SelectedStockOption != null);
+            detail.SelectedStockOption = detail.Product.StockOptions.Single(o => o.Name == "Stock Option 3");
+            detail.Quantity = 2;
+            detail.AddToBasketCommand.Execute(null);
+
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is StorePage);
+            var line = Assert.IsType<StoreBasketItem>(Assert.Single(SystemConfiguration.SessionState.Basket.BasketItems));
+            Assert.Equal(("ZZ20000001", "StockOption3", 2, 10m), (line.ProductKey, line.StockOptionId, line.Quantity, line.Price));
+            Assert.Equal(1, store.BasketCount);
+        }
+
+        [Fact]
+        public void Basket_QuantityDonationAndDelete_UpdateTotalsAndBadge()
+        {
+            SignIn();
+            AddDemoProduct();
+            var basket = OpenBasket();
+            var line = basket.TableSections.SelectMany(s => s).OfType<StoreBasketItem>().Single();
+
+            basket.QuantityIncreaseCommand.Execute(line);
+            StartTests.WaitFor(() => basket.Total == 10m);
+            Assert.Contains("BasketQuantity 2", Texts(Shell.Current.CurrentPage));
+
+            basket.DonationProduct.AmountTappedCommand.Execute(basket.DonationProduct.Amounts.First());
+            StartTests.WaitFor(() => basket.Total == 15m && basket.BasketCount == 2);
+
+            basket.DeleteItemCommand.Execute(line);
+            StartTests.WaitFor(() => basket.Total == 5m && basket.BasketCount == 1);
+            Assert.Equal("WxSxvwP0jT", Assert.Single(_alerts).Message);
+        }
+
+        [Fact]
+        public void Checkout_PromoAndPayment_ConfirmsAndRegistersTheFamilyPass()
+        {
+            SignIn();
+            AddDemoProduct();
+            OpenBasket().CheckoutCommand.Execute(null);
+            var checkout = ViewModelOf<CheckoutPage, CheckoutViewModel>();
+            StartTests.WaitFor(() => checkout.PaymentMethods != null && checkout.Preview != null && !checkout.IsBusy);
+
+            checkout.PaymentMethodTappedCommand.Execute(checkout.PaymentMethods.Single(m => m.PaymentMethodKey == "ZZ10000041"));
+            checkout.PromoCode = "save$2";
+            checkout.ApplyPromoCodeCommand.Execute(null);
+            StartTests.WaitFor(() => checkout.IsPromoCodeApplied && checkout.Total == 4m);
+            checkout.CardVerificationCode = "123";
+            checkout.PayCommand.Execute(null);
+            StartTests.WaitFor(() => checkout.IsConfirmed);
+
+            Assert.Equal((FundingResult.Success, 4m), (checkout.Confirmations.Single().Result, checkout.Confirmations.Single().Total));
+            Assert.True(checkout.IsFamilyPassOffered);
+            checkout.FamilyPassCommand.Execute(null);
+            var offer = ViewModelOf<FamilyPassPostSellPage, FamilyPassPostSellViewModel>();
+            StartTests.WaitFor(() => offer.PaymentMethods != null);
+            offer.PaymentMethodOptionTappedCommand.Execute(offer.PaymentMethods.First(m => m.PaymentMethodKey == "ZZ10000041"));
+            offer.JoinNowCommand.Execute(null);
+            offer.CardVerificationCode = "123";
+            offer.DoneCommand.Execute(null);
+            Assert.Equal(75m, ViewModelOf<FamilyPassConfirmationPage, FamilyPassConfirmationViewModel>().FamilyPassAmount);
+        }
+
+        [Fact]
+        public void Checkout_PaysOnlyWithAMethodAndItsCode_AndReportsADeclinedCard()
+        {
+            SignIn();
+            AddDemoProduct();
+            OpenBasket().CheckoutCommand.Execute(null);
+            var checkout = ViewModelOf<CheckoutPage, CheckoutViewModel>();
+            StartTests.WaitFor(() => checkout.PaymentMethods != null && !checkout.IsBusy);
+
+            checkout.PayCommand.Execute(null);
+            checkout.PaymentMethodTappedCommand.Execute(checkout.PaymentMethods.Single(m => m.PaymentMethodKey == "ZZ10000044"));
+            StartTests.WaitFor(() => !checkout.IsBusy);
+            checkout.CardVerificationCode = "12";
+            checkout.PayCommand.Execute(null);
+            checkout.CardVerificationCode = "123";
+            checkout.PayCommand.Execute(null);
+            StartTests.WaitFor(() => _alerts.Count == 3);
+
+            Assert.Equal(new[] { "SelectPaymentMethodsText", "SecurityCodeErrorMessage", "TransactionDeclined Demo Mode District" }, _alerts.Select(a => a.Message));
+            Assert.False(checkout.IsConfirmed);
+        }
+
+        [Fact]
+        public void Checkout_UnknownPromoCode_ShowsTheServiceErrorAndKeepsThePrice()
+        {
+            SignIn();
+            AddDemoProduct();
+            OpenBasket().CheckoutCommand.Execute(null);
+            var checkout = ViewModelOf<CheckoutPage, CheckoutViewModel>();
+            StartTests.WaitFor(() => checkout.Preview != null && !checkout.IsBusy);
+
+            checkout.PromoCode = "bogus";
+            checkout.ApplyPromoCodeCommand.Execute(null);
+            StartTests.WaitFor(() => _alerts.Any());
+
+            Assert.Contains("not a valid promotion code", _alerts.Single().Message);
+            Assert.False(checkout.IsPromoCodeApplied);
+            Assert.Equal(6m, checkout.Total);
+        }
+
+        [Fact]
+        public void Basket_LineBeyondItsStock_BlocksCheckout()
+        {
+            SignIn();
+            // "Stock Option 4" holds 2.
+            AddDemoProduct("StockOption4", 3);
+
+            Assert.False(OpenBasket().AllowedCheckout);
+        }
+    }
+}
