@@ -127,6 +127,9 @@ namespace SylaTra.ViewModel.ViewModels
             // filled before it reads them.
             await this.DoApiWorkAsync(client =>
                 {
+                    // The quick links tab shows these (QuickLinksViewModel reads the session's copy).
+                    (SystemConfiguration.SessionState.QuickLinks, SystemConfiguration.SessionState.SiteQuickLinks) = client.GetQuickLinks(SystemConfiguration.SessionState.SecurityContext.SessionToken);
+                    SystemConfiguration.SessionState.QuickLinksTotalCount = SystemConfiguration.SessionState.QuickLinks.Count();
                     // Districts are fetched once per session; later flyout refreshes reuse the
                     // stored list and skip the invoice flag pass below.
                     if (SystemConfiguration.SessionState.AssociatedDistricts == null || !SystemConfiguration.SessionState.AssociatedDistricts.Any())

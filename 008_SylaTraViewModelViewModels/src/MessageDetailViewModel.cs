@@ -63,7 +63,7 @@ public class MessageDetailViewModel : ParameterViewModel<MessageDetailViewModelP
     {
         Log.Debug("[MessageDetailViewModel] DeleteCommand.");
 
-        SystemConfiguration.DismissedMessages.Add(_message.MessageKey,true);
+        SystemConfiguration.DismissedMessages[_message.MessageKey] = true;
             
         var cachedMessage = SystemConfiguration.CachedMessages?.Find(m => m.MessageKey == _message.MessageKey);
 
@@ -118,7 +118,7 @@ public class MessageDetailViewModel : ParameterViewModel<MessageDetailViewModelP
         HasDistrict = !string.IsNullOrEmpty(_message.ClientKey);
 
         // Saving the message as read for instances where the Get Message call fails
-        SystemConfiguration.ReadMessages.Add(_message.MessageKey,true);
+        SystemConfiguration.ReadMessages[_message.MessageKey] = true;
 
         var cachedMessage = SystemConfiguration.CachedMessages?.Find(m => m.MessageKey == _message.MessageKey);
 

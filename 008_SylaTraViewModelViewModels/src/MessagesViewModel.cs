@@ -78,7 +78,7 @@ namespace SylaTra.ViewModel.ViewModels
 
             }, async args =>
             {
-                if (messageCountFromService > 0 && SystemConfiguration.CachedMessages?.Count() == 0)
+                if (messageCountFromService > 0 && (SystemConfiguration.CachedMessages?.Count() ?? 0) == 0)
                     await RefreshMessages();
                 else
                     UpdateMessages();
@@ -112,6 +112,7 @@ namespace SylaTra.ViewModel.ViewModels
             }, args =>
             {
                 UpdateMessages();
+                _messenger?.Publish(new AlertCountMessage(this) { BadgeCount = SystemConfiguration.UnreadMessagesCount });
                 RaisePropertyChanged(() => HasMessages);
                 RaisePropertyChanged(() => Messages);
             });

@@ -7,10 +7,8 @@ namespace SylaTra.ViewModel.ViewModels
     // replaces its declaration here with the real class.
     public class AcknowledgementViewModel : BaseFormsViewModel { }
     public class AddFundsViewModel : BaseFormsViewModel { }
-    public class AddPaymentMethodViewModel : BaseFormsViewModel { }
     public class AwsChatViewModel : BaseFormsViewModel { }
     public class CheckoutViewModel : BaseFormsViewModel { }
-    public class EditPaymentMethodViewModel : BaseFormsViewModel { }
     public class EditProfileViewModel : BaseFormsViewModel { }
     public class InputModalViewModel : BaseFormsViewModel { }
     public class InvoicesPaymentOptionsViewModel : BaseFormsViewModel { }
@@ -19,7 +17,6 @@ namespace SylaTra.ViewModel.ViewModels
     public class MealMoneyAutoPaySettingsViewModel : BaseFormsViewModel { }
     public class MissingPhoneViewModel : BaseFormsViewModel { }
     public class MissingProfileInfoViewModel : BaseFormsViewModel { }
-    public class PaymentDetailViewModel : BaseFormsViewModel { }
     public class ProductDetailViewModel : BaseFormsViewModel { }
     public class RefundStudentBalanceViewModel : BaseFormsViewModel { }
     public class ScheduledPaymentsViewModel : BaseFormsViewModel { }

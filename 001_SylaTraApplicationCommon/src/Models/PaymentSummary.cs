@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace SylaTra.Application.Common.Models
@@ -7,6 +8,10 @@ namespace SylaTra.Application.Common.Models
     /// </summary>
     public class PaymentSummary
     {
+        public string OrderID { get; set; }
+        public string DoingBusinessAs { get; set; }
+        public DateTime PaymentDate { get; set; }
+        public decimal Total { get; set; }
         public Dictionary<string, FundingDetail> FundingDetails { get; set; } = new Dictionary<string, FundingDetail>();
     }
 

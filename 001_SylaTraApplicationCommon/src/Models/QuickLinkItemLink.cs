@@ -5,6 +5,7 @@ namespace SylaTra.Application.Common.Models
     /// </summary>
     public class QuickLinkItemLink
     {
+        public string Text { get; set; }
         public string Url { get; set; }
     }
 }
