@@ -229,6 +229,8 @@ namespace SylaTra.Application.Common
 
             var invoice = Map<Invoice>(dto);
             invoice.Items = MapAll<InvoiceItem>(dto.Items);
+            invoice.PaymentSchedule = Map<PaymentSchedule>(dto.PaymentSchedule);
+            invoice.PaymentScheduleDetails = Map<PaymentScheduleDetails>(dto.PaymentScheduleDetails);
             return invoice;
         }
 

@@ -1,4 +1,3 @@
-using SylaTra.Application.Common.Abstractions;
 using SylaTra.Application.Common.Logging;
 using SylaTra.ViewModel.ViewModels;
 using Xamarin.Forms;

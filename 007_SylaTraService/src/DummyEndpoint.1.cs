@@ -34,7 +34,8 @@ namespace SylaTra.Service
         /// <summary>
         /// Must run after SetupDistricts. The first three invoices are Timmy's (42.45 in all, as
         /// his InvoiceBalance says) and the last is Matthew's in the second district. The first is
-        /// paid by "Subscription 1".
+        /// paid by "Subscription 1", the third can be paid in two installments of 5.00 and the
+        /// last can be put on autopay.
         /// </summary>
         void SetupInvoices()
         {
@@ -49,6 +50,7 @@ namespace SylaTra.Service
                     ClientKey = DummyClientData.Districts[0].DistrictSID,
                     AutopaySubscriptionKey = "ZZ10000002",
                     DeveloperSubscriptionKey = "DS10000002",
+                    CanSelectPaymentOptions = true,
                     Items = new List<MobileInvoiceItem> { new MobileInvoiceItem { StudentName = "Timmy Williams", InvoiceItemTotalPayments = 20.00m } }
                 },
                 new MobileInvoice
@@ -63,6 +65,10 @@ namespace SylaTra.Service
                     InvoiceKey = "ZZ30000003",
                     InvoiceID = "INV-1003",
                     ClientKey = DummyClientData.Districts[0].DistrictSID,
+                    CanSetupAutoPay = true,
+                    CanSelectPaymentOptions = true,
+                    PaymentSchedule = new MobileScheduleDesc { ScheduleKey = "ZZ40000001" },
+                    PaymentScheduleDetails = new MobilePaymentScheduleDetails { NextDueDate = DateTime.Today.AddMonths(1), NextDueAmount = 5.00m },
                     Items = new List<MobileInvoiceItem> { new MobileInvoiceItem { StudentName = "Timmy Williams", InvoiceItemTotalPayments = 10.00m } }
                 },
                 new MobileInvoice
@@ -70,6 +76,8 @@ namespace SylaTra.Service
                     InvoiceKey = "ZZ30000004",
                     InvoiceID = "INV-2001",
                     ClientKey = DummyClientData.Districts[1].DistrictSID,
+                    DeveloperSubscriptionKey = "DS10000004",
+                    CanSelectPaymentOptions = true,
                     Items = new List<MobileInvoiceItem> { new MobileInvoiceItem { StudentName = "Matthew Williams", InvoiceItemTotalPayments = 15.00m } }
                 }
             };

@@ -380,10 +380,10 @@ namespace SylaTra.ViewModel.ViewModels
                                 }
                                 if (responses != null)
                                 {
-                                    response = responses.FirstOrDefault(d => d.InvoiceKey == d.InvoiceKey && d.ClientKey == d.ClientKey);
+                                    response = responses.FirstOrDefault(d => d.InvoiceKey == basketItem.BasketItemId && d.ClientKey == basketItem.ClientKey);
                                     if (response != null)
                                     {
-                                        UpdateInvoice(response);
+                                        UpdateInvoice(response, this);
                                         var parameter = new InvoicesPaymentOptionsParameter()
                                         {
                                             Invoice = response,
@@ -399,7 +399,7 @@ namespace SylaTra.ViewModel.ViewModels
             }
         }
 
-        private void UpdateInvoice(Invoice invoice)
+        internal static void UpdateInvoice(Invoice invoice, BaseFormsViewModel viewModel)
         {
             invoice.OnInvoiceSelectedCommand = new AsyncCommand<Invoice>(async (obj) =>
             {
@@ -410,7 +410,7 @@ namespace SylaTra.ViewModel.ViewModels
                 if (obj.CanSelectPaymentOptions)
                 {
 
-                    await ShowViewModel<InvoicesPaymentOptionsViewModel>(parameter);
+                    await viewModel.ShowViewModel<InvoicesPaymentOptionsViewModel>(parameter);
                 }
             });
 

@@ -13,7 +13,6 @@ namespace SylaTra.ViewModel.ViewModels
     public class EditPaymentMethodViewModel : BaseFormsViewModel { }
     public class EditProfileViewModel : BaseFormsViewModel { }
     public class InputModalViewModel : BaseFormsViewModel { }
-    public class InvoicesPaymentOptionsViewModel : BaseFormsViewModel { }
     public class LoginViewModel : BaseFormsViewModel { }
     public class MFAViewModel : BaseFormsViewModel { }
     public class MealMoneyAutoPaySettingsViewModel : BaseFormsViewModel { }
@@ -22,16 +21,9 @@ namespace SylaTra.ViewModel.ViewModels
     public class PaymentDetailViewModel : BaseFormsViewModel { }
     public class ProductDetailViewModel : BaseFormsViewModel { }
     public class RefundStudentBalanceViewModel : BaseFormsViewModel { }
-    public class ScheduledPaymentsViewModel : BaseFormsViewModel { }
     public class StoreViewModel : BaseFormsViewModel { }
     public class StudentDetailViewModel : BaseFormsViewModel { }
     public class StudentSettingsViewModel : BaseFormsViewModel { }
     public class TransferStudentBalanceViewModel : BaseFormsViewModel { }
     public class ValueAddStudentsViewModel : BaseFormsViewModel { }
-}
-
-namespace SylaTra.ViewModel
-{
-    // Like the ones above; the pay invoices page looks for its view model in this namespace.
-    public class PayInvoicesViewModel : BaseFormsViewModel { }
 }

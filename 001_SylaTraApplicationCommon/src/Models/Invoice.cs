@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Input;
+using SylaTra.Application.Common.Enums;
 
 namespace SylaTra.Application.Common.Models
 {
@@ -31,10 +33,22 @@ namespace SylaTra.Application.Common.Models
         public string NextInstallmentDueText { get; set; }
         public ICommand OnInvoiceSelectedCommand { get; set; }
         public ICommand OnSelectionChangedCommand { get; set; }
+
+        /// <summary>
+        /// The amount due, the sum of the items.
+        /// </summary>
+        public decimal Balance => Items.Sum(i => i.InvoiceItemTotalPayments);
+
+        /// <summary>
+        /// The amount paid now: the next installment on an automatic plan, else the balance.
+        /// </summary>
+        public decimal Payment => SelectedPaymentOption == nameof(InvoicePaymentOption.Automatic) ? PaymentScheduleDetails?.NextDueAmount ?? Balance : Balance;
     }
 
     public class InvoiceItem
     {
+        public string StudentName { get; set; }
+        public decimal InvoiceItemTotalPayments { get; set; }
         public bool IsLastItem { get; set; }
     }
 

@@ -10,6 +10,10 @@ namespace SylaTra.Service.Models
         public string ClientKey { get; set; }
         public string AutopaySubscriptionKey { get; set; }
         public string DeveloperSubscriptionKey { get; set; }
+        public bool CanSetupAutoPay { get; set; }
+        public bool CanSelectPaymentOptions { get; set; }
+        public MobileScheduleDesc PaymentSchedule { get; set; }
+        public MobilePaymentScheduleDetails PaymentScheduleDetails { get; set; }
         public List<MobileInvoiceItem> Items { get; set; }
     }
 

@@ -92,6 +92,7 @@ namespace SylaTra.Service.Models
 
     public class MobileScheduleDesc
     {
+        public string ScheduleKey { get; set; }
     }
 
     public class MobileAutopaySubscription
