@@ -47,7 +47,6 @@ namespace SylaTra.Application.Common.Models
 
     public class InvoiceItem
     {
-        public string StudentName { get; set; }
         public decimal InvoiceItemTotalPayments { get; set; }
         public bool IsLastItem { get; set; }
     }
