@@ -10,22 +10,14 @@ namespace SylaTra.ViewModel.ViewModels
     public class AwsChatViewModel : BaseFormsViewModel { }
     public class EditProfileViewModel : BaseFormsViewModel { }
     public class InputModalViewModel : BaseFormsViewModel { }
-    public class InvoicesPaymentOptionsViewModel : BaseFormsViewModel { }
     public class LoginViewModel : BaseFormsViewModel { }
     public class MFAViewModel : BaseFormsViewModel { }
     public class MealMoneyAutoPaySettingsViewModel : BaseFormsViewModel { }
     public class MissingPhoneViewModel : BaseFormsViewModel { }
     public class MissingProfileInfoViewModel : BaseFormsViewModel { }
     public class RefundStudentBalanceViewModel : BaseFormsViewModel { }
-    public class ScheduledPaymentsViewModel : BaseFormsViewModel { }
     public class StudentDetailViewModel : BaseFormsViewModel { }
     public class StudentSettingsViewModel : BaseFormsViewModel { }
     public class TransferStudentBalanceViewModel : BaseFormsViewModel { }
     public class ValueAddStudentsViewModel : BaseFormsViewModel { }
-}
-
-namespace SylaTra.ViewModel
-{
-    // Like the ones above; the pay invoices page looks for its view model in this namespace.
-    public class PayInvoicesViewModel : BaseFormsViewModel { }
 }
