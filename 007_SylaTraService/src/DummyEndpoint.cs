@@ -250,6 +250,9 @@ namespace SylaTra.Service
                 {
                     return new StatusResponse { Status = "failed" };
                 }
+                // A known user signs in with the new password from now on.
+                if (DummyUserManager.Instance.Users.ContainsKey(username.ToLower()))
+                    DummyUserManager.Instance.Users[username.ToLower()] = newPassword;
                 return new StatusResponse { Status = "success" };
             }
 

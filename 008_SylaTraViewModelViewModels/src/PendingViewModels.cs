@@ -14,8 +14,6 @@ namespace SylaTra.ViewModel.ViewModels
     public class EditProfileViewModel : BaseFormsViewModel { }
     public class InputModalViewModel : BaseFormsViewModel { }
     public class InvoicesPaymentOptionsViewModel : BaseFormsViewModel { }
-    public class LoginViewModel : BaseFormsViewModel { }
-    public class MFAViewModel : BaseFormsViewModel { }
     public class MealMoneyAutoPaySettingsViewModel : BaseFormsViewModel { }
     public class MissingPhoneViewModel : BaseFormsViewModel { }
     public class MissingProfileInfoViewModel : BaseFormsViewModel { }

@@ -1,6 +1,6 @@
 // Stand-in for the phone: it plays Android for the app (creates MainActivity and runs OnCreate), shows the
 // current page as text and takes typed input. Commands: type NAME TEXT (an entry, picker or date), tap TEXT, answer TEXT, back, menu,
-// push KEY=VALUE ..., notification (taps the last one), token VALUE, quit.
+// push KEY=VALUE ..., notification (taps the last one), token VALUE, finger yes|no, relaunch, quit.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +9,7 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Firebase.Messaging;
+using Plugin.Fingerprint.Abstractions;
 using SylaTra.Android;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -51,7 +52,7 @@ namespace SylaTra.Host
             return activity;
         }
 
-        /// <summary>Waits (up to 15 s) until the app's background work is done: the screen stays the same and its view model is not busy.</summary>
+        /// <summary>Waits (up to 15 s) until the app's background work is done: the screen stays the same, a page is shown, its view model is not busy and no activity indicator runs.</summary>
         public static void Settle()
         {
             string last = null;
@@ -59,7 +60,8 @@ namespace SylaTra.Host
             {
                 Thread.Sleep(300);
                 var screen = Screen();
-                var busy = (CurrentRoot()?.BindingContext as SylaTra.Application.Common.ViewModels.BaseFormsViewModel)?.IsBusy ?? false;
+                var busy = ((CurrentRoot()?.BindingContext as SylaTra.Application.Common.ViewModels.BaseFormsViewModel)?.IsBusy ?? false)
+                    || Views(CurrentRoot()).OfType<ActivityIndicator>().Any(a => a.IsVisible && a.IsRunning) || CurrentRoot() is Shell;
                 if (screen == last && !busy)
                     return;
                 last = screen;
@@ -113,8 +115,18 @@ namespace SylaTra.Host
                 case "token":
                     new SelrozoFirebaseMessagingService().OnNewToken(rest);
                     return string.Empty;
+                case "finger":
+                    var reader = (Plugin.Fingerprint.FingerprintReader)Plugin.Fingerprint.CrossFingerprint.Current;
+                    reader.IsAvailable = true;
+                    reader.ScanResult = rest == "yes" ? FingerprintAuthenticationResultStatus.Succeeded : FingerprintAuthenticationResultStatus.Failed;
+                    return string.Empty;
+                case "relaunch":
+                    // The app's memory goes, the phone's settings and secure storage stay.
+                    SylaTra.Application.Common.SystemConfiguration.SessionState = new SylaTra.Application.Common.ApplicationSession();
+                    Start();
+                    return string.Empty;
                 default:
-                    return "commands: type NAME TEXT, tap TEXT, answer TEXT, back, menu, push KEY=VALUE ..., notification, token VALUE, quit";
+                    return "commands: type NAME TEXT, tap TEXT, answer TEXT, back, menu, push KEY=VALUE ..., notification, token VALUE, finger yes|no, relaunch, quit";
             }
         }
 
@@ -129,8 +141,9 @@ namespace SylaTra.Host
                 lines.AddRange(page.ToolbarItems.Select(t => $"({t.Text})"));
             }
             Print(root, lines);
-            if (!Shell.Current.FlyoutIsPresented && Shell.Current.CurrentItem?.Items.Count(s => s.IsVisible) > 1)
-                lines.Add("tabs: " + string.Join(" ", Shell.Current.CurrentItem.Items.Where(s => s.IsVisible).Select(s => $"({s.Title})")));
+            var tabs = Shell.Current.CurrentItem?.Items.Where(s => s.IsVisible && s.Items.Any(c => c.IsVisible)).ToList();
+            if (!Shell.Current.FlyoutIsPresented && tabs?.Count > 1)
+                lines.Add("tabs: " + string.Join(" ", tabs.Select(s => $"({s.Title})")));
             if (_alert != null)
                 lines.Add($"! {_alert.Title}: {_alert.Message} [{_alert.Accept}] [{_alert.Cancel}]");
             if (_sheet != null)

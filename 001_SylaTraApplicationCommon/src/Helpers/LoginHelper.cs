@@ -72,15 +72,40 @@ namespace SylaTra.Application.Common.Helpers
             await showMfa();
         }
 
+        /// <summary>
+        /// Checks the code sent for a login that awaits MFA; a success starts the session as Auth
+        /// does.
+        /// </summary>
+        public Task<LoginModel> VerifyMfa(string token, string requestId, string code)
+        {
+            return Task.Run(() =>
+            {
+                Ioc.TryResolve(out IPlatformSettings platformSettings);
+                LoginModel model = Ioc.Resolve<IEndpointClient>().VerifyMfaCode(token, requestId, code, true);
+
+                if (model.Result == LoginResult.Success)
+                    StartSession(model, platformSettings);
+
+                return model;
+            });
+        }
+
+        /// <summary>
+        /// Also loads the session's students and basket key, which the main tabs read from the
+        /// start; the districts follow with the flyout.
+        /// </summary>
         private static void StartSession(LoginModel model, IPlatformSettings platformSettings)
         {
+            IEndpointClient client = Ioc.Resolve<IEndpointClient>();
+            SystemConfiguration.SessionState.Students = client.GetStudents(model.SecurityToken);
+            SystemConfiguration.SessionState.Basket = new Basket { BasketKey = client.GetBasketKey(model.SecurityToken) };
             SystemConfiguration.SessionState.SecurityContext.SessionToken = model.SecurityToken;
             SystemConfiguration.SessionState.Parent = model.ReturnedAccount;
             SystemConfiguration.SessionState.IsAuthenticated = true;
             platformSettings?.SetValue(SystemConfiguration.SESSION_TOKEN_KEY, model.SecurityToken);
         }
 
-        private static string GetDeviceDescription(IPlatformSettings platformSettings)
+        public static string GetDeviceDescription(IPlatformSettings platformSettings)
         {
             return $"{platformSettings?.GetDeviceManufacturer()} {platformSettings?.GetDeviceModel()}";
         }

@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
+using SylaTra.Application.Common;
+using SylaTra.Application.Common.Enums;
+using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Common.Models;
+using SylaTra.Application.Views;
+using SylaTra.Service;
+using SylaTra.ViewModel.ViewModels;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xunit;
+
+namespace SylaTra.Tests
+{
+    /// <summary>Starting, restoring, signing in and out, MFA, password reset, biometrics and the flyout.</summary>
+    public class SessionTests : IDisposable
+    {
+        private readonly List<string> _alerts = new List<string>();
+
+        public SessionTests()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) =>
+            {
+                _alerts.Add(alert.Message);
+                alert.SetResult(true);
+            });
+        }
+
+        /// <summary>The next test starts as a fresh install: no session, nothing saved on the phone.</summary>
+        public void Dispose()
+        {
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            SystemConfiguration.SessionState = new ApplicationSession();
+            var settings = Ioc.Resolve<IPlatformSettings>();
+            settings.SetValue(SystemConfiguration.SESSION_TOKEN_KEY, string.Empty);
+            settings.SetBooleanValue(SystemConfiguration.IS_BIOMETRIC_ENABLED_KEY, false);
+            SecureStorage.Remove(SystemConfiguration.SECURE_BIOMETRIC_KEY);
+            ((FingerprintReader)CrossFingerprint.Current).IsAvailable = false;
+        }
+
+        /// <summary>Plays a login that awaits MFA: Login answers IncompleteMFA; the rest goes to the app's client.</summary>
+        public class MfaClient : DispatchProxy
+        {
+            public IEndpointClient Inner;
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                var result = targetMethod.Invoke(Inner, args);
+                if (targetMethod.Name == nameof(IEndpointClient.Login))
+                    ((LoginModel)result).Result = LoginResult.IncompleteMFA;
+                return result;
+            }
+        }
+
+        private static LoginViewModel LaunchToLogin()
+        {
+            StartTests.Launch();
+            StartTests.WaitFor(() => Shell.Current?.CurrentPage is LoginPage);
+            return (LoginViewModel)Shell.Current.CurrentPage.BindingContext;
+        }
+
+        private static void SignIn(LoginViewModel login, string password = "test12", bool biometric = false)
+        {
+            login.UserName = "demo";
+            login.Password = password;
+            login.IsBiometricEnabled = biometric;
+            login.LoginCommand.Execute(null);
+        }
+
+        /// <summary>A new start of the app: its memory goes, the phone's settings stay.</summary>
+        private static void Relaunch()
+        {
+            SystemConfiguration.SessionState = new ApplicationSession();
+            StartTests.Launch();
+        }
+
+        [Fact]
+        public void SignIn_OpensHomeWithTheStudents_AndLogoutReturnsToLogin()
+        {
+            SignIn(LaunchToLogin());
+
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+            Assert.NotEmpty(SystemConfiguration.SessionState.Students);
+            Assert.NotNull(SystemConfiguration.SessionState.Basket.BasketKey);
+
+            ((AppShellViewModel)Shell.Current.BindingContext).LogoutCommand.Execute(null);
+
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is LoginPage);
+            Assert.False(SystemConfiguration.SessionState.IsAuthenticated);
+            Assert.Empty(Ioc.Resolve<IPlatformSettings>().GetValue(SystemConfiguration.SESSION_TOKEN_KEY));
+        }
+
+        [Fact]
+        public void WrongPassword_ShowsTheErrorOnTheLoginPage()
+        {
+            SignIn(LaunchToLogin(), "wrong");
+
+            StartTests.WaitFor(() => _alerts.Count > 0);
+            Assert.Equal(nameof(LoginResult.Failed), _alerts.Single());
+            Assert.IsType<LoginPage>(Shell.Current.CurrentPage);
+        }
+
+        [Fact]
+        public void Relaunch_WithASavedSession_OpensHome()
+        {
+            SignIn(LaunchToLogin());
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+
+            Relaunch();
+
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+            Assert.True(SystemConfiguration.SessionState.IsAuthenticated);
+        }
+
+        [Theory]
+        [InlineData(FingerprintAuthenticationResultStatus.Succeeded, typeof(HomePage))]
+        [InlineData(FingerprintAuthenticationResultStatus.Failed, typeof(LoginPage))]
+        public void Relaunch_WithBiometricsOn_OpensWhatTheFingerprintAllows(FingerprintAuthenticationResultStatus scan, Type page)
+        {
+            var reader = (FingerprintReader)CrossFingerprint.Current;
+            reader.IsAvailable = true;
+            SignIn(LaunchToLogin(), biometric: true);
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+            reader.ScanResult = scan;
+
+            Relaunch();
+
+            StartTests.WaitFor(() => Shell.Current.CurrentPage?.GetType() == page);
+        }
+
+        /// <summary>Asks for a reset PIN for demo, then resets the password to newpass12 with the PIN given.</summary>
+        private static LoginViewModel ResetPassword(string pin)
+        {
+            var login = LaunchToLogin();
+            login.UserName = "demo";
+            login.ForgotPasswordCommand.Execute(null);
+            StartTests.WaitFor(() => login.IsResettingPassword);
+            login.Pin = pin;
+            login.NewPassword = "newpass12";
+            login.ResetPasswordCommand.Execute(null);
+            return login;
+        }
+
+        [Fact]
+        public void ForgottenPassword_IsReset_AndTheNewOneSignsIn()
+        {
+            try
+            {
+                var login = ResetPassword("123456");
+
+                StartTests.WaitFor(() => !login.IsResettingPassword);
+                Assert.Equal("PasswordResetSuccess", _alerts.Single());
+                SignIn(login, "newpass12");
+                StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+            }
+            finally
+            {
+                DummyUserManager.Instance.Users["demo"] = "test12";
+            }
+        }
+
+        [Fact]
+        public void WrongPin_ShowsTheErrorAndKeepsThePassword()
+        {
+            var login = ResetPassword("000000");
+
+            StartTests.WaitFor(() => _alerts.Count > 0);
+            Assert.Equal("InvalidPin", _alerts.Single());
+            Assert.True(login.IsResettingPassword);
+            Assert.Equal("test12", DummyUserManager.Instance.Users["demo"]);
+        }
+
+        [Fact]
+        public void LoginAwaitingMfa_OpensHomeAfterTheCode()
+        {
+            var login = LaunchToLogin();
+            var client = DispatchProxy.Create<IEndpointClient, MfaClient>();
+            ((MfaClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
+            Ioc.Register(client);
+
+            SignIn(login);
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is MFAPage);
+            var mfa = (MFAViewModel)Shell.Current.CurrentPage.BindingContext;
+            mfa.SendCodeCommand.Execute("sms");
+            StartTests.WaitFor(() => mfa.Steps.Single() is MFAModel);
+            mfa.Code = "123456";
+            mfa.VerifyCommand.Execute(null);
+
+            // The districts load with the home page's first refresh, once the navigation is over.
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage && SystemConfiguration.SessionState.AssociatedDistricts != null);
+            Assert.IsType<HomePage>(Shell.Current.CurrentPage);
+            Assert.True(SystemConfiguration.SessionState.IsAuthenticated);
+        }
+
+        [Fact]
+        public void FlyoutEntry_OpensItsPage()
+        {
+            SignIn(LaunchToLogin());
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+            var shell = (AppShellViewModel)Shell.Current.BindingContext;
+            Shell.Current.FlyoutIsPresented = true;
+            StartTests.WaitFor(() => shell.Menus.Any());
+
+            shell.SelectMenuCommand.Execute(shell.Menus.SelectMany(g => g.Items).Single(m => m.MenuText == "WqJySARqbw"));
+
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is ManagePaymentMethodPage);
+            Assert.False(Shell.Current.FlyoutIsPresented);
+        }
+    }
+}
