@@ -11,6 +11,7 @@ using Firebase.RemoteConfig;
 using Microsoft.AppCenter.Crashes;
 using SylaTra.Android;
 using SylaTra.Application.Common;
+using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.ViewModels;
 using SylaTra.Application.Views;
 using TinyMessenger;
@@ -22,7 +23,20 @@ namespace SylaTra.Tests
     /// <summary>The app started as the host starts it: the system creates MainActivity and runs OnCreate.</summary>
     public class StartTests
     {
+        /// <summary>Launches the app as on a phone with nothing saved: no session, no saved sign-in.</summary>
         internal static MainActivity Launch()
+        {
+            SystemConfiguration.SessionState = new ApplicationSession();
+            if (Ioc.TryResolve(out IPlatformSettings settings))
+            {
+                settings.SetValue(SystemConfiguration.SESSION_TOKEN_KEY, string.Empty);
+                settings.SetBooleanValue(SystemConfiguration.IS_BIOMETRIC_ENABLED_KEY, false);
+            }
+            return Start();
+        }
+
+        /// <summary>Starts the app with what the phone has saved.</summary>
+        internal static MainActivity Start()
         {
             var activity = new MainActivity { Intent = new Intent(Intent.ActionMain) };
             new Instrumentation().CallActivityOnCreate(activity, null);
