@@ -23,13 +23,12 @@ namespace SylaTra.Application.Views
             vm?.Start();
             BindingContext = vm;
 
-            // These four pages are not in the build yet; the job issues for SignUpCompletePage,
-            // ValueAddStudentsPage, AddStudentPage and TransferStudentBalanceCompletePage restore
-            // their routes.
+            // These three pages are not in the build yet; the job issues for SignUpCompletePage,
+            // ValueAddStudentsPage and AddStudentPage restore their routes.
             //Routing.RegisterRoute("signupcomplete", typeof(SignUpCompletePage));
             //Routing.RegisterRoute("valueaddstudents", typeof(ValueAddStudentsPage));
             //Routing.RegisterRoute("addstudent", typeof(AddStudentPage));
-            //Routing.RegisterRoute("transactioncomplete", typeof(TransferStudentBalanceCompletePage));
+            Routing.RegisterRoute("transactioncomplete", typeof(TransferStudentBalanceCompletePage));
 
             // Flips the status bar to light content while the flyout is open and back to the
             // default when it closes.

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SylaTra.Application.Views
 {
-    [XamlFilePath("TransferStudentBalanceCompletePage.xaml")]
     public partial class TransferStudentBalanceCompletePage : BaseContentPage
     {
 

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SylaTra.Application.Views
 {
-    [XamlFilePath("TransferStudentBalancePage.xaml")]
     public partial class TransferStudentBalancePage : BaseContentPage
     {
         /// <summary>

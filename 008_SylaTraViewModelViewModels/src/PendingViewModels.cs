@@ -6,7 +6,6 @@ namespace SylaTra.ViewModel.ViewModels
     // name, but that are not written yet. Each comes with the job issue for that view model, which
     // replaces its declaration here with the real class.
     public class AcknowledgementViewModel : BaseFormsViewModel { }
-    public class AddFundsViewModel : BaseFormsViewModel { }
     public class AddPaymentMethodViewModel : BaseFormsViewModel { }
     public class AwsChatViewModel : BaseFormsViewModel { }
     public class CheckoutViewModel : BaseFormsViewModel { }
@@ -16,17 +15,14 @@ namespace SylaTra.ViewModel.ViewModels
     public class InvoicesPaymentOptionsViewModel : BaseFormsViewModel { }
     public class LoginViewModel : BaseFormsViewModel { }
     public class MFAViewModel : BaseFormsViewModel { }
-    public class MealMoneyAutoPaySettingsViewModel : BaseFormsViewModel { }
     public class MissingPhoneViewModel : BaseFormsViewModel { }
     public class MissingProfileInfoViewModel : BaseFormsViewModel { }
     public class PaymentDetailViewModel : BaseFormsViewModel { }
     public class ProductDetailViewModel : BaseFormsViewModel { }
-    public class RefundStudentBalanceViewModel : BaseFormsViewModel { }
     public class ScheduledPaymentsViewModel : BaseFormsViewModel { }
     public class StoreViewModel : BaseFormsViewModel { }
     public class StudentDetailViewModel : BaseFormsViewModel { }
     public class StudentSettingsViewModel : BaseFormsViewModel { }
-    public class TransferStudentBalanceViewModel : BaseFormsViewModel { }
     public class ValueAddStudentsViewModel : BaseFormsViewModel { }
 }
 

@@ -1,6 +1,7 @@
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Services;
+using SylaTra.Application.Notifications;
 using SylaTra.Application.Views;
 using SylaTra.Application.Views.ResourceDictionaries;
 using SylaTra.Application.Views.Styles;
@@ -26,6 +27,7 @@ namespace SylaTra
     public class App : Xamarin.Forms.Application, IApp
     {
         private const string AppCenterSecret = "android=sylatra";
+        private INotificationHub _notificationHub;
 
         public App()
         {
@@ -49,6 +51,7 @@ namespace SylaTra
         {
             Ioc.AddViewModelAssembly(typeof(AppShellViewModel).Assembly);
             Ioc.Register<ITinyMessengerHub>(new TinyMessengerHub());
+            _notificationHub = new NotificationHub();
             Ioc.Register<ITextProvider>(new TextProvider());
             Ioc.Register<IEndpoint>(new DummyEndpoint());
             Ioc.Register<IEndpointClient>(new EndpointClient(Ioc.Resolve<IEndpoint>()));

@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Android.App;
+using Android.Content;
+using Firebase.Messaging;
+using SylaTra.Android;
+using SylaTra.Application.Common;
+using SylaTra.Application.Common.Helpers;
+using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Common.Messages;
+using SylaTra.Application.Common.Models;
+using SylaTra.Application.Views;
+using SylaTra.Service.Models;
+using SylaTra.ViewModel.ViewModels;
+using TinyMessenger;
+using Xamarin.Forms;
+using Xunit;
+
+namespace SylaTra.Tests
+{
+    /// <summary>Adding funds, meal-money auto pay, balance transfer and refund, and the low-balance notification.</summary>
+    public class FundsTests
+    {
+        /// <summary>Signs the demo parent in and opens the funds tab.</summary>
+        static AddFundsMainViewModel SignInToFunds()
+        {
+            StartTests.Launch();
+            var session = SystemConfiguration.SessionState;
+            LoginHelper.Instance.Auth("demo", "test12").Wait();
+            // What the sign-in leaves in the session for these screens (the sign-in job is not in yet).
+            var client = Ioc.Resolve<IEndpointClient>();
+            session.Students = client.GetStudents(session.SecurityContext.SessionToken);
+            session.AssociatedDistricts = client.GetAssociatedDistricts(session.SecurityContext.SessionToken);
+            session.Basket = new Basket { BasketKey = client.GetBasketKey(session.SecurityContext.SessionToken) };
+            session.DisplayMeals = true;
+            Ioc.Resolve<ITinyMessengerHub>().Publish(new UpdateTabsMessage(session));
+            StartTests.WaitFor(() => Shell.Current.Items.SelectMany(i => i.Items).Single(s => s.Title == "Funds").IsVisible);
+            Device.InvokeOnMainThreadAsync(() => Shell.Current.GoToAsync("//main/funds")).Wait();
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is AddFundsMainPage);
+            return (AddFundsMainViewModel)Shell.Current.CurrentPage.BindingContext;
+        }
+
+        static T WaitForPage<T>() where T : Page
+        {
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is T);
+            return (T)Shell.Current.CurrentPage;
+        }
+
+        static AddFundsViewModel OpenAddFunds()
+        {
+            SignInToFunds().AddMoneyCommand.Execute(null);
+            var vm = (AddFundsViewModel)WaitForPage<AddFundsPage>().BindingContext;
+            StartTests.WaitFor(() => vm.PaymentMethods != null);
+            return vm;
+        }
+
+        static void Choose(AddFundsViewModel vm, string studentKey, decimal amount)
+        {
+            vm.StudentTappedCommand.Execute(vm.FundingModels.Single(f => f.StudentKey == studentKey));
+            vm.AmountTappedCommand.Execute(vm.FundStudent.FundingAmountList.Single(a => a.Amount == amount));
+        }
+
+        [Fact]
+        public void AddFunds_PayForTwoStudents_ShowsTheFundingConfirmation()
+        {
+            var vm = OpenAddFunds();
+
+            Choose(vm, "10000", 25);
+            Choose(vm, "10001", 50);
+            vm.PaymentMethodTappedCommand.Execute(vm.PaymentMethods.First());
+            StartTests.WaitFor(() => vm.ProgramFee != null);
+            vm.PayCommand.Execute(null);
+
+            StartTests.WaitFor(() => vm.FundingConfirmation != null);
+            var item = vm.FundingConfirmation.Items.Single();
+            Assert.Equal(FundingResult.Success, item.Result);
+            Assert.Equal("Timmy, Shelly", item.StudentNames);
+            Assert.Equal(77m, item.Total);
+            Assert.Empty(vm.SelectedFundingModels);
+        }
+
+        [Fact]
+        public void AddFunds_AddToCart_UpdatesTheCartBadge()
+        {
+            var vm = OpenAddFunds();
+
+            Choose(vm, "10005", 20);
+            vm.AddToCartCommand.Execute(null);
+
+            StartTests.WaitFor(() => vm.BasketCount > 0);
+            Assert.Equal(SystemConfiguration.SessionState.Basket.BasketItems.Count, vm.BasketCount);
+            Assert.Contains(SystemConfiguration.SessionState.Basket.BasketItems, i => i.Student?.StudentSID == "10005" && i.Price == 20);
+        }
+
+        [Fact]
+        public void AddFunds_AmountRules_TapAgainClearsAndPayWithoutMethodOpensTheOptions()
+        {
+            var vm = OpenAddFunds();
+
+            Choose(vm, "10000", 25);
+            Choose(vm, "10000", 25);
+            Assert.Empty(vm.SelectedFundingModels);
+
+            Choose(vm, "10000", 50);
+            Assert.Equal(50m, vm.SubTotal);
+            vm.PayCommand.Execute(null);
+
+            Assert.True(vm.DrawerOpen);
+            Assert.Equal(0, vm.DrawerStep);
+            Assert.Null(vm.FundingConfirmation);
+        }
+
+        [Fact]
+        public void AutoPaySettings_Save_UpdatesTheDistrictsSettings()
+        {
+            SignInToFunds().AutoPayCommand.Execute(null);
+            var vm = (MealMoneyAutoPaySettingsViewModel)WaitForPage<MealMoneyAutoPaySettingsPage>().BindingContext;
+            StartTests.WaitFor(() => vm.Settings != null);
+
+            vm.Settings.ScheduleLowBalanceAmt = 7;
+            vm.Settings.StudentSettings.Single(s => s.StudentSID == "10000").PaymentAmount = 30;
+            vm.SaveCommand.Execute(null);
+
+            var client = Ioc.Resolve<IEndpointClient>();
+            StartTests.WaitFor(() => client.GetAutopaySettings(vm.SelectedDistrict.DistrictKey, SystemConfiguration.SessionState.SecurityContext.SessionToken).ScheduleLowBalanceAmt == 7);
+            var saved = client.GetAutopaySettings(vm.SelectedDistrict.DistrictKey, SystemConfiguration.SessionState.SecurityContext.SessionToken);
+            Assert.Equal(30m, saved.StudentSettings.Single(s => s.StudentSID == "10000").PaymentAmount);
+        }
+
+        [Fact]
+        public void TransferBalance_BetweenTwoStudents_OpensTheCompletePage()
+        {
+            SignInToFunds().TransferMoneyCommand.Execute(null);
+            var vm = (TransferStudentBalanceViewModel)WaitForPage<TransferStudentBalancePage>().BindingContext;
+
+            vm.FromStudent = vm.Students.Single(s => s.StudentSID == "10001");
+            Assert.Equal(new[] { "10000" }, vm.ToStudents.Select(s => s.StudentSID));
+            vm.ToStudent = vm.ToStudents.Single();
+            vm.Amount = 3;
+            vm.TransferCommand.Execute(null);
+
+            var complete = WaitForPage<TransferStudentBalanceCompletePage>();
+            Assert.Equal("Your request will be processed in 1-2 weeks.", ((TransferStudentBalanceCompleteViewModel)complete.BindingContext).DistrictMessage);
+        }
+
+        [Fact]
+        public void RefundBalance_FromTheMenuParameter_OpensTheCompletePage()
+        {
+            SignInToFunds();
+            Ioc.Resolve<INavigationService>().PushAsync(typeof(RefundStudentBalanceViewModel), new RefundStudentBalanceViewModelParameters { ClientKeys = new List<string> { "1234568" } }).Wait();
+            var vm = (RefundStudentBalanceViewModel)WaitForPage<RefundStudentBalancePage>().BindingContext;
+
+            Assert.All(vm.Students, s => Assert.Equal("1234568", s.ClientKey));
+            vm.Student = vm.Students.Single(s => s.StudentSID == "10005");
+            vm.Amount = 4;
+            vm.RefundCommand.Execute(null);
+
+            WaitForPage<TransferStudentBalanceCompletePage>();
+        }
+
+        /// <summary>Passes every call on, but answers balance transfer requests as refused.</summary>
+        public class RefusingClient : StartTests.RecordingClient
+        {
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                if (targetMethod.Name == nameof(IEndpointClient.RequestStudentBalanceTransfer))
+                    return new StudentBalanceTransferResponse { Result = Service.Enums.StudentBalanceTransferResult.transferamountmustnotexceedbalanceamount };
+                return base.Invoke(targetMethod, args);
+            }
+        }
+
+        [Fact]
+        public void TransferBalance_Refused_ShowsTheResultAndStays()
+        {
+            SignInToFunds().TransferMoneyCommand.Execute(null);
+            var vm = (TransferStudentBalanceViewModel)WaitForPage<TransferStudentBalancePage>().BindingContext;
+            var client = DispatchProxy.Create<IEndpointClient, RefusingClient>();
+            ((RefusingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
+            Ioc.Register(client);
+            string alert = null;
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) => alert = args.Message);
+
+            vm.FromStudent = vm.Students.Single(s => s.StudentSID == "10001");
+            vm.ToStudent = vm.ToStudents.Single();
+            vm.Amount = 50;
+            vm.TransferCommand.Execute(null);
+
+            StartTests.WaitFor(() => alert != null);
+            MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
+            Assert.Equal("transferamountmustnotexceedbalanceamount", alert);
+            Assert.IsType<TransferStudentBalancePage>(Shell.Current.CurrentPage);
+        }
+
+        [Fact]
+        public void LowBalanceNotificationTapped_OpensAddFundsForThatStudent()
+        {
+            SignInToFunds();
+
+            new SelrozoFirebaseMessagingService().OnMessageReceived(new RemoteMessage("test",
+                new Dictionary<string, string> { { "msg", "Low" }, { "type", "LowBalance" }, { "studentKey", "10001" } }));
+            ((NotificationManager)global::Android.App.Application.Context.GetSystemService(Context.NotificationService)).LastNotification.ContentIntent.Send();
+
+            var vm = (AddFundsViewModel)WaitForPage<AddFundsPage>().BindingContext;
+            Assert.Equal("10001", vm.FundStudent.StudentKey);
+        }
+    }
+}
