@@ -6,16 +6,12 @@ namespace SylaTra.ViewModel.ViewModels
     // name, but that are not written yet. Each comes with the job issue for that view model, which
     // replaces its declaration here with the real class.
     public class AcknowledgementViewModel : BaseFormsViewModel { }
-    public class AddFundsViewModel : BaseFormsViewModel { }
     public class AwsChatViewModel : BaseFormsViewModel { }
     public class EditProfileViewModel : BaseFormsViewModel { }
     public class InputModalViewModel : BaseFormsViewModel { }
-    public class MealMoneyAutoPaySettingsViewModel : BaseFormsViewModel { }
     public class MissingPhoneViewModel : BaseFormsViewModel { }
     public class MissingProfileInfoViewModel : BaseFormsViewModel { }
-    public class RefundStudentBalanceViewModel : BaseFormsViewModel { }
     public class StudentDetailViewModel : BaseFormsViewModel { }
     public class StudentSettingsViewModel : BaseFormsViewModel { }
-    public class TransferStudentBalanceViewModel : BaseFormsViewModel { }
     public class ValueAddStudentsViewModel : BaseFormsViewModel { }
 }
