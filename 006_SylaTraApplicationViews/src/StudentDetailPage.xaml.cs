@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SylaTra.Application.Views
 {
-    [XamlFilePath("StudentDetailPage.xaml")]
     public partial class StudentDetailPage : BaseContentPage
     {
         /// <summary>

@@ -7,7 +7,6 @@ using PageiOS = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace SylaTra.Application.Views
 {
-    [XamlFilePath("StudentSettingsPage.xaml")]
     public partial class StudentSettingsPage : BaseContentPage
     {
         public StudentSettingsPage()

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SylaTra.Application.Views
 {
-    [XamlFilePath("ValueAddStudentsPage.xaml")]
     public partial class ValueAddStudentsPage : BaseContentPage
     {
 

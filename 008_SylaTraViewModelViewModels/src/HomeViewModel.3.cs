@@ -39,16 +39,17 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
                 {
                     // Waits in half-second steps while between one and four worker threads are
                     // busy. The loop exits at once when none are busy or when five or more are
-                    // busy.
+                    // busy. The thread running this pass is not counted: without a UI context the
+                    // loop resumes on a worker thread and would otherwise wait for itself forever.
                     ThreadPool.GetAvailableThreads(out int availableWorkerThreads, out int discard);
                     ThreadPool.GetMaxThreads(out int maxWorkerThreads, out discard);
-                    var threadsInUse = maxWorkerThreads - availableWorkerThreads;
+                    var threadsInUse = maxWorkerThreads - availableWorkerThreads - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
                     while (threadsInUse < 5 && threadsInUse != 0)
                     {
                         await Task.Delay(500);
                         ThreadPool.GetAvailableThreads(out availableWorkerThreads, out discard);
                         ThreadPool.GetMaxThreads(out maxWorkerThreads, out discard);
-                        threadsInUse = maxWorkerThreads - availableWorkerThreads;
+                        threadsInUse = maxWorkerThreads - availableWorkerThreads - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
                     }
 
                     // Create a TaskCompletionSource to signal when the task should finish

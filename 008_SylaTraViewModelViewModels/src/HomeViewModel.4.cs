@@ -36,6 +36,9 @@ public partial class HomeViewModel
     private ICommand _summaryCommand;
     private ICommand _saveCommand;
     private ICommand<QuickLinkSchoolCardItems> _quickLinkTappedCommand;
+    private ICommand _studentTappedCommand;
+    private ICommand _dailyLimitCommand;
+    private ICommand _weeklyLimitCommand;
     private bool _willReceiveLowBalanceWarning;
     private bool _allowAlaCarte;
     private decimal _dailySpendingLimit;
@@ -112,16 +115,17 @@ public partial class HomeViewModel
 
     /// <summary>
     /// Keeps the selected student when the new list still has them, and otherwise selects the
-    /// first one.
+    /// first one. The selection is made after the list is announced, since a picker showing the
+    /// list clears its selection when the list is replaced.
     /// </summary>
     private void OnStudentsLoaded(object sender, IEnumerable<Student> students)
     {
         RunOnUiThread(() =>
         {
-            if (!students.Any(s => s.StudentSID == _student?.StudentSID))
-                selectStudent(students.FirstOrDefault());
+            var selected = students.FirstOrDefault(s => s.StudentSID == _student?.StudentSID) ?? students.FirstOrDefault();
 
             UpdateStudentCollection();
+            selectStudent(selected);
             StudentLayoutState = LayoutState.Success;
         });
     }
@@ -181,7 +185,17 @@ public partial class HomeViewModel
         RaisePropertyChanged(() => UnlinkedCards);
     }
 
+    /// <summary>
+    /// Opens the tapped student's detail.
+    /// </summary>
+    public ICommand StudentTappedCommand => _studentTappedCommand ??= new AsyncCommand<Student>(student =>
+        ShowViewModel<StudentDetailViewModel>(new StudentDetailViewModelParameters { Student = student }));
+
     #region Meal controls and low balance
+
+    public ICommand DailyLimitCommand => _dailyLimitCommand ??= new AsyncCommand(SetMealControlDailyMax);
+
+    public ICommand WeeklyLimitCommand => _weeklyLimitCommand ??= new AsyncCommand(SetMealControlWeeklyMax);
 
     public Student SelectedStudent
     {

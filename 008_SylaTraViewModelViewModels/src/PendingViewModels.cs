@@ -12,7 +12,6 @@ namespace SylaTra.ViewModel.ViewModels
     public class CheckoutViewModel : BaseFormsViewModel { }
     public class EditPaymentMethodViewModel : BaseFormsViewModel { }
     public class EditProfileViewModel : BaseFormsViewModel { }
-    public class InputModalViewModel : BaseFormsViewModel { }
     public class InvoicesPaymentOptionsViewModel : BaseFormsViewModel { }
     public class LoginViewModel : BaseFormsViewModel { }
     public class MFAViewModel : BaseFormsViewModel { }
@@ -24,10 +23,7 @@ namespace SylaTra.ViewModel.ViewModels
     public class RefundStudentBalanceViewModel : BaseFormsViewModel { }
     public class ScheduledPaymentsViewModel : BaseFormsViewModel { }
     public class StoreViewModel : BaseFormsViewModel { }
-    public class StudentDetailViewModel : BaseFormsViewModel { }
-    public class StudentSettingsViewModel : BaseFormsViewModel { }
     public class TransferStudentBalanceViewModel : BaseFormsViewModel { }
-    public class ValueAddStudentsViewModel : BaseFormsViewModel { }
 }
 
 namespace SylaTra.ViewModel

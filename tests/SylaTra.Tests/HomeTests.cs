@@ -1,0 +1,189 @@
+using System.Collections.Generic;
+using System.Linq;
+using SylaTra.Application.Common;
+using SylaTra.Application.Common.Enums;
+using SylaTra.Application.Common.Helpers;
+using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Common.Messages;
+using SylaTra.Application.Views;
+using SylaTra.Service;
+using SylaTra.ViewModel.ViewModels;
+using SylaTra.ViewModel.ViewModels.AddStudentViewModelStep;
+using TinyMessenger;
+using Xamarin.Forms;
+using Xunit;
+
+namespace SylaTra.Tests
+{
+    /// <summary>The home page, adding a student, and a student's detail and settings, on DummyEndpoint's data.</summary>
+    public class HomeTests
+    {
+        static HomeViewModel SignIn(string user)
+        {
+            StartTests.Launch();
+            Assert.Equal(LoginResult.Success, LoginHelper.Instance.Auth(user, "test12").Result.Result);
+            Shell.Current.GoToAsync("//main/home");
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+            // The home page's own refresh first waits until no worker thread is busy, which never
+            // happens under the test host (its own threads stay busy), so the students are asked
+            // for with the message the app publishes for a reload.
+            Ioc.Resolve<ITinyMessengerHub>().Publish(new RefreshHomeMessage(Shell.Current.CurrentPage));
+            return (HomeViewModel)Shell.Current.CurrentPage.BindingContext;
+        }
+
+        static Page TopPage() => Shell.Current.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage;
+
+        static T WaitForTop<T>()
+        {
+            StartTests.WaitFor(() => TopPage()?.BindingContext is T);
+            return (T)TopPage().BindingContext;
+        }
+
+        /// <summary>Answers every alert with its accept button and returns the messages shown.</summary>
+        static List<string> AcceptAlerts(object subscriber)
+        {
+            var messages = new List<string>();
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(subscriber, Page.AlertSignalName, (page, alert) =>
+            {
+                messages.Add(alert.Message);
+                alert.SetResult(true);
+            });
+            return messages;
+        }
+
+        static decimal SavedDailyLimit(string studentSid) =>
+            Ioc.Resolve<IEndpointClient>().GetStudents(SystemConfiguration.SessionState.SecurityContext.SessionToken, true).Single(s => s.StudentSID == studentSid).MealControlDailySpendingLimit;
+
+        [Fact]
+        public void DailyLimit_EnteredInTheModal_IsSavedForTheSelectedStudent()
+        {
+            try
+            {
+                var home = SignIn("demo");
+                StartTests.WaitFor(() => home.SelectedStudent?.StudentSID == "10000" && home.CanEditMealControls);
+
+                home.DailyLimitCommand.Execute(null);
+                var modal = WaitForTop<InputModalViewModel>();
+                modal.Amount = 7.5;
+                modal.SaveCommand.Execute(null);
+
+                StartTests.WaitFor(() => TopPage() is HomePage);
+                StartTests.WaitFor(() => SavedDailyLimit("10000") == 7.5m);
+            }
+            finally
+            {
+                DummyClientData.Students.Single(s => s.StudentSID == "10000").DailySpendingLimitAmount = 0m;
+            }
+        }
+
+        [Fact]
+        public void LowBalanceAmount_OutsideTheModalsBounds_KeepsTheModalOpenAndChangesNothing()
+        {
+            var home = SignIn("demo");
+            StartTests.WaitFor(() => home.SelectedStudent?.StudentSID == "10000");
+
+            home.LowBalanceWarningCommand.Execute(null);
+            var modal = WaitForTop<InputModalViewModel>();
+            modal.Amount = 31;
+            modal.SaveCommand.Execute(null);
+
+            Assert.Same(modal, TopPage().BindingContext);
+            Assert.Equal(10m, home.LowBalanceWarningAmount);
+            Assert.False(home.IsPageDirty);
+        }
+
+        [Fact]
+        public void AddStudentById_FromTheOfferOnAnEmptyHome_ShowsTheStudentOnHome()
+        {
+            var students = DummyClientData.Students;
+            try
+            {
+                var home = SignIn("nostudent");
+                WaitForTop<ValueAddStudentsViewModel>().AddStudentCommand.Execute(null);
+                var vm = WaitForTop<AddStudentViewModel>();
+                void Go(string step) => ((AddStudentStepBase)vm.CurrentStep).NavigateCommand.Execute(step);
+                void Search(string text)
+                {
+                    vm.TextChangedCommand.Execute(new TextChangedEventArgs(string.Empty, text));
+                    StartTests.WaitFor(() => vm.SearchItems.Any());
+                    vm.SelectedItemCommand.Execute(vm.SearchItems.First());
+                }
+
+                StartTests.WaitFor(() => vm.Regions.Any());
+                ((AddStudentStartStep)vm.CurrentStep).Mode = LookupMode.ID;
+                Go("1");
+                Go("2");
+                ((DistrictStep)vm.CurrentStep).DistrictTapCommand.Execute(null);
+                Search("Demo");
+                Go("4");
+                var info = (StudentInfoStep)vm.CurrentStep;
+                info.FirstName.Value = "Timmy";
+                info.LastName.Value = "Williams";
+                info.DOB.Value = "2010-01-01";
+                info.StudentId.Value = "10000";
+                Go("3");
+                var summary = (SummaryStep)vm.CurrentStep;
+                StartTests.WaitFor(() => summary.District?.DistrictName == "Demo Mode District");
+                summary.SchoolTapCommand.Execute(null);
+                Search("Demo School 1");
+                vm.SubmitCommand.Execute(null);
+
+                StartTests.WaitFor(() => home.HomeItems?.Select(s => s.StudentID).SequenceEqual(new[] { "10000" }) == true);
+            }
+            finally
+            {
+                DummyClientData.Students = students;
+            }
+        }
+
+        [Fact]
+        public void OpenStudent_ShowsHistory_AndRemovingTakesTheStudentOffHome()
+        {
+            var removed = DummyClientData.Students.Single(s => s.StudentSID == "10002");
+            var index = DummyClientData.Students.IndexOf(removed);
+            try
+            {
+                var home = SignIn("demo");
+                var alerts = AcceptAlerts(this);
+                StartTests.WaitFor(() => home.HomeItems?.Any(s => s.StudentSID == "10002") == true);
+
+                home.StudentTappedCommand.Execute(home.HomeItems.Single(s => s.StudentSID == "10002"));
+                var detail = WaitForTop<StudentDetailViewModel>();
+                StartTests.WaitFor(() => detail.MealHistory?.Any() == true);
+                detail.SettingsCommand.Execute(null);
+                WaitForTop<StudentSettingsViewModel>().RemoveCommand.Execute(null);
+
+                StartTests.WaitFor(() => TopPage() is HomePage && home.HomeItems?.Any(s => s.StudentSID == "10002") == false);
+                Assert.Contains("RemoveStudentConfirm Matthew", alerts);
+            }
+            finally
+            {
+                MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
+                if (!DummyClientData.Students.Contains(removed))
+                    DummyClientData.Students.Insert(index, removed);
+            }
+        }
+
+        [Fact]
+        public void RemoveStudent_WithPendingBalanceTransfers_SaysSoAndKeepsTheStudent()
+        {
+            try
+            {
+                var home = SignIn("demo");
+                var alerts = AcceptAlerts(this);
+                StartTests.WaitFor(() => home.HomeItems?.Any(s => s.StudentSID == "10005") == true);
+                var student = home.HomeItems.Single(s => s.StudentSID == "10005");
+
+                Ioc.Resolve<INavigationService>().PushAsync(typeof(StudentSettingsViewModel), student);
+                WaitForTop<StudentSettingsViewModel>().RemoveCommand.Execute(null);
+
+                StartTests.WaitFor(() => alerts.Contains(nameof(RemoveStudentResult.PendingBalanceTransferRequests)));
+                Assert.Contains(DummyClientData.Students, s => s.StudentSID == "10005");
+            }
+            finally
+            {
+                MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
+            }
+        }
+    }
+}
