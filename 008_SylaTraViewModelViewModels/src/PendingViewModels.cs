@@ -8,10 +8,6 @@ namespace SylaTra.ViewModel.ViewModels
     public class AcknowledgementViewModel : BaseFormsViewModel { }
     public class AwsChatViewModel : BaseFormsViewModel { }
     public class EditProfileViewModel : BaseFormsViewModel { }
-    public class InputModalViewModel : BaseFormsViewModel { }
     public class MissingPhoneViewModel : BaseFormsViewModel { }
     public class MissingProfileInfoViewModel : BaseFormsViewModel { }
-    public class StudentDetailViewModel : BaseFormsViewModel { }
-    public class StudentSettingsViewModel : BaseFormsViewModel { }
-    public class ValueAddStudentsViewModel : BaseFormsViewModel { }
 }
