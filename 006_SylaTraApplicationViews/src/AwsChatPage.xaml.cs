@@ -1,11 +1,9 @@
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Controls;
-using SylaTra.Application.Common.Extensions;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Logging;
 using SylaTra.ViewModel.ViewModels;
 using SylaTra.ViewModel.ViewModels.Chat;
-using Telerik.XamarinForms.ConversationalUI;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

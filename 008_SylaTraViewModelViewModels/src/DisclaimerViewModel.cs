@@ -14,6 +14,7 @@ using SylaTra.Application.Common.Logging;
 using System.Linq;
 using SylaTra.Application.Common.Models;
 using SylaTra.ViewModel.Helpers;
+using SylaTra.ViewModel.ViewModels.Chat;
 using Xamarin.Essentials;
 using SylaTra.FeatureFlags.Common;
 using System.Diagnostics;

@@ -8,6 +8,7 @@ using SylaTra.Localization.Interfaces;
 using System.Text.RegularExpressions;
 using static SylaTra.Application.Common.Global;
 using SylaTra.Application.Common.Logging;
+using SylaTra.ViewModel.ViewModels.Chat;
 
 namespace SylaTra.ViewModel.ViewModels
 {

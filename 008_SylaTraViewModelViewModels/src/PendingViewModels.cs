@@ -5,20 +5,15 @@ namespace SylaTra.ViewModel.ViewModels
     // View models that navigation (ShowViewModel<T>, Navigate<T>) and text lookups (GetText<T>)
     // name, but that are not written yet. Each comes with the job issue for that view model, which
     // replaces its declaration here with the real class.
-    public class AcknowledgementViewModel : BaseFormsViewModel { }
     public class AddFundsViewModel : BaseFormsViewModel { }
     public class AddPaymentMethodViewModel : BaseFormsViewModel { }
-    public class AwsChatViewModel : BaseFormsViewModel { }
     public class CheckoutViewModel : BaseFormsViewModel { }
     public class EditPaymentMethodViewModel : BaseFormsViewModel { }
-    public class EditProfileViewModel : BaseFormsViewModel { }
     public class InputModalViewModel : BaseFormsViewModel { }
     public class InvoicesPaymentOptionsViewModel : BaseFormsViewModel { }
     public class LoginViewModel : BaseFormsViewModel { }
     public class MFAViewModel : BaseFormsViewModel { }
     public class MealMoneyAutoPaySettingsViewModel : BaseFormsViewModel { }
-    public class MissingPhoneViewModel : BaseFormsViewModel { }
-    public class MissingProfileInfoViewModel : BaseFormsViewModel { }
     public class PaymentDetailViewModel : BaseFormsViewModel { }
     public class ProductDetailViewModel : BaseFormsViewModel { }
     public class RefundStudentBalanceViewModel : BaseFormsViewModel { }

@@ -9,7 +9,8 @@ namespace SylaTra.Application.Common.Helpers
 {
     /// <summary>
     /// Signs in and restores a saved session through IEndpointClient. A successful sign-in starts
-    /// the session and keeps its token in the platform settings for the next start.
+    /// the session, with the parent's profile, and keeps its token in the platform settings for
+    /// the next start.
     /// </summary>
     public class LoginHelper
     {
@@ -76,6 +77,7 @@ namespace SylaTra.Application.Common.Helpers
         {
             SystemConfiguration.SessionState.SecurityContext.SessionToken = model.SecurityToken;
             SystemConfiguration.SessionState.Parent = model.ReturnedAccount;
+            model.ReturnedAccount.Profile = Ioc.Resolve<IEndpointClient>().LoadMobileParentProfile(model.SecurityToken);
             SystemConfiguration.SessionState.IsAuthenticated = true;
             platformSettings?.SetValue(SystemConfiguration.SESSION_TOKEN_KEY, model.SecurityToken);
         }
