@@ -9,7 +9,7 @@ namespace SylaTra.ViewModel.ViewModels
     {
         public AcknowledgementViewModel()
         {
-            Title = TextProvider.GetText<AcknowledgementViewModel>("Title");
+            Title = TextProvider.GetText<AcknowledgementViewModel>("AcknowledgementTitle");
         }
 
         public string AcknowledgementText => TextProvider.GetText<AcknowledgementViewModel>("AcknowledgementText");

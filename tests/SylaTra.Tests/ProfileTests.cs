@@ -1,17 +1,20 @@
 using System.Linq;
 using System.Threading.Tasks;
 using SylaTra.Application.Common;
+using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Helpers;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Views;
 using SylaTra.ViewModel.Models;
 using SylaTra.ViewModel.ViewModels;
+using SylaTra.ViewModel.ViewModels.Chat;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace SylaTra.Tests
 {
-    /// <summary>Profile, missing info and phone, account deletion.</summary>
+    /// <summary>Profile, missing info and phone, account deletion; help, legal, contact and chat.</summary>
     public class ProfileTests
     {
         /// <summary>Signs in; the tests then open their screen as the menu or home does.</summary>
@@ -92,6 +95,71 @@ namespace SylaTra.Tests
             var profile = SystemConfiguration.SessionState.Parent.Profile;
             Assert.Equal("nosecurity@demo.example", profile.EmailAddress);
             Assert.True(profile.HasSecurityAnswerOne && profile.HasSecurityAnswerTwo);
+        }
+
+        [Fact]
+        public async Task MissingPhone_NumberOfAnotherAccount_ToldAndPromptStays()
+        {
+            await SignIn("nomobile");
+            string alert = null;
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, arguments) => alert = arguments.Message);
+            var prompt = await Prompt<MissingPhoneViewModel>();
+
+            var page = Current<MissingPhonePage>();
+            page.FindByName<Entry>("MobilePhone").Text = "9876543210";
+            ((MissingPhoneViewModel)page.BindingContext).SaveCommand.Execute(null);
+
+            StartTests.WaitFor(() => alert != null);
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            Assert.Equal("DuplicatedMobileNumber", alert);
+            Assert.False(prompt.FinishSource.Task.IsCompleted);
+            Assert.Same(page, Shell.Current.Navigation.ModalStack.Last());
+        }
+
+        [Fact]
+        public async Task MissingPhone_DontAskAgain_DismissesPromptForLaterRefreshes()
+        {
+            await SignIn("nomobile");
+            var prompt = await Prompt<MissingPhoneViewModel>();
+
+            ((MissingPhoneViewModel)Current<MissingPhonePage>().BindingContext).DismissCommand.Execute(null);
+
+            StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted);
+            Assert.True(Ioc.Resolve<IPlatformSettings>().GetBooleanValue(SystemConfiguration.DISMISS_MOBILE_PHONE_PROMPT_KEY));
+            Ioc.Resolve<IPlatformSettings>().SetBooleanValue(SystemConfiguration.DISMISS_MOBILE_PHONE_PROMPT_KEY, false);
+        }
+
+        [Fact]
+        public async Task EditProfile_DeleteAccountConfirmed_EndsSession()
+        {
+            await SignIn("nostudent");
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, arguments) =>
+            {
+                if (arguments.Message == "DeleteAccountConfirm")
+                    arguments.SetResult(true);
+            });
+            await Navigation.PushAsync(typeof(EditProfileViewModel));
+
+            ((EditProfileViewModel)Current<EditProfilePage>().BindingContext).DeleteAccountCommand.Execute(null);
+
+            Current<LoginPage>();
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            Assert.False(SystemConfiguration.SessionState.IsAuthenticated);
+        }
+
+        [Fact]
+        public async Task ContactUs_Chat_OpensAwsChatForTheParent()
+        {
+            await SignIn("demo");
+            await Navigation.PushAsync(typeof(DisclaimerViewModel), new DisclaimerViewModelParameters { DisclaimerType = DisclaimerType.ContactUs });
+
+            var viewModel = (DisclaimerViewModel)Current<DisclaimerPage>().BindingContext;
+            // The chat flags come from the service, each answer after a simulated delay.
+            StartTests.WaitFor(() => viewModel.IsChatEnabled, 20);
+            viewModel.ChatCommand.Execute(null);
+
+            var chat = (AwsChatViewModel)Current<AwsChatPage>().BindingContext;
+            Assert.Equal((SystemConfiguration.SessionState.Parent.FirstName, SystemConfiguration.SessionState.Parent.EmailAddress), (chat.FirstName, chat.Email));
         }
     }
 }

@@ -27,10 +27,10 @@ namespace SylaTra.Tests
             return activity;
         }
 
-        internal static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition, int seconds = 10)
         {
             var watch = Stopwatch.StartNew();
-            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(10))
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(seconds))
                 Thread.Sleep(50);
             Assert.True(condition());
         }

@@ -268,6 +268,7 @@ namespace Xamarin.Forms.Platform.Android
             _application = application ?? throw new ArgumentNullException(nameof(application));
             Application.Current = application;
             application.DescendantAdded += (sender, e) => Enable(e.Element);
+            application.ModalPushing += (sender, e) => Enable(e.Modal);
             application.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == nameof(Application.MainPage))
