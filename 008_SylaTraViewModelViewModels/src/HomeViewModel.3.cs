@@ -39,11 +39,11 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
                 {
                     // Waits in half-second steps while between one and four worker threads are
                     // busy. The loop exits at once when none are busy or when five or more are
-                    // busy.
+                    // busy; a pass that goes on on a worker thread does not count its own.
                     ThreadPool.GetAvailableThreads(out int availableWorkerThreads, out int discard);
                     ThreadPool.GetMaxThreads(out int maxWorkerThreads, out discard);
                     var threadsInUse = maxWorkerThreads - availableWorkerThreads;
-                    while (threadsInUse < 5 && threadsInUse != 0)
+                    while (threadsInUse < 5 && threadsInUse != (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0))
                     {
                         await Task.Delay(500);
                         ThreadPool.GetAvailableThreads(out availableWorkerThreads, out discard);

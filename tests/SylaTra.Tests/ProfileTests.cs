@@ -59,17 +59,18 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public async Task MissingPhone_SaveNumber_SavesProfileAndLetsHomeGoOn()
+        public async Task Home_MissingPhone_SaveNumber_SavesProfileAndClosesPrompt()
         {
             await SignIn("nomobile");
-            var prompt = await Prompt<MissingPhoneViewModel>();
+            await Shell.Current.GoToAsync("//main/home");
 
+            // Home waits for the app's other background work before it prompts.
+            StartTests.WaitFor(() => Shell.Current.Navigation.ModalStack.LastOrDefault() is MissingPhonePage, 30);
             var page = Current<MissingPhonePage>();
             page.FindByName<Entry>("MobilePhone").Text = "5555550199";
             ((MissingPhoneViewModel)page.BindingContext).SaveCommand.Execute(null);
 
-            StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted);
-            Assert.Empty(Shell.Current.Navigation.ModalStack);
+            StartTests.WaitFor(() => Shell.Current.Navigation.ModalStack.Count == 0);
             Assert.Equal("5555550199", Ioc.Resolve<IEndpointClient>().LoadMobileParentProfile(Token).MobilePhone);
             Assert.Equal("5555550199", SystemConfiguration.SessionState.Parent.Profile.MobilePhone);
         }
@@ -151,6 +152,9 @@ namespace SylaTra.Tests
         public async Task ContactUs_Chat_OpensAwsChatForTheParent()
         {
             await SignIn("demo");
+            await Shell.Current.GoToAsync("//main/home");
+            // The menu loads the districts, whose own chat flags then count.
+            StartTests.WaitFor(() => SystemConfiguration.SessionState.AssociatedDistricts != null);
             await Navigation.PushAsync(typeof(DisclaimerViewModel), new DisclaimerViewModelParameters { DisclaimerType = DisclaimerType.ContactUs });
 
             var viewModel = (DisclaimerViewModel)Current<DisclaimerPage>().BindingContext;

@@ -44,13 +44,13 @@ namespace SylaTra.Application.Common.Models
 
         /// <summary>
         /// Fills the field only while it is null or empty; once set, a value is never replaced by a
-        /// later load. A district's own flag takes precedence, and the requestor is used only when
-        /// there is no district.
+        /// later load. A district's own flag (null when it has none) takes precedence, and the
+        /// requestor is used only when there is no district.
         /// </summary>
         public void SetFlag(ref string field, District district, string flagName, IFeatureRequestor requestor) => 
             field = string.IsNullOrEmpty(field)
                 ? district != null
-                    ? district.FeatureFlags[flagName]
+                    ? district.GetFeatureFlag(flagName)
                     : requestor.GetFeatureFlagValue(flagName, false)
                 : field;
 
