@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using SylaTra.Application.Common;
-using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Models;
 using SylaTra.Application.Common.ViewModels;
