@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using SylaTra.Application.Common;
@@ -34,6 +36,16 @@ namespace SylaTra.Tests
             return (T)(Shell.Current.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage);
         }
 
+        /// <summary>
+        /// For the chat flags, each of which the service answers after a simulated delay.
+        /// </summary>
+        static async Task WaitLong(Func<bool> condition)
+        {
+            for (var watch = Stopwatch.StartNew(); !condition() && watch.Elapsed < TimeSpan.FromSeconds(30);)
+                await Task.Delay(50);
+            Assert.True(condition());
+        }
+
         /// <summary>Home shows the missing info and phone prompts this way and waits on FinishSource.</summary>
         static async Task<MissingProfileInfoParameter> Prompt<TViewModel>()
         {
@@ -50,8 +62,9 @@ namespace SylaTra.Tests
 
             var page = Current<EditProfilePage>();
             var viewModel = (EditProfileViewModel)page.BindingContext;
-            StartTests.WaitFor(() => viewModel.Profile != null);
-            page.FindByName<Entry>("FirstName").Text = "Dana";
+            var firstName = page.FindByName<Entry>("FirstName");
+            StartTests.WaitFor(() => !string.IsNullOrEmpty(firstName.Text));
+            firstName.Text = "Dana";
             viewModel.SaveCommand.Execute(null);
 
             StartTests.WaitFor(() => SystemConfiguration.SessionState.Parent.FirstName == "Dana");
@@ -59,18 +72,17 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public async Task Home_MissingPhone_SaveNumber_SavesProfileAndClosesPrompt()
+        public async Task MissingPhone_SaveNumber_SavesProfileAndLetsHomeGoOn()
         {
             await SignIn("nomobile");
-            await Shell.Current.GoToAsync("//main/home");
+            var prompt = await Prompt<MissingPhoneViewModel>();
 
-            // Home waits for the app's other background work before it prompts.
-            StartTests.WaitFor(() => Shell.Current.Navigation.ModalStack.LastOrDefault() is MissingPhonePage, 30);
             var page = Current<MissingPhonePage>();
             page.FindByName<Entry>("MobilePhone").Text = "5555550199";
             ((MissingPhoneViewModel)page.BindingContext).SaveCommand.Execute(null);
 
-            StartTests.WaitFor(() => Shell.Current.Navigation.ModalStack.Count == 0);
+            StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted);
+            Assert.Empty(Shell.Current.Navigation.ModalStack);
             Assert.Equal("5555550199", Ioc.Resolve<IEndpointClient>().LoadMobileParentProfile(Token).MobilePhone);
             Assert.Equal("5555550199", SystemConfiguration.SessionState.Parent.Profile.MobilePhone);
         }
@@ -83,13 +95,14 @@ namespace SylaTra.Tests
 
             var page = Current<MissingProfileInfoPage>();
             var viewModel = (MissingProfileInfoViewModel)page.BindingContext;
-            StartTests.WaitFor(() => viewModel.SecurityQuestions != null);
+            StartTests.WaitFor(() => page.FindByName<Picker>("FirstQuestion").Items.Count > 0);
             Assert.False(viewModel.SaveCommand.CanExecute(null));
             page.FindByName<Entry>("EmailAddress").Text = "nosecurity@demo.example";
             page.FindByName<Picker>("FirstQuestion").SelectedIndex = 0;
             page.FindByName<Entry>("FirstAnswer").Text = "Tucson";
             page.FindByName<Picker>("SecondQuestion").SelectedIndex = 0;
             page.FindByName<Entry>("SecondAnswer").Text = "Rex";
+            Assert.True(viewModel.SaveCommand.CanExecute(null));
             viewModel.SaveCommand.Execute(null);
 
             StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted);
@@ -158,8 +171,7 @@ namespace SylaTra.Tests
             await Navigation.PushAsync(typeof(DisclaimerViewModel), new DisclaimerViewModelParameters { DisclaimerType = DisclaimerType.ContactUs });
 
             var viewModel = (DisclaimerViewModel)Current<DisclaimerPage>().BindingContext;
-            // The chat flags come from the service, each answer after a simulated delay.
-            StartTests.WaitFor(() => viewModel.IsChatEnabled, 20);
+            await WaitLong(() => viewModel.IsChatEnabled);
             viewModel.ChatCommand.Execute(null);
 
             var chat = (AwsChatViewModel)Current<AwsChatPage>().BindingContext;

@@ -27,10 +27,10 @@ namespace SylaTra.Tests
             return activity;
         }
 
-        internal static void WaitFor(Func<bool> condition, int seconds = 10)
+        internal static void WaitFor(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
-            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(seconds))
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(10))
                 Thread.Sleep(50);
             Assert.True(condition());
         }
