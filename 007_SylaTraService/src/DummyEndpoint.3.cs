@@ -46,6 +46,7 @@ namespace SylaTra.Service
                      IsSMSEnabled = true,
                      PaymentModel = GetPaymentModel(25, 0.01m, 100m),
                      ShowStores = true,
+                     ShowMealAccounts = true,
                      CanRequestStudentBalanceTransfer = true,
                      IsBankAccountEnabled = true,
                      IsAmericanExpressEnabled = true,
@@ -72,6 +73,7 @@ namespace SylaTra.Service
                         IsSMSEnabled = true,
                         PaymentModel = GetPaymentModel(10, 1, 150),
                         ShowStores = true,
+                        ShowMealAccounts = true,
                         CanRequestStudentBalanceTransfer = true
                    }
             };

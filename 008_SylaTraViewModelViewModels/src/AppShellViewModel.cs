@@ -149,6 +149,11 @@ namespace SylaTra.ViewModel.ViewModels
                             // so no invoice data from those districts stays in the session.
                             SystemConfiguration.SessionState.Students.Where(s => !inv.ShowInvoices && s.ClientKey == inv.DistrictKey).ForEach(si => si.Invoice = null);
                         }
+                        // The tabs and menu entries follow what the districts offer.
+                        SystemConfiguration.SessionState.DisplayInvoice = SystemConfiguration.SessionState.AssociatedDistricts.Any(d => d.ShowInvoices);
+                        SystemConfiguration.SessionState.DisplayStore = SystemConfiguration.SessionState.AssociatedDistricts.Any(d => d.ShowStores);
+                        SystemConfiguration.SessionState.DisplayMeals = SystemConfiguration.SessionState.AssociatedDistricts.Any(d => d.ShowMealAccounts);
+                        SystemConfiguration.SessionState.ClientsCanTransferBalance = SystemConfiguration.SessionState.AssociatedDistricts.Where(d => d.CanRequestStudentBalanceTransfer).Select(d => d.DistrictKey).ToList();
                     }
                    
                     // UI related changes

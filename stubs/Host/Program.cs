@@ -52,17 +52,19 @@ namespace SylaTra.Host
             return activity;
         }
 
-        /// <summary>Waits (up to 15 s) until the app's background work is done: the screen stays the same, a page is shown, its view model is not busy and no activity indicator runs.</summary>
+        /// <summary>Waits (up to 30 s) until the app's background work is done: the screen stays the same for 2 s, a page is shown, its view model is not busy and no activity indicator runs.</summary>
         public static void Settle()
         {
             string last = null;
-            for (int i = 0; i < 50; i++)
+            int same = 0;
+            for (int i = 0; i < 100; i++)
             {
                 Thread.Sleep(300);
                 var screen = Screen();
                 var busy = ((CurrentRoot()?.BindingContext as SylaTra.Application.Common.ViewModels.BaseFormsViewModel)?.IsBusy ?? false)
                     || Views(CurrentRoot()).OfType<ActivityIndicator>().Any(a => a.IsVisible && a.IsRunning) || CurrentRoot() is Shell;
-                if (screen == last && !busy)
+                same = screen == last && !busy ? same + 1 : 0;
+                if (same == 7)
                     return;
                 last = screen;
             }
@@ -173,7 +175,7 @@ namespace SylaTra.Host
                     lines.Add($"[{NameOf(input) ?? Placeholder(input)}] {input.Text}");
                     return;
                 case Picker picker:
-                    lines.Add($"[{NameOf(picker) ?? picker.Title}] {picker.SelectedItem} {{{string.Join("|", picker.Items)}}}");
+                    lines.Add($"[{NameOf(picker) ?? picker.Title}] {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : null)} {{{string.Join("|", picker.Items)}}}");
                     return;
                 case DatePicker datePicker:
                     lines.Add($"[{NameOf(datePicker)}] {datePicker.Date:yyyy-MM-dd}");

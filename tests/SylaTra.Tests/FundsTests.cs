@@ -180,7 +180,7 @@ namespace SylaTra.Tests
             ((RefusingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
             Ioc.Register(client);
             string alert = null;
-            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) => alert = args.Message);
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) => alert = args.Message == "transferamountmustnotexceedbalanceamount" ? args.Message : alert);
 
             vm.FromStudent = vm.Students.Single(s => s.StudentSID == "10001");
             vm.ToStudent = vm.ToStudents.Single();

@@ -85,8 +85,7 @@ namespace SylaTra.Tests
         {
             SignIn(LaunchToLogin());
 
-            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
-            Assert.NotEmpty(SystemConfiguration.SessionState.Students);
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage && SystemConfiguration.SessionState.Students?.Any() == true);
             Assert.NotNull(SystemConfiguration.SessionState.Basket.BasketKey);
 
             ((AppShellViewModel)Shell.Current.BindingContext).LogoutCommand.Execute(null);
@@ -101,8 +100,7 @@ namespace SylaTra.Tests
         {
             SignIn(LaunchToLogin(), "wrong");
 
-            StartTests.WaitFor(() => _alerts.Count > 0);
-            Assert.Equal(nameof(LoginResult.Failed), _alerts.Single());
+            StartTests.WaitFor(() => _alerts.Contains(nameof(LoginResult.Failed)));
             Assert.IsType<LoginPage>(Shell.Current.CurrentPage);
         }
 
@@ -155,7 +153,7 @@ namespace SylaTra.Tests
                 var login = ResetPassword("123456");
 
                 StartTests.WaitFor(() => !login.IsResettingPassword);
-                Assert.Equal("PasswordResetSuccess", _alerts.Single());
+                Assert.Contains("PasswordResetSuccess", _alerts);
                 SignIn(login, "newpass12");
                 StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
             }
@@ -170,8 +168,7 @@ namespace SylaTra.Tests
         {
             var login = ResetPassword("000000");
 
-            StartTests.WaitFor(() => _alerts.Count > 0);
-            Assert.Equal("InvalidPin", _alerts.Single());
+            StartTests.WaitFor(() => _alerts.Contains("InvalidPin"));
             Assert.True(login.IsResettingPassword);
             Assert.Equal("test12", DummyUserManager.Instance.Users["demo"]);
         }

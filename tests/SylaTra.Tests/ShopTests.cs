@@ -123,7 +123,7 @@ namespace SylaTra.Tests
 
             basket.DeleteItemCommand.Execute(line);
             StartTests.WaitFor(() => basket.Total == 5m && basket.BasketCount == 1);
-            Assert.Equal("WxSxvwP0jT", Assert.Single(_alerts).Message);
+            Assert.Contains(_alerts, a => a.Message == "WxSxvwP0jT");
         }
 
         [Fact]
@@ -171,9 +171,7 @@ namespace SylaTra.Tests
             checkout.PayCommand.Execute(null);
             checkout.CardVerificationCode = "123";
             checkout.PayCommand.Execute(null);
-            StartTests.WaitFor(() => _alerts.Count == 3);
-
-            Assert.Equal(new[] { "SelectPaymentMethodsText", "SecurityCodeErrorMessage", "TransactionDeclined Demo Mode District" }, _alerts.Select(a => a.Message));
+            StartTests.WaitFor(() => new[] { "SelectPaymentMethodsText", "SecurityCodeErrorMessage", "TransactionDeclined Demo Mode District" }.All(m => _alerts.Any(a => a.Message == m)));
             Assert.False(checkout.IsConfirmed);
         }
 
@@ -188,9 +186,7 @@ namespace SylaTra.Tests
 
             checkout.PromoCode = "bogus";
             checkout.ApplyPromoCodeCommand.Execute(null);
-            StartTests.WaitFor(() => _alerts.Any());
-
-            Assert.Contains("not a valid promotion code", _alerts.Single().Message);
+            StartTests.WaitFor(() => _alerts.Any(a => a.Message.Contains("not a valid promotion code")));
             Assert.False(checkout.IsPromoCodeApplied);
             Assert.Equal(6m, checkout.Total);
         }

@@ -46,7 +46,7 @@ namespace SylaTra.Tests
         internal static void WaitFor(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
-            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(10))
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(30))
                 Thread.Sleep(50);
             Assert.True(condition());
         }

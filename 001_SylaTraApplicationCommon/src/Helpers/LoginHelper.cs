@@ -9,7 +9,8 @@ namespace SylaTra.Application.Common.Helpers
 {
     /// <summary>
     /// Signs in and restores a saved session through IEndpointClient. A successful sign-in starts
-    /// the session and keeps its token in the platform settings for the next start.
+    /// the session, with the parent's profile, and keeps its token in the platform settings for
+    /// the next start.
     /// </summary>
     public class LoginHelper
     {
@@ -101,9 +102,10 @@ namespace SylaTra.Application.Common.Helpers
             SystemConfiguration.SessionState.Basket = new Basket { BasketKey = client.GetBasketKey(model.SecurityToken) };
             SystemConfiguration.SessionState.SecurityContext.SessionToken = model.SecurityToken;
             SystemConfiguration.SessionState.Parent = model.ReturnedAccount;
+            model.ReturnedAccount.Profile = client.LoadMobileParentProfile(model.SecurityToken);
             SystemConfiguration.SessionState.IsAuthenticated = true;
             // The card security code rule ("all", "none" or "unverified") that the payment screens read.
-            SystemConfiguration.SessionState.EnableCreditCardCVV = Ioc.Resolve<IEndpointClient>().GetFeatureFlagValue(FeatureFlags.Common.FeatureFlags.EnableCreditCardCVV, model.SecurityToken, null);
+            SystemConfiguration.SessionState.EnableCreditCardCVV = client.GetFeatureFlagValue(FeatureFlags.Common.FeatureFlags.EnableCreditCardCVV, model.SecurityToken, null);
             platformSettings?.SetValue(SystemConfiguration.SESSION_TOKEN_KEY, model.SecurityToken);
         }
 

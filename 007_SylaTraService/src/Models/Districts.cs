@@ -20,6 +20,7 @@ namespace SylaTra.Service.Models
         public string AddStudentPolicy { get; set; }
         public MobilePaymentModel PaymentModel { get; set; }
         public bool ShowStores { get; set; }
+        public bool ShowMealAccounts { get; set; }
         public bool CanRequestStudentBalanceTransfer { get; set; }
         public bool CanRequestStudentId { get; set; }
         public Dictionary<string, string> FeatureFlags { get; set; }

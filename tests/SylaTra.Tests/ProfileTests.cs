@@ -1,0 +1,181 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading.Tasks;
+using SylaTra.Application.Common;
+using SylaTra.Application.Common.Enums;
+using SylaTra.Application.Common.Helpers;
+using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Views;
+using SylaTra.ViewModel.Models;
+using SylaTra.ViewModel.ViewModels;
+using SylaTra.ViewModel.ViewModels.Chat;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xunit;
+
+namespace SylaTra.Tests
+{
+    /// <summary>Profile, missing info and phone, account deletion; help, legal, contact and chat.</summary>
+    public class ProfileTests
+    {
+        /// <summary>Signs in; the tests then open their screen as the menu or home does.</summary>
+        static async Task SignIn(string user)
+        {
+            StartTests.Launch();
+            await LoginHelper.Instance.Auth(user, "test12");
+        }
+
+        static string Token => SystemConfiguration.SessionState.SecurityContext.SessionToken;
+
+        static INavigationService Navigation => Ioc.Resolve<INavigationService>();
+
+        static T Current<T>() where T : Page
+        {
+            StartTests.WaitFor(() => (Shell.Current.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage) is T);
+            return (T)(Shell.Current.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage);
+        }
+
+        /// <summary>
+        /// For the chat flags, each of which the service answers after a simulated delay.
+        /// </summary>
+        static async Task WaitLong(Func<bool> condition)
+        {
+            for (var watch = Stopwatch.StartNew(); !condition() && watch.Elapsed < TimeSpan.FromSeconds(30);)
+                await Task.Delay(50);
+            Assert.True(condition());
+        }
+
+        /// <summary>Home shows the missing info and phone prompts this way and waits on FinishSource.</summary>
+        static async Task<MissingProfileInfoParameter> Prompt<TViewModel>()
+        {
+            var parameter = new MissingProfileInfoParameter { Profile = SystemConfiguration.SessionState.Parent.Profile, FinishSource = new TaskCompletionSource<bool>() };
+            await Navigation.PushModalAsync(typeof(TViewModel), parameter);
+            return parameter;
+        }
+
+        [Fact]
+        public async Task EditProfile_SaveNewName_SavesProfile()
+        {
+            await SignIn("demoannualfee");
+            await Navigation.PushAsync(typeof(EditProfileViewModel));
+
+            var page = Current<EditProfilePage>();
+            var viewModel = (EditProfileViewModel)page.BindingContext;
+            var firstName = page.FindByName<Entry>("FirstName");
+            StartTests.WaitFor(() => !string.IsNullOrEmpty(firstName.Text));
+            firstName.Text = "Dana";
+            viewModel.SaveCommand.Execute(null);
+
+            StartTests.WaitFor(() => SystemConfiguration.SessionState.Parent.FirstName == "Dana");
+            Assert.Equal("Dana", Ioc.Resolve<IEndpointClient>().LoadMobileParentProfile(Token).FirstName);
+        }
+
+        [Fact]
+        public async Task MissingPhone_SaveNumber_SavesProfileAndLetsHomeGoOn()
+        {
+            await SignIn("nomobile");
+            var prompt = await Prompt<MissingPhoneViewModel>();
+
+            var page = Current<MissingPhonePage>();
+            page.FindByName<Entry>("MobilePhone").Text = "5555550199";
+            ((MissingPhoneViewModel)page.BindingContext).SaveCommand.Execute(null);
+
+            StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted);
+            Assert.Empty(Shell.Current.Navigation.ModalStack);
+            Assert.Equal("5555550199", Ioc.Resolve<IEndpointClient>().LoadMobileParentProfile(Token).MobilePhone);
+            Assert.Equal("5555550199", SystemConfiguration.SessionState.Parent.Profile.MobilePhone);
+        }
+
+        [Fact]
+        public async Task MissingProfileInfo_SaveEmailAndAnswers_CompletesProfile()
+        {
+            await SignIn("nosecurity");
+            var prompt = await Prompt<MissingProfileInfoViewModel>();
+
+            var page = Current<MissingProfileInfoPage>();
+            var viewModel = (MissingProfileInfoViewModel)page.BindingContext;
+            StartTests.WaitFor(() => page.FindByName<Picker>("FirstQuestion").Items.Count > 0);
+            Assert.False(viewModel.SaveCommand.CanExecute(null));
+            page.FindByName<Entry>("EmailAddress").Text = "nosecurity@demo.example";
+            page.FindByName<Picker>("FirstQuestion").SelectedIndex = 0;
+            page.FindByName<Entry>("FirstAnswer").Text = "Tucson";
+            page.FindByName<Picker>("SecondQuestion").SelectedIndex = 0;
+            page.FindByName<Entry>("SecondAnswer").Text = "Rex";
+            Assert.True(viewModel.SaveCommand.CanExecute(null));
+            viewModel.SaveCommand.Execute(null);
+
+            StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted);
+            var profile = SystemConfiguration.SessionState.Parent.Profile;
+            Assert.Equal("nosecurity@demo.example", profile.EmailAddress);
+            Assert.True(profile.HasSecurityAnswerOne && profile.HasSecurityAnswerTwo);
+        }
+
+        [Fact]
+        public async Task MissingPhone_NumberOfAnotherAccount_ToldAndPromptStays()
+        {
+            await SignIn("nomobile");
+            string alert = null;
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, arguments) => alert = arguments.Message == "DuplicatedMobileNumber" ? arguments.Message : alert);
+            var prompt = await Prompt<MissingPhoneViewModel>();
+
+            var page = Current<MissingPhonePage>();
+            page.FindByName<Entry>("MobilePhone").Text = "9876543210";
+            ((MissingPhoneViewModel)page.BindingContext).SaveCommand.Execute(null);
+
+            StartTests.WaitFor(() => alert != null);
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            Assert.Equal("DuplicatedMobileNumber", alert);
+            Assert.False(prompt.FinishSource.Task.IsCompleted);
+            Assert.Same(page, Shell.Current.Navigation.ModalStack.Last());
+        }
+
+        [Fact]
+        public async Task MissingPhone_DontAskAgain_DismissesPromptForLaterRefreshes()
+        {
+            await SignIn("nomobile");
+            var prompt = await Prompt<MissingPhoneViewModel>();
+
+            ((MissingPhoneViewModel)Current<MissingPhonePage>().BindingContext).DismissCommand.Execute(null);
+
+            StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted);
+            Assert.True(Ioc.Resolve<IPlatformSettings>().GetBooleanValue(SystemConfiguration.DISMISS_MOBILE_PHONE_PROMPT_KEY));
+            Ioc.Resolve<IPlatformSettings>().SetBooleanValue(SystemConfiguration.DISMISS_MOBILE_PHONE_PROMPT_KEY, false);
+        }
+
+        [Fact]
+        public async Task EditProfile_DeleteAccountConfirmed_EndsSession()
+        {
+            await SignIn("nostudent");
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, arguments) =>
+            {
+                if (arguments.Message == "DeleteAccountConfirm")
+                    arguments.SetResult(true);
+            });
+            await Navigation.PushAsync(typeof(EditProfileViewModel));
+
+            ((EditProfileViewModel)Current<EditProfilePage>().BindingContext).DeleteAccountCommand.Execute(null);
+
+            Current<LoginPage>();
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            Assert.False(SystemConfiguration.SessionState.IsAuthenticated);
+        }
+
+        [Fact]
+        public async Task ContactUs_Chat_OpensAwsChatForTheParent()
+        {
+            await SignIn("demo");
+            await Shell.Current.GoToAsync("//main/home");
+            // The menu loads the districts, whose own chat flags then count.
+            StartTests.WaitFor(() => SystemConfiguration.SessionState.AssociatedDistricts != null);
+            await Navigation.PushAsync(typeof(DisclaimerViewModel), new DisclaimerViewModelParameters { DisclaimerType = DisclaimerType.ContactUs });
+
+            var viewModel = (DisclaimerViewModel)Current<DisclaimerPage>().BindingContext;
+            await WaitLong(() => viewModel.IsChatEnabled);
+            viewModel.ChatCommand.Execute(null);
+
+            var chat = (AwsChatViewModel)Current<AwsChatPage>().BindingContext;
+            Assert.Equal((SystemConfiguration.SessionState.Parent.FirstName, SystemConfiguration.SessionState.Parent.EmailAddress), (chat.FirstName, chat.Email));
+        }
+    }
+}
