@@ -20,12 +20,11 @@ namespace SylaTra.Tests
     {
         private string _token;
 
-        /// <summary>Starts the app and signs in as the demo parent, with the students the home page loads.</summary>
+        /// <summary>Starts the app and signs in as the demo parent.</summary>
         private void SignIn()
         {
             StartTests.Launch();
             _token = LoginHelper.Instance.Auth("demo", "test12").Result.SecurityToken;
-            SystemConfiguration.SessionState.Students = Ioc.Resolve<IEndpointClient>().GetStudents(_token, true);
             Shell.Current.GoToAsync("//main/home").Wait();
         }
 

@@ -29,11 +29,8 @@ namespace SylaTra.Tests
             StartTests.Launch();
             var session = SystemConfiguration.SessionState;
             LoginHelper.Instance.Auth("demo", "test12").Wait();
-            // What the sign-in leaves in the session for these screens (the sign-in job is not in yet).
-            var client = Ioc.Resolve<IEndpointClient>();
-            session.Students = client.GetStudents(session.SecurityContext.SessionToken);
-            session.AssociatedDistricts = client.GetAssociatedDistricts(session.SecurityContext.SessionToken);
-            session.Basket = new Basket { BasketKey = client.GetBasketKey(session.SecurityContext.SessionToken) };
+            // What the flyout's refresh leaves in the session for these screens.
+            session.AssociatedDistricts = Ioc.Resolve<IEndpointClient>().GetAssociatedDistricts(session.SecurityContext.SessionToken);
             session.DisplayMeals = true;
             Ioc.Resolve<ITinyMessengerHub>().Publish(new UpdateTabsMessage(session));
             StartTests.WaitFor(() => Shell.Current.Items.SelectMany(i => i.Items).Single(s => s.Title == "Funds").IsVisible);

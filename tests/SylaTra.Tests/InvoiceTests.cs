@@ -22,8 +22,6 @@ namespace SylaTra.Tests
             FreshDemoData();
             StartTests.Launch();
             LoginHelper.Instance.Auth("demo", "test12").Wait();
-            var token = SystemConfiguration.SessionState.SecurityContext.SessionToken;
-            SystemConfiguration.SessionState.Basket = new Basket { BasketKey = Ioc.Resolve<IEndpointClient>().GetBasketKey(token) };
         }
 
         public void Dispose()

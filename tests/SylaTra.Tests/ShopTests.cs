@@ -33,9 +33,8 @@ namespace SylaTra.Tests
         public void Dispose() => MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
 
         /// <summary>
-        /// Starts the app and signs "demo" in, leaving in the session what the store and the basket
-        /// read (basket key, students, districts, store tab shown); stands in for the sign-in page
-        /// until its job lands. The demo basket is emptied first.
+        /// Starts the app and signs "demo" in, leaving in the session what the flyout's refresh adds
+        /// for the store and the basket (districts, store tab shown). The demo basket is emptied first.
         /// </summary>
         static void SignIn()
         {
@@ -45,11 +44,8 @@ namespace SylaTra.Tests
             DummyClientData.MealMoneyBasketList.Clear();
             DummyClientData.InvoiceBasketList.Clear();
             var model = LoginHelper.Instance.Auth("demo", "test12").Result;
-            var client = Ioc.Resolve<IEndpointClient>();
             var session = SystemConfiguration.SessionState;
-            session.Basket = new Basket { BasketKey = client.GetBasketKey(model.SecurityToken) };
-            session.Students = client.GetStudents(model.SecurityToken);
-            session.AssociatedDistricts = client.GetAssociatedDistricts(model.SecurityToken);
+            session.AssociatedDistricts = Ioc.Resolve<IEndpointClient>().GetAssociatedDistricts(model.SecurityToken);
             session.DisplayStore = true;
             // The tabs follow the session as they do when home opens after the sign-in.
             Ioc.Resolve<ITinyMessengerHub>().Publish(new UpdateTabsMessage(session));
