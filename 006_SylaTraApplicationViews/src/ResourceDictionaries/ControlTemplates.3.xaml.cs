@@ -124,6 +124,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
                     TextColor = Color.Black
                 };
                 closeButton.SetBinding(Button.TextProperty, new TemplateBinding("BindingContext.CloseIcon"));
+                closeButton.AutomationId = "CloseButton";
                 Grid.SetColumn(closeButton, 2);
                 closeButton.SetValue(RadButton.HorizontalContentAlignmentProperty, TextAlignment.End);
                 closeButton.SetValue(RadButton.VerticalContentAlignmentProperty, TextAlignment.Center);

@@ -33,6 +33,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 				Style = FindStyle("ToolbarBadgeView"),
 				BadgeOffsetX = Device.RuntimePlatform == Device.Android ? -1d : -5d
 			};
+			badge.AutomationId = "CartIcon";
 			badge.SetBinding(RadBadgeView.BadgeTextProperty, new Binding("BindingContext.BasketCount", source: RelativeBindingSource.TemplatedParent));
 
 			// The badge gets the same command as the button, so a tap on the badge itself also

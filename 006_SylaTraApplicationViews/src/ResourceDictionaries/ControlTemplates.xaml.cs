@@ -86,6 +86,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 				FontFamily = "FontAwesomeRegular",
 				TextColor = Color.Black
 			};
+			backButton.AutomationId = "NavigateBack";
 			// The binding source is the templated parent, the page using the template, so the
 			// "BindingContext." prefix reaches that page's view model. Without it the path would
 			// resolve against the page itself.
@@ -166,6 +167,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 					Style = root.FindStyle ("ToolbarBadgeView"),
 					BadgeOffsetX = Device.RuntimePlatform == Device.Android ? -1d : -8d
 				};
+				badge.AutomationId = "AlertIcon";
 				badge.SetBinding (Telerik.XamarinForms.Primitives.RadBadgeView.BadgeTextProperty, new Binding ("BindingContext.UnreadMessagesCount", source: RelativeBindingSource.TemplatedParent));
 				var tapGesture = new TapGestureRecognizer ();
 				tapGesture.SetBinding (TapGestureRecognizer.CommandProperty, new Binding ("BindingContext.MessageCommand", source: RelativeBindingSource.TemplatedParent));
