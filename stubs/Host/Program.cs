@@ -187,7 +187,10 @@ namespace SylaTra.Host
                     lines.Add($"({NameOf(checkBox)}: {(checkBox.IsChecked ? "on" : "off")})");
                     return;
                 case Button button:
-                    lines.Add($"({button.Text ?? NameOf(button)})");
+                    lines.Add($"({(IsGlyph(button.Text) ? NameOf(button) : button.Text ?? NameOf(button))})");
+                    return;
+                case Telerik.XamarinForms.Primitives.RadBadgeView badge when IsTappable(badge):
+                    lines.Add($"({NameOf(badge)} {badge.BadgeText})");
                     return;
                 case View view when IsTappable(view):
                     lines.Add($"({TextOf(view)})");
@@ -197,7 +200,12 @@ namespace SylaTra.Host
                 Print(child, lines);
         }
 
-        static IEnumerable<Element> Children(Element element) => ((IElementController)element).LogicalChildren;
+        /// <summary>A page's children begin with its title view (the title templates' bell and cart).</summary>
+        static IEnumerable<Element> Children(Element element) => (element is Page page && Shell.GetTitleView(page) is View title ? new Element[] { title } : new Element[0])
+            .Concat(((IElementController)element).LogicalChildren);
+
+        /// <summary>A text of icon-font glyphs only (Unicode private use area), as on the templates' buttons.</summary>
+        static bool IsGlyph(string text) => !string.IsNullOrEmpty(text) && text.All(c => c >= '\uE000' && c <= '\uF8FF');
 
         static IEnumerable<Element> Views(Element root) => new[] { root }.Concat(Children(root).SelectMany(Views));
 
@@ -209,7 +217,7 @@ namespace SylaTra.Host
 
         static string Placeholder(Element input) => (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder ?? (input as Picker)?.Title;
 
-        /// <summary>The x:Name of a view: the field of its page that holds it.</summary>
+        /// <summary>The x:Name of a view: the field of its page that holds it; else its AutomationId.</summary>
         static string NameOf(Element element)
         {
             for (var parent = element.Parent; parent != null; parent = parent.Parent)
@@ -219,7 +227,7 @@ namespace SylaTra.Host
                 if (field != null)
                     return field.Name;
             }
-            return null;
+            return element.AutomationId;
         }
 
         static void Tap(string text)
