@@ -9,6 +9,7 @@ using SylaTra.Application.Common.ViewModels;
 using SylaTra.Application.Views;
 using SylaTra.ViewModel.Models;
 using SylaTra.ViewModel.ViewModels;
+using Telerik.XamarinForms.Primitives;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
@@ -49,8 +50,12 @@ namespace SylaTra.Tests
             shell.SelectMenuCommand.Execute(Entry());
         }
 
-        private static IEnumerable<Element> Descendants(Element element) =>
+        internal static IEnumerable<Element> Descendants(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
+
+        /// <summary>The badge of that AutomationId on the page's title bar: the title templates' bell and cart.</summary>
+        internal static RadBadgeView Badge(Page page, string name) =>
+            Descendants(Shell.GetTitleView(page)).OfType<RadBadgeView>().Single(b => b.AutomationId == name);
 
         /// <summary>Taps the tappable view that shows the item, once the page shows it.</summary>
         private static void Tap(Page page, Func<object, bool> item)
@@ -60,7 +65,8 @@ namespace SylaTra.Tests
             tap.Command.Execute(tap.CommandParameter);
         }
 
-        private static void Click(Page page, string text) => Descendants(page).OfType<Button>().First(b => b.Text == text).SendClicked();
+        /// <summary>Clicks the button of that text, or of that AutomationId (the templates' glyph buttons).</summary>
+        private static void Click(Page page, string text) => Descendants(page).OfType<Button>().First(b => b.Text == text || b.AutomationId == text).SendClicked();
 
         [Fact]
         public void PaymentMethods_AddEditDelete_UpdateTheList()
@@ -117,7 +123,7 @@ namespace SylaTra.Tests
             var detail = Open<PaymentDetailPage>();
             Assert.Same(payment, ((PaymentDetailViewModel)detail.BindingContext).Payment);
 
-            Click(detail, "Close");
+            Click(detail, "NavigateBack");
             StartTests.WaitFor(() => Current == page);
         }
 
@@ -144,18 +150,21 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public void MessageDetail_SameMessageOpenedTwice_CountsTheUnreadMessages()
+        public void MessageDetail_OpenedFromHomesBellAndLeftByItsBack_HomeShowsOneUnreadFewer()
         {
             SignIn();
-            ((BaseFormsViewModel)Open<HomePage>().BindingContext).MessageCommand.Execute(null);
+            var home = Open<HomePage>();
+            ((Button)Badge(home, "MessagesButton").Content).SendClicked();
             var page = Open<MessagesPage>();
             var messages = (MessagesViewModel)page.BindingContext;
-            StartTests.WaitFor(() => messages.Messages.Any());
-            var key = messages.Messages.First().MessageKey;
+            StartTests.WaitFor(() => messages.Messages.Any(m => !m.HasRead) && Badge(home, "MessagesButton").BadgeText == SystemConfiguration.UnreadMessagesCount.ToString());
+            int unread = SystemConfiguration.UnreadMessagesCount;
+            var key = messages.Messages.First(m => !m.HasRead).MessageKey;
 
             Tap(page, o => o is Message m && m.MessageKey == key);
-            Click(Open<MessageDetailPage>(), "Back");
+            Click(Open<MessageDetailPage>(), "NavigateBack");
             StartTests.WaitFor(() => Current == page);
+            Assert.Equal((unread - 1).ToString(), Badge(home, "MessagesButton").BadgeText);
             Tap(page, o => o is Message m && m.MessageKey == key);
             var detail = (MessageDetailViewModel)Open<MessageDetailPage>().BindingContext;
 

@@ -69,7 +69,8 @@ namespace SylaTra.Tests
         static BasketViewModel OpenBasket()
         {
             GoTo("//main/store");
-            GoTo("basketpage");
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is StoreLandingPage);
+            ((Button)AccountTests.Badge(Shell.Current.CurrentPage, "CartIcon").Content).SendClicked();
             var basket = ViewModelOf<BasketPage, BasketViewModel>();
             StartTests.WaitFor(() => basket.TableSections.Any() && basket.DonationProduct != null && !basket.IsBusy);
             return basket;
@@ -99,7 +100,7 @@ namespace SylaTra.Tests
             StartTests.WaitFor(() => Shell.Current.CurrentPage is StorePage);
             var line = Assert.IsType<StoreBasketItem>(Assert.Single(SystemConfiguration.SessionState.Basket.BasketItems));
             Assert.Equal(("ZZ20000001", "StockOption3", 2, 10m), (line.ProductKey, line.StockOptionId, line.Quantity, line.Price));
-            Assert.Equal(1, store.BasketCount);
+            Assert.Equal("1", AccountTests.Badge(Shell.Current.CurrentPage, "CartIcon").BadgeText);
         }
 
         [Fact]
