@@ -4,6 +4,7 @@ using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Logging;
 using SylaTra.ViewModel.ViewModels;
 using SylaTra.ViewModel.ViewModels.Chat;
+using Telerik.XamarinForms.ConversationalUI;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -11,6 +11,7 @@ using Android.Content;
 using Firebase.Messaging;
 using Plugin.Fingerprint.Abstractions;
 using SylaTra.Android;
+using Telerik.XamarinForms.ConversationalUI;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -80,12 +81,14 @@ namespace SylaTra.Host
             {
                 case "type":
                     var text = parts.Length > 2 ? parts[2] : string.Empty;
-                    var input = Views(CurrentRoot()).FirstOrDefault(e => (e is InputView || e is Picker || e is DatePicker) && (NameOf(e) == parts[1] || Placeholder(e) == parts[1]))
+                    var input = Views(CurrentRoot()).FirstOrDefault(e => (e is InputView || e is Picker || e is DatePicker || e is RadChat) && (NameOf(e) == parts[1] || Placeholder(e) == parts[1]))
                         ?? throw new InvalidOperationException($"no entry {parts[1]}");
                     if (input is Picker picker)
                         picker.SelectedIndex = picker.Items.IndexOf(text);
                     else if (input is DatePicker datePicker)
                         datePicker.Date = DateTime.Parse(text);
+                    else if (input is RadChat chat)
+                        chat.SendMessageCommand?.Execute(text);
                     else
                         ((InputView)input).Text = text;
                     return string.Empty;
@@ -179,6 +182,10 @@ namespace SylaTra.Host
                     return;
                 case DatePicker datePicker:
                     lines.Add($"[{NameOf(datePicker)}] {datePicker.Date:yyyy-MM-dd}");
+                    return;
+                case RadChat chat:
+                    lines.AddRange(chat.ItemsSource?.OfType<TextMessage>().Select(m => $"{m.Author?.Name}: {m.Text}") ?? Enumerable.Empty<string>());
+                    lines.Add($"[{NameOf(chat)}]");
                     return;
                 case Switch toggle:
                     lines.Add($"({NameOf(toggle)}: {(toggle.IsToggled ? "on" : "off")})");

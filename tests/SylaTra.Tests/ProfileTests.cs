@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
+using Amazon.Connect;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Helpers;
@@ -10,6 +11,7 @@ using SylaTra.Application.Views;
 using SylaTra.ViewModel.Models;
 using SylaTra.ViewModel.ViewModels;
 using SylaTra.ViewModel.ViewModels.Chat;
+using Telerik.XamarinForms.ConversationalUI;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
@@ -162,20 +164,30 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public async Task ContactUs_Chat_OpensAwsChatForTheParent()
+        public async Task ContactUs_Chat_StartsAwsChatForTheParentAndSendsTypedMessage()
         {
             await SignIn("demo");
             await Shell.Current.GoToAsync("//main/home");
             // The menu loads the districts, whose own chat flags then count.
             StartTests.WaitFor(() => SystemConfiguration.SessionState.AssociatedDistricts != null);
+            var flags = SystemConfiguration.SessionState.AssociatedDistricts.First().FeatureFlags;
+            flags["AWSInstanceId"] = "instance-1";
+            flags["AWSContactFlowId"] = "flow-1";
             await Navigation.PushAsync(typeof(DisclaimerViewModel), new DisclaimerViewModelParameters { DisclaimerType = DisclaimerType.ContactUs });
 
             var viewModel = (DisclaimerViewModel)Current<DisclaimerPage>().BindingContext;
             await WaitLong(() => viewModel.IsChatEnabled);
             viewModel.ChatCommand.Execute(null);
 
-            var chat = (AwsChatViewModel)Current<AwsChatPage>().BindingContext;
-            Assert.Equal((SystemConfiguration.SessionState.Parent.FirstName, SystemConfiguration.SessionState.Parent.EmailAddress), (chat.FirstName, chat.Email));
+            var page = Current<AwsChatPage>();
+            var chat = (AwsChatViewModel)page.BindingContext;
+            StartTests.WaitFor(() => chat.HasExecutedStart);
+            page.FindByName<RadChat>("chat").SendMessageCommand.Execute("Hello");
+
+            StartTests.WaitFor(() => chat.Items.Any(m => m.Text == "Hello"));
+            var parent = SystemConfiguration.SessionState.Parent;
+            var started = AmazonConnectClient.StartedChats.Single();
+            Assert.Equal(("instance-1", "flow-1", $"{parent.FirstName} {parent.LastName}"), (started.InstanceId, started.ContactFlowId, started.ParticipantDetails.DisplayName));
         }
     }
 }
