@@ -7,13 +7,15 @@ using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Models;
 using SylaTra.Application.Common.ViewModels;
 using static SylaTra.Application.Common.SystemConfiguration;
+using Xamarin.Forms;
 using AsyncCommand = SylaTra.Application.Common.AsyncCommand;
 
 namespace SylaTra.ViewModel.ViewModels
 {
     /// <summary>
-    /// Meal money auto pay of one district at a time: the balance that sets off a payment and the
-    /// amount paid for each student, saved with UpdateAutoPaySettings.
+    /// Meal money auto pay of one district at a time: the schedule as stored, the billing account
+    /// whose payment method the drawer changes, the balance that sets off a payment (set in the
+    /// drawer) and the amount paid for each student, saved with UpdateAutoPaySettings.
     /// </summary>
     public class MealMoneyAutoPaySettingsViewModel : BaseFormsViewModel
     {
@@ -21,10 +23,46 @@ namespace SylaTra.ViewModel.ViewModels
         private District _selectedDistrict;
         private AutoPaySettings _settings;
         private ICommand _saveCommand;
+        private List<PaymentMethod> _paymentMethods;
+        private bool _drawerOpen;
+        private int _drawerStep;
+        private ICommand _paymentMethodsCommand;
+        private ICommand _lowThresholdCommand;
+        private ICommand _paymentMethodTappedCommand;
+        private ICommand _closeDrawerCommand;
 
         public MealMoneyAutoPaySettingsViewModel()
         {
             _messageDialog = Ioc.Resolve<IMessageDialog>();
+            // DrawerStep indexes this list: 0 the payment methods, 1 the low balance threshold.
+            DrawerSteps = new List<IStep>
+            {
+                new PaymentMethodsDrawer(),
+                new LowThresholdDrawer()
+            };
+        }
+
+        public IList<IStep> DrawerSteps { get; }
+
+        public bool DrawerOpen
+        {
+            get => _drawerOpen;
+            set => SetProperty(ref _drawerOpen, value);
+        }
+
+        public int DrawerStep
+        {
+            get => _drawerStep;
+            set => SetProperty(ref _drawerStep, value);
+        }
+
+        /// <summary>
+        /// The parent's payment methods, for the billing account.
+        /// </summary>
+        public List<PaymentMethod> PaymentMethods
+        {
+            get => _paymentMethods;
+            set => SetProperty(ref _paymentMethods, value);
         }
 
         /// <summary>
@@ -33,15 +71,18 @@ namespace SylaTra.ViewModel.ViewModels
         public List<District> Districts => SessionState.AssociatedDistricts.Where(d => SessionState.Students.Any(s => s.ClientKey == d.DistrictKey)).ToList();
 
         /// <summary>
-        /// Choosing a district loads its settings.
+        /// Choosing another district loads its settings; the picker setting the same one again
+        /// loads nothing.
         /// </summary>
         public District SelectedDistrict
         {
             get => _selectedDistrict;
             set
             {
-                SetProperty(ref _selectedDistrict, value);
-                LoadSettings();
+                if (SetProperty(ref _selectedDistrict, value))
+                {
+                    LoadSettings();
+                }
             }
         }
 
@@ -65,6 +106,42 @@ namespace SylaTra.ViewModel.ViewModels
             }
         }));
 
+        public ICommand PaymentMethodsCommand => _paymentMethodsCommand ?? (_paymentMethodsCommand = new Command(() =>
+        {
+            DrawerStep = 0;
+            DrawerOpen = true;
+        }));
+
+        public ICommand LowThresholdCommand => _lowThresholdCommand ?? (_lowThresholdCommand = new Command(() =>
+        {
+            DrawerStep = 1;
+            DrawerOpen = true;
+        }));
+
+        /// <summary>
+        /// The billing account is the autopay subscription that pays; the chosen method is saved
+        /// on it at once, without a security code as for scheduled payments, and read back.
+        /// </summary>
+        public ICommand PaymentMethodTappedCommand => _paymentMethodTappedCommand ?? (_paymentMethodTappedCommand = new AsyncCommand<PaymentMethod>(async method =>
+        {
+            var settings = Settings;
+            await this.DoApiWorkAsync(client =>
+            {
+                client.UpdateAutopaySubscriptionPaymentMethod(settings.BillingAcctKey, method.PaymentMethodKey, string.Empty, settings.ClientKey, SessionState.SecurityContext.SessionToken);
+                settings.BillingAcctDesc = client.GetAutopaySubscriptionByKey(settings.BillingAcctKey, settings.ClientKey, SessionState.SecurityContext.SessionToken)?.PaymentMethodShortDesc;
+            });
+            CloseDrawerCommand.Execute(null);
+        }));
+
+        /// <summary>
+        /// The settings hold no change notifications, so what the drawer changed is shown again.
+        /// </summary>
+        public ICommand CloseDrawerCommand => _closeDrawerCommand ?? (_closeDrawerCommand = new Command(() =>
+        {
+            DrawerOpen = false;
+            RaisePropertyChanged(nameof(Settings));
+        }));
+
         public override async Task Start()
         {
             await base.Start();
@@ -76,7 +153,13 @@ namespace SylaTra.ViewModel.ViewModels
             AutoPaySettings settings = null;
             await this.DoApiWorkAsync(client =>
             {
-                settings = client.GetAutopaySettings(SelectedDistrict.DistrictKey, SessionState.SecurityContext.SessionToken);
+                var token = SessionState.SecurityContext.SessionToken;
+                settings = client.GetAutopaySettings(SelectedDistrict.DistrictKey, token);
+                if (!string.IsNullOrEmpty(settings.BillingAcctKey))
+                {
+                    settings.BillingAcctDesc = client.GetAutopaySubscriptionByKey(settings.BillingAcctKey, settings.ClientKey, token)?.PaymentMethodShortDesc;
+                }
+                PaymentMethods = client.GetPaymentMethods(token, settings.ClientKey).ToList();
             });
             Settings = settings;
         }

@@ -113,10 +113,13 @@ namespace SylaTra.Tests
         public void AutoPaySettings_Save_UpdatesTheDistrictsSettings()
         {
             SignInToFunds().AutoPayCommand.Execute(null);
-            var vm = (MealMoneyAutoPaySettingsViewModel)WaitForPage<MealMoneyAutoPaySettingsPage>().BindingContext;
+            var page = WaitForPage<MealMoneyAutoPaySettingsPage>();
+            var vm = (MealMoneyAutoPaySettingsViewModel)page.BindingContext;
             StartTests.WaitFor(() => vm.Settings != null);
 
-            vm.Settings.ScheduleLowBalanceAmt = 7;
+            vm.LowThresholdCommand.Execute(null);
+            page.FindByName<Entry>("LowBalanceAmount").Text = "7";
+            vm.CloseDrawerCommand.Execute(null);
             vm.Settings.StudentSettings.Single(s => s.StudentSID == "10000").PaymentAmount = 30;
             vm.SaveCommand.Execute(null);
 
@@ -124,6 +127,42 @@ namespace SylaTra.Tests
             StartTests.WaitFor(() => client.GetAutopaySettings(vm.SelectedDistrict.DistrictKey, SystemConfiguration.SessionState.SecurityContext.SessionToken).ScheduleLowBalanceAmt == 7);
             var saved = client.GetAutopaySettings(vm.SelectedDistrict.DistrictKey, SystemConfiguration.SessionState.SecurityContext.SessionToken);
             Assert.Equal(30m, saved.StudentSettings.Single(s => s.StudentSID == "10000").PaymentAmount);
+        }
+
+        [Fact]
+        public void AutoPaySettings_OpenAndChangeDistrict_LoadsEachOnceAndEndsNotBusy()
+        {
+            var funds = SignInToFunds();
+            var client = DispatchProxy.Create<IEndpointClient, StartTests.RecordingClient>();
+            ((StartTests.RecordingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
+            Ioc.Register(client);
+            funds.AutoPayCommand.Execute(null);
+            var page = WaitForPage<MealMoneyAutoPaySettingsPage>();
+            var vm = (MealMoneyAutoPaySettingsViewModel)page.BindingContext;
+            StartTests.WaitFor(() => vm.Settings != null && !vm.IsBusy);
+
+            var picker = page.FindByName<Picker>("District");
+            picker.SelectedItem = picker.ItemsSource.Cast<District>().Single(d => d.DistrictKey == "1234568");
+
+            StartTests.WaitFor(() => vm.Settings.ClientKey == "1234568" && !vm.IsBusy);
+            Assert.Equal(2, ((StartTests.RecordingClient)(object)client).Calls.Count(c => c.Name == nameof(IEndpointClient.GetAutopaySettings)));
+        }
+
+        [Fact]
+        public void AutoPaySettings_MethodChosenInTheDrawer_IsSavedOnTheBillingAccount()
+        {
+            SignInToFunds().AutoPayCommand.Execute(null);
+            var vm = (MealMoneyAutoPaySettingsViewModel)WaitForPage<MealMoneyAutoPaySettingsPage>().BindingContext;
+            StartTests.WaitFor(() => vm.Settings != null && !vm.IsBusy);
+            Assert.Equal("Visa *1111", vm.Settings.BillingAcctDesc);
+
+            vm.PaymentMethodsCommand.Execute(null);
+            vm.PaymentMethodTappedCommand.Execute(vm.PaymentMethods.Single(m => m.PaymentMethodKey == "ZZ10000043"));
+
+            StartTests.WaitFor(() => !vm.DrawerOpen);
+            Assert.Equal("mastercard  *4444", vm.Settings.BillingAcctDesc);
+            var token = SystemConfiguration.SessionState.SecurityContext.SessionToken;
+            Assert.Equal("mastercard  *4444", Ioc.Resolve<IEndpointClient>().GetAutopaySubscriptionByKey(vm.Settings.BillingAcctKey, vm.Settings.ClientKey, token).PaymentMethodShortDesc);
         }
 
         [Fact]
