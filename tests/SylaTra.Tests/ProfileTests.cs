@@ -161,6 +161,53 @@ namespace SylaTra.Tests
             Assert.False(SystemConfiguration.SessionState.IsAuthenticated);
         }
 
+        static async Task<(EditProfilePage, EditProfileViewModel)> OpenFamilyPass(string user)
+        {
+            await SignIn(user);
+            await Navigation.PushAsync(typeof(EditProfileViewModel));
+            var page = Current<EditProfilePage>();
+            var viewModel = (EditProfileViewModel)page.BindingContext;
+            StartTests.WaitFor(() => viewModel.FamilyPass != null && !viewModel.IsBusy);
+            viewModel.AutoRenewCommand.Execute(null);
+            return (page, viewModel);
+        }
+
+        [Fact]
+        public async Task FamilyPass_TurnOffAutoRenew_ShowsTheCanceledPass()
+        {
+            var (page, viewModel) = await OpenFamilyPass("fpactive");
+            Assert.Equal("Auto-renew on", page.FindByName<Label>("AutoRenewState").Text);
+
+            viewModel.TurnOffAutoRenewCommand.Execute(null);
+            viewModel.CancelRegistrationCommand.Execute(null);
+
+            StartTests.WaitFor(() => viewModel.FamilyPass.FamilyPassCancelRequested);
+            Assert.Equal("Auto-renew off", page.FindByName<Label>("AutoRenewState").Text);
+            Assert.Equal(4, viewModel.DrawerStep);
+        }
+
+        [Fact]
+        public async Task FamilyPass_CardWithoutItsCode_IsRefusedAndWithItRenewsWithIt()
+        {
+            var (page, viewModel) = await OpenFamilyPass("fppaymentfailedactive");
+            string alert = null;
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, arguments) => alert = arguments.Message);
+
+            viewModel.ChangePaymentMethodCommand.Execute(null);
+            viewModel.PaymentMethodTappedCommand.Execute(viewModel.PaymentMethods.Single(m => m.PaymentMethodKey == "ZZ10000043"));
+            viewModel.DoneCommand.Execute(null);
+            StartTests.WaitFor(() => alert != null);
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            Assert.Equal("SecurityCodeErrorMessage", alert);
+            Assert.Equal("ZZ10000041", viewModel.FamilyPass.PaymentMethodKey);
+
+            page.FindByName<Entry>("CardVerificationCode").Text = "123";
+            viewModel.DoneCommand.Execute(null);
+
+            StartTests.WaitFor(() => viewModel.FamilyPass.PaymentMethodKey == "ZZ10000043");
+            Assert.Equal(("MasterCard *4444", 3), (viewModel.FamilyPass.PaymentMethodText, viewModel.DrawerStep));
+        }
+
         [Fact]
         public async Task ContactUs_Chat_OpensAwsChatForTheParent()
         {

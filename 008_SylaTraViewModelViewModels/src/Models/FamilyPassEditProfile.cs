@@ -7,5 +7,9 @@ namespace SylaTra.ViewModel.Models
     /// </summary>
     public class FamilyPassEditProfile : FamilyPass
     {
+        /// <summary>
+        /// The parent's payment method that the pass renews with, e.g. "Visa *1111".
+        /// </summary>
+        public string PaymentMethodText { get; set; }
     }
 }
