@@ -34,10 +34,14 @@ namespace Xamarin.CommunityToolkit.ObjectModel
             return (_allowsMultipleExecutions || !_isExecuting) && (_canExecute?.Invoke() ?? true);
         }
 
+        /// <summary>
+        /// Can-execute changes around a run only when the command does not allow multiple executions, as in the toolkit.
+        /// </summary>
         public async void Execute(object parameter)
         {
             _isExecuting = true;
-            ChangeCanExecute();
+            if (!_allowsMultipleExecutions)
+                ChangeCanExecute();
             try
             {
                 await _execute();
@@ -45,7 +49,8 @@ namespace Xamarin.CommunityToolkit.ObjectModel
             finally
             {
                 _isExecuting = false;
-                ChangeCanExecute();
+                if (!_allowsMultipleExecutions)
+                    ChangeCanExecute();
             }
         }
 
