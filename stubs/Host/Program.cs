@@ -13,6 +13,7 @@ using Plugin.Fingerprint.Abstractions;
 using SylaTra.Android;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android;
 
 namespace SylaTra.Host
 {
@@ -21,24 +22,26 @@ namespace SylaTra.Host
         static AlertArguments _alert;
         static ActionSheetArguments _sheet;
 
+        /// <summary>Reads the commands; the app, the screen and each command run on the phone's main thread, as on Android.</summary>
         public static void Main()
         {
-            Start();
+            var main = MainLooper.Current;
+            main.Send(Start);
             Settle();
-            Console.WriteLine(Screen());
+            Console.WriteLine(main.Send(Screen));
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
                 try
                 {
-                    Console.WriteLine(Run(line.Trim()));
+                    Console.WriteLine(main.Send(() => Run(line.Trim())));
                 }
                 catch (Exception ex)
                 {
                     Console.WriteLine($"! {ex.Message}");
                 }
                 Settle();
-                Console.WriteLine(Screen());
+                Console.WriteLine(main.Send(Screen));
             }
         }
 
@@ -60,9 +63,8 @@ namespace SylaTra.Host
             for (int i = 0; i < 100; i++)
             {
                 Thread.Sleep(300);
-                var screen = Screen();
-                var busy = ((CurrentRoot()?.BindingContext as SylaTra.Application.Common.ViewModels.BaseFormsViewModel)?.IsBusy ?? false)
-                    || Views(CurrentRoot()).OfType<ActivityIndicator>().Any(a => a.IsVisible && a.IsRunning) || CurrentRoot() is Shell;
+                var (screen, busy) = MainLooper.Current.Send(() => (Screen(), ((CurrentRoot()?.BindingContext as SylaTra.Application.Common.ViewModels.BaseFormsViewModel)?.IsBusy ?? false)
+                    || Views(CurrentRoot()).OfType<ActivityIndicator>().Any(a => a.IsRunning) || CurrentRoot() is Shell));
                 same = screen == last && !busy ? same + 1 : 0;
                 if (same == 7)
                     return;
@@ -199,7 +201,9 @@ namespace SylaTra.Host
 
         static IEnumerable<Element> Children(Element element) => ((IElementController)element).LogicalChildren;
 
-        static IEnumerable<Element> Views(Element root) => new[] { root }.Concat(Children(root).SelectMany(Views));
+        /// <summary>The element and the views in it that are shown: none inside a hidden view.</summary>
+        static IEnumerable<Element> Views(Element root) => root is VisualElement visual && !visual.IsVisible
+            ? Enumerable.Empty<Element>() : new[] { root }.Concat(Children(root).SelectMany(Views));
 
         static bool IsTappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 

@@ -2,10 +2,12 @@
 // headless platform (Device.PlatformServices, device info, the system styles) and FormsAppCompatActivity hosts
 // the Application. Nothing is rendered; the host reads the page tree. The platform fetches nothing from the network.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -32,20 +34,20 @@ namespace Xamarin.Forms
     }
 
     /// <summary>
-    /// The platform services without a screen: main-thread work runs at once on the calling thread, timers run on
+    /// The platform services without a screen: main-thread work is queued to the main looper, timers run on
     /// the thread pool, animations finish at once, and named sizes are Android's.
     /// </summary>
     sealed class HeadlessPlatformServices : IPlatformServices
     {
         readonly IsolatedStorage _storage = new IsolatedStorage();
 
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !Platform.Android.MainLooper.Current.IsMainThread;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
         public string RuntimePlatform => Device.Android;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action) => Platform.Android.MainLooper.Current.Post(_ => action(), null);
 
         public Ticker CreateTicker() => new HeadlessTicker();
 
@@ -93,15 +95,13 @@ namespace Xamarin.Forms
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            timer = new Timer(_ =>
+            timer = new Timer(_ => BeginInvokeOnMainThread(() =>
             {
-                var again = false;
-                BeginInvokeOnMainThread(() => again = callback());
-                if (again)
+                if (callback())
                     timer.Change(interval, Timeout.InfiniteTimeSpan);
                 else
                     timer.Dispose();
-            });
+            }));
             timer.Change(interval, Timeout.InfiniteTimeSpan);
         }
 
@@ -250,6 +250,68 @@ namespace Xamarin.Forms
 
 namespace Xamarin.Forms.Platform.Android
 {
+    /// <summary>
+    /// The main thread, as Android's main looper: one thread that runs the work queued to it, in turn. It is that
+    /// thread's synchronization context, so work that awaits there goes on there.
+    /// </summary>
+    public sealed class MainLooper : SynchronizationContext
+    {
+        readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
+        readonly Thread _thread;
+
+        public static MainLooper Current { get; } = new MainLooper();
+
+        MainLooper()
+        {
+            _thread = new Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+                    callback(state);
+            }) { IsBackground = true, Name = "main" };
+            _thread.Start();
+        }
+
+        public bool IsMainThread => Thread.CurrentThread == _thread;
+
+        public override SynchronizationContext CreateCopy() => this;
+
+        public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+
+        /// <summary>Runs the work on the main thread and waits for it; its exception is thrown to the caller.</summary>
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (IsMainThread)
+            {
+                d(state);
+                return;
+            }
+            ExceptionDispatchInfo error = null;
+            using var done = new ManualResetEventSlim();
+            Post(_ =>
+            {
+                try
+                {
+                    d(state);
+                }
+                catch (Exception ex)
+                {
+                    error = ExceptionDispatchInfo.Capture(ex);
+                }
+                done.Set();
+            }, null);
+            done.Wait();
+            error?.Throw();
+        }
+
+        public T Send<T>(Func<T> work)
+        {
+            T result = default;
+            Send(_ => result = work(), null);
+            return result;
+        }
+    }
+
     /// <summary>
     /// The activity that hosts a Xamarin.Forms Application. In place of renderers it does what they do for the
     /// page tree: every element put on screen is platform-enabled (so alerts are sent), the main page appears
