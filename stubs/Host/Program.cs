@@ -98,13 +98,17 @@ namespace SylaTra.Host
                     Answer(rest);
                     return string.Empty;
                 case "back":
+                    // The back key as Android's Forms platform sends it: to the main page (Shell: the page's back button command, its OnBackButtonPressed, then a pop).
                     var navigation = Shell.Current.Navigation;
                     if (navigation.ModalStack.Count > 0)
                         navigation.PopModalAsync();
-                    else
-                        Shell.Current.GoToAsync("..");
+                    else if (!global::Xamarin.Forms.Application.Current.MainPage.SendBackButtonPressed())
+                        return "back: nothing to go back to";
                     return string.Empty;
                 case "menu":
+                    if (!Shell.Current.FlyoutIsPresented && (Shell.Current.Navigation.ModalStack.Count > 0
+                        || (FlyoutBehavior)typeof(Shell).GetMethod("GetEffectiveFlyoutBehavior", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Shell.Current, null) == FlyoutBehavior.Disabled))
+                        return "menu: no menu on this page";
                     Shell.Current.FlyoutIsPresented = !Shell.Current.FlyoutIsPresented;
                     return string.Empty;
                 case "push":
@@ -146,7 +150,7 @@ namespace SylaTra.Host
             }
             Print(root, lines);
             var tabs = Shell.Current.CurrentItem?.Items.Where(s => s.IsVisible && s.Items.Any(c => c.IsVisible)).ToList();
-            if (!Shell.Current.FlyoutIsPresented && tabs?.Count > 1)
+            if (!Shell.Current.FlyoutIsPresented && Shell.Current.Navigation.ModalStack.Count == 0 && tabs?.Count > 1)
                 lines.Add("tabs: " + string.Join(" ", tabs.Select(s => $"({s.Title})")));
             if (_alert != null)
                 lines.Add($"! {_alert.Title}: {_alert.Message} [{_alert.Accept}] [{_alert.Cancel}]");
@@ -183,13 +187,16 @@ namespace SylaTra.Host
                     lines.Add($"[{NameOf(datePicker)}] {datePicker.Date:yyyy-MM-dd}");
                     return;
                 case Switch toggle:
-                    lines.Add($"({NameOf(toggle)}: {(toggle.IsToggled ? "on" : "off")})");
+                    lines.Add($"({ToggleName(toggle)}: {(toggle.IsToggled ? "on" : "off")})");
                     return;
                 case CheckBox checkBox:
-                    lines.Add($"({NameOf(checkBox)}: {(checkBox.IsChecked ? "on" : "off")})");
+                    lines.Add($"({ToggleName(checkBox)}: {(checkBox.IsChecked ? "on" : "off")})");
                     return;
                 case Button button:
-                    lines.Add($"({button.Text ?? NameOf(button)})");
+                    lines.Add($"({button.Text ?? NameOf(button)}{(button.IsEnabled ? null : ", disabled")})");
+                    return;
+                case WebView web:
+                    lines.Add($"[web] {(web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html}");
                     return;
                 case View view when IsTappable(view):
                     lines.Add($"({TextOf(view)})");
@@ -211,6 +218,9 @@ namespace SylaTra.Host
             string.Join(" ", Views(element).OfType<Label>().Where(l => l.IsVisible && !string.IsNullOrEmpty(l.Text)).Select(l => l.Text)) is var text && text.Length > 0
                 ? text : NameOf(element);
 
+        /// <summary>A switch or check box by its x:Name, else by the text of its row.</summary>
+        static string ToggleName(View toggle) => NameOf(toggle) ?? TextOf(toggle.Parent);
+
         static string Placeholder(Element input) => (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder ?? (input as Picker)?.Title;
 
         /// <summary>The x:Name of a view: the field of its page that holds it.</summary>
@@ -231,6 +241,12 @@ namespace SylaTra.Host
             if (!Shell.Current.FlyoutIsPresented && Shell.Current.Navigation.ModalStack.Count == 0)
             {
                 var tab = Shell.Current.CurrentItem?.Items.FirstOrDefault(s => s.IsVisible && s.Title == text);
+                if (tab == Shell.Current.CurrentItem?.CurrentItem && tab != null)
+                {
+                    // The tab shown goes back to its first page, as Shell's tab bar does.
+                    tab.Navigation.PopToRootAsync();
+                    return;
+                }
                 if (tab != null)
                 {
                     Shell.Current.CurrentItem.CurrentItem = tab;
@@ -243,12 +259,14 @@ namespace SylaTra.Host
                 ((IMenuItemController)toolbarItem).Activate();
                 return;
             }
-            var target = Views(CurrentRoot()).OfType<View>().FirstOrDefault(v => v.IsVisible
-                && ((v is Button b && (b.Text == text || NameOf(b) == text)) || ((v is Switch || v is CheckBox) && NameOf(v) == text)
-                    || (IsTappable(v) && (TextOf(v) == text || NameOf(v) == text))))
+            var target = Views(CurrentRoot()).OfType<View>().FirstOrDefault(v =>
+                (v is Button b && (b.Text == text || NameOf(b) == text)) || ((v is Switch || v is CheckBox) && ToggleName(v) == text)
+                    || (IsTappable(v) && (TextOf(v) == text || NameOf(v) == text)))
                 ?? throw new InvalidOperationException($"nothing to tap named {text}");
             if (target is Button button)
             {
+                if (!button.IsEnabled)
+                    throw new InvalidOperationException($"{text} is disabled");
                 button.SendClicked();
                 return;
             }
