@@ -34,20 +34,27 @@ namespace Xamarin.Forms
     }
 
     /// <summary>
-    /// The platform services without a screen: main-thread work is queued to the main looper, timers run on
-    /// the thread pool, animations finish at once, and named sizes are Android's.
+    /// The platform services without a screen: main-thread work is queued to the main looper (where none was
+    /// started, as in the tests that start the app on their own thread, it runs at once on the calling thread),
+    /// timers run on the thread pool, animations finish at once, and named sizes are Android's.
     /// </summary>
     sealed class HeadlessPlatformServices : IPlatformServices
     {
         readonly IsolatedStorage _storage = new IsolatedStorage();
 
-        public bool IsInvokeRequired => !Platform.Android.MainLooper.Current.IsMainThread;
+        public bool IsInvokeRequired => Platform.Android.MainLooper.Started?.IsMainThread == false;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
         public string RuntimePlatform => Device.Android;
 
-        public void BeginInvokeOnMainThread(Action action) => Platform.Android.MainLooper.Current.Post(_ => action(), null);
+        public void BeginInvokeOnMainThread(Action action)
+        {
+            if (Platform.Android.MainLooper.Started is { } looper)
+                looper.Post(_ => action(), null);
+            else
+                action();
+        }
 
         public Ticker CreateTicker() => new HeadlessTicker();
 
@@ -259,7 +266,12 @@ namespace Xamarin.Forms.Platform.Android
         readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
         readonly Thread _thread;
 
-        public static MainLooper Current { get; } = new MainLooper();
+        static readonly Lazy<MainLooper> _current = new Lazy<MainLooper>(() => new MainLooper());
+
+        /// <summary>The main looper; the first call starts it (the host does, before it starts the app).</summary>
+        public static MainLooper Current => _current.Value;
+
+        internal static MainLooper Started => _current.IsValueCreated ? _current.Value : null;
 
         MainLooper()
         {
