@@ -98,7 +98,7 @@ namespace SylaTra.Host
                     Answer(rest);
                     return string.Empty;
                 case "back":
-                    // The back key as Android's Forms platform sends it: to the main page (Shell: the page's back button command, its OnBackButtonPressed, then a pop).
+                    // The back key as Android's Forms platform sends it: a modal page closes, else the main page gets it (Shell: the page's back button command, its OnBackButtonPressed, then a pop).
                     var navigation = Shell.Current.Navigation;
                     if (navigation.ModalStack.Count > 0)
                         navigation.PopModalAsync();
