@@ -14,6 +14,7 @@ using SylaTra.Android;
 using Telerik.XamarinForms.ConversationalUI;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android;
 
 namespace SylaTra.Host
 {
@@ -22,24 +23,26 @@ namespace SylaTra.Host
         static AlertArguments _alert;
         static ActionSheetArguments _sheet;
 
+        /// <summary>Reads the commands; the app, the screen and each command run on the phone's main thread, as on Android.</summary>
         public static void Main()
         {
-            Start();
+            var main = MainLooper.Current;
+            main.Send(Start);
             Settle();
-            Console.WriteLine(Screen());
+            Console.WriteLine(main.Send(Screen));
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
                 try
                 {
-                    Console.WriteLine(Run(line.Trim()));
+                    Console.WriteLine(main.Send(() => Run(line.Trim())));
                 }
                 catch (Exception ex)
                 {
                     Console.WriteLine($"! {ex.Message}");
                 }
                 Settle();
-                Console.WriteLine(Screen());
+                Console.WriteLine(main.Send(Screen));
             }
         }
 
@@ -61,9 +64,8 @@ namespace SylaTra.Host
             for (int i = 0; i < 100; i++)
             {
                 Thread.Sleep(300);
-                var screen = Screen();
-                var busy = ((CurrentRoot()?.BindingContext as SylaTra.Application.Common.ViewModels.BaseFormsViewModel)?.IsBusy ?? false)
-                    || Views(CurrentRoot()).OfType<ActivityIndicator>().Any(a => a.IsVisible && a.IsRunning) || CurrentRoot() is Shell;
+                var (screen, busy) = MainLooper.Current.Send(() => (Screen(), ((CurrentRoot()?.BindingContext as SylaTra.Application.Common.ViewModels.BaseFormsViewModel)?.IsBusy ?? false)
+                    || Views(CurrentRoot()).OfType<ActivityIndicator>().Any(a => a.IsRunning) || CurrentRoot() is Shell));
                 same = screen == last && !busy ? same + 1 : 0;
                 if (same == 7)
                     return;
@@ -99,13 +101,17 @@ namespace SylaTra.Host
                     Answer(rest);
                     return string.Empty;
                 case "back":
+                    // The back key as Android's Forms platform sends it: a modal page closes, else the main page gets it (Shell: the page's back button command, its OnBackButtonPressed, then a pop).
                     var navigation = Shell.Current.Navigation;
                     if (navigation.ModalStack.Count > 0)
                         navigation.PopModalAsync();
-                    else
-                        Shell.Current.GoToAsync("..");
+                    else if (!global::Xamarin.Forms.Application.Current.MainPage.SendBackButtonPressed())
+                        return "back: nothing to go back to";
                     return string.Empty;
                 case "menu":
+                    if (!Shell.Current.FlyoutIsPresented && (Shell.Current.Navigation.ModalStack.Count > 0
+                        || (FlyoutBehavior)typeof(Shell).GetMethod("GetEffectiveFlyoutBehavior", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Shell.Current, null) == FlyoutBehavior.Disabled))
+                        return "menu: no menu on this page";
                     Shell.Current.FlyoutIsPresented = !Shell.Current.FlyoutIsPresented;
                     return string.Empty;
                 case "push":
@@ -147,7 +153,7 @@ namespace SylaTra.Host
             }
             Print(root, lines);
             var tabs = Shell.Current.CurrentItem?.Items.Where(s => s.IsVisible && s.Items.Any(c => c.IsVisible)).ToList();
-            if (!Shell.Current.FlyoutIsPresented && tabs?.Count > 1)
+            if (!Shell.Current.FlyoutIsPresented && Shell.Current.Navigation.ModalStack.Count == 0 && tabs?.Count > 1)
                 lines.Add("tabs: " + string.Join(" ", tabs.Select(s => $"({s.Title})")));
             if (_alert != null)
                 lines.Add($"! {_alert.Title}: {_alert.Message} [{_alert.Accept}] [{_alert.Cancel}]");
@@ -188,16 +194,19 @@ namespace SylaTra.Host
                     lines.Add($"[{NameOf(chat)}]");
                     return;
                 case Switch toggle:
-                    lines.Add($"({NameOf(toggle)}: {(toggle.IsToggled ? "on" : "off")})");
+                    lines.Add($"({ToggleName(toggle)}: {(toggle.IsToggled ? "on" : "off")})");
                     return;
                 case CheckBox checkBox:
-                    lines.Add($"({NameOf(checkBox)}: {(checkBox.IsChecked ? "on" : "off")})");
+                    lines.Add($"({ToggleName(checkBox)}: {(checkBox.IsChecked ? "on" : "off")})");
                     return;
                 case Button button:
-                    lines.Add($"({(IsGlyph(button.Text) ? NameOf(button) : button.Text ?? NameOf(button))})");
+                    lines.Add($"({(IsGlyph(button.Text) ? NameOf(button) : button.Text ?? NameOf(button))}{(button.IsEnabled ? null : ", disabled")})");
                     return;
                 case Telerik.XamarinForms.Primitives.RadBadgeView badge when IsTappable(badge):
                     lines.Add($"({NameOf(badge)} {badge.BadgeText})");
+                    return;
+                case WebView web:
+                    lines.Add($"[web] {(web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html}");
                     return;
                 case View view when IsTappable(view):
                     lines.Add($"({TextOf(view)})");
@@ -214,13 +223,18 @@ namespace SylaTra.Host
         /// <summary>A text of icon-font glyphs only (Unicode private use area), as on the templates' buttons.</summary>
         static bool IsGlyph(string text) => !string.IsNullOrEmpty(text) && text.All(c => c >= '\uE000' && c <= '\uF8FF');
 
-        static IEnumerable<Element> Views(Element root) => new[] { root }.Concat(Children(root).SelectMany(Views));
+        /// <summary>The element and the views in it that are shown: none inside a hidden view.</summary>
+        static IEnumerable<Element> Views(Element root) => root is VisualElement visual && !visual.IsVisible
+            ? Enumerable.Empty<Element>() : new[] { root }.Concat(Children(root).SelectMany(Views));
 
         static bool IsTappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
         static string TextOf(Element element) =>
             string.Join(" ", Views(element).OfType<Label>().Where(l => l.IsVisible && !string.IsNullOrEmpty(l.Text)).Select(l => l.Text)) is var text && text.Length > 0
                 ? text : NameOf(element);
+
+        /// <summary>A switch or check box by its x:Name, else by the text of its row.</summary>
+        static string ToggleName(View toggle) => NameOf(toggle) ?? TextOf(toggle.Parent);
 
         static string Placeholder(Element input) => (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder ?? (input as Picker)?.Title;
 
@@ -242,6 +256,12 @@ namespace SylaTra.Host
             if (!Shell.Current.FlyoutIsPresented && Shell.Current.Navigation.ModalStack.Count == 0)
             {
                 var tab = Shell.Current.CurrentItem?.Items.FirstOrDefault(s => s.IsVisible && s.Title == text);
+                if (tab == Shell.Current.CurrentItem?.CurrentItem && tab != null)
+                {
+                    // The tab shown goes back to its first page, as Shell's tab bar does.
+                    tab.Navigation.PopToRootAsync();
+                    return;
+                }
                 if (tab != null)
                 {
                     Shell.Current.CurrentItem.CurrentItem = tab;
@@ -254,12 +274,14 @@ namespace SylaTra.Host
                 ((IMenuItemController)toolbarItem).Activate();
                 return;
             }
-            var target = Views(CurrentRoot()).OfType<View>().FirstOrDefault(v => v.IsVisible
-                && ((v is Button b && (b.Text == text || NameOf(b) == text)) || ((v is Switch || v is CheckBox) && NameOf(v) == text)
-                    || (IsTappable(v) && (TextOf(v) == text || NameOf(v) == text))))
+            var target = Views(CurrentRoot()).OfType<View>().FirstOrDefault(v =>
+                (v is Button b && (b.Text == text || NameOf(b) == text)) || ((v is Switch || v is CheckBox) && ToggleName(v) == text)
+                    || (IsTappable(v) && (TextOf(v) == text || NameOf(v) == text)))
                 ?? throw new InvalidOperationException($"nothing to tap named {text}");
             if (target is Button button)
             {
+                if (!button.IsEnabled)
+                    throw new InvalidOperationException($"{text} is disabled");
                 button.SendClicked();
                 return;
             }
