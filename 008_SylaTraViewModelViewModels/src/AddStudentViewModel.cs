@@ -510,6 +510,7 @@ namespace SylaTra.ViewModel.ViewModels {
                                              if (response == AddStudentResult.Success)
                                              {
                                                  Ioc.TryResolve<TinyMessenger.ITinyMessengerHub>(out var hub);
+                                                 hub?.Publish(new RefreshHomeMessage(this));
 
                                                  NavAction(5);
 
@@ -1038,6 +1039,7 @@ namespace SylaTra.ViewModel.ViewModels {
             // needed because CurrentStep is computed from Step.
             Step = step;
             RaisePropertyChanged(() => CurrentStep);
+            RaisePropertyChanged(() => StepValid);
             CurrentStep.RaisePropertyChanges();
         }
         /// <summary>

@@ -28,10 +28,11 @@ namespace SylaTra.ViewModel.ViewModels.AddStudentViewModelStep
         public override bool IsValid => IsFieldValid(FirstName) && IsFieldValid(LastName) && IsFieldValid(DOB);
 
         /// <summary>
-        /// A field that must not be left empty, with the same message as the sign-up form.
+        /// A field that must not be left empty, with the same message as the sign-up form while it
+        /// is empty.
         /// </summary>
         protected ValidationField<string> Required(string fieldName) =>
-            new ValidationField<string>(s => (!string.IsNullOrEmpty(s), BaseFormsViewModel.TextProvider.GetText<SignUpViewModel>("NotEmpty", fieldName)), string.Empty, RaisePropertyChanges);
+            new ValidationField<string>(s => (!string.IsNullOrEmpty(s), string.IsNullOrEmpty(s) ? BaseFormsViewModel.TextProvider.GetText<SignUpViewModel>("NotEmpty", fieldName) : null), string.Empty, RaisePropertyChanges);
 
         protected static bool IsFieldValid(ValidationField<string> field) => !string.IsNullOrEmpty(field.Value) && field.IsValid;
     }
