@@ -172,7 +172,15 @@ public partial class HomeViewModel
         return Task.CompletedTask;
     }
 
-    private void UpdateStudentCollection() => RaisePropertyChanged(() => HomeItems);
+    /// <summary>
+    /// Takes the session's students into HomeItems and announces them. HomeItems changes only
+    /// here, so a binding that reads it again while a student is chosen gets the list it shows.
+    /// </summary>
+    private void UpdateStudentCollection()
+    {
+        HomeItems = SystemConfiguration.SessionState.Students;
+        RaisePropertyChanged(() => HomeItems);
+    }
 
     /// <summary>
     /// Refills cards with the household's Greenlight cards that are neither linked nor rejected.
@@ -285,18 +293,32 @@ public partial class HomeViewModel
 
     public bool IsWeeklySpendingLimitChanged { get; set; }
 
+    public bool IsLowBalanceValid => IsLowBalanceAmountValid(LowBalanceWarningAmount);
+
+    public bool IsDailySpendingLimitValid => IsDailyLimitValid(CurrentDistrict, DailySpendingLimit);
+
+    public bool IsWeeklySpendingLimitValid => IsWeeklyLimitValid(CurrentDistrict, WeeklySpendingLimit);
+
+    public string DailySpendingLimitValidationMessage => DailyLimitValidationMessage(CurrentDistrict);
+
+    public string WeeklySpendingLimitValidationMessage => WeeklyLimitValidationMessage(CurrentDistrict);
+
+    // Home's rules for a student's settings, which the student settings page applies too.
+
     /// <summary>
     /// The same bounds as the low-balance input modal: 0 to 30.
     /// </summary>
-    public bool IsLowBalanceValid => LowBalanceWarningAmount >= 0 && LowBalanceWarningAmount <= 30;
+    internal static bool IsLowBalanceAmountValid(decimal amount) => amount >= 0 && amount <= 30;
 
-    public bool IsDailySpendingLimitValid => IsLimitValid(DailySpendingLimit, CurrentDistrict?.MealControlDailySpendingLimitMin ?? 0, CurrentDistrict?.MealControlDailySpendingLimitMax ?? 0);
+    internal static string LowBalanceValidationMessage => TextProvider.GetText<HomeViewModel>("LowBalanceThresoldValidationMessage");
 
-    public bool IsWeeklySpendingLimitValid => IsLimitValid(WeeklySpendingLimit, CurrentDistrict?.MealControlWeeklySpendingLimitMin ?? 0, CurrentDistrict?.MealControlWeeklySpendingLimitMax ?? 0);
+    internal static bool IsDailyLimitValid(District district, decimal limit) => IsLimitValid(limit, district?.MealControlDailySpendingLimitMin ?? 0, district?.MealControlDailySpendingLimitMax ?? 0);
 
-    public string DailySpendingLimitValidationMessage => LimitValidationMessage(CurrentDistrict?.MealControlDailySpendingLimitMin ?? 0, CurrentDistrict?.MealControlDailySpendingLimitMax ?? 0);
+    internal static bool IsWeeklyLimitValid(District district, decimal limit) => IsLimitValid(limit, district?.MealControlWeeklySpendingLimitMin ?? 0, district?.MealControlWeeklySpendingLimitMax ?? 0);
 
-    public string WeeklySpendingLimitValidationMessage => LimitValidationMessage(CurrentDistrict?.MealControlWeeklySpendingLimitMin ?? 0, CurrentDistrict?.MealControlWeeklySpendingLimitMax ?? 0);
+    internal static string DailyLimitValidationMessage(District district) => LimitValidationMessage(district?.MealControlDailySpendingLimitMin ?? 0, district?.MealControlDailySpendingLimitMax ?? 0);
+
+    internal static string WeeklyLimitValidationMessage(District district) => LimitValidationMessage(district?.MealControlWeeklySpendingLimitMin ?? 0, district?.MealControlWeeklySpendingLimitMax ?? 0);
 
     /// <summary>
     /// A limit of 0 means no limit. Otherwise it lies within the district's bounds, where a
@@ -304,7 +326,7 @@ public partial class HomeViewModel
     /// </summary>
     private static bool IsLimitValid(decimal limit, decimal min, decimal max) => limit == 0 || (limit >= min && (max == 0 || limit <= max));
 
-    private string LimitValidationMessage(decimal min, decimal max) => max == 0
+    private static string LimitValidationMessage(decimal min, decimal max) => max == 0
         ? TextProvider.GetText<HomeViewModel>("GreaterThan", min.ToString("C"))
         : TextProvider.GetText<HomeViewModel>("Between", min.ToString("C"), max.ToString("C"));
 
@@ -312,7 +334,7 @@ public partial class HomeViewModel
 
     #region Students, drawer and Greenlight
 
-    public IEnumerable<Student> HomeItems => SystemConfiguration.SessionState.Students;
+    public IEnumerable<Student> HomeItems { get; private set; }
 
     public LayoutState StudentLayoutState
     {

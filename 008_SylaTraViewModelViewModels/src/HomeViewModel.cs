@@ -33,21 +33,24 @@ namespace SylaTra.ViewModel.ViewModels
     /// <value>The low balance warning command.</value>
     public ICommand LowBalanceWarningCommand => _lowBalanceWarningCommand ??= new AsyncCommand(async () =>
     {
-      // The modal limits the low-balance amount to between 0 and 30.
+      // The low-balance amount lies between 0 and 30. The modal hands any amount back, and
+      // ApplyQueryAttributes refuses one outside these bounds with its message.
       var parameter = new InputModalCurrencyValue(LowBalanceWarningAmount)
       {
         Title = TextProvider.GetText(this, "r5KPL60Qqq"),
         SubHeader = TextProvider.GetText(this, "SendNotificationLowBalanceText", _student?.FirstName),
+        Validate = null,
         Min = 0,
         Max = 30
       };
-      // Marks the page dirty only when the entered amount differs from the student's saved amount,
-      // not the previous modal value. Typing the saved amount back leaves the flags as they were;
-      // it does not clear them.
+      // Takes the entered amount and marks the page dirty only when it differs from the student's
+      // saved amount, not the previous modal value. Typing the saved amount back leaves the flags
+      // as they were; it does not clear them.
       parameter.OnChange = () =>
       {
         if (_student?.LowBalanceWarningAmount != parameter.Value)
         {
+          LowBalanceWarningAmount = parameter.Value;
           IsPageDirty = true;
           IsLowBalanceChanged = true;
         }
@@ -92,6 +95,8 @@ namespace SylaTra.ViewModel.ViewModels
           // Students are reloaded after the update so the session holds the server's copy.
           SessionState.Students = client.GetStudents(SessionState.SecurityContext.SessionToken);
           RaisePropertyChanged(() => CurrentDistrict);
+          // The picker is given the reloaded list, with the same student chosen from it.
+          OnStudentsLoaded(this, SessionState.Students);
 
         }, args =>
         {

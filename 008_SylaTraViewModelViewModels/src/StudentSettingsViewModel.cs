@@ -82,25 +82,46 @@ namespace SylaTra.ViewModel.ViewModels
             set => SetProperty(ref _allowAlaCarte, value);
         }
 
+        /// <summary>
+        /// Home's rules, in the order home checks them: the first amount that breaks one is refused
+        /// with home's message and nothing is sent. Once saved, the student holds the saved values,
+        /// so the detail page and settings opened again show them.
+        /// </summary>
         public ICommand SaveCommand => _saveCommand ??= new AsyncCommand(async () =>
         {
+            var message = !HomeViewModel.IsLowBalanceAmountValid(LowBalanceWarningAmount) ? HomeViewModel.LowBalanceValidationMessage
+                : !HomeViewModel.IsDailyLimitValid(District, DailySpendingLimit) ? HomeViewModel.DailyLimitValidationMessage(District)
+                : !HomeViewModel.IsWeeklyLimitValid(District, WeeklySpendingLimit) ? HomeViewModel.WeeklyLimitValidationMessage(District)
+                : null;
+            if (message != null)
+            {
+                _messageDialog.SendMessage(message);
+                return;
+            }
+
             var saved = false;
+            var settings = new StudentSettings
+            {
+                StudentKey = Student.StudentSID,
+                LowBalanceThreshold = LowBalanceWarningAmount,
+                EmailLowBalance = WillReceiveLowBalanceWarning,
+                DailySpendingLimitAmt = DailySpendingLimit,
+                WeeklySpendingLimitAmt = WeeklySpendingLimit,
+                LimitMealOptions = AllowAlaCarte ? "mealsoralc" : "mealsonly"
+            };
             await this.DoApiWorkAsync(client =>
             {
-                client.UpdateNotificationSettingsAndMealControls(Student.ClientKey, new StudentSettings
-                {
-                    StudentKey = Student.StudentSID,
-                    LowBalanceThreshold = LowBalanceWarningAmount,
-                    EmailLowBalance = WillReceiveLowBalanceWarning,
-                    DailySpendingLimitAmt = DailySpendingLimit,
-                    WeeklySpendingLimitAmt = WeeklySpendingLimit,
-                    LimitMealOptions = AllowAlaCarte ? "mealsoralc" : "mealsonly"
-                }, SystemConfiguration.SessionState.SecurityContext.SessionToken);
+                client.UpdateNotificationSettingsAndMealControls(Student.ClientKey, settings, SystemConfiguration.SessionState.SecurityContext.SessionToken);
                 saved = true;
             });
 
             if (saved)
             {
+                Student.LowBalanceWarningAmount = settings.LowBalanceThreshold;
+                Student.WillReceiveLowBalanceWarning = settings.EmailLowBalance;
+                Student.MealControlDailySpendingLimit = settings.DailySpendingLimitAmt;
+                Student.MealControlWeeklySpendingLimit = settings.WeeklySpendingLimitAmt;
+                Student.MealOption = settings.LimitMealOptions;
                 Ioc.Resolve<ITinyMessengerHub>()?.Publish(new RefreshHomeMessage(this));
                 await PopViewModel();
             }
