@@ -49,7 +49,7 @@ namespace SylaTra.Tests
             shell.SelectMenuCommand.Execute(Entry());
         }
 
-        private static IEnumerable<Element> Descendants(Element element) =>
+        internal static IEnumerable<Element> Descendants(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
 
         /// <summary>Taps the tappable view that shows the item, once the page shows it.</summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Helpers;
@@ -55,41 +56,43 @@ namespace SylaTra.Tests
             Ioc.Resolve<IEndpointClient>().GetStudents(SystemConfiguration.SessionState.SecurityContext.SessionToken, true).Single(s => s.StudentSID == studentSid).MealControlDailySpendingLimit;
 
         [Fact]
-        public void DailyLimit_EnteredInTheModal_IsSavedForTheSelectedStudent()
+        public void AmountsFromTheModal_OverTheMaximumAreRefused_OthersAreSavedAndShownWhenSwitchingStudents()
         {
             try
             {
                 var home = SignIn("demo");
+                var alerts = AcceptAlerts(this);
                 StartTests.WaitFor(() => home.SelectedStudent?.StudentSID == "10000" && home.CanEditMealControls);
 
-                home.DailyLimitCommand.Execute(null);
+                home.LowBalanceWarningCommand.Execute(null);
                 var modal = WaitForTop<InputModalViewModel>();
+                modal.Amount = 31;
+                modal.SaveCommand.Execute(null);
+                StartTests.WaitFor(() => TopPage() is HomePage && alerts.Contains("LowBalanceThresoldValidationMessage"));
+                Assert.Equal(10m, home.LowBalanceWarningAmount);
+                Assert.False(home.IsPageDirty);
+
+                home.DailyLimitCommand.Execute(null);
+                modal = WaitForTop<InputModalViewModel>();
                 modal.Amount = 7.5;
                 modal.SaveCommand.Execute(null);
 
                 StartTests.WaitFor(() => TopPage() is HomePage);
-                StartTests.WaitFor(() => SavedDailyLimit("10000") == 7.5m);
+                StartTests.WaitFor(() => SavedDailyLimit("10000") == 7.5m && !home.IsPageDirty);
+                Assert.Equal(10m, DummyClientData.Students.Single(s => s.StudentSID == "10000").LowBalanceThreshold);
+
+                // A picker that re-enters its own setter never returns from the choice.
+                var picker = TopPage().FindByName<Picker>("StudentPicker");
+                Assert.True(Task.Run(() => picker.SelectedIndex = 1).Wait(10000));
+                Assert.Equal(("10001", 20m), (home.SelectedStudent.StudentSID, home.DailySpendingLimit));
+                Assert.True(Task.Run(() => picker.SelectedIndex = 0).Wait(10000));
+                Assert.Equal(("10000", 7.5m), (home.SelectedStudent.StudentSID, home.DailySpendingLimit));
             }
             finally
             {
+                MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
                 DummyClientData.Students.Single(s => s.StudentSID == "10000").DailySpendingLimitAmount = 0m;
             }
-        }
-
-        [Fact]
-        public void LowBalanceAmount_OutsideTheModalsBounds_KeepsTheModalOpenAndChangesNothing()
-        {
-            var home = SignIn("demo");
-            StartTests.WaitFor(() => home.SelectedStudent?.StudentSID == "10000");
-
-            home.LowBalanceWarningCommand.Execute(null);
-            var modal = WaitForTop<InputModalViewModel>();
-            modal.Amount = 31;
-            modal.SaveCommand.Execute(null);
-
-            Assert.Same(modal, TopPage().BindingContext);
-            Assert.Equal(10m, home.LowBalanceWarningAmount);
-            Assert.False(home.IsPageDirty);
         }
 
         [Fact]
@@ -133,6 +136,70 @@ namespace SylaTra.Tests
             finally
             {
                 DummyClientData.Students = students;
+            }
+        }
+
+        [Fact]
+        public void RequestStudentId_WithTheEmailLeftOut_ShowsTheMessageAndCannotBeReviewedOrSubmitted()
+        {
+            SignIn("demo");
+            Ioc.Resolve<INavigationService>().PushAsync(typeof(AddStudentViewModel));
+            var vm = WaitForTop<AddStudentViewModel>();
+            var page = TopPage();
+            void Go(string step) => ((AddStudentStepBase)vm.CurrentStep).NavigateCommand.Execute(step);
+            Button Button(string text) => AccountTests.Descendants(page).OfType<Button>().Single(b => b.Text == text);
+
+            StartTests.WaitFor(() => vm.Regions.Any());
+            ((AddStudentStartStep)vm.CurrentStep).Mode = LookupMode.Request;
+            Go("1");
+            ((DistrictStep)vm.CurrentStep).DistrictTapCommand.Execute(null);
+            vm.TextChangedCommand.Execute(new TextChangedEventArgs(string.Empty, "Demo"));
+            StartTests.WaitFor(() => vm.SearchItems.Any());
+            vm.SelectedItemCommand.Execute(vm.SearchItems.First());
+            Go("4");
+            page.FindByName<Entry>("FirstName").Text = "Ann";
+            page.FindByName<Entry>("LastName").Text = "Lee";
+            page.FindByName<Entry>("DateOfBirth").Text = "2012-01-01";
+            page.FindByName<Entry>("Email").Text = "ann";
+            page.FindByName<Entry>("Email").Text = string.Empty;
+
+            Assert.Contains(AccountTests.Descendants(page).OfType<Label>(), l => l.IsVisible && l.Text == "NotEmpty Email");
+            Assert.False(Button("Review").IsEnabled);
+            // The summary, reached as the page allowed before: nothing valid to submit.
+            Go("3");
+            Assert.Equal(3, vm.Step);
+            Assert.False(Button("Submit").IsEnabled);
+        }
+
+        [Fact]
+        public void StudentSettings_OverTheDistrictMaximum_AreRefusedWithHomesMessage_AndSavedValuesShowAfterwards()
+        {
+            try
+            {
+                var home = SignIn("demo");
+                var alerts = AcceptAlerts(this);
+                StartTests.WaitFor(() => home.SelectedStudent?.StudentSID == "10000");
+                home.StudentTappedCommand.Execute(home.SelectedStudent);
+                var detail = WaitForTop<StudentDetailViewModel>();
+                detail.SettingsCommand.Execute(null);
+                var settings = WaitForTop<StudentSettingsViewModel>();
+
+                settings.WeeklySpendingLimit = 600;
+                settings.SaveCommand.Execute(null);
+                StartTests.WaitFor(() => alerts.Contains(home.WeeklySpendingLimitValidationMessage));
+                Assert.Same(settings, TopPage().BindingContext);
+                Assert.Equal(0m, DummyClientData.Students.Single(s => s.StudentSID == "10000").WeeklySpendingLimitAmount);
+
+                settings.WeeklySpendingLimit = 400;
+                settings.SaveCommand.Execute(null);
+                StartTests.WaitFor(() => TopPage().BindingContext == detail);
+                detail.SettingsCommand.Execute(null);
+                StartTests.WaitFor(() => TopPage().BindingContext is StudentSettingsViewModel reopened && reopened.WeeklySpendingLimit == 400m);
+            }
+            finally
+            {
+                MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
+                DummyClientData.Students.Single(s => s.StudentSID == "10000").WeeklySpendingLimitAmount = 0m;
             }
         }
 
