@@ -36,6 +36,7 @@ namespace SylaTra.Service
         public static List<MobileGreenlightStudentTransaction> GreenlightStudentTransactions { get; set; } = new List<MobileGreenlightStudentTransaction>();
         public static List<string> Tokens { get; set; } = new List<string>();
         public static List<MobileMealBasketItem> MealMoneyBasketList { get; set; } = new List<MobileMealBasketItem>();
+        public static List<MobilePaymentSummary> Payments { get; set; } = new List<MobilePaymentSummary>();
         /// <summary>
         /// Keyed by string, so a second registration under the same key needs the indexer; Add
         /// throws on a duplicate key.

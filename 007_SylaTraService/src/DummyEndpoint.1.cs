@@ -257,7 +257,8 @@ namespace SylaTra.Service
         }
 
         /// <summary>
-        /// One past meal deposit per student of the household, a week apart, newest first.
+        /// One past meal deposit per student of the household, a week apart, newest first; then
+        /// the payments taken since the start.
         /// </summary>
         public List<MobilePaymentSummary> GetPaymentHistory(string token, CancellationToken cancellationToken)
         {
@@ -270,7 +271,29 @@ namespace SylaTra.Service
                 StudentKey = s.StudentSID,
                 StudentName = s.FirstName,
                 Total = 25.00M + 2.00M
-            }).ToList();
+            }).Concat(DummyClientData.Payments).ToList();
+        }
+
+        /// <summary>
+        /// Keeps a payment taken for the payment history: one entry per student paid for, with
+        /// that student's part; the order's fees go with its first entry.
+        /// </summary>
+        void KeepPayment(string orderId, string clientKey, decimal fees, IEnumerable<(string StudentKey, decimal Amount)> parts)
+        {
+            foreach (var part in parts.GroupBy(p => p.StudentKey))
+            {
+                DummyClientData.Payments.Add(new MobilePaymentSummary
+                {
+                    OrderID = orderId,
+                    ClientKey = clientKey,
+                    DoingBusinessAs = DummyClientData.Districts.FirstOrDefault(d => d.DistrictSID == clientKey)?.DistrictName,
+                    PaymentDate = DateTime.Now,
+                    StudentKey = part.Key,
+                    StudentName = DummyClientData.Students.FirstOrDefault(s => s.StudentSID == part.Key)?.FirstName,
+                    Total = part.Sum(p => p.Amount) + fees
+                });
+                fees = 0;
+            }
         }
 
         public List<MobilePaymentSummary> GetPaymentHistoryByStudent(string token, string studentKey, CancellationToken cancellationToken)

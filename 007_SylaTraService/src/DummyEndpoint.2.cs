@@ -421,7 +421,7 @@ namespace SylaTra.Service
                 {
                     OrderID = rnd.Next(1000000, 9999999).ToString(),
                     ClientKey = item.Key,
-                    InvoiceKeys = items.Select(s => s.InvoiceKey),
+                    InvoiceKeys = item.Select(s => s.InvoiceKey),
                     DoingBusinessAs = districtName,
                     Result = "success",
                     ProgramFee = 2.0M,
@@ -432,6 +432,13 @@ namespace SylaTra.Service
                         return amount;
                     }) + 2.0M + supplementalFee
                 });
+                KeepPayment(response.Items.Last().OrderID, item.Key, 2.0M + supplementalFee, item.Select(i =>
+                {
+                    // An invoice names its students by their full names.
+                    var names = DummyClientData.Invoices.FirstOrDefault(v => v.InvoiceKey == i.InvoiceKey)?.Items.Select(x => x.StudentName);
+                    decimal.TryParse(i.Payment, out decimal amount);
+                    return (DummyClientData.Students.FirstOrDefault(s => names?.Contains(s.FirstName + " " + s.LastName) == true)?.StudentSID, amount);
+                }));
             }
 
             return (response, null);
@@ -465,12 +472,19 @@ namespace SylaTra.Service
             string invoiceKey, string paymentMethodKey,
             CancellationToken cancellationToken)
         {
-            return new List<MobilePaymentPlan>();
+            var newMethod = DummyClientData.PaymentMethods.FirstOrDefault(x => x.PaymentMethodKey == paymentMethodKey);
+            var plan = DummyClientData.PaymentPlans.FirstOrDefault(x => x.ClientKey == clientKey && x.OrderKey == invoiceKey);
+            if (newMethod != null && plan != null)
+            {
+                plan.PaymentMethodShortDesc = newMethod.PaymentMethodType + " *" + newMethod.AccountNumber;
+            }
+            return DummyClientData.PaymentPlans;
         }
 
         public void DeletePaymentPlan(string token, string clientKey,
             string invoiceKey, CancellationToken cancellationToken)
         {
+            DummyClientData.PaymentPlans.RemoveAll(x => x.ClientKey == clientKey && x.OrderKey == invoiceKey);
         }
 
         public (StudentBalanceTransferResponse, StatusResponseV2) RequestStudentBalanceTransfer(string token,

@@ -423,12 +423,11 @@ namespace SylaTra.Service
             };
         }
 
-        /// <summary>
-        /// Nothing is cleared here. The in-memory basket lists keep their items after a "Success"
-        /// response.
-        /// </summary>
         public StatusResponse DeleteBasket(string token, string basketKey, CancellationToken cancellationToken)
         {
+            DummyClientData.StoreBasketList.Clear();
+            DummyClientData.MealMoneyBasketList.Clear();
+            DummyClientData.InvoiceBasketList.Clear();
             return new StatusResponse()
             {
                 Status = "Success",

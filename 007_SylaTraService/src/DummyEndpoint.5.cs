@@ -246,6 +246,12 @@ namespace SylaTra.Service
             {
                 confirm.Result = "TransactionDeclined";
             }
+            else
+            {
+                var lines = basket.StoreItems.Concat<MobileBasketItem>(basket.InvoiceItems).Concat(basket.MealPayments);
+                KeepPayment(confirm.OrderId, confirm.ClientKey, confirm.ProgramFee + laAnnualFee,
+                    lines.Select(x => (x.StudentKey, (decimal)(x.Price * ((x as MobileStoreBasketItem)?.Quantity ?? 1)))));
+            }
 
             return (new ProcessBasketResponse
             {

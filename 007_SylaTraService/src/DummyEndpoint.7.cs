@@ -78,7 +78,8 @@ namespace SylaTra.Service
 
 		public (StatusResponse, StatusResponseV2) DeleteAccount(string token, CancellationToken cancellationToken)
 		{
-			// Always reports success and changes no data.
+			// The signed-in parent's login goes, so it signs in no more.
+			DummyUserManager.Instance.Users.Remove(DummyUserManager.Instance.GetUser(token).Value);
 			return (new StatusResponse { Status = "Success" }, null);
 		}
 

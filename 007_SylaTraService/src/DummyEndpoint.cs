@@ -429,7 +429,7 @@ namespace SylaTra.Service
                     {
                         OrderID = random.Next(1000000, 9999999).ToString(),
                         ClientKey = item.Key,
-                        StudentKeys = items.Select(s => s.Student.StudentSID),
+                        StudentKeys = item.Select(s => s.Student.StudentSID),
                         DoingBusinessAs = businessAs,
                         Result = "transactiondeclined",
                         ProgramFee = 0.00M,
@@ -442,12 +442,13 @@ namespace SylaTra.Service
                     {
                         OrderID = random.Next(1000000, 9999999).ToString(),
                         ClientKey = item.Key,
-                        StudentKeys = items.Select(s => s.Student.StudentSID),
+                        StudentKeys = item.Select(s => s.Student.StudentSID),
                         DoingBusinessAs = businessAs,
                         Result = "success",
                         ProgramFee = 2.00M,
                         Total = item.Sum(i => i.Amount) + 2.00M
                     });
+                    KeepPayment(response.Items.Last().OrderID, item.Key, 2.00M, item.Select(i => (i.Student.StudentSID, i.Amount)));
                 }
 
             }
@@ -623,6 +624,8 @@ namespace SylaTra.Service
                     SecurityAnswer = mobileParentRegistration.SecurityAnswer,
                     SecurityQuestion2 = mobileParentRegistration.SecurityQuestion2,
                     SecurityAnswer2 = mobileParentRegistration.SecurityAnswer2,
+                    HasSecurityAnswerOne = !string.IsNullOrEmpty(mobileParentRegistration.SecurityAnswer),
+                    HasSecurityAnswerTwo = !string.IsNullOrEmpty(mobileParentRegistration.SecurityAnswer2),
                     EmailAddress = mobileParentRegistration.UserLoginID,
                     UserPrefEmailNews = mobileParentRegistration.UserPrefEmailNews
                 });
