@@ -7,13 +7,15 @@ namespace SylaTra.Application.Views
     {
         public DataTemplate HeaderTemplate { get; set; }
         public DataTemplate StoreItemTemplate { get; set; }
+        public DataTemplate MealItemTemplate { get; set; }
+        public DataTemplate InvoiceItemTemplate { get; set; }
         public DataTemplate FeeTemplate { get; set; }
         public DataTemplate ItemTemplate { get; set; }
 
         /// <summary>
         /// A section's NameBasketItem is drawn as its title, its FeeBasketItem as its totals, a
-        /// store line with its quantity buttons, and every other line as itself. A template that
-        /// is not given falls back to the line itself.
+        /// store line with its quantity buttons, a meal or invoice line with its edit button, and
+        /// every other line as itself. A template that is not given falls back to the line itself.
         /// </summary>
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
@@ -25,6 +27,10 @@ namespace SylaTra.Application.Views
                     return FeeTemplate ?? ItemTemplate;
                 case StoreBasketItem _:
                     return StoreItemTemplate ?? ItemTemplate;
+                case MealBasketItem _:
+                    return MealItemTemplate ?? ItemTemplate;
+                case InvoiceBasketItem _:
+                    return InvoiceItemTemplate ?? ItemTemplate;
                 default:
                     return ItemTemplate;
             }

@@ -141,6 +141,17 @@ namespace SylaTra.ViewModel.ViewModels
                     Max = fundStudent.PaymentModel.MaxAmount
                 };
                 amountInput.OnChange = () => fundStudent.FundAmount = amountInput.Value;
+                // An amount over the district's maximum keeps the modal open and says why, with
+                // the message the basket shows.
+                var inRange = amountInput.Validate;
+                amountInput.Validate = value =>
+                {
+                    if (value > amountInput.Max)
+                    {
+                        _messageDialog.SendMessage(fundStudent.OtherAmountValidationText, TextProvider.GetText<AddFundsViewModel>("a1MDnZ2umo"));
+                    }
+                    return inRange(value);
+                };
                 await ShowViewModel<InputModalViewModel>(amountInput);
                 return;
             }

@@ -243,6 +243,12 @@ namespace SylaTra.ViewModel.ViewModels
                 var token = SessionState.SecurityContext.SessionToken;
                 result = client.ProcessBasket(token, SessionState.Basket.BasketKey, SelectedPaymentMethod.PaymentMethodKey,
                     DisplayCvv ? CardVerificationCode : null, AppliedPromoCode);
+                // A paid basket is done with: it goes, and the session takes a new one.
+                if (result.CartConfirmation.All(c => c.Result == FundingResult.Success))
+                {
+                    client.DeleteBasket(token, SessionState.Basket.BasketKey);
+                    SessionState.Basket.BasketKey = client.GetBasketKey(token);
+                }
                 SessionState.Basket = client.GetBasket(token, SessionState.Basket.BasketKey);
                 registration = client.GetFamilyPassRegistration(token);
             }, onErrorContinuation: OnError);

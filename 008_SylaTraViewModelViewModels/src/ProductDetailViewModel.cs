@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -14,7 +15,8 @@ namespace SylaTra.ViewModel.ViewModels
 {
     /// <summary>
     /// A product of the store, opened from the store, a quick link or a basket line: the parent
-    /// picks a stock option and a quantity and adds the product to the basket.
+    /// picks a stock option and a quantity and adds the product to the basket, or changes the
+    /// basket line it was opened from.
     /// </summary>
     public class ProductDetailViewModel : ParameterViewModel<ProductDetailViewModelParameters>
     {
@@ -23,6 +25,7 @@ namespace SylaTra.ViewModel.ViewModels
         private Product _product;
         private StockOption _selectedStockOption;
         private int _quantity = 1;
+        private string _basketItemKey;
         private ICommand _addToBasketCommand;
 
         public ProductDetailViewModel()
@@ -52,13 +55,17 @@ namespace SylaTra.ViewModel.ViewModels
         {
             Log.Debug($"{ViewModelText} OnParameterChange");
 
-            // A basket line names no district, so the district is the line's.
-            var clientKey = parameter.ClientKey ?? SessionState.Basket?.BasketItems.FirstOrDefault(b => b.BasketItemKey == parameter.BasketItemKey)?.ClientKey;
+            // A basket line names no district, so the district is the line's; it starts at the
+            // line's stock option and quantity.
+            _basketItemKey = parameter.BasketItemKey;
+            var line = SessionState.Basket?.BasketItems.OfType<StoreBasketItem>().FirstOrDefault(b => b.BasketItemKey == _basketItemKey);
+            var clientKey = parameter.ClientKey ?? line?.ClientKey;
 
             return this.DoApiWorkAsync(client =>
             {
                 Product = client.GetProduct(SessionState.SecurityContext.SessionToken, clientKey, parameter.ProductKey);
-                SelectedStockOption = Product?.StockOptions.FirstOrDefault();
+                SelectedStockOption = Product?.StockOptions.FirstOrDefault(o => o.StockOptionID == line?.StockOptionId) ?? Product?.StockOptions.FirstOrDefault();
+                Quantity = line?.Quantity ?? Quantity;
             }, onErrorContinuation: args =>
             {
                 if (args.Exception?.InnerException is NotAuthenticatedException)
@@ -79,16 +86,29 @@ namespace SylaTra.ViewModel.ViewModels
 
             await this.DoApiWorkAsync(client =>
                 {
-                    basketResponse = client.AddBasketStoreItem(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey,
-                        new Service.Models.StoreBasketItemAdd
-                        {
-                            ClientKey = Product.ClientKey,
-                            ProductKey = Product.ProductKey,
-                            Quantity = Quantity,
-                            UnitPrice = string.Format("{0:G}", SelectedStockOption?.Price),
-                            StockOptionID = SelectedStockOption?.StockOptionID,
-                            EnableSchedule = false
-                        });
+                    // Opened from a basket line, the product changes that line instead of adding one.
+                    if (_basketItemKey != null)
+                    {
+                        client.UpdateBasketStoreItems(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey,
+                            new List<Service.Models.BasketItemUpdate>
+                            {
+                                new Service.Models.BasketItemUpdate { BasketItemKey = _basketItemKey, Quantity = Quantity, UnitPrice = string.Format("{0:G}", SelectedStockOption?.Price) }
+                            });
+                        basketResponse.Succeeded = true;
+                    }
+                    else
+                    {
+                        basketResponse = client.AddBasketStoreItem(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey,
+                            new Service.Models.StoreBasketItemAdd
+                            {
+                                ClientKey = Product.ClientKey,
+                                ProductKey = Product.ProductKey,
+                                Quantity = Quantity,
+                                UnitPrice = string.Format("{0:G}", SelectedStockOption?.Price),
+                                StockOptionID = SelectedStockOption?.StockOptionID,
+                                EnableSchedule = false
+                            });
+                    }
                     // The basket is reloaded so the published count includes the new line.
                     SessionState.Basket = client.GetBasket(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey);
                 },
