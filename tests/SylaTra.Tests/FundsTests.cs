@@ -76,6 +76,30 @@ namespace SylaTra.Tests
             Assert.Equal("Timmy, Shelly", item.StudentNames);
             Assert.Equal(77m, item.Total);
             Assert.Empty(vm.SelectedFundingModels);
+            // The payment activity lists it after the seeded payments, per student, the fee with the first.
+            var history = Ioc.Resolve<IEndpointClient>().GetPaymentHistory(SystemConfiguration.SessionState.SecurityContext.SessionToken).TakeLast(2).ToList();
+            Assert.Equal(new[] { ("Timmy", 27m), ("Shelly", 50m) }, history.Select(p => (p.FundingDetails.Values.Single().StudentName, p.Total)));
+            Assert.All(history, p => Assert.Equal((item.OrderID, DateTime.Today), (p.OrderID, p.PaymentDate.Date)));
+        }
+
+        [Fact]
+        public void AddFunds_OtherAmountOverTheMaximum_ShowsTheDistrictsMessage()
+        {
+            var vm = OpenAddFunds();
+            var alerts = new List<string>();
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) => { alerts.Add(args.Message); args.SetResult(true); });
+
+            vm.StudentTappedCommand.Execute(vm.FundingModels.Single(f => f.StudentKey == "10000"));
+            vm.AmountTappedCommand.Execute(vm.FundStudent.FundingAmountList.Single(a => a.IsOtherAmount));
+            StartTests.WaitFor(() => Shell.Current.Navigation.ModalStack.LastOrDefault()?.BindingContext is InputModalViewModel);
+            var modal = (InputModalViewModel)Shell.Current.Navigation.ModalStack.Last().BindingContext;
+            modal.Amount = 150;
+            modal.SaveCommand.Execute(null);
+
+            StartTests.WaitFor(() => alerts.Contains("OtherAmountValidationText 100"));
+            MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
+            Assert.Same(modal, Shell.Current.Navigation.ModalStack.Last().BindingContext);
+            Assert.Equal(0m, vm.FundStudent.FundAmount);
         }
 
         [Fact]

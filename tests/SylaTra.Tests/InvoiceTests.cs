@@ -35,6 +35,7 @@ namespace SylaTra.Tests
         {
             DummyClientData.Invoices = null;
             DummyClientData.AutopaySubscriptions = null;
+            DummyClientData.PaymentPlans = null;
             DummyClientData.InvoiceBasketList.Clear();
         }
 
@@ -80,6 +81,7 @@ namespace SylaTra.Tests
             Assert.True(autopay.AutoPaySubscriptionSelected);
             Assert.Equal(new[] { 7.00m, 17.00m }, payInvoices.ConfirmationItems.Select(c => c.Total));
             Assert.All(payInvoices.ConfirmationItems, c => Assert.Equal(FundingResult.Success, c.Result));
+            Assert.Equal(new[] { "INV-1003", "INV-2001" }, payInvoices.ConfirmationItems.Select(c => c.InvoiceIDs));
         }
 
         [Fact]
@@ -105,26 +107,29 @@ namespace SylaTra.Tests
             Assert.Equal(10.00m, SystemConfiguration.SessionState.Basket.BasketItems.OfType<InvoiceBasketItem>().Single(b => b.BasketItemName == "INV-1003").Price);
         }
 
-        [Fact]
-        public void ScheduledPayments_ChangesTheMethodOfAnAutopayAndStopsIt()
+        /// <summary>An autopay subscription, or the installment plan of INV-1002.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ScheduledPayments_ChangesTheMethodOfAPlanAndStopsIt(bool autopay)
         {
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => alert.SetResult(true));
             var scheduled = Open<ScheduledPaymentsPage, ScheduledPaymentsViewModel>(new InvoicesViewModel().ScheduledPaymentsCommand);
             StartTests.WaitFor(() => scheduled.PaymentPlans?.Count == 2);
-            EditInvoicePaymentPlanViewModel OpenAutopay() =>
-                Open<EditInvoicePaymentPlanPage, EditInvoicePaymentPlanViewModel>(scheduled.PaymentPlanTappedCommand, scheduled.PaymentPlans.Single(p => p.HasAutopaySubscription));
+            EditInvoicePaymentPlanViewModel OpenPlan() =>
+                Open<EditInvoicePaymentPlanPage, EditInvoicePaymentPlanViewModel>(scheduled.PaymentPlanTappedCommand, scheduled.PaymentPlans.Single(p => p.HasAutopaySubscription == autopay));
 
-            var edit = OpenAutopay();
+            var edit = OpenPlan();
             StartTests.WaitFor(() => edit.PaymentMethods != null);
             edit.SelectedPaymentMethod = edit.PaymentMethods.Single(m => m.AccountNumber == "6789");
             edit.SaveCommand.Execute(null);
             StartTests.WaitFor(() => Shell.Current.CurrentPage is ScheduledPaymentsPage
-                && scheduled.PaymentPlans.Single(p => p.HasAutopaySubscription).PaymentMethodShortDesc.EndsWith("*6789"));
+                && scheduled.PaymentPlans.Single(p => p.HasAutopaySubscription == autopay).PaymentMethodShortDesc.EndsWith("*6789"));
 
-            OpenAutopay().StopCommand.Execute(null);
+            OpenPlan().StopCommand.Execute(null);
             StartTests.WaitFor(() => Shell.Current.CurrentPage is ScheduledPaymentsPage && scheduled.PaymentPlans.Count == 1);
 
-            Assert.Equal("INV-1002 Installments", scheduled.PaymentPlans.Single().PaymentPlanName);
+            Assert.NotEqual(autopay, scheduled.PaymentPlans.Single().HasAutopaySubscription);
         }
     }
 }

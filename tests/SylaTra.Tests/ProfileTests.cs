@@ -159,6 +159,9 @@ namespace SylaTra.Tests
             Current<LoginPage>();
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             Assert.False(SystemConfiguration.SessionState.IsAuthenticated);
+            Assert.NotEqual(LoginResult.Success, (await LoginHelper.Instance.Auth("nostudent", "test12")).Result);
+            // The demo login comes back for the tests that follow in this process.
+            Service.DummyUserManager.Instance.Users.Add("nostudent", "test12");
         }
 
         [Fact]

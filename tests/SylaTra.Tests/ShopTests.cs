@@ -78,6 +78,11 @@ namespace SylaTra.Tests
         static IEnumerable<string> Texts(Element element) =>
             ((IElementController)element).LogicalChildren.SelectMany(c => c is Label label ? new[] { label.Text } : Texts(c));
 
+        static IEnumerable<Element> Descendants(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
+
+        static void Click(string text) => Descendants(Shell.Current.CurrentPage).OfType<Button>().First(b => b.Text == text).SendClicked();
+
         [Fact]
         public void Store_SchoolAndProduct_AddsTheItemToTheBasket()
         {
@@ -111,8 +116,8 @@ namespace SylaTra.Tests
             var line = basket.TableSections.SelectMany(s => s).OfType<StoreBasketItem>().Single();
 
             basket.QuantityIncreaseCommand.Execute(line);
-            StartTests.WaitFor(() => basket.Total == 10m);
-            Assert.Contains("BasketQuantity 2", Texts(Shell.Current.CurrentPage));
+            // The total follows the reloaded basket at once, the line's quantity a moment later.
+            StartTests.WaitFor(() => basket.Total == 10m && Texts(Shell.Current.CurrentPage).Contains("BasketQuantity 2"));
 
             basket.DonationProduct.AmountTappedCommand.Execute(basket.DonationProduct.Amounts.First());
             StartTests.WaitFor(() => basket.Total == 15m && basket.BasketCount == 2);
@@ -120,6 +125,41 @@ namespace SylaTra.Tests
             basket.DeleteItemCommand.Execute(line);
             StartTests.WaitFor(() => basket.Total == 5m && basket.BasketCount == 1);
             Assert.Contains(_alerts, a => a.Message == "WxSxvwP0jT");
+        }
+
+        [Fact]
+        public void Basket_MealLineAmountChanged_ChangesTheTotal()
+        {
+            SignIn();
+            Ioc.Resolve<IEndpointClient>().AddMealPaymentBasketItem(SystemConfiguration.SessionState.SecurityContext.SessionToken, SystemConfiguration.SessionState.Basket.BasketKey,
+                new List<Service.Models.MealPaymentBasketItemAdd> { new Service.Models.MealPaymentBasketItemAdd { ClientKey = "1234567", StudentKey = "10000", FundingAmount = "25" } });
+            var basket = OpenBasket();
+
+            Click("Change amount");
+            var amount = Descendants(Shell.Current.CurrentPage).OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>())
+                .First(t => t.CommandParameter is FundingAmount a && a.Amount == 50);
+            amount.Command.Execute(amount.CommandParameter);
+            Click("Add to cart");
+
+            StartTests.WaitFor(() => basket.Total == 50m && !basket.DrawerOpen);
+            Assert.Equal(50m, Assert.IsType<MealBasketItem>(Assert.Single(SystemConfiguration.SessionState.Basket.BasketItems)).Price);
+        }
+
+        [Fact]
+        public void Basket_StoreLineOpened_IsChangedInPlace()
+        {
+            SignIn();
+            AddDemoProduct();
+            var basket = OpenBasket();
+
+            basket.BasketItemSelectedCommand.Execute(basket.TableSections.SelectMany(s => s).OfType<StoreBasketItem>().Single());
+            var detail = ViewModelOf<ProductDetailPage, ProductDetailViewModel>();
+            StartTests.WaitFor(() => detail.SelectedStockOption?.StockOptionID == "StockOption1");
+            detail.Quantity = 3;
+            detail.AddToBasketCommand.Execute(null);
+
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is BasketPage && basket.Total == 15m);
+            Assert.Equal(3, Assert.IsType<StoreBasketItem>(Assert.Single(SystemConfiguration.SessionState.Basket.BasketItems)).Quantity);
         }
 
         [Fact]
@@ -140,6 +180,9 @@ namespace SylaTra.Tests
             StartTests.WaitFor(() => checkout.IsConfirmed);
 
             Assert.Equal((FundingResult.Success, 4m), (checkout.Confirmations.Single().Result, checkout.Confirmations.Single().Total));
+            // The paid basket is gone, and the badge with it.
+            Assert.Empty(SystemConfiguration.SessionState.Basket.BasketItems);
+            Assert.Equal(0, checkout.BasketCount);
             Assert.True(checkout.IsFamilyPassOffered);
             checkout.FamilyPassCommand.Execute(null);
             var offer = ViewModelOf<FamilyPassPostSellPage, FamilyPassPostSellViewModel>();
@@ -169,6 +212,7 @@ namespace SylaTra.Tests
             checkout.PayCommand.Execute(null);
             StartTests.WaitFor(() => new[] { "SelectPaymentMethodsText", "SecurityCodeErrorMessage", "TransactionDeclined Demo Mode District" }.All(m => _alerts.Any(a => a.Message == m)));
             Assert.False(checkout.IsConfirmed);
+            Assert.Single(SystemConfiguration.SessionState.Basket.BasketItems);
         }
 
         [Fact]
