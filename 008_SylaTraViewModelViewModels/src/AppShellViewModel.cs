@@ -130,11 +130,11 @@ namespace SylaTra.ViewModel.ViewModels
                     // The quick links tab shows these (QuickLinksViewModel reads the session's copy).
                     (SystemConfiguration.SessionState.QuickLinks, SystemConfiguration.SessionState.SiteQuickLinks) = client.GetQuickLinks(SystemConfiguration.SessionState.SecurityContext.SessionToken);
                     SystemConfiguration.SessionState.QuickLinksTotalCount = SystemConfiguration.SessionState.QuickLinks.Count();
-                    // Districts are fetched once per session; later flyout refreshes reuse the
-                    // stored list and skip the invoice flag pass below.
-                    if (SystemConfiguration.SessionState.AssociatedDistricts == null || !SystemConfiguration.SessionState.AssociatedDistricts.Any())
+                    // Sign-in loads the districts; the session's first flyout refresh sets the
+                    // flags below from them (ClientsCanTransferBalance last), later ones skip it.
+                    if (SystemConfiguration.SessionState.ClientsCanTransferBalance == null)
                     {
-                        SystemConfiguration.SessionState.AssociatedDistricts = client.GetAssociatedDistricts(SystemConfiguration.SessionState?.SecurityContext?.SessionToken);
+                        SystemConfiguration.SessionState.AssociatedDistricts ??= client.GetAssociatedDistricts(SystemConfiguration.SessionState?.SecurityContext?.SessionToken);
                         SystemConfiguration.SessionState.AssociatedDistricts.ForEach(p =>
                         {
                             // A district shows invoices when its EnableInvoices flag value is

@@ -63,15 +63,18 @@ namespace SylaTra.ViewModel.ViewModels
             LoginModel model = await LoginHelper.Instance.Auth(UserName, Password);
             Log.Debug($"[LoginViewModel] LoginCommand. {model.Result}");
 
+            if (model.Result is LoginResult.Success or LoginResult.IncompleteMFA)
+            {
+                _platformSettings?.SetBooleanValue(SystemConfiguration.IS_BIOMETRIC_ENABLED_KEY, IsBiometricEnabled);
+                if (IsBiometricEnabled)
+                    await SecureStorage.SetAsync(SystemConfiguration.SECURE_BIOMETRIC_KEY, UserName);
+                else
+                    SecureStorage.Remove(SystemConfiguration.SECURE_BIOMETRIC_KEY);
+            }
+
             switch (model.Result)
             {
                 case LoginResult.Success:
-                    _platformSettings?.SetBooleanValue(SystemConfiguration.IS_BIOMETRIC_ENABLED_KEY, IsBiometricEnabled);
-                    if (IsBiometricEnabled)
-                        await SecureStorage.SetAsync(SystemConfiguration.SECURE_BIOMETRIC_KEY, UserName);
-                    else
-                        SecureStorage.Remove(SystemConfiguration.SECURE_BIOMETRIC_KEY);
-
                     Password = string.Empty;
                     await Shell.Current.GoToAsync("///main");
                     break;

@@ -66,8 +66,11 @@ namespace SylaTra.ViewModel.ViewModels
             }
 
             // The loading page takes the result once it is shown, so its own navigation does not
-            // run inside this one.
+            // run inside this one. This page leaves the login stack, and the fresh sign-in is not
+            // checked with a fingerprint again.
+            await Shell.Current.Navigation.PopAsync(false);
             await Shell.Current.GoToAsync("//loading");
+            ParameterHelper.Instance.SetParameter("biometricRequiredWhenLoading", false);
             ParameterHelper.Instance.SetParameter("mfaResult", model.Result);
             ParameterHelper.Instance.SetParameter("mfaAction", _type);
             ParameterHelper.Instance.SetParameter("mfaLoginModel", model);

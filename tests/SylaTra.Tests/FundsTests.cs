@@ -202,5 +202,24 @@ namespace SylaTra.Tests
             var vm = (AddFundsViewModel)WaitForPage<AddFundsPage>().BindingContext;
             Assert.Equal("10001", vm.FundStudent.StudentKey);
         }
+
+        [Fact]
+        public void LogoutFromTheFundsTab_NextSignInOpensHome_AndAutoPayHasItsDistricts()
+        {
+            SignInToFunds();
+            ((AppShellViewModel)Shell.Current.BindingContext).LogoutCommand.Execute(null);
+            WaitForPage<LoginPage>();
+
+            LoginHelper.Instance.Auth("noautopay", "test12").Wait();
+            Assert.NotNull(SystemConfiguration.SessionState.AssociatedDistricts);
+            Device.InvokeOnMainThreadAsync(() => Shell.Current.GoToAsync("///main")).Wait();
+            WaitForPage<HomePage>();
+            StartTests.WaitFor(() => Shell.Current.Items.SelectMany(i => i.Items).Single(s => s.Title == "Funds").Items.Single().IsVisible);
+            Device.InvokeOnMainThreadAsync(() => Shell.Current.GoToAsync("//main/funds")).Wait();
+            ((AddFundsMainViewModel)WaitForPage<AddFundsMainPage>().BindingContext).AutoPayCommand.Execute(null);
+
+            var vm = (MealMoneyAutoPaySettingsViewModel)WaitForPage<MealMoneyAutoPaySettingsPage>().BindingContext;
+            Assert.NotEmpty(vm.Districts);
+        }
     }
 }

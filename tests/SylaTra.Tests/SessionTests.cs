@@ -65,9 +65,9 @@ namespace SylaTra.Tests
             return (LoginViewModel)Shell.Current.CurrentPage.BindingContext;
         }
 
-        private static void SignIn(LoginViewModel login, string password = "test12", bool biometric = false)
+        private static void SignIn(LoginViewModel login, string password = "test12", bool biometric = false, string user = "demo")
         {
-            login.UserName = "demo";
+            login.UserName = user;
             login.Password = password;
             login.IsBiometricEnabled = biometric;
             login.LoginCommand.Execute(null);
@@ -93,6 +93,25 @@ namespace SylaTra.Tests
             StartTests.WaitFor(() => Shell.Current.CurrentPage is LoginPage);
             Assert.False(SystemConfiguration.SessionState.IsAuthenticated);
             Assert.Empty(Ioc.Resolve<IPlatformSettings>().GetValue(SystemConfiguration.SESSION_TOKEN_KEY));
+        }
+
+        [Fact]
+        public void LogoutFromAPushedPage_NextSignInOpensHomeWithThatUsersStudents()
+        {
+            var login = LaunchToLogin();
+            SignIn(login);
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+            Ioc.Resolve<INavigationService>().PushAsync(typeof(EditProfileViewModel)).Wait();
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is EditProfilePage);
+
+            ((AppShellViewModel)Shell.Current.BindingContext).LogoutCommand.Execute(null);
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is LoginPage);
+            SignIn(login, user: "noautopay");
+
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+            Assert.Equal("noautopay", SystemConfiguration.SessionState.Parent.LoginID);
+            var students = Ioc.Resolve<IEndpointClient>().GetStudents(SystemConfiguration.SessionState.SecurityContext.SessionToken);
+            Assert.Equal(students.Select(s => s.StudentSID), ((HomeViewModel)Shell.Current.CurrentPage.BindingContext).HomeItems.Select(s => s.StudentSID));
         }
 
         [Fact]
@@ -173,15 +192,19 @@ namespace SylaTra.Tests
             Assert.Equal("test12", DummyUserManager.Instance.Users["demo"]);
         }
 
+        /// <summary>With biometrics chosen and a reader whose scan fails: the fresh sign-in is not scanned again.</summary>
         [Fact]
-        public void LoginAwaitingMfa_OpensHomeAfterTheCode()
+        public void LoginAwaitingMfa_OpensHomeAfterTheCode_WithoutTheMfaPageOrAFingerprint()
         {
+            var reader = (FingerprintReader)CrossFingerprint.Current;
+            reader.IsAvailable = true;
+            reader.ScanResult = FingerprintAuthenticationResultStatus.Failed;
             var login = LaunchToLogin();
             var client = DispatchProxy.Create<IEndpointClient, MfaClient>();
             ((MfaClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
             Ioc.Register(client);
 
-            SignIn(login);
+            SignIn(login, biometric: true);
             StartTests.WaitFor(() => Shell.Current.CurrentPage is MFAPage);
             var mfa = (MFAViewModel)Shell.Current.CurrentPage.BindingContext;
             mfa.SendCodeCommand.Execute("sms");
@@ -189,10 +212,11 @@ namespace SylaTra.Tests
             mfa.Code = "123456";
             mfa.VerifyCommand.Execute(null);
 
-            // The districts load with the home page's first refresh, once the navigation is over.
-            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage && SystemConfiguration.SessionState.AssociatedDistricts != null);
-            Assert.IsType<HomePage>(Shell.Current.CurrentPage);
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
             Assert.True(SystemConfiguration.SessionState.IsAuthenticated);
+            Assert.NotNull(SystemConfiguration.SessionState.AssociatedDistricts);
+            Assert.True(Ioc.Resolve<IPlatformSettings>().GetBooleanValue(SystemConfiguration.IS_BIOMETRIC_ENABLED_KEY));
+            Assert.Single(Shell.Current.Items.SelectMany(i => i.Items).Single(section => section.CurrentItem.Route == "loginpage").Stack);
         }
 
         [Fact]

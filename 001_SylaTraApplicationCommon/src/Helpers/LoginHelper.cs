@@ -92,13 +92,14 @@ namespace SylaTra.Application.Common.Helpers
         }
 
         /// <summary>
-        /// Also loads the session's students and basket key, which the main tabs read from the
-        /// start; the districts follow with the flyout.
+        /// Also loads the session's students, districts and basket key, which the main tabs read
+        /// from the start, and registers the device's push token for the session.
         /// </summary>
         private static void StartSession(LoginModel model, IPlatformSettings platformSettings)
         {
             IEndpointClient client = Ioc.Resolve<IEndpointClient>();
             SystemConfiguration.SessionState.Students = client.GetStudents(model.SecurityToken);
+            SystemConfiguration.SessionState.AssociatedDistricts = client.GetAssociatedDistricts(model.SecurityToken);
             SystemConfiguration.SessionState.Basket = new Basket { BasketKey = client.GetBasketKey(model.SecurityToken) };
             SystemConfiguration.SessionState.SecurityContext.SessionToken = model.SecurityToken;
             SystemConfiguration.SessionState.Parent = model.ReturnedAccount;
@@ -107,6 +108,8 @@ namespace SylaTra.Application.Common.Helpers
             // The card security code rule ("all", "none" or "unverified") that the payment screens read.
             SystemConfiguration.SessionState.EnableCreditCardCVV = client.GetFeatureFlagValue(FeatureFlags.Common.FeatureFlags.EnableCreditCardCVV, model.SecurityToken, null);
             platformSettings?.SetValue(SystemConfiguration.SESSION_TOKEN_KEY, model.SecurityToken);
+            if (Ioc.TryResolve(out IPlatformNotificationsRegistrar registrar))
+                registrar.Register();
         }
 
         public static string GetDeviceDescription(IPlatformSettings platformSettings)

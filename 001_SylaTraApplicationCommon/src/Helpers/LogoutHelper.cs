@@ -11,7 +11,7 @@ namespace SylaTra.Application.Common.Helpers
         public static LogoutHelper Instance { get; } = new LogoutHelper();
 
         /// <summary>
-        /// Ends the session and opens the login page. skipServerLogout leaves out the service's
+        /// Ends the session and opens the login page alone. skipServerLogout leaves out the service's
         /// logout call (an expired or SSO session); showMessage then tells the user, with the
         /// given message or the session-expired text.
         /// </summary>
@@ -34,6 +34,19 @@ namespace SylaTra.Application.Common.Helpers
             Device.BeginInvokeOnMainThread(async () =>
             {
                 await Shell.Current.GoToAsync("//loginpage");
+
+                // The last user's pages go from every tab and from the login page, and the next
+                // sign-in opens the first tab.
+                foreach (ShellItem item in Shell.Current.Items)
+                {
+                    foreach (ShellSection section in item.Items)
+                    {
+                        while (section.Navigation.ModalStack.Count > 0)
+                            await section.Navigation.PopModalAsync(false);
+                        await section.Navigation.PopToRootAsync(false);
+                    }
+                    item.CurrentItem = item.Items[0];
+                }
 
                 if (showMessage && Ioc.TryResolve(out IMessageDialog messageDialog))
                     messageDialog.SendMessage(message ?? BaseFormsViewModel.TextProvider.GetText<LogoutHelper>("SessionExpired"));
