@@ -125,6 +125,7 @@ namespace SylaTra.ViewModel.ViewModels
             _parameter = parameter;
             IsEmailMissing = string.IsNullOrEmpty(parameter.Profile.EmailAddress);
             AreSecurityAnswersMissing = !parameter.Profile.HasSecurityAnswerOne || !parameter.Profile.HasSecurityAnswerTwo;
+            ((AsyncCommand)SaveCommand).ChangeCanExecute();
             return Task.CompletedTask;
         }
 

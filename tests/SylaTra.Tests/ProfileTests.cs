@@ -95,15 +95,19 @@ namespace SylaTra.Tests
 
             var page = Current<MissingProfileInfoPage>();
             var viewModel = (MissingProfileInfoViewModel)page.BindingContext;
+            var save = page.Descendants().OfType<Button>().Single(b => b.Text == "Save");
+            // Save is off from the moment the prompt shows, before the questions arrive.
+            Assert.False(save.IsEnabled);
             StartTests.WaitFor(() => page.FindByName<Picker>("FirstQuestion").Items.Count > 0);
-            Assert.False(viewModel.SaveCommand.CanExecute(null));
+            save.SendClicked();
+            Assert.False(prompt.FinishSource.Task.IsCompleted);
             page.FindByName<Entry>("EmailAddress").Text = "nosecurity@demo.example";
             page.FindByName<Picker>("FirstQuestion").SelectedIndex = 0;
             page.FindByName<Entry>("FirstAnswer").Text = "Tucson";
             page.FindByName<Picker>("SecondQuestion").SelectedIndex = 0;
             page.FindByName<Entry>("SecondAnswer").Text = "Rex";
-            Assert.True(viewModel.SaveCommand.CanExecute(null));
-            viewModel.SaveCommand.Execute(null);
+            Assert.True(save.IsEnabled);
+            save.SendClicked();
 
             StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted);
             var profile = SystemConfiguration.SessionState.Parent.Profile;
