@@ -20,6 +20,7 @@ namespace SylaTra.Application.Common
         public const string SUPPORT_NUMBER = "555-0100";
         public const string CONTACT_STATEMENT_FILENAME = "ContactStatement.txt";
         public const string LICENSING_STATEMENT_FILENAME = "LicensingStatement.txt";
+        public const string ENROLL_STUDENT_STATEMENT_FILENAME = "EnrollStudentStatement.txt";
 
         /// <summary>
         /// Replaced by a fresh session on logout.

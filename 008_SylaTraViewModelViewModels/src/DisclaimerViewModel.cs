@@ -23,7 +23,7 @@ namespace SylaTra.ViewModel.ViewModels
 {
     /// <summary>
     /// Backs the legal, licence and contact screens. Privacy and terms load a web page through Url;
-    /// contact and licence texts are read from files and shown as text.
+    /// contact, licence and enrolment texts are read from files and shown as text.
     /// </summary>
     public class DisclaimerViewModel : ParameterViewModel<DisclaimerViewModelParameters>
     {
@@ -409,6 +409,10 @@ namespace SylaTra.ViewModel.ViewModels
                 case DisclaimerType.LicensingStatement:
                     Title = TextProvider.GetText<DisclaimerViewModel>("Sga6M3k4RW");
                     message = disclaimer.ReadAllText(SystemConfiguration.LICENSING_STATEMENT_FILENAME);
+                    break;
+                case DisclaimerType.EnrollStudent:
+                    Title = TextProvider.GetText<DisclaimerViewModel>("EnrollStudent");
+                    message = disclaimer.ReadAllText(SystemConfiguration.ENROLL_STUDENT_STATEMENT_FILENAME);
                     break;
             }
             Log.Debug("[DisclaimerViewModel] GetDisclaimerText Completed.");
