@@ -1,12 +1,13 @@
 using CALNOREN.JsonService.Client;
 using SylaTra.Service;
 using System;
+using System.Threading.Tasks;
 
 namespace CALNOREN.JsonService.Client.Example
 {
     /// <summary>
     /// Sends GetLatestVersionRequest (route versions/msbp.version.json) to the base url given on the
-    /// command line and prints the versions read back.
+    /// command line and prints the versions read back, or the error response.
     /// </summary>
     public static class Program
     {
@@ -20,14 +21,20 @@ namespace CALNOREN.JsonService.Client.Example
 
             try
             {
-                var response = new JsonServiceClient(args[0]).Send(new GetLatestVersionRequest());
+                var (response, error) = new JsonServiceClient(args[0]).Send<GetLatestVersionResponse, ResponseMessage>(new GetLatestVersionRequest());
+
+                if (error != null)
+                {
+                    Console.WriteLine($"error: {error.Message} ({error.ResultCode})");
+                    return 2;
+                }
 
                 foreach (var version in response.Versions)
                 {
                     Console.WriteLine($"{version.DeviceType}: latest {version.LatestVersion?.Version} ({version.LatestVersion?.NotificationType}), minimum {version.MinimumVersion}");
                 }
             }
-            catch (Exception ex) when (ex is JsonServiceException || ex is CommunicationFailureException)
+            catch (Exception ex) when (ex is JsonServiceException || ex is CommunicationFailureException || ex is NotAuthenticatedException || ex is TaskCanceledException)
             {
                 Console.WriteLine($"{ex.GetType().Name}: {ex.Message}");
                 return 2;
