@@ -7,10 +7,12 @@ using Plugin.Fingerprint.Abstractions;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Common.Messages;
 using SylaTra.Application.Common.Models;
 using SylaTra.Application.Views;
 using SylaTra.Service;
 using SylaTra.ViewModel.ViewModels;
+using TinyMessenger;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -111,7 +113,9 @@ namespace SylaTra.Tests
             StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
             Assert.Equal("noautopay", SystemConfiguration.SessionState.Parent.LoginID);
             var students = Ioc.Resolve<IEndpointClient>().GetStudents(SystemConfiguration.SessionState.SecurityContext.SessionToken);
-            Assert.Equal(students.Select(s => s.StudentSID), ((HomeViewModel)Shell.Current.CurrentPage.BindingContext).HomeItems.Select(s => s.StudentSID));
+            // Home's own refresh waits for idle worker threads, which the test host never has (see HomeTests.SignIn).
+            Ioc.Resolve<ITinyMessengerHub>().Publish(new RefreshHomeMessage(Shell.Current.CurrentPage));
+            StartTests.WaitFor(() => ((HomeViewModel)Shell.Current.CurrentPage.BindingContext).HomeItems?.Select(s => s.StudentSID).SequenceEqual(students.Select(s => s.StudentSID)) == true);
         }
 
         [Fact]
