@@ -168,14 +168,27 @@ namespace SylaTra.ViewModel.ViewModels
             Log.Debug($"{ViewModelText} Refresh Complete");
         }
 
+        /// <summary>
+        /// The session setting says which cards need their security code: "all", "none" or
+        /// "unverified"; an eCheck never does. The profile's Family Pass renewal applies it too.
+        /// </summary>
+        internal static bool NeedsSecurityCode(PaymentMethod method)
+        {
+            var cvvSetting = SystemConfiguration.SessionState.EnableCreditCardCVV.ToLower();
+            return method.PaymentMethodType != PaymentMethodType.eCheck && (cvvSetting == "all" || (cvvSetting == "unverified" && !method.IsVerified));
+        }
+
+        /// <summary>
+        /// Amex needs exactly 4 digits and every other card exactly 3.
+        /// </summary>
+        internal static bool IsSecurityCodeComplete(PaymentMethod method, string code) =>
+            code?.Length == (method.PaymentMethodType == PaymentMethodType.Amex ? 4 : 3);
+
         public ICommand PaymentMethodTappedCommand => _paymentMethodTappedCommand ?? (_paymentMethodTappedCommand = new AsyncCommand<PaymentMethod>(async method =>
         {
             SelectedPaymentMethod = method;
             CardVerificationCode = string.Empty;
-            // The session setting says which cards need their security code: "all", "none" or
-            // "unverified"; an eCheck never does.
-            var cvvSetting = SessionState.EnableCreditCardCVV.ToLower();
-            DisplayCvv = method.PaymentMethodType != PaymentMethodType.eCheck && (cvvSetting == "all" || (cvvSetting == "unverified" && !method.IsVerified));
+            DisplayCvv = NeedsSecurityCode(method);
 
             // The fees depend on the payment method, so the preview is asked again.
             await this.DoApiWorkAsync(client =>
@@ -227,8 +240,7 @@ namespace SylaTra.ViewModel.ViewModels
                 return;
             }
 
-            // Amex needs exactly 4 digits and every other card exactly 3.
-            if (DisplayCvv && CardVerificationCode?.Length != (SelectedPaymentMethod.PaymentMethodType == PaymentMethodType.Amex ? 4 : 3))
+            if (DisplayCvv && !IsSecurityCodeComplete(SelectedPaymentMethod, CardVerificationCode))
             {
                 _messageDialog.SendMessage(TextProvider.GetText<CheckoutViewModel>("SecurityCodeErrorMessage"),
                     TextProvider.GetText<CheckoutViewModel>("a1MDnZ2umo"));

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using SylaTra.Application.Common;
-using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Models;
 using SylaTra.Application.Common.ViewModels;
@@ -189,10 +188,8 @@ namespace SylaTra.ViewModel.ViewModels
         {
             SelectedPaymentMethod = method;
             CardVerificationCode = string.Empty;
-            // As at checkout, the session setting says which cards need their security code:
-            // "all", "none" or "unverified"; an eCheck never does.
-            var cvvSetting = SystemConfiguration.SessionState.EnableCreditCardCVV.ToLower();
-            _displayCvv = method.PaymentMethodType != PaymentMethodType.eCheck && (cvvSetting == "all" || (cvvSetting == "unverified" && !method.IsVerified));
+            // The cards that need their security code are those checkout asks it for.
+            _displayCvv = CheckoutViewModel.NeedsSecurityCode(method);
 
             if (_displayCvv)
             {
@@ -204,11 +201,11 @@ namespace SylaTra.ViewModel.ViewModels
         });
 
         /// <summary>
-        /// Amex needs a code of exactly 4 digits and every other card exactly 3.
+        /// The code is checked as at checkout.
         /// </summary>
         public ICommand DoneCommand => _doneCommand ??= new AsyncCommand(async () =>
         {
-            if (CardVerificationCode?.Length != (SelectedPaymentMethod.PaymentMethodType == PaymentMethodType.Amex ? 4 : 3))
+            if (!CheckoutViewModel.IsSecurityCodeComplete(SelectedPaymentMethod, CardVerificationCode))
             {
                 _messageDialog.SendMessage(TextProvider.GetText<EditProfileViewModel>("SecurityCodeErrorMessage"),
                     TextProvider.GetText<EditProfileViewModel>("a1MDnZ2umo"));
