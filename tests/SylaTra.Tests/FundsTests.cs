@@ -240,7 +240,15 @@ namespace SylaTra.Tests
             ((RefusingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
             Ioc.Register(client);
             string alert = null;
-            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) => alert = args.Message == "transferamountmustnotexceedbalanceamount" ? args.Message : alert);
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) =>
+            {
+                // Answered, so the app's alert does not stay open after the test.
+                if (args.Message == "transferamountmustnotexceedbalanceamount")
+                {
+                    alert = args.Message;
+                    args.SetResult(true);
+                }
+            });
 
             vm.FromStudent = vm.Students.Single(s => s.StudentSID == "10001");
             vm.ToStudent = vm.ToStudents.Single();

@@ -122,7 +122,14 @@ namespace SylaTra.Tests
         {
             await SignIn("nomobile");
             string alert = null;
-            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, arguments) => alert = arguments.Message == "DuplicatedMobileNumber" ? arguments.Message : alert);
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, arguments) =>
+            {
+                if (arguments.Message == "DuplicatedMobileNumber")
+                {
+                    alert = arguments.Message;
+                    arguments.SetResult(true);
+                }
+            });
             var prompt = await Prompt<MissingPhoneViewModel>();
 
             var page = Current<MissingPhonePage>();
@@ -200,7 +207,11 @@ namespace SylaTra.Tests
         {
             var (page, viewModel) = await OpenFamilyPass("fppaymentfailedactive");
             string alert = null;
-            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, arguments) => alert = arguments.Message);
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, arguments) =>
+            {
+                alert = arguments.Message;
+                arguments.SetResult(true);
+            });
 
             viewModel.ChangePaymentMethodCommand.Execute(null);
             viewModel.PaymentMethodTappedCommand.Execute(viewModel.PaymentMethods.Single(m => m.PaymentMethodKey == "ZZ10000043"));
