@@ -8,8 +8,10 @@ using SylaTra.Android.PlatformSpecific;
 using SylaTra.Application.Android;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Views;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TinyMessenger;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -48,6 +50,18 @@ namespace SylaTra.Android
 
             LoadApplication(new App());
             HandleNotificationIntent(Intent);
+        }
+
+        /// <summary>
+        /// The back key: a shown page that overrides the back button runs its own action; else Xamarin.Forms takes the key.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            var shell = Shell.Current;
+            if ((shell?.Navigation.ModalStack.LastOrDefault() ?? shell?.CurrentPage) is BaseContentPage page && page.EnableBackButtonOverride)
+                page.CustomBackButtonAction?.Invoke();
+            else
+                base.OnBackPressed();
         }
 
         protected override void OnNewIntent(Intent intent)

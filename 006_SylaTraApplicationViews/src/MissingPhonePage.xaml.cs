@@ -7,6 +7,7 @@ namespace SylaTra.Application.Views
         public MissingPhonePage()
         {
             InitializeComponent();
+            EnableBackButtonOverride = true;
 
             CustomBackButtonAction = () =>
             {

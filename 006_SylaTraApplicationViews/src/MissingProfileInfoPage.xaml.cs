@@ -9,6 +9,7 @@ namespace SylaTra.Application.Views
         public MissingProfileInfoPage()
         {
             InitializeComponent();
+            EnableBackButtonOverride = true;
 
             // SetTcs runs before HandleBackPress, keeping that order on a back press.
             CustomBackButtonAction = () =>

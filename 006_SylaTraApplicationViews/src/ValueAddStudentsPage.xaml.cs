@@ -10,6 +10,7 @@ namespace SylaTra.Application.Views
         public ValueAddStudentsPage()
         {
             InitializeComponent();
+            EnableBackButtonOverride = true;
             // SetTcs runs before HandleBackPress. Nothing happens if the binding context isn't a
             // ValueAddStudentsViewModel.
             CustomBackButtonAction =

@@ -22,6 +22,7 @@ namespace SylaTra.Host
     {
         static AlertArguments _alert;
         static ActionSheetArguments _sheet;
+        static MainActivity _activity;
 
         /// <summary>Reads the commands; the app, the screen and each command run on the phone's main thread, as on Android.</summary>
         public static void Main()
@@ -51,9 +52,9 @@ namespace SylaTra.Host
         {
             MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Program), Page.AlertSignalName, (page, alert) => _alert = alert);
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Program), Page.ActionSheetSignalName, (page, sheet) => _sheet = sheet);
-            var activity = new MainActivity { Intent = new Intent(Intent.ActionMain) };
-            new Instrumentation().CallActivityOnCreate(activity, null);
-            return activity;
+            _activity = new MainActivity { Intent = new Intent(Intent.ActionMain) };
+            new Instrumentation().CallActivityOnCreate(_activity, null);
+            return _activity;
         }
 
         /// <summary>Waits (up to 30 s) until the app's background work is done: the screen stays the same for 2 s, a page is shown, its view model is not busy and no activity indicator runs.</summary>
@@ -101,12 +102,8 @@ namespace SylaTra.Host
                     Answer(rest);
                     return string.Empty;
                 case "back":
-                    // The back key as Android's Forms platform sends it: a modal page closes, else the main page gets it (Shell: the page's back button command, its OnBackButtonPressed, then a pop).
-                    var navigation = Shell.Current.Navigation;
-                    if (navigation.ModalStack.Count > 0)
-                        navigation.PopModalAsync();
-                    else if (!global::Xamarin.Forms.Application.Current.MainPage.SendBackButtonPressed())
-                        return "back: nothing to go back to";
+                    // The back key as Android delivers it: to the running activity's OnBackPressed.
+                    _activity.OnBackPressed();
                     return string.Empty;
                 case "menu":
                     if (!Shell.Current.FlyoutIsPresented && (Shell.Current.Navigation.ModalStack.Count > 0

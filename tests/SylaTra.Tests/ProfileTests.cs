@@ -3,10 +3,12 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using Amazon.Connect;
+using SylaTra.Android;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Helpers;
 using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Common.Services;
 using SylaTra.Application.Views;
 using SylaTra.ViewModel.Models;
 using SylaTra.ViewModel.ViewModels;
@@ -22,10 +24,11 @@ namespace SylaTra.Tests
     public class ProfileTests
     {
         /// <summary>Signs in; the tests then open their screen as the menu or home does.</summary>
-        static async Task SignIn(string user)
+        static async Task<MainActivity> SignIn(string user)
         {
-            StartTests.Launch();
+            var activity = StartTests.Launch();
             await LoginHelper.Instance.Auth(user, "test12");
+            return activity;
         }
 
         static string Token => SystemConfiguration.SessionState.SecurityContext.SessionToken;
@@ -115,6 +118,33 @@ namespace SylaTra.Tests
             var profile = SystemConfiguration.SessionState.Parent.Profile;
             Assert.Equal("nosecurity@demo.example", profile.EmailAddress);
             Assert.True(profile.HasSecurityAnswerOne && profile.HasSecurityAnswerTwo);
+        }
+
+        /// <summary>The app's navigation, counting the modal pops that view models ask for.</summary>
+        class CountingNavigation : NavigationService, INavigationService
+        {
+            public int ModalPops;
+
+            Task INavigationService.PopModalAsync(object parameter)
+            {
+                ModalPops++;
+                return PopModalAsync(parameter);
+            }
+        }
+
+        [Fact]
+        public async Task MissingPhone_BackKey_RunsThePagesOwnBackAction()
+        {
+            var activity = await SignIn("nomobile");
+            var navigation = new CountingNavigation();
+            Ioc.Register<INavigationService>(navigation);
+            var prompt = await Prompt<MissingPhoneViewModel>();
+            Current<MissingPhonePage>();
+
+            activity.OnBackPressed();
+
+            // The page's action completes the prompt and leaves through its view model.
+            StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted && navigation.ModalPops == 1);
         }
 
         [Fact]

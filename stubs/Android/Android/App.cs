@@ -49,6 +49,9 @@ namespace Android.App
         {
         }
 
+        /// <summary>The back key that nothing took: Android leaves the activity (the app goes to the background); here it is printed.</summary>
+        public virtual void OnBackPressed() => Console.WriteLine("[Activity] back: nothing to go back to, the app leaves the screen");
+
         internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
 
         internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);

@@ -395,6 +395,18 @@ namespace Xamarin.Forms.Platform.Android
                 Enable(child);
         }
 
+        /// <summary>
+        /// The back key as the Forms platform takes it: a modal page closes, else the main page gets it (Shell: the
+        /// page's back button command, its OnBackButtonPressed, then a pop); a key none of them takes goes to Android.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            if (_mainPage?.Navigation.ModalStack.Count > 0)
+                _mainPage.Navigation.PopModalAsync();
+            else if (_mainPage?.SendBackButtonPressed() != true)
+                base.OnBackPressed();
+        }
+
         protected override void OnPause()
         {
             base.OnPause();
