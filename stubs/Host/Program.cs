@@ -121,7 +121,7 @@ namespace SylaTra.Host
                     (manager.LastNotification ?? throw new InvalidOperationException("no notification")).ContentIntent.Send();
                     return string.Empty;
                 case "token":
-                    new SelrozoFirebaseMessagingService().OnNewToken(rest);
+                    FirebaseMessaging.Instance.NewToken(rest, new SelrozoFirebaseMessagingService());
                     return string.Empty;
                 case "finger":
                     var reader = (Plugin.Fingerprint.FingerprintReader)Plugin.Fingerprint.CrossFingerprint.Current;

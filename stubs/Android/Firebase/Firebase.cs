@@ -1,6 +1,7 @@
 // Stands in for the Firebase bindings (Xamarin.Firebase.Common, .Messaging, .Config): the initialised apps,
-// cloud messaging (a token of its own, subscribed topics recorded) and remote config (defaults from the app's
-// xml resource, values the console publishes, fetched and activated). Nothing is sent anywhere.
+// cloud messaging (a token of its own until the server gives a new one, subscribed topics recorded) and remote
+// config (defaults from the app's xml resource, values the console publishes, fetched and activated). Nothing is
+// sent anywhere.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +46,7 @@ namespace Firebase.Messaging
 {
     public class FirebaseMessaging : Java.Lang.Object
     {
-        readonly string _token = Guid.NewGuid().ToString("N");
+        string _token = Guid.NewGuid().ToString("N");
         readonly List<string> _topics = new List<string>();
 
         FirebaseMessaging()
@@ -64,8 +65,15 @@ namespace Firebase.Messaging
             }
         }
 
-        /// <summary>This install's registration token.</summary>
+        /// <summary>This install's registration token, the newest one.</summary>
         public Task GetToken() => Task.FromResult(new Java.Lang.JavaString(_token));
+
+        /// <summary>The server gives this install a new token: it is kept, then handed to the app's messaging service.</summary>
+        public void NewToken(string token, FirebaseMessagingService service)
+        {
+            _token = token;
+            service.OnNewToken(token);
+        }
 
         public Task SubscribeToTopic(string topic)
         {
