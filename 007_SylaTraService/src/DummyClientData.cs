@@ -60,7 +60,12 @@ namespace SylaTra.Service
             {   "FF-Greenlight", "true" },
             {   "FF-StudentBalanceTransferRequest", "enabled" },
             { "FF-EnableInvoices", "enabled" },
-            { "FF-FamilyPass", "enabled" }
+            { "FF-FamilyPass", "enabled" },
+            // The AWS chat's settings (AwsConfig), plain demo values.
+            { "AWSAccessKey", "demo-access-key" },
+            { "AWSSecretAccessKey", "demo-secret-key" },
+            { "AWSInstanceId", "demo-instance" },
+            { "AWSContactFlowId", "demo-contact-flow" }
         };
     }
 }

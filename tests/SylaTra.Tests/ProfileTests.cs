@@ -263,11 +263,8 @@ namespace SylaTra.Tests
         {
             await SignIn("demo");
             await Shell.Current.GoToAsync("//main/home");
-            // The menu loads the districts, whose own chat flags then count.
+            // The menu loads the districts, whose own chat settings then count.
             StartTests.WaitFor(() => SystemConfiguration.SessionState.AssociatedDistricts != null);
-            var flags = SystemConfiguration.SessionState.AssociatedDistricts.First().FeatureFlags;
-            flags["AWSInstanceId"] = "instance-1";
-            flags["AWSContactFlowId"] = "flow-1";
             await Navigation.PushAsync(typeof(DisclaimerViewModel), new DisclaimerViewModelParameters { DisclaimerType = DisclaimerType.ContactUs });
 
             var viewModel = (DisclaimerViewModel)Current<DisclaimerPage>().BindingContext;
@@ -282,7 +279,7 @@ namespace SylaTra.Tests
             StartTests.WaitFor(() => chat.Items.Any(m => m.Text == "Hello"));
             var parent = SystemConfiguration.SessionState.Parent;
             var started = AmazonConnectClient.StartedChats.Single();
-            Assert.Equal(("instance-1", "flow-1", $"{parent.FirstName} {parent.LastName}"), (started.InstanceId, started.ContactFlowId, started.ParticipantDetails.DisplayName));
+            Assert.Equal(("demo-instance", "demo-contact-flow", $"{parent.FirstName} {parent.LastName}"), (started.InstanceId, started.ContactFlowId, started.ParticipantDetails.DisplayName));
         }
     }
 }

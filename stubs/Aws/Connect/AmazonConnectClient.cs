@@ -1,5 +1,6 @@
 // Stands in for the AWS SDK for .NET's AmazonConnectClient (Amazon.Connect): a chat contact started here is kept in memory
-// (see ChatContacts), recorded and printed. No contact centre is reached and no agent answers.
+// (see ChatContacts), recorded and printed; one without an instance or contact flow id is refused. No contact centre is
+// reached and no agent answers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,8 +28,12 @@ namespace Amazon.Connect
             }
         }
 
+        /// <summary>An empty instance or contact flow id is refused, as the service refuses it.</summary>
         public Task<StartChatContactResponse> StartChatContactAsync(StartChatContactRequest request, CancellationToken cancellationToken = default)
         {
+            var empty = string.IsNullOrEmpty(request.InstanceId) ? "instanceId" : string.IsNullOrEmpty(request.ContactFlowId) ? "contactFlowId" : null;
+            if (empty != null)
+                return Task.FromException<StartChatContactResponse>(new AmazonConnectException($"1 validation error detected: Value '' at '{empty}' failed to satisfy constraint: Member must have length greater than or equal to 1"));
             lock (Started)
                 Started.Add(request);
             Console.WriteLine($"[AWS Connect] chat started on instance {request.InstanceId}, contact flow {request.ContactFlowId}, for {request.ParticipantDetails?.DisplayName}");
