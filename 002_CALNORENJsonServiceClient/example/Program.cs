@@ -29,6 +29,12 @@ namespace CALNOREN.JsonService.Client.Example
                     return 2;
                 }
 
+                if (response == null)
+                {
+                    Console.WriteLine("error: the service gave no answer");
+                    return 2;
+                }
+
                 foreach (var version in response.Versions)
                 {
                     Console.WriteLine($"{version.DeviceType}: latest {version.LatestVersion?.Version} ({version.LatestVersion?.NotificationType}), minimum {version.MinimumVersion}");
