@@ -219,9 +219,23 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public async Task EditProfile_WithoutFamilyPass_HidesTheFamilyPassSection()
+        {
+            await SignIn("demo");
+            await Navigation.PushAsync(typeof(EditProfileViewModel));
+
+            var page = Current<EditProfilePage>();
+            var viewModel = (EditProfileViewModel)page.BindingContext;
+            StartTests.WaitFor(() => viewModel.DrawerSteps != null && !viewModel.IsBusy);
+            Assert.Null(viewModel.FamilyPass);
+            Assert.False(((View)page.FindByName<Label>("AutoRenewState").Parent).IsVisible);
+        }
+
+        [Fact]
         public async Task FamilyPass_TurnOffAutoRenew_ShowsTheCanceledPass()
         {
             var (page, viewModel) = await OpenFamilyPass("fpactive");
+            Assert.True(((View)page.FindByName<Label>("AutoRenewState").Parent).IsVisible);
             Assert.Equal("Auto-renew on", page.FindByName<Label>("AutoRenewState").Text);
 
             viewModel.TurnOffAutoRenewCommand.Execute(null);
