@@ -26,6 +26,7 @@ namespace SylaTra.ViewModel.ViewModels
         private StockOption _selectedStockOption;
         private int _quantity = 1;
         private string _basketItemKey;
+        private string _lineStockOptionId;
         private ICommand _addToBasketCommand;
 
         public ProductDetailViewModel()
@@ -59,6 +60,7 @@ namespace SylaTra.ViewModel.ViewModels
             // line's stock option and quantity.
             _basketItemKey = parameter.BasketItemKey;
             var line = SessionState.Basket?.BasketItems.OfType<StoreBasketItem>().FirstOrDefault(b => b.BasketItemKey == _basketItemKey);
+            _lineStockOptionId = line?.StockOptionId;
             var clientKey = parameter.ClientKey ?? line?.ClientKey;
 
             return this.DoApiWorkAsync(client =>
@@ -82,12 +84,17 @@ namespace SylaTra.ViewModel.ViewModels
 
         public ICommand AddToBasketCommand => _addToBasketCommand ?? (_addToBasketCommand = new AsyncCommand(async () =>
         {
+            // A quantity under 1 adds nothing, as the basket keeps a line at 1 or more.
+            if (Quantity < 1)
+                return;
+
             var basketResponse = new AddBasketModel();
 
             await this.DoApiWorkAsync(client =>
                 {
-                    // Opened from a basket line, the product changes that line instead of adding one.
-                    if (_basketItemKey != null)
+                    // Opened from a basket line, the product changes that line's quantity instead of
+                    // adding one; another stock option replaces the line.
+                    if (_basketItemKey != null && SelectedStockOption?.StockOptionID == _lineStockOptionId)
                     {
                         client.UpdateBasketStoreItems(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey,
                             new List<Service.Models.BasketItemUpdate>
@@ -108,6 +115,8 @@ namespace SylaTra.ViewModel.ViewModels
                                 StockOptionID = SelectedStockOption?.StockOptionID,
                                 EnableSchedule = false
                             });
+                        if (_basketItemKey != null && basketResponse?.Succeeded == true)
+                            client.DeleteBasketItem(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey, _basketItemKey);
                     }
                     // The basket is reloaded so the published count includes the new line.
                     SessionState.Basket = client.GetBasket(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey);

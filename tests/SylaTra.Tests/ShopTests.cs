@@ -147,20 +147,34 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public void Basket_StoreLineOpened_IsChangedInPlace()
+        public void Basket_StoreLineOpened_QuantityChangedInPlaceAndOtherOptionReplacesTheLine()
         {
             SignIn();
             AddDemoProduct();
             var basket = OpenBasket();
+            var key = basket.TableSections.SelectMany(s => s).OfType<StoreBasketItem>().Single().BasketItemKey;
 
             basket.BasketItemSelectedCommand.Execute(basket.TableSections.SelectMany(s => s).OfType<StoreBasketItem>().Single());
             var detail = ViewModelOf<ProductDetailPage, ProductDetailViewModel>();
-            StartTests.WaitFor(() => detail.SelectedStockOption?.StockOptionID == "StockOption1");
+            // The line's option and quantity are set while the product loads.
+            StartTests.WaitFor(() => detail.SelectedStockOption?.StockOptionID == "StockOption1" && !detail.IsBusy);
             detail.Quantity = 3;
             detail.AddToBasketCommand.Execute(null);
 
             StartTests.WaitFor(() => Shell.Current.CurrentPage is BasketPage && basket.Total == 15m);
-            Assert.Equal(3, Assert.IsType<StoreBasketItem>(Assert.Single(SystemConfiguration.SessionState.Basket.BasketItems)).Quantity);
+            var line = Assert.IsType<StoreBasketItem>(Assert.Single(SystemConfiguration.SessionState.Basket.BasketItems));
+            Assert.Equal((key, 3), (line.BasketItemKey, line.Quantity));
+
+            basket.BasketItemSelectedCommand.Execute(basket.TableSections.SelectMany(s => s).OfType<StoreBasketItem>().Single());
+            detail = ViewModelOf<ProductDetailPage, ProductDetailViewModel>();
+            StartTests.WaitFor(() => detail.SelectedStockOption?.StockOptionID == "StockOption1" && detail.Quantity == 3 && !detail.IsBusy);
+            detail.SelectedStockOption = detail.Product.StockOptions.Single(o => o.StockOptionID == "StockOption3");
+            detail.Quantity = 2;
+            detail.AddToBasketCommand.Execute(null);
+
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is BasketPage && basket.Total == 20m);
+            line = Assert.IsType<StoreBasketItem>(Assert.Single(SystemConfiguration.SessionState.Basket.BasketItems));
+            Assert.Equal(("StockOption3", 2, 10m), (line.StockOptionId, line.Quantity, line.Price));
         }
 
         [Fact]
