@@ -3,10 +3,12 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using Amazon.Connect;
+using SylaTra.Android;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Helpers;
 using SylaTra.Application.Common.Interfaces;
+using SylaTra.Application.Common.Services;
 using SylaTra.Application.Views;
 using SylaTra.ViewModel.Models;
 using SylaTra.ViewModel.ViewModels;
@@ -22,10 +24,11 @@ namespace SylaTra.Tests
     public class ProfileTests
     {
         /// <summary>Signs in; the tests then open their screen as the menu or home does.</summary>
-        static async Task SignIn(string user)
+        static async Task<MainActivity> SignIn(string user)
         {
-            StartTests.Launch();
+            var activity = StartTests.Launch();
             await LoginHelper.Instance.Auth(user, "test12");
+            return activity;
         }
 
         static string Token => SystemConfiguration.SessionState.SecurityContext.SessionToken;
@@ -117,6 +120,33 @@ namespace SylaTra.Tests
             Assert.True(profile.HasSecurityAnswerOne && profile.HasSecurityAnswerTwo);
         }
 
+        /// <summary>The app's navigation, counting the modal pops that view models ask for.</summary>
+        class CountingNavigation : NavigationService, INavigationService
+        {
+            public int ModalPops;
+
+            Task INavigationService.PopModalAsync(object parameter)
+            {
+                ModalPops++;
+                return PopModalAsync(parameter);
+            }
+        }
+
+        [Fact]
+        public async Task MissingPhone_BackKey_RunsThePagesOwnBackAction()
+        {
+            var activity = await SignIn("nomobile");
+            var navigation = new CountingNavigation();
+            Ioc.Register<INavigationService>(navigation);
+            var prompt = await Prompt<MissingPhoneViewModel>();
+            Current<MissingPhonePage>();
+
+            activity.OnBackPressed();
+
+            // The page's action completes the prompt and leaves through its view model.
+            StartTests.WaitFor(() => prompt.FinishSource.Task.IsCompleted && navigation.ModalPops == 1);
+        }
+
         [Fact]
         public async Task MissingPhone_NumberOfAnotherAccount_ToldAndPromptStays()
         {
@@ -189,9 +219,23 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public async Task EditProfile_WithoutFamilyPass_HidesTheFamilyPassSection()
+        {
+            await SignIn("demo");
+            await Navigation.PushAsync(typeof(EditProfileViewModel));
+
+            var page = Current<EditProfilePage>();
+            var viewModel = (EditProfileViewModel)page.BindingContext;
+            StartTests.WaitFor(() => viewModel.DrawerSteps != null && !viewModel.IsBusy);
+            Assert.Null(viewModel.FamilyPass);
+            Assert.False(((View)page.FindByName<Label>("AutoRenewState").Parent).IsVisible);
+        }
+
+        [Fact]
         public async Task FamilyPass_TurnOffAutoRenew_ShowsTheCanceledPass()
         {
             var (page, viewModel) = await OpenFamilyPass("fpactive");
+            Assert.True(((View)page.FindByName<Label>("AutoRenewState").Parent).IsVisible);
             Assert.Equal("Auto-renew on", page.FindByName<Label>("AutoRenewState").Text);
 
             viewModel.TurnOffAutoRenewCommand.Execute(null);
@@ -233,11 +277,8 @@ namespace SylaTra.Tests
         {
             await SignIn("demo");
             await Shell.Current.GoToAsync("//main/home");
-            // The menu loads the districts, whose own chat flags then count.
+            // The menu loads the districts, whose own chat settings then count.
             StartTests.WaitFor(() => SystemConfiguration.SessionState.AssociatedDistricts != null);
-            var flags = SystemConfiguration.SessionState.AssociatedDistricts.First().FeatureFlags;
-            flags["AWSInstanceId"] = "instance-1";
-            flags["AWSContactFlowId"] = "flow-1";
             await Navigation.PushAsync(typeof(DisclaimerViewModel), new DisclaimerViewModelParameters { DisclaimerType = DisclaimerType.ContactUs });
 
             var viewModel = (DisclaimerViewModel)Current<DisclaimerPage>().BindingContext;
@@ -252,7 +293,7 @@ namespace SylaTra.Tests
             StartTests.WaitFor(() => chat.Items.Any(m => m.Text == "Hello"));
             var parent = SystemConfiguration.SessionState.Parent;
             var started = AmazonConnectClient.StartedChats.Single();
-            Assert.Equal(("instance-1", "flow-1", $"{parent.FirstName} {parent.LastName}"), (started.InstanceId, started.ContactFlowId, started.ParticipantDetails.DisplayName));
+            Assert.Equal(("demo-instance", "demo-contact-flow", $"{parent.FirstName} {parent.LastName}"), (started.InstanceId, started.ContactFlowId, started.ParticipantDetails.DisplayName));
         }
     }
 }
