@@ -370,20 +370,20 @@ namespace SylaTra.Service
             }
 
             // Fees are per district: payments are grouped by ClientKey and one group gets one
-            // service fee. Because serviceFee is a running sum, it has already been increased
-            // before it is added into total, so each later group adds the cumulative fee. Two
-            // districts with payments 10 and 20 on a card give serviceFee 4.00 and total 10+2 +
-            // 20+4 = 36, plus any supplemental fee per group.
+            // service fee, as InvoicesPayment charges it; serviceFee is their sum. Two districts
+            // with payments 10 and 20 on a card give serviceFee 4.00 and total 10+2 + 20+2 = 34,
+            // plus any supplemental fee per group.
             foreach (var item in items.GroupBy(i => i.ClientKey))
             {
-                serviceFee += paymentMethodKey == null ? 0 : 2.00M;
+                var groupFee = paymentMethodKey == null ? 0 : 2.00M;
+                serviceFee += groupFee;
                 total += item.Sum(i =>
                 {
                     // A Payment that does not parse counts as 0 rather than failing the whole
                     // summary.
                     Decimal.TryParse(i.Payment, out var amount);
                     return amount;
-                }) + serviceFee + supplementalFee;
+                }) + groupFee + supplementalFee;
             }
 
             return new MobileFundingSummary
