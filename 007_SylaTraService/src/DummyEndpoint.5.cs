@@ -42,9 +42,9 @@ namespace SylaTra.Service
                 AmountIsPercentage = false,
                 Id = promoCode
             };
-            // Example: items with AmountBeforePromoCode 10 and Price 8 give
-            // SubTotalBeforePromoCodes 10 and PromoCodeTotal 2. SubTotal is set after construction
-            // because it is summed from Orders.
+            // Both count the quantity, as OrderSubTotal does. Example: a line of 2 with
+            // AmountBeforePromoCode 10 and Price 8 gives SubTotalBeforePromoCodes 20 and
+            // PromoCodeTotal 4. SubTotal is set after construction because it is summed from Orders.
             var response = new GetBasketPreviewResponse
             {
                 BasketKey = basketKey,
@@ -52,8 +52,8 @@ namespace SylaTra.Service
                 FPProgramFeeDiscount = 1,
                 SupplementalFee = laAnnualFee,
                 SalesTax = 0M,
-                SubTotalBeforePromoCodes = Convert.ToDecimal(basket.StoreItems.Sum(x => x.AmountBeforePromoCode)),
-                PromoCodeTotal = Convert.ToDecimal(basket.StoreItems.Sum(x => x.AmountBeforePromoCode)) - Convert.ToDecimal(basket.StoreItems.Sum(x => x.Price)),
+                SubTotalBeforePromoCodes = Convert.ToDecimal(basket.StoreItems.Sum(x => x.AmountBeforePromoCode * x.Quantity)),
+                PromoCodeTotal = Convert.ToDecimal(basket.StoreItems.Sum(x => x.AmountBeforePromoCode * x.Quantity)) - Convert.ToDecimal(basket.StoreItems.Sum(x => x.Price * x.Quantity)),
                 AppliedPromoCodes = promoCode == null ? null : new List<PromoCodeResponse> { promo },
                 Orders = new List<MobileOrder>
                 {
@@ -120,8 +120,8 @@ namespace SylaTra.Service
                 BasketKey = basketKey,
                 ProgramFee = 1,
                 SalesTax = 0M,
-                SubTotalBeforePromoCodes = Convert.ToDecimal(basket.StoreItems.Sum(x => x.AmountBeforePromoCode)),
-                PromoCodeTotal = Convert.ToDecimal(basket.StoreItems.Sum(x => x.AmountBeforePromoCode)) - Convert.ToDecimal(basket.StoreItems.Sum(x => x.Price)),
+                SubTotalBeforePromoCodes = Convert.ToDecimal(basket.StoreItems.Sum(x => x.AmountBeforePromoCode * x.Quantity)),
+                PromoCodeTotal = Convert.ToDecimal(basket.StoreItems.Sum(x => x.AmountBeforePromoCode * x.Quantity)) - Convert.ToDecimal(basket.StoreItems.Sum(x => x.Price * x.Quantity)),
                 AppliedPromoCodes = promoCode == null ? null : new List<PromoCodeResponse> { promo },
                 Orders = new List<MobileOrder>
                 {

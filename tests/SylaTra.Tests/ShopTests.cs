@@ -167,7 +167,7 @@ namespace SylaTra.Tests
         public void Checkout_PromoAndPayment_ConfirmsAndRegistersTheFamilyPass()
         {
             SignIn();
-            AddDemoProduct();
+            AddDemoProduct(quantity: 2);
             OpenBasket().CheckoutCommand.Execute(null);
             var checkout = ViewModelOf<CheckoutPage, CheckoutViewModel>();
             StartTests.WaitFor(() => checkout.PaymentMethods != null && checkout.Preview != null && !checkout.IsBusy);
@@ -175,12 +175,14 @@ namespace SylaTra.Tests
             checkout.PaymentMethodTappedCommand.Execute(checkout.PaymentMethods.Single(m => m.PaymentMethodKey == "ZZ10000041"));
             checkout.PromoCode = "save$2";
             checkout.ApplyPromoCodeCommand.Execute(null);
-            StartTests.WaitFor(() => checkout.IsPromoCodeApplied && checkout.Total == 4m);
+            StartTests.WaitFor(() => checkout.IsPromoCodeApplied && checkout.Total == 7m);
+            // 2.00 off each of the two: the promo line is what the subtotal fell by.
+            Assert.Equal(4m, checkout.Preview.PromoCodeTotal);
             checkout.CardVerificationCode = "123";
             checkout.PayCommand.Execute(null);
             StartTests.WaitFor(() => checkout.IsConfirmed);
 
-            Assert.Equal((FundingResult.Success, 4m), (checkout.Confirmations.Single().Result, checkout.Confirmations.Single().Total));
+            Assert.Equal((FundingResult.Success, 7m), (checkout.Confirmations.Single().Result, checkout.Confirmations.Single().Total));
             // The paid basket is gone, and the badge with it.
             Assert.Empty(SystemConfiguration.SessionState.Basket.BasketItems);
             Assert.Equal(0, checkout.BasketCount);
