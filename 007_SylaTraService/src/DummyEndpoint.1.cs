@@ -257,12 +257,12 @@ namespace SylaTra.Service
         }
 
         /// <summary>
-        /// One past meal deposit per student of the household, a week apart, newest first; then
-        /// the payments taken since the start.
+        /// The payments taken since the start, newest first; then one past meal deposit per
+        /// student of the household, a week apart, newest first.
         /// </summary>
         public List<MobilePaymentSummary> GetPaymentHistory(string token, CancellationToken cancellationToken)
         {
-            return DummyClientData.Students.Select((s, i) => new MobilePaymentSummary
+            return DummyClientData.Payments.Concat(DummyClientData.Students.Select((s, i) => new MobilePaymentSummary
             {
                 OrderID = (1000001 + i).ToString(),
                 ClientKey = s.ClientKey,
@@ -271,25 +271,27 @@ namespace SylaTra.Service
                 StudentKey = s.StudentSID,
                 StudentName = s.FirstName,
                 Total = 25.00M + 2.00M
-            }).Concat(DummyClientData.Payments).ToList();
+            })).ToList();
         }
 
         /// <summary>
-        /// Keeps a payment taken for the payment history: one entry per student paid for, with
-        /// that student's part; the order's fees go with its first entry.
+        /// Keeps a payment taken for the payment history, before those kept earlier: one entry per
+        /// student paid for, with that student's part (lines for no student under an empty name);
+        /// the order's fees go with its first entry.
         /// </summary>
         void KeepPayment(string orderId, string clientKey, decimal fees, IEnumerable<(string StudentKey, decimal Amount)> parts)
         {
+            var at = 0;
             foreach (var part in parts.GroupBy(p => p.StudentKey))
             {
-                DummyClientData.Payments.Add(new MobilePaymentSummary
+                DummyClientData.Payments.Insert(at++, new MobilePaymentSummary
                 {
                     OrderID = orderId,
                     ClientKey = clientKey,
                     DoingBusinessAs = DummyClientData.Districts.FirstOrDefault(d => d.DistrictSID == clientKey)?.DistrictName,
                     PaymentDate = DateTime.Now,
                     StudentKey = part.Key,
-                    StudentName = DummyClientData.Students.FirstOrDefault(s => s.StudentSID == part.Key)?.FirstName,
+                    StudentName = DummyClientData.Students.FirstOrDefault(s => s.StudentSID == part.Key)?.FirstName ?? string.Empty,
                     Total = part.Sum(p => p.Amount) + fees
                 });
                 fees = 0;

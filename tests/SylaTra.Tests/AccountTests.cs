@@ -32,6 +32,8 @@ namespace SylaTra.Tests
         public void Dispose()
         {
             LogoutHelper.Instance.Logout(true);
+            Service.DummyClientData.StoreBasketList.Clear();
+            Service.DummyClientData.Payments.Clear();
         }
 
         private static Page Current => Shell.Current.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage;
@@ -105,10 +107,16 @@ namespace SylaTra.Tests
         public void PaymentActivity_FilterByStudentAndOpenAPayment_ShowsTheirHistoryAndTheDetail()
         {
             SignIn();
+            // A store purchase, for no student, comes first and the filter passes over it.
+            var client = Ioc.Resolve<IEndpointClient>();
+            client.AddBasketStoreItem(_token, SystemConfiguration.SessionState.Basket.BasketKey,
+                new Service.Models.StoreBasketItemAdd { ProductKey = "ZZ20000001", ClientKey = "1234567", StockOptionID = "StockOption1", UnitPrice = "5", Quantity = 1 });
+            var order = client.ProcessBasket(_token, SystemConfiguration.SessionState.Basket.BasketKey, "ZZ10000041", "123", null).CartConfirmation.Single().OrderId;
             OpenMenuEntry("W0ZiESr2eB");
             var page = Open<PaymentActivityPage>();
             var activity = (PaymentActivityViewModel)page.BindingContext;
             StartTests.WaitFor(() => activity.StudentsList?.Count > 2);
+            Assert.Equal(order, activity.PaymentHistory[0].OrderID);
             var student = activity.StudentsList[2];
 
             Tap(page, o => o == activity);

@@ -76,8 +76,8 @@ namespace SylaTra.Tests
             Assert.Equal("Timmy, Shelly", item.StudentNames);
             Assert.Equal(77m, item.Total);
             Assert.Empty(vm.SelectedFundingModels);
-            // The payment activity lists it after the seeded payments, per student, the fee with the first.
-            var history = Ioc.Resolve<IEndpointClient>().GetPaymentHistory(SystemConfiguration.SessionState.SecurityContext.SessionToken).TakeLast(2).ToList();
+            // The payment activity lists it before the seeded payments, per student, the fee with the first.
+            var history = Ioc.Resolve<IEndpointClient>().GetPaymentHistory(SystemConfiguration.SessionState.SecurityContext.SessionToken).Take(2).ToList();
             Assert.Equal(new[] { ("Timmy", 27m), ("Shelly", 50m) }, history.Select(p => (p.FundingDetails.Values.Single().StudentName, p.Total)));
             Assert.All(history, p => Assert.Equal((item.OrderID, DateTime.Today), (p.OrderID, p.PaymentDate.Date)));
         }
