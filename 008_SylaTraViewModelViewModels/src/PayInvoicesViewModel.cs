@@ -27,6 +27,7 @@ namespace SylaTra.ViewModel
         private ObservableCollection<Invoice> _invoices = new ObservableCollection<Invoice>();
         private ObservableCollection<PaymentMethod> _paymentMethods;
         private PaymentMethod _selectedPaymentMethod;
+        private ProgramFee _programFee;
         private IEnumerable<FundingConfirmationItem> _confirmationItems;
         private ICommand _invoiceTappedCommand;
         private ICommand _payCommand;
@@ -61,6 +62,7 @@ namespace SylaTra.ViewModel
                 _invoices = value;
                 RaisePropertyChanged(() => Invoices);
                 RaisePropertyChanged(() => Total);
+                _ = UpdateProgramFee();
             }
         }
 
@@ -73,7 +75,21 @@ namespace SylaTra.ViewModel
         public PaymentMethod SelectedPaymentMethod
         {
             get => _selectedPaymentMethod;
-            set => SetProperty(ref _selectedPaymentMethod, value);
+            set
+            {
+                SetProperty(ref _selectedPaymentMethod, value);
+                _ = UpdateProgramFee();
+            }
+        }
+
+        /// <summary>
+        /// Fee and total of paying the picked invoices with the chosen method; null until both are
+        /// chosen.
+        /// </summary>
+        public ProgramFee ProgramFee
+        {
+            get => _programFee;
+            set => SetProperty(ref _programFee, value);
         }
 
         /// <summary>
@@ -176,6 +192,23 @@ namespace SylaTra.ViewModel
             {
                 Invoices = new ObservableCollection<Invoice>(Invoices);
             }
+        }
+
+        private async Task UpdateProgramFee()
+        {
+            var payments = SelectedPayments;
+            if (SelectedPaymentMethod == null || !payments.Any())
+            {
+                ProgramFee = null;
+                return;
+            }
+
+            ProgramFee programFee = null;
+            await DoApiWorkAsync(client =>
+            {
+                programFee = client.GetInvoicesFees(payments, SelectedPaymentMethod.PaymentMethodKey, SessionState.SecurityContext.SessionToken);
+            });
+            ProgramFee = programFee;
         }
     }
 }

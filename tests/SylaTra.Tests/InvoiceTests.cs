@@ -72,12 +72,14 @@ namespace SylaTra.Tests
             OpenOptions(autopay.OnInvoiceSelectedCommand, autopay).PaymentOptionCommand.Execute("AutopaySubscribed");
             StartTests.WaitFor(() => Shell.Current.CurrentPage is PayInvoicesPage && autopay.IsSelected);
             payInvoices.SelectedPaymentMethod = payInvoices.PaymentMethods.First();
+            StartTests.WaitFor(() => payInvoices.ProgramFee != null);
             payInvoices.PayCommand.Execute(null);
             StartTests.WaitFor(() => payInvoices.ConfirmationItems != null);
 
             // The first installment of INV-1003 (5.00) and INV-2001 in full (15.00), each district
-            // with its fee of 2.00.
+            // with its fee of 2.00: the fees and total shown are those charged.
             Assert.Equal(20.00m, payInvoices.Total);
+            Assert.Equal((4.00m, 24.00m), (payInvoices.ProgramFee.ServiceFee, payInvoices.ProgramFee.Total));
             Assert.True(autopay.AutoPaySubscriptionSelected);
             Assert.Equal(new[] { 7.00m, 17.00m }, payInvoices.ConfirmationItems.Select(c => c.Total));
             Assert.All(payInvoices.ConfirmationItems, c => Assert.Equal(FundingResult.Success, c.Result));
