@@ -29,6 +29,8 @@ namespace SylaTra.ViewModel.ViewModels
         private FundingModel _fundStudent;
         private List<PaymentMethod> _paymentMethods;
         private PaymentMethod _selectedPaymentMethod;
+        private string _cardVerificationCode;
+        private bool _displayCvv;
         private ProgramFee _programFee;
         private FundingConfirmation _fundingConfirmation;
         private bool _drawerOpen;
@@ -104,6 +106,18 @@ namespace SylaTra.ViewModel.ViewModels
             set => SetProperty(ref _selectedPaymentMethod, value);
         }
 
+        public string CardVerificationCode
+        {
+            get => _cardVerificationCode;
+            set => SetProperty(ref _cardVerificationCode, value);
+        }
+
+        public bool DisplayCvv
+        {
+            get => _displayCvv;
+            set => SetProperty(ref _displayCvv, value);
+        }
+
         /// <summary>
         /// Fee and total of paying the chosen amounts with the chosen method; null until both are
         /// chosen.
@@ -168,6 +182,9 @@ namespace SylaTra.ViewModel.ViewModels
         public ICommand PaymentMethodTappedCommand => _paymentMethodTappedCommand ?? (_paymentMethodTappedCommand = new AsyncCommand<PaymentMethod>(async method =>
         {
             SelectedPaymentMethod = method;
+            // The cards that need their security code are those checkout asks it for.
+            CardVerificationCode = string.Empty;
+            DisplayCvv = CheckoutViewModel.NeedsSecurityCode(method);
             DrawerOpen = false;
             await UpdateProgramFee();
         }));
@@ -225,10 +242,18 @@ namespace SylaTra.ViewModel.ViewModels
                 return;
             }
 
+            // The code is checked as at checkout.
+            if (DisplayCvv && !CheckoutViewModel.IsSecurityCodeComplete(SelectedPaymentMethod, CardVerificationCode))
+            {
+                _messageDialog.SendMessage(TextProvider.GetText<AddFundsViewModel>("SecurityCodeErrorMessage"),
+                    TextProvider.GetText<AddFundsViewModel>("a1MDnZ2umo"));
+                return;
+            }
+
             FundingConfirmation confirmation = null;
             await this.DoApiWorkAsync(client =>
             {
-                confirmation = client.FundStudents(fundingItems, SelectedPaymentMethod.PaymentMethodKey, SessionState.SecurityContext.SessionToken, SelectedPaymentMethod.CardVerificationCode);
+                confirmation = client.FundStudents(fundingItems, SelectedPaymentMethod.PaymentMethodKey, SessionState.SecurityContext.SessionToken, DisplayCvv ? CardVerificationCode : null);
             });
 
             if (confirmation != null)

@@ -28,6 +28,8 @@ namespace SylaTra.ViewModel
         private ObservableCollection<PaymentMethod> _paymentMethods;
         private PaymentMethod _selectedPaymentMethod;
         private ProgramFee _programFee;
+        private string _cardVerificationCode;
+        private bool _displayCvv;
         private IEnumerable<FundingConfirmationItem> _confirmationItems;
         private ICommand _invoiceTappedCommand;
         private ICommand _payCommand;
@@ -78,8 +80,23 @@ namespace SylaTra.ViewModel
             set
             {
                 SetProperty(ref _selectedPaymentMethod, value);
+                // The cards that need their security code are those checkout asks it for.
+                CardVerificationCode = string.Empty;
+                DisplayCvv = value != null && CheckoutViewModel.NeedsSecurityCode(value);
                 _ = UpdateProgramFee();
             }
+        }
+
+        public string CardVerificationCode
+        {
+            get => _cardVerificationCode;
+            set => SetProperty(ref _cardVerificationCode, value);
+        }
+
+        public bool DisplayCvv
+        {
+            get => _displayCvv;
+            set => SetProperty(ref _displayCvv, value);
         }
 
         /// <summary>
@@ -121,10 +138,18 @@ namespace SylaTra.ViewModel
             Log.Debug("[PayInvoicesViewModel] PayCommand.");
             if (SelectedPaymentMethod == null || !SelectedPayments.Any()) return;
 
+            // The code is checked as at checkout.
+            if (DisplayCvv && !CheckoutViewModel.IsSecurityCodeComplete(SelectedPaymentMethod, CardVerificationCode))
+            {
+                _messageDialog.SendMessage(TextProvider.GetText<PayInvoicesViewModel>("SecurityCodeErrorMessage"),
+                    TextProvider.GetText<PayInvoicesViewModel>("a1MDnZ2umo"));
+                return;
+            }
+
             FundingConfirmation confirmation = null;
             await DoApiWorkAsync(client =>
             {
-                confirmation = client.InvoicesPayment(SelectedPayments, SelectedPaymentMethod.PaymentMethodKey, SessionState.SecurityContext.SessionToken, string.Empty);
+                confirmation = client.InvoicesPayment(SelectedPayments, SelectedPaymentMethod.PaymentMethodKey, SessionState.SecurityContext.SessionToken, DisplayCvv ? CardVerificationCode : string.Empty);
             });
 
             // A failed call has been shown by DoApiWorkAsync and leaves no confirmation.

@@ -63,14 +63,26 @@ namespace SylaTra.Tests
         public void AddFunds_PayForTwoStudents_ShowsTheFundingConfirmation()
         {
             var vm = OpenAddFunds();
+            var client = DispatchProxy.Create<IEndpointClient, StartTests.RecordingClient>();
+            ((StartTests.RecordingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
+            Ioc.Register(client);
+            var alerts = new List<string>();
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) => { alerts.Add(args.Message); args.SetResult(true); });
 
             Choose(vm, "10000", 25);
             Choose(vm, "10001", 50);
             vm.PaymentMethodTappedCommand.Execute(vm.PaymentMethods.First());
             StartTests.WaitFor(() => vm.ProgramFee != null);
+            // The card needs its security code, as at checkout: an incomplete one pays nothing.
+            vm.CardVerificationCode = "12";
+            vm.PayCommand.Execute(null);
+            StartTests.WaitFor(() => alerts.Contains("SecurityCodeErrorMessage"));
+            MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
+            vm.CardVerificationCode = "123";
             vm.PayCommand.Execute(null);
 
             StartTests.WaitFor(() => vm.FundingConfirmation != null);
+            Assert.Equal("123", ((StartTests.RecordingClient)(object)client).Calls.Single(c => c.Name == nameof(IEndpointClient.FundStudents)).Args[3]);
             var item = vm.FundingConfirmation.Items.Single();
             Assert.Equal(FundingResult.Success, item.Result);
             Assert.Equal("Timmy, Shelly", item.StudentNames);
