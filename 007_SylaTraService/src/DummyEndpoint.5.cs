@@ -251,6 +251,10 @@ namespace SylaTra.Service
                 var lines = basket.StoreItems.Concat<MobileBasketItem>(basket.InvoiceItems).Concat(basket.MealPayments);
                 KeepPayment(confirm.OrderId, confirm.ClientKey, confirm.ProgramFee + laAnnualFee,
                     lines.Select(x => (x.StudentKey, (decimal)(x.Price * ((x as MobileStoreBasketItem)?.Quantity ?? 1)))));
+                foreach (var meal in basket.MealPayments)
+                {
+                    DummyClientData.Students.FirstOrDefault(s => s.StudentSID == meal.StudentKey).LastFundedAmount = (decimal)meal.Price;
+                }
             }
 
             return (new ProcessBasketResponse

@@ -449,6 +449,10 @@ namespace SylaTra.Service
                         Total = item.Sum(i => i.Amount) + 2.00M
                     });
                     KeepPayment(response.Items.Last().OrderID, item.Key, 2.00M, item.Select(i => (i.Student.StudentSID, i.Amount)));
+                    foreach (var funded in item)
+                    {
+                        DummyClientData.Students.FirstOrDefault(s => s.StudentSID == funded.Student.StudentSID).LastFundedAmount = funded.Amount;
+                    }
                 }
 
             }

@@ -277,13 +277,25 @@ namespace SylaTra.Tests
         public void LowBalanceNotificationTapped_OpensAddFundsForThatStudent()
         {
             SignInToFunds();
+            var client = Ioc.Resolve<IEndpointClient>();
+            var token = SystemConfiguration.SessionState.SecurityContext.SessionToken;
+            try
+            {
+                // Shelly was last funded with 25; home's refresh reloads the students.
+                client.FundStudents(new[] { new FundingModel(SystemConfiguration.SessionState.Students.Single(s => s.StudentSID == "10001")) { FundAmount = 25 } }, "ZZ10000041", token, "123");
+                SystemConfiguration.SessionState.Students = client.GetStudents(token);
 
-            new SelrozoFirebaseMessagingService().OnMessageReceived(new RemoteMessage("test",
-                new Dictionary<string, string> { { "msg", "Low" }, { "type", "LowBalance" }, { "studentKey", "10001" } }));
-            ((NotificationManager)global::Android.App.Application.Context.GetSystemService(Context.NotificationService)).LastNotification.ContentIntent.Send();
+                new SelrozoFirebaseMessagingService().OnMessageReceived(new RemoteMessage("test",
+                    new Dictionary<string, string> { { "msg", "Low" }, { "type", "LowBalance" }, { "studentKey", "10001" } }));
+                ((NotificationManager)global::Android.App.Application.Context.GetSystemService(Context.NotificationService)).LastNotification.ContentIntent.Send();
 
-            var vm = (AddFundsViewModel)WaitForPage<AddFundsPage>().BindingContext;
-            Assert.Equal("10001", vm.FundStudent.StudentKey);
+                var vm = (AddFundsViewModel)WaitForPage<AddFundsPage>().BindingContext;
+                Assert.Equal(("10001", 25m), (vm.FundStudent.StudentKey, vm.FundStudent.FundAmount));
+            }
+            finally
+            {
+                Service.DummyClientData.Students.Single(s => s.StudentSID == "10001").LastFundedAmount = 0;
+            }
         }
 
         [Fact]

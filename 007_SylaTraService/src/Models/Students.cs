@@ -29,6 +29,7 @@ namespace SylaTra.Service.Models
         public bool IsGreenLightEnabled { get; set; }
         public decimal GreenLightBalance { get; set; }
         public bool AutopayEnabled { get; set; }
+        public decimal LastFundedAmount { get; set; }
     }
 
     /// <summary>
