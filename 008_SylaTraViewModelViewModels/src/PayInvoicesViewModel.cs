@@ -27,6 +27,9 @@ namespace SylaTra.ViewModel
         private ObservableCollection<Invoice> _invoices = new ObservableCollection<Invoice>();
         private ObservableCollection<PaymentMethod> _paymentMethods;
         private PaymentMethod _selectedPaymentMethod;
+        private ProgramFee _programFee;
+        private string _cardVerificationCode;
+        private bool _displayCvv;
         private IEnumerable<FundingConfirmationItem> _confirmationItems;
         private ICommand _invoiceTappedCommand;
         private ICommand _payCommand;
@@ -61,6 +64,7 @@ namespace SylaTra.ViewModel
                 _invoices = value;
                 RaisePropertyChanged(() => Invoices);
                 RaisePropertyChanged(() => Total);
+                _ = UpdateProgramFee();
             }
         }
 
@@ -73,7 +77,36 @@ namespace SylaTra.ViewModel
         public PaymentMethod SelectedPaymentMethod
         {
             get => _selectedPaymentMethod;
-            set => SetProperty(ref _selectedPaymentMethod, value);
+            set
+            {
+                SetProperty(ref _selectedPaymentMethod, value);
+                // The cards that need their security code are those checkout asks it for.
+                CardVerificationCode = string.Empty;
+                DisplayCvv = value != null && CheckoutViewModel.NeedsSecurityCode(value);
+                _ = UpdateProgramFee();
+            }
+        }
+
+        public string CardVerificationCode
+        {
+            get => _cardVerificationCode;
+            set => SetProperty(ref _cardVerificationCode, value);
+        }
+
+        public bool DisplayCvv
+        {
+            get => _displayCvv;
+            set => SetProperty(ref _displayCvv, value);
+        }
+
+        /// <summary>
+        /// Fee and total of paying the picked invoices with the chosen method; null until both are
+        /// chosen.
+        /// </summary>
+        public ProgramFee ProgramFee
+        {
+            get => _programFee;
+            set => SetProperty(ref _programFee, value);
         }
 
         /// <summary>
@@ -105,10 +138,18 @@ namespace SylaTra.ViewModel
             Log.Debug("[PayInvoicesViewModel] PayCommand.");
             if (SelectedPaymentMethod == null || !SelectedPayments.Any()) return;
 
+            // The code is checked as at checkout.
+            if (DisplayCvv && !CheckoutViewModel.IsSecurityCodeComplete(SelectedPaymentMethod, CardVerificationCode))
+            {
+                _messageDialog.SendMessage(TextProvider.GetText<PayInvoicesViewModel>("SecurityCodeErrorMessage"),
+                    TextProvider.GetText<PayInvoicesViewModel>("a1MDnZ2umo"));
+                return;
+            }
+
             FundingConfirmation confirmation = null;
             await DoApiWorkAsync(client =>
             {
-                confirmation = client.InvoicesPayment(SelectedPayments, SelectedPaymentMethod.PaymentMethodKey, SessionState.SecurityContext.SessionToken, string.Empty);
+                confirmation = client.InvoicesPayment(SelectedPayments, SelectedPaymentMethod.PaymentMethodKey, SessionState.SecurityContext.SessionToken, DisplayCvv ? CardVerificationCode : string.Empty);
             });
 
             // A failed call has been shown by DoApiWorkAsync and leaves no confirmation.
@@ -176,6 +217,23 @@ namespace SylaTra.ViewModel
             {
                 Invoices = new ObservableCollection<Invoice>(Invoices);
             }
+        }
+
+        private async Task UpdateProgramFee()
+        {
+            var payments = SelectedPayments;
+            if (SelectedPaymentMethod == null || !payments.Any())
+            {
+                ProgramFee = null;
+                return;
+            }
+
+            ProgramFee programFee = null;
+            await DoApiWorkAsync(client =>
+            {
+                programFee = client.GetInvoicesFees(payments, SelectedPaymentMethod.PaymentMethodKey, SessionState.SecurityContext.SessionToken);
+            });
+            ProgramFee = programFee;
         }
     }
 }

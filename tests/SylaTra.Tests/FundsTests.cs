@@ -63,21 +63,33 @@ namespace SylaTra.Tests
         public void AddFunds_PayForTwoStudents_ShowsTheFundingConfirmation()
         {
             var vm = OpenAddFunds();
+            var client = DispatchProxy.Create<IEndpointClient, StartTests.RecordingClient>();
+            ((StartTests.RecordingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
+            Ioc.Register(client);
+            var alerts = new List<string>();
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) => { alerts.Add(args.Message); args.SetResult(true); });
 
             Choose(vm, "10000", 25);
             Choose(vm, "10001", 50);
             vm.PaymentMethodTappedCommand.Execute(vm.PaymentMethods.First());
             StartTests.WaitFor(() => vm.ProgramFee != null);
+            // The card needs its security code, as at checkout: an incomplete one pays nothing.
+            vm.CardVerificationCode = "12";
+            vm.PayCommand.Execute(null);
+            StartTests.WaitFor(() => alerts.Contains("SecurityCodeErrorMessage"));
+            MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
+            vm.CardVerificationCode = "123";
             vm.PayCommand.Execute(null);
 
             StartTests.WaitFor(() => vm.FundingConfirmation != null);
+            Assert.Equal("123", ((StartTests.RecordingClient)(object)client).Calls.Single(c => c.Name == nameof(IEndpointClient.FundStudents)).Args[3]);
             var item = vm.FundingConfirmation.Items.Single();
             Assert.Equal(FundingResult.Success, item.Result);
             Assert.Equal("Timmy, Shelly", item.StudentNames);
             Assert.Equal(77m, item.Total);
             Assert.Empty(vm.SelectedFundingModels);
-            // The payment activity lists it after the seeded payments, per student, the fee with the first.
-            var history = Ioc.Resolve<IEndpointClient>().GetPaymentHistory(SystemConfiguration.SessionState.SecurityContext.SessionToken).TakeLast(2).ToList();
+            // The payment activity lists it before the seeded payments, per student, the fee with the first.
+            var history = Ioc.Resolve<IEndpointClient>().GetPaymentHistory(SystemConfiguration.SessionState.SecurityContext.SessionToken).Take(2).ToList();
             Assert.Equal(new[] { ("Timmy", 27m), ("Shelly", 50m) }, history.Select(p => (p.FundingDetails.Values.Single().StudentName, p.Total)));
             Assert.All(history, p => Assert.Equal((item.OrderID, DateTime.Today), (p.OrderID, p.PaymentDate.Date)));
         }
@@ -265,13 +277,25 @@ namespace SylaTra.Tests
         public void LowBalanceNotificationTapped_OpensAddFundsForThatStudent()
         {
             SignInToFunds();
+            var client = Ioc.Resolve<IEndpointClient>();
+            var token = SystemConfiguration.SessionState.SecurityContext.SessionToken;
+            try
+            {
+                // Shelly was last funded with 25; home's refresh reloads the students.
+                client.FundStudents(new[] { new FundingModel(SystemConfiguration.SessionState.Students.Single(s => s.StudentSID == "10001")) { FundAmount = 25 } }, "ZZ10000041", token, "123");
+                SystemConfiguration.SessionState.Students = client.GetStudents(token);
 
-            new SelrozoFirebaseMessagingService().OnMessageReceived(new RemoteMessage("test",
-                new Dictionary<string, string> { { "msg", "Low" }, { "type", "LowBalance" }, { "studentKey", "10001" } }));
-            ((NotificationManager)global::Android.App.Application.Context.GetSystemService(Context.NotificationService)).LastNotification.ContentIntent.Send();
+                new SelrozoFirebaseMessagingService().OnMessageReceived(new RemoteMessage("test",
+                    new Dictionary<string, string> { { "msg", "Low" }, { "type", "LowBalance" }, { "studentKey", "10001" } }));
+                ((NotificationManager)global::Android.App.Application.Context.GetSystemService(Context.NotificationService)).LastNotification.ContentIntent.Send();
 
-            var vm = (AddFundsViewModel)WaitForPage<AddFundsPage>().BindingContext;
-            Assert.Equal("10001", vm.FundStudent.StudentKey);
+                var vm = (AddFundsViewModel)WaitForPage<AddFundsPage>().BindingContext;
+                Assert.Equal(("10001", 25m), (vm.FundStudent.StudentKey, vm.FundStudent.FundAmount));
+            }
+            finally
+            {
+                Service.DummyClientData.Students.Single(s => s.StudentSID == "10001").LastFundedAmount = 0;
+            }
         }
 
         [Fact]
