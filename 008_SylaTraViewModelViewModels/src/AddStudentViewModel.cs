@@ -847,8 +847,10 @@ namespace SylaTra.ViewModel.ViewModels {
                         // by hand.
                         if (LookupMode == LookupMode.Request)
                         {
-                            Steps[3] = new RequestStudentInfoStep(NavAction, null);
+                            Steps[4] = new RequestStudentInfoStep(NavAction, null);
                         }
+                        // The page takes the new start step, so the mode picked next reaches it.
+                        RaisePropertyChanged(() => CurrentStep);
                         return;
                     }
             }

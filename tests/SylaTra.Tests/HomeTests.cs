@@ -140,7 +140,7 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public void RequestStudentId_WithTheEmailLeftOut_ShowsTheMessageAndCannotBeReviewedOrSubmitted()
+        public void RequestStudentId_WithTheEmailLeftOut_ShowsTheMessageAndCannotBeSubmitted_WithItIsSubmittedAndAnotherIsAddedById()
         {
             SignIn("demo");
             Ioc.Resolve<INavigationService>().PushAsync(typeof(AddStudentViewModel));
@@ -169,6 +169,28 @@ namespace SylaTra.Tests
             Go("3");
             Assert.Equal(3, vm.Step);
             Assert.False(Button("Submit").IsEnabled);
+
+            // With the e-mail the request is submitted, and another student is added by ID.
+            Button("Edit details").SendClicked();
+            page.FindByName<Entry>("Email").Text = "ann@mail.example";
+            Button("Review").SendClicked();
+            ((SummaryStep)vm.CurrentStep).SchoolTapCommand.Execute(null);
+            vm.TextChangedCommand.Execute(new TextChangedEventArgs(string.Empty, "Demo School 1"));
+            StartTests.WaitFor(() => vm.SearchItems.Any());
+            vm.SelectedItemCommand.Execute(vm.SearchItems.First());
+            Button("Submit").SendClicked();
+            StartTests.WaitFor(() => vm.Step == 5);
+            Button("Add another student").SendClicked();
+            page.FindByName<Picker>("Mode").SelectedItem = LookupMode.ID;
+            Button("Next").SendClicked();
+            Button("Other student").SendClicked();
+            Button("Continue").SendClicked();
+            page.FindByName<Entry>("FirstName").Text = "Timmy";
+            page.FindByName<Entry>("LastName").Text = "Williams";
+            page.FindByName<Entry>("DateOfBirth").Text = "2010-01-01";
+            page.FindByName<Entry>("StudentId").Text = "10000";
+            Button("Review").SendClicked();
+            Assert.Equal("Timmy", ((SummaryStep)vm.CurrentStep).StudentInfo.FirstName.Value);
         }
 
         [Fact]
