@@ -140,17 +140,15 @@ namespace SylaTra.ViewModel.ViewModels
                     SubHeader = TextProvider.GetText<AddFundsViewModel>("OtherAmountMessageText", fundStudent.StudentName),
                     Max = fundStudent.PaymentModel.MaxAmount
                 };
-                amountInput.OnChange = () => fundStudent.FundAmount = amountInput.Value;
-                // An amount over the district's maximum keeps the modal open and says why, with
-                // the message the basket shows.
-                var inRange = amountInput.Validate;
-                amountInput.Validate = value =>
+                amountInput.OnChange = () =>
                 {
-                    if (value > amountInput.Max)
+                    // The modal keeps the amount up to the district's maximum; reaching it shows
+                    // the message the basket shows.
+                    if (amountInput.Value >= amountInput.Max)
                     {
                         _messageDialog.SendMessage(fundStudent.OtherAmountValidationText, TextProvider.GetText<AddFundsViewModel>("a1MDnZ2umo"));
                     }
-                    return inRange(value);
+                    fundStudent.FundAmount = amountInput.Value;
                 };
                 await ShowViewModel<InputModalViewModel>(amountInput);
                 return;

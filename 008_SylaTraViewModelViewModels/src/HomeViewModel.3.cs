@@ -209,9 +209,6 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
             {
                 Title = TextProvider.GetText<HomeViewModel>("DailyLimitAmount"),
                 SubHeader = CurrentDistrict?.MealControlDailySpendingLimitMax == 0 ? TextProvider.GetText<HomeViewModel>("GreaterThan", min.ToString("C")) : TextProvider.GetText<HomeViewModel>("Between", min.ToString("C"), CurrentDistrict?.MealControlDailySpendingLimitMax.ToString("C") ?? 0.ToString("C")),
-                // The modal hands any amount back; ApplyQueryAttributes refuses one outside the
-                // district's bounds with its message.
-                Validate = null,
                 Max = setMax
             };
             dailySpendingLimit.OnChange = () =>
@@ -238,8 +235,7 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
             {
                 Max = setMax,
                 SubHeader = CurrentDistrict?.MealControlWeeklySpendingLimitMax == 0 ? TextProvider.GetText<HomeViewModel>("GreaterThan", min.ToString("C")) : TextProvider.GetText<HomeViewModel>("Between", min.ToString("C"), CurrentDistrict?.MealControlWeeklySpendingLimitMax.ToString("C")) ?? 0.ToString("C"),
-                Title = TextProvider.GetText<HomeViewModel>("WeeklyLimitAmount"),
-                Validate = null
+                Title = TextProvider.GetText<HomeViewModel>("WeeklyLimitAmount")
             };
             weeklySpendingLimit.OnChange = () =>
             {

@@ -33,13 +33,11 @@ namespace SylaTra.ViewModel.ViewModels
     /// <value>The low balance warning command.</value>
     public ICommand LowBalanceWarningCommand => _lowBalanceWarningCommand ??= new AsyncCommand(async () =>
     {
-      // The low-balance amount lies between 0 and 30. The modal hands any amount back, and
-      // ApplyQueryAttributes refuses one outside these bounds with its message.
+      // The low-balance amount lies between 0 and 30, where the modal keeps it.
       var parameter = new InputModalCurrencyValue(LowBalanceWarningAmount)
       {
         Title = TextProvider.GetText(this, "r5KPL60Qqq"),
         SubHeader = TextProvider.GetText(this, "SendNotificationLowBalanceText", _student?.FirstName),
-        Validate = null,
         Min = 0,
         Max = 30
       };

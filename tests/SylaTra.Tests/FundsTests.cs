@@ -83,7 +83,7 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public void AddFunds_OtherAmountOverTheMaximum_ShowsTheDistrictsMessage()
+        public void AddFunds_OtherAmountOverTheMaximum_IsKeptAtItWithTheDistrictsMessage()
         {
             var vm = OpenAddFunds();
             var alerts = new List<string>();
@@ -98,8 +98,7 @@ namespace SylaTra.Tests
 
             StartTests.WaitFor(() => alerts.Contains("OtherAmountValidationText 100"));
             MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
-            Assert.Same(modal, Shell.Current.Navigation.ModalStack.Last().BindingContext);
-            Assert.Equal(0m, vm.FundStudent.FundAmount);
+            Assert.Equal(100m, vm.FundStudent.FundAmount);
         }
 
         [Fact]

@@ -56,21 +56,18 @@ namespace SylaTra.Tests
             Ioc.Resolve<IEndpointClient>().GetStudents(SystemConfiguration.SessionState.SecurityContext.SessionToken, true).Single(s => s.StudentSID == studentSid).MealControlDailySpendingLimit;
 
         [Fact]
-        public void AmountsFromTheModal_OverTheMaximumAreRefused_OthersAreSavedAndShownWhenSwitchingStudents()
+        public void AmountsFromTheModal_OverTheMaximumAreKeptAtIt_AndSavedAndShownWhenSwitchingStudents()
         {
             try
             {
                 var home = SignIn("demo");
-                var alerts = AcceptAlerts(this);
                 StartTests.WaitFor(() => home.SelectedStudent?.StudentSID == "10000" && home.CanEditMealControls);
 
                 home.LowBalanceWarningCommand.Execute(null);
                 var modal = WaitForTop<InputModalViewModel>();
                 modal.Amount = 31;
                 modal.SaveCommand.Execute(null);
-                StartTests.WaitFor(() => TopPage() is HomePage && alerts.Contains("LowBalanceThresoldValidationMessage"));
-                Assert.Equal(10m, home.LowBalanceWarningAmount);
-                Assert.False(home.IsPageDirty);
+                StartTests.WaitFor(() => TopPage() is HomePage && DummyClientData.Students.Single(s => s.StudentSID == "10000").LowBalanceThreshold == 30m && !home.IsPageDirty);
 
                 home.DailyLimitCommand.Execute(null);
                 modal = WaitForTop<InputModalViewModel>();
@@ -79,7 +76,6 @@ namespace SylaTra.Tests
 
                 StartTests.WaitFor(() => TopPage() is HomePage);
                 StartTests.WaitFor(() => SavedDailyLimit("10000") == 7.5m && !home.IsPageDirty);
-                Assert.Equal(10m, DummyClientData.Students.Single(s => s.StudentSID == "10000").LowBalanceThreshold);
 
                 // A picker that re-enters its own setter never returns from the choice.
                 var picker = TopPage().FindByName<Picker>("StudentPicker");
@@ -90,8 +86,8 @@ namespace SylaTra.Tests
             }
             finally
             {
-                MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
                 DummyClientData.Students.Single(s => s.StudentSID == "10000").DailySpendingLimitAmount = 0m;
+                DummyClientData.Students.Single(s => s.StudentSID == "10000").LowBalanceThreshold = 10m;
             }
         }
 

@@ -135,15 +135,32 @@ namespace SylaTra.Tests
             Ioc.Resolve<IEndpointClient>().AddMealPaymentBasketItem(SystemConfiguration.SessionState.SecurityContext.SessionToken, SystemConfiguration.SessionState.Basket.BasketKey,
                 new List<Service.Models.MealPaymentBasketItemAdd> { new Service.Models.MealPaymentBasketItemAdd { ClientKey = "1234567", StudentKey = "10000", FundingAmount = "25" } });
             var basket = OpenBasket();
+            void TapAmount(Func<FundingAmount, bool> which)
+            {
+                var amount = Descendants(Shell.Current.CurrentPage).OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>())
+                    .First(t => t.CommandParameter is FundingAmount a && which(a));
+                amount.Command.Execute(amount.CommandParameter);
+            }
 
             Click("Change amount");
-            var amount = Descendants(Shell.Current.CurrentPage).OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>())
-                .First(t => t.CommandParameter is FundingAmount a && a.Amount == 50);
-            amount.Command.Execute(amount.CommandParameter);
+            TapAmount(a => a.Amount == 50);
             Click("Add to cart");
 
             StartTests.WaitFor(() => basket.Total == 50m && !basket.DrawerOpen);
             Assert.Equal(50m, Assert.IsType<MealBasketItem>(Assert.Single(SystemConfiguration.SessionState.Basket.BasketItems)).Price);
+
+            // Another amount over the maximum is kept at it, with the district's message.
+            StartTests.WaitFor(() => Descendants(Shell.Current.CurrentPage).OfType<Button>().Any(b => b.Text == "Change amount"));
+            Click("Change amount");
+            TapAmount(a => a.IsOtherAmount);
+            StartTests.WaitFor(() => Shell.Current.Navigation.ModalStack.LastOrDefault()?.BindingContext is InputModalViewModel);
+            var modal = (InputModalViewModel)Shell.Current.Navigation.ModalStack.Last().BindingContext;
+            modal.Amount = 150;
+            modal.SaveCommand.Execute(null);
+            StartTests.WaitFor(() => !Shell.Current.Navigation.ModalStack.Any() && _alerts.Any(a => a.Message == "OtherAmountValidationText 100"));
+            Click("Add to cart");
+
+            StartTests.WaitFor(() => basket.Total == 100m && !basket.DrawerOpen);
         }
 
         [Fact]

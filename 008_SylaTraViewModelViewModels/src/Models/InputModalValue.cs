@@ -29,7 +29,6 @@ namespace SylaTra.ViewModel.Models
         {
             Value = value;
             EntryMask = EntryMask.Currency;
-            Validate = v => v >= Min && v <= Max;
         }
 
         public decimal Min { get; set; }

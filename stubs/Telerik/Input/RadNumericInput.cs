@@ -1,4 +1,5 @@
-// Stands in for Telerik UI for Xamarin's RadNumericInput (Telerik.XamarinForms.Input): a templated view whose PART_Entry edits Value.
+// Stands in for Telerik UI for Xamarin's RadNumericInput (Telerik.XamarinForms.Input): a templated view whose PART_Entry edits Value, kept between Minimum and Maximum.
+using System;
 using System.Globalization;
 using Telerik.XamarinForms.Input.NumericInput;
 using Xamarin.Forms;
@@ -9,7 +10,16 @@ namespace Telerik.XamarinForms.Input
     {
         public static readonly BindableProperty ValueProperty =
             BindableProperty.Create(nameof(Value), typeof(double?), typeof(RadNumericInput), null, BindingMode.TwoWay,
-                propertyChanged: (b, o, n) => ((RadNumericInput)b).ShowValue());
+                propertyChanged: (b, o, n) => ((RadNumericInput)b).ShowValue(),
+                coerceValue: (b, v) => v == null ? null : Math.Min(Math.Max((double)v, ((RadNumericInput)b).Minimum), ((RadNumericInput)b).Maximum));
+
+        public static readonly BindableProperty MinimumProperty =
+            BindableProperty.Create(nameof(Minimum), typeof(double), typeof(RadNumericInput), double.MinValue,
+                propertyChanged: (b, o, n) => ((RadNumericInput)b).Value = ((RadNumericInput)b).Value);
+
+        public static readonly BindableProperty MaximumProperty =
+            BindableProperty.Create(nameof(Maximum), typeof(double), typeof(RadNumericInput), double.MaxValue,
+                propertyChanged: (b, o, n) => ((RadNumericInput)b).Value = ((RadNumericInput)b).Value);
 
         private NumericInputEntry _entry;
 
@@ -17,6 +27,18 @@ namespace Telerik.XamarinForms.Input
         {
             get => (double?)GetValue(ValueProperty);
             set => SetValue(ValueProperty, value);
+        }
+
+        public double Minimum
+        {
+            get => (double)GetValue(MinimumProperty);
+            set => SetValue(MinimumProperty, value);
+        }
+
+        public double Maximum
+        {
+            get => (double)GetValue(MaximumProperty);
+            set => SetValue(MaximumProperty, value);
         }
 
         protected override void OnApplyTemplate()
