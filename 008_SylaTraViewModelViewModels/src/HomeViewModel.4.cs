@@ -31,6 +31,7 @@ public partial class HomeViewModel
     private bool _loading;
     private bool _isStudentRemoved;
     private Student _student;
+    private ApplicationSession _session;
     private IEnumerable<SchoolFilter> _schoolFilterItems;
     private ICommand _lowBalanceWarningCommand;
     private ICommand _summaryCommand;
@@ -90,13 +91,28 @@ public partial class HomeViewModel
         await Refresh();
     }
 
-    public override Task Refresh(bool showLoadingIndicator) => InternalRefreshTask();
+    public override Task Refresh(bool showLoadingIndicator)
+    {
+        // A new sign-in: the last session's students, household list and drawer go, and this
+        // session's are loaded as at the first sign-in.
+        if (_session != SystemConfiguration.SessionState)
+        {
+            _session = SystemConfiguration.SessionState;
+            IsStudentAvailableExecuted = false;
+            HouseholdStudents = new List<StudentRegistration>();
+            DrawerStep = 0;
+            DrawerOpen = false;
+            OnStudentsLoaded(this, _session.Students ?? new List<Student>());
+        }
+
+        return InternalRefreshTask();
+    }
 
     /// <summary>
-    /// Loads the Greenlight registration, the students and, once, the household students. Runs
-    /// for every RefreshHomeMessage: at the end of a refresh pass, after a student was added and
-    /// after a photo was edited. With no students and no households, the add-students modal
-    /// follows.
+    /// Loads the Greenlight registration, the students and, once a sign-in, the household
+    /// students, which the session keeps too. Runs for every RefreshHomeMessage: at the end of a
+    /// refresh pass, after a student was added and after a photo was edited. With no students and
+    /// no households, the add-students modal follows.
     /// </summary>
     private void LoadHome()
     {
@@ -108,6 +124,7 @@ public partial class HomeViewModel
             this.DoApiWorkAsync(client =>
             {
                 HouseholdStudents = client.GetHouseholdStudents(SystemConfiguration.SessionState.SecurityContext.SessionToken).ToList();
+                SystemConfiguration.SessionState.HouseHolds = HouseholdStudents;
                 IsStudentAvailableExecuted = true;
             });
         }

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
@@ -19,9 +21,14 @@ namespace SylaTra.Tests
     /// <summary>The home page, adding a student, and a student's detail and settings, on DummyEndpoint's data.</summary>
     public class HomeTests
     {
-        static HomeViewModel SignIn(string user)
+        static HomeViewModel SignIn(string user, LateHouseholdsClient households = null)
         {
             StartTests.Launch();
+            if (households != null)
+            {
+                households.Inner = Ioc.Resolve<IEndpointClient>();
+                Ioc.Register((IEndpointClient)(object)households);
+            }
             Assert.Equal(LoginResult.Success, LoginHelper.Instance.Auth(user, "test12").Result.Result);
             Shell.Current.GoToAsync("//main/home");
             StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
@@ -30,6 +37,22 @@ namespace SylaTra.Tests
             // for with the message the app publishes for a reload.
             Ioc.Resolve<ITinyMessengerHub>().Publish(new RefreshHomeMessage(Shell.Current.CurrentPage));
             return (HomeViewModel)Shell.Current.CurrentPage.BindingContext;
+        }
+
+        /// <summary>Holds the household students back until Arrive is set, as a service may answer them after the students.</summary>
+        public class LateHouseholdsClient : DispatchProxy
+        {
+            public IEndpointClient Inner;
+            public readonly ManualResetEventSlim Arrive = new ManualResetEventSlim();
+
+            public static LateHouseholdsClient Create() => (LateHouseholdsClient)(object)Create<IEndpointClient, LateHouseholdsClient>();
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                if (targetMethod.Name == nameof(IEndpointClient.GetHouseholdStudents))
+                    Arrive.Wait();
+                return targetMethod.Invoke(Inner, args);
+            }
         }
 
         static Page TopPage() => Shell.Current.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage;
@@ -97,8 +120,11 @@ namespace SylaTra.Tests
             var students = DummyClientData.Students;
             try
             {
-                var home = SignIn("nostudent");
-                WaitForTop<ValueAddStudentsViewModel>().AddStudentCommand.Execute(null);
+                var households = LateHouseholdsClient.Create();
+                var home = SignIn("nostudent", households);
+                var offer = WaitForTop<ValueAddStudentsViewModel>();
+                households.Arrive.Set();
+                offer.AddStudentCommand.Execute(null);
                 var vm = WaitForTop<AddStudentViewModel>();
                 void Go(string step) => ((AddStudentStepBase)vm.CurrentStep).NavigateCommand.Execute(step);
                 void Search(string text)
@@ -131,6 +157,35 @@ namespace SylaTra.Tests
             }
             finally
             {
+                DummyClientData.Students = students;
+            }
+        }
+
+        [Fact]
+        public void NoStudentOffer_LeftWithNotNow_HomeStaysWithTheHouseholdStudents()
+        {
+            var students = DummyClientData.Students;
+            try
+            {
+                var households = LateHouseholdsClient.Create();
+                var home = SignIn("nostudent", households);
+                var offer = WaitForTop<ValueAddStudentsViewModel>();
+                households.Arrive.Set();
+                StartTests.WaitFor(() => home.HouseholdStudents.Any());
+                offer.CloseCommand.Execute(null);
+                StartTests.WaitFor(() => TopPage() is HomePage);
+
+                // Home reloads as it does when it shows again, and settles on its students, no offer.
+                var settled = false;
+                home.PropertyChanged += (sender, e) => settled |= e.PropertyName == nameof(HomeViewModel.StudentLayoutState);
+                Ioc.Resolve<ITinyMessengerHub>().Publish(new RefreshHomeMessage(home));
+                StartTests.WaitFor(() => settled || TopPage() is ValueAddStudentsPage);
+                Assert.IsType<HomePage>(TopPage());
+            }
+            finally
+            {
+                // Loads still running for this sign-in find its token gone and leave the students alone.
+                DummyUserManager.Instance.ClearAuthenticatedUsers();
                 DummyClientData.Students = students;
             }
         }
