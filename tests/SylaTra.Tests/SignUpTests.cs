@@ -101,6 +101,7 @@ namespace SylaTra.Tests
 
             StartTests.WaitFor(() => vm.IsPasswordBlacklisted && !vm.IsBusy);
             Assert.Equal(0, vm.Step);
+            Assert.Contains(AccountTests.Descendants(Shell.Current.CurrentPage).OfType<Label>(), l => l.IsVisible && l.Text == "This password is too common. Choose another one.");
         }
     }
 }
