@@ -599,6 +599,8 @@ namespace SylaTra.Service
 
         public AddParentResponse AddParent(MobileParentRegistration mobileParentRegistration, CancellationToken cancellationToken)
         {
+            // The login is kept lower-cased, as sign-in looks it up.
+            string login = mobileParentRegistration.UserLoginID.ToLower();
             AddParentResponse response = new AddParentResponse
             {
                 Status = "registered"
@@ -606,16 +608,16 @@ namespace SylaTra.Service
 
             // A login ID present in either dictionary counts as taken, so the two dictionaries
             // cannot drift apart for a new registration.
-            if (DummyUserManager.Instance.ParentProfiles.ContainsKey(mobileParentRegistration.UserLoginID) || DummyUserManager.Instance.Users.ContainsKey(mobileParentRegistration.UserLoginID))
+            if (DummyUserManager.Instance.ParentProfiles.ContainsKey(login) || DummyUserManager.Instance.Users.ContainsKey(login))
             {
                 response.Status = "assigned";
                 return response;
             }
 
-            if (!DummyUserManager.Instance.ParentProfiles.ContainsKey(mobileParentRegistration.UserLoginID))
+            if (!DummyUserManager.Instance.ParentProfiles.ContainsKey(login))
             {
-                // Both dictionaries are keyed by UserLoginID, which doubles as the email address.
-                DummyUserManager.Instance.ParentProfiles.Add(mobileParentRegistration.UserLoginID, new MobileParentProfileResponse
+                // Both dictionaries are keyed by the login, which doubles as the email address.
+                DummyUserManager.Instance.ParentProfiles.Add(login, new MobileParentProfileResponse
                 {
                     FirstName = mobileParentRegistration.FirstName,
                     LastName = mobileParentRegistration.LastName,
@@ -631,11 +633,11 @@ namespace SylaTra.Service
                 });
             }
 
-            if (!DummyUserManager.Instance.Users.ContainsKey(mobileParentRegistration.UserLoginID))
+            if (!DummyUserManager.Instance.Users.ContainsKey(login))
             {
                 // The password is stored as given under the login ID, which is what later sign-ins
                 // compare against.
-                DummyUserManager.Instance.Users.Add(mobileParentRegistration.UserLoginID, mobileParentRegistration.Password);
+                DummyUserManager.Instance.Users.Add(login, mobileParentRegistration.Password);
             }
 
             return response;

@@ -64,7 +64,7 @@ namespace SylaTra.Tests
         [Fact]
         public void SignUp_CreatesAccountSignsInAndShowsComplete()
         {
-            string email = $"jane.{Guid.NewGuid():N}@mail.example";
+            string email = $"Jane.{Guid.NewGuid():N}@mail.example";
             var vm = FillSignUp(email);
 
             ((SignUpFinishStep)vm.Steps[2]).Terms = true;
@@ -73,7 +73,7 @@ namespace SylaTra.Tests
             StartTests.WaitFor(() => Shell.Current.CurrentPage is SignUpCompletePage);
             var complete = (SignUpCompleteViewModel)Shell.Current.CurrentPage.BindingContext;
             Assert.Equal(email, complete.Account.UserName.Value);
-            Assert.Equal("Secret123", DummyUserManager.Instance.Users[email]);
+            Assert.Equal("Secret123", DummyUserManager.Instance.Users[email.ToLower()]);
             Assert.Equal(email, SystemConfiguration.SessionState.Parent.LoginID);
         }
 
