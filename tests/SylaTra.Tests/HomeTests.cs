@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
@@ -19,9 +21,14 @@ namespace SylaTra.Tests
     /// <summary>The home page, adding a student, and a student's detail and settings, on DummyEndpoint's data.</summary>
     public class HomeTests
     {
-        static HomeViewModel SignIn(string user)
+        static HomeViewModel SignIn(string user, LateHouseholdsClient households = null)
         {
             StartTests.Launch();
+            if (households != null)
+            {
+                households.Inner = Ioc.Resolve<IEndpointClient>();
+                Ioc.Register((IEndpointClient)(object)households);
+            }
             Assert.Equal(LoginResult.Success, LoginHelper.Instance.Auth(user, "test12").Result.Result);
             Shell.Current.GoToAsync("//main/home");
             StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
@@ -30,6 +37,22 @@ namespace SylaTra.Tests
             // for with the message the app publishes for a reload.
             Ioc.Resolve<ITinyMessengerHub>().Publish(new RefreshHomeMessage(Shell.Current.CurrentPage));
             return (HomeViewModel)Shell.Current.CurrentPage.BindingContext;
+        }
+
+        /// <summary>Holds the household students back until Arrive is set, as a service may answer them after the students.</summary>
+        public class LateHouseholdsClient : DispatchProxy
+        {
+            public IEndpointClient Inner;
+            public readonly ManualResetEventSlim Arrive = new ManualResetEventSlim();
+
+            public static LateHouseholdsClient Create() => (LateHouseholdsClient)(object)Create<IEndpointClient, LateHouseholdsClient>();
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                if (targetMethod.Name == nameof(IEndpointClient.GetHouseholdStudents))
+                    Arrive.Wait();
+                return targetMethod.Invoke(Inner, args);
+            }
         }
 
         static Page TopPage() => Shell.Current.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage;
@@ -56,21 +79,18 @@ namespace SylaTra.Tests
             Ioc.Resolve<IEndpointClient>().GetStudents(SystemConfiguration.SessionState.SecurityContext.SessionToken, true).Single(s => s.StudentSID == studentSid).MealControlDailySpendingLimit;
 
         [Fact]
-        public void AmountsFromTheModal_OverTheMaximumAreRefused_OthersAreSavedAndShownWhenSwitchingStudents()
+        public void AmountsFromTheModal_OverTheMaximumAreKeptAtIt_AndSavedAndShownWhenSwitchingStudents()
         {
             try
             {
                 var home = SignIn("demo");
-                var alerts = AcceptAlerts(this);
                 StartTests.WaitFor(() => home.SelectedStudent?.StudentSID == "10000" && home.CanEditMealControls);
 
                 home.LowBalanceWarningCommand.Execute(null);
                 var modal = WaitForTop<InputModalViewModel>();
                 modal.Amount = 31;
                 modal.SaveCommand.Execute(null);
-                StartTests.WaitFor(() => TopPage() is HomePage && alerts.Contains("LowBalanceThresoldValidationMessage"));
-                Assert.Equal(10m, home.LowBalanceWarningAmount);
-                Assert.False(home.IsPageDirty);
+                StartTests.WaitFor(() => TopPage() is HomePage && DummyClientData.Students.Single(s => s.StudentSID == "10000").LowBalanceThreshold == 30m && !home.IsPageDirty);
 
                 home.DailyLimitCommand.Execute(null);
                 modal = WaitForTop<InputModalViewModel>();
@@ -79,7 +99,6 @@ namespace SylaTra.Tests
 
                 StartTests.WaitFor(() => TopPage() is HomePage);
                 StartTests.WaitFor(() => SavedDailyLimit("10000") == 7.5m && !home.IsPageDirty);
-                Assert.Equal(10m, DummyClientData.Students.Single(s => s.StudentSID == "10000").LowBalanceThreshold);
 
                 // A picker that re-enters its own setter never returns from the choice.
                 var picker = TopPage().FindByName<Picker>("StudentPicker");
@@ -90,8 +109,8 @@ namespace SylaTra.Tests
             }
             finally
             {
-                MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
                 DummyClientData.Students.Single(s => s.StudentSID == "10000").DailySpendingLimitAmount = 0m;
+                DummyClientData.Students.Single(s => s.StudentSID == "10000").LowBalanceThreshold = 10m;
             }
         }
 
@@ -101,8 +120,11 @@ namespace SylaTra.Tests
             var students = DummyClientData.Students;
             try
             {
-                var home = SignIn("nostudent");
-                WaitForTop<ValueAddStudentsViewModel>().AddStudentCommand.Execute(null);
+                var households = LateHouseholdsClient.Create();
+                var home = SignIn("nostudent", households);
+                var offer = WaitForTop<ValueAddStudentsViewModel>();
+                households.Arrive.Set();
+                offer.AddStudentCommand.Execute(null);
                 var vm = WaitForTop<AddStudentViewModel>();
                 void Go(string step) => ((AddStudentStepBase)vm.CurrentStep).NavigateCommand.Execute(step);
                 void Search(string text)
@@ -140,7 +162,36 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public void RequestStudentId_WithTheEmailLeftOut_ShowsTheMessageAndCannotBeReviewedOrSubmitted()
+        public void NoStudentOffer_LeftWithNotNow_HomeStaysWithTheHouseholdStudents()
+        {
+            var students = DummyClientData.Students;
+            try
+            {
+                var households = LateHouseholdsClient.Create();
+                var home = SignIn("nostudent", households);
+                var offer = WaitForTop<ValueAddStudentsViewModel>();
+                households.Arrive.Set();
+                StartTests.WaitFor(() => home.HouseholdStudents.Any());
+                offer.CloseCommand.Execute(null);
+                StartTests.WaitFor(() => TopPage() is HomePage);
+
+                // Home reloads as it does when it shows again, and settles on its students, no offer.
+                var settled = false;
+                home.PropertyChanged += (sender, e) => settled |= e.PropertyName == nameof(HomeViewModel.StudentLayoutState);
+                Ioc.Resolve<ITinyMessengerHub>().Publish(new RefreshHomeMessage(home));
+                StartTests.WaitFor(() => settled || TopPage() is ValueAddStudentsPage);
+                Assert.IsType<HomePage>(TopPage());
+            }
+            finally
+            {
+                // Loads still running for this sign-in find its token gone and leave the students alone.
+                DummyUserManager.Instance.ClearAuthenticatedUsers();
+                DummyClientData.Students = students;
+            }
+        }
+
+        [Fact]
+        public void RequestStudentId_WithTheEmailLeftOut_ShowsTheMessageAndCannotBeSubmitted_WithItIsSubmittedAndAnotherIsAddedById()
         {
             SignIn("demo");
             Ioc.Resolve<INavigationService>().PushAsync(typeof(AddStudentViewModel));
@@ -169,6 +220,28 @@ namespace SylaTra.Tests
             Go("3");
             Assert.Equal(3, vm.Step);
             Assert.False(Button("Submit").IsEnabled);
+
+            // With the e-mail the request is submitted, and another student is added by ID.
+            Button("Edit details").SendClicked();
+            page.FindByName<Entry>("Email").Text = "ann@mail.example";
+            Button("Review").SendClicked();
+            ((SummaryStep)vm.CurrentStep).SchoolTapCommand.Execute(null);
+            vm.TextChangedCommand.Execute(new TextChangedEventArgs(string.Empty, "Demo School 1"));
+            StartTests.WaitFor(() => vm.SearchItems.Any());
+            vm.SelectedItemCommand.Execute(vm.SearchItems.First());
+            Button("Submit").SendClicked();
+            StartTests.WaitFor(() => vm.Step == 5);
+            Button("Add another student").SendClicked();
+            page.FindByName<Picker>("Mode").SelectedItem = LookupMode.ID;
+            Button("Next").SendClicked();
+            Button("Other student").SendClicked();
+            Button("Continue").SendClicked();
+            page.FindByName<Entry>("FirstName").Text = "Timmy";
+            page.FindByName<Entry>("LastName").Text = "Williams";
+            page.FindByName<Entry>("DateOfBirth").Text = "2010-01-01";
+            page.FindByName<Entry>("StudentId").Text = "10000";
+            Button("Review").SendClicked();
+            Assert.Equal("Timmy", ((SummaryStep)vm.CurrentStep).StudentInfo.FirstName.Value);
         }
 
         [Fact]
