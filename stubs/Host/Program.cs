@@ -191,10 +191,10 @@ namespace SylaTra.Host
                     lines.Add($"[{NameOf(chat)}]");
                     return;
                 case Switch toggle:
-                    lines.Add($"({ToggleName(toggle)}: {(toggle.IsToggled ? "on" : "off")})");
+                    lines.Add($"({ToggleName(toggle)}: {(toggle.IsToggled ? "on" : "off")}{(toggle.IsEnabled ? null : ", disabled")})");
                     return;
                 case CheckBox checkBox:
-                    lines.Add($"({ToggleName(checkBox)}: {(checkBox.IsChecked ? "on" : "off")})");
+                    lines.Add($"({ToggleName(checkBox)}: {(checkBox.IsChecked ? "on" : "off")}{(checkBox.IsEnabled ? null : ", disabled")})");
                     return;
                 case Button button:
                     lines.Add($"({(IsGlyph(button.Text) ? NameOf(button) : button.Text ?? NameOf(button))}{(button.IsEnabled ? null : ", disabled")})");
@@ -275,10 +275,10 @@ namespace SylaTra.Host
                 (v is Button b && (b.Text == text || NameOf(b) == text)) || ((v is Switch || v is CheckBox) && ToggleName(v) == text)
                     || (IsTappable(v) && (TextOf(v) == text || NameOf(v) == text)))
                 ?? throw new InvalidOperationException($"nothing to tap named {text}");
+            if (!target.IsEnabled)
+                throw new InvalidOperationException($"{text} is disabled");
             if (target is Button button)
             {
-                if (!button.IsEnabled)
-                    throw new InvalidOperationException($"{text} is disabled");
                 button.SendClicked();
                 return;
             }
