@@ -252,6 +252,8 @@ namespace SylaTra.ViewModel.ViewModels
             await this.DoApiWorkAsync(client =>
             {
                 confirmation = client.FundStudents(fundingItems, SelectedPaymentMethod.PaymentMethodKey, SessionState.SecurityContext.SessionToken, DisplayCvv ? CardVerificationCode : null);
+                // The payment changes the students' balances and last amounts funded.
+                SessionState.Students = client.GetStudents(SessionState.SecurityContext.SessionToken, true);
             });
 
             if (confirmation != null)

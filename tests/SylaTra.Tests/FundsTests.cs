@@ -88,6 +88,8 @@ namespace SylaTra.Tests
             Assert.Equal("Timmy, Shelly", item.StudentNames);
             Assert.Equal(77m, item.Total);
             Assert.Empty(vm.SelectedFundingModels);
+            // The session's students carry the amounts just funded, which a low-balance notification prefills.
+            Assert.Equal(50m, SystemConfiguration.SessionState.Students.Single(s => s.StudentSID == "10001").LastFundedAmount);
             // The payment activity lists it before the seeded payments, per student, the fee with the first.
             var history = Ioc.Resolve<IEndpointClient>().GetPaymentHistory(SystemConfiguration.SessionState.SecurityContext.SessionToken).Take(2).ToList();
             Assert.Equal(new[] { ("Timmy", 27m), ("Shelly", 50m) }, history.Select(p => (p.FundingDetails.Values.Single().StudentName, p.Total)));
