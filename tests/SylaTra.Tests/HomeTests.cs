@@ -55,6 +55,16 @@ namespace SylaTra.Tests
             }
         }
 
+        /// <summary>Signs nostudent in with the household students held back until the add-students offer shows.</summary>
+        static (HomeViewModel Home, ValueAddStudentsViewModel Offer) SignInToTheOffer()
+        {
+            var households = LateHouseholdsClient.Create();
+            var home = SignIn("nostudent", households);
+            var offer = WaitForTop<ValueAddStudentsViewModel>();
+            households.Arrive.Set();
+            return (home, offer);
+        }
+
         static Page TopPage() => Shell.Current.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage;
 
         static T WaitForTop<T>()
@@ -120,10 +130,7 @@ namespace SylaTra.Tests
             var students = DummyClientData.Students;
             try
             {
-                var households = LateHouseholdsClient.Create();
-                var home = SignIn("nostudent", households);
-                var offer = WaitForTop<ValueAddStudentsViewModel>();
-                households.Arrive.Set();
+                var (home, offer) = SignInToTheOffer();
                 offer.AddStudentCommand.Execute(null);
                 var vm = WaitForTop<AddStudentViewModel>();
                 void Go(string step) => ((AddStudentStepBase)vm.CurrentStep).NavigateCommand.Execute(step);
@@ -157,6 +164,8 @@ namespace SylaTra.Tests
             }
             finally
             {
+                // Loads still running for this sign-in find its token gone and leave the students alone.
+                DummyUserManager.Instance.ClearAuthenticatedUsers();
                 DummyClientData.Students = students;
             }
         }
@@ -167,10 +176,7 @@ namespace SylaTra.Tests
             var students = DummyClientData.Students;
             try
             {
-                var households = LateHouseholdsClient.Create();
-                var home = SignIn("nostudent", households);
-                var offer = WaitForTop<ValueAddStudentsViewModel>();
-                households.Arrive.Set();
+                var (home, offer) = SignInToTheOffer();
                 StartTests.WaitFor(() => home.HouseholdStudents.Any());
                 offer.CloseCommand.Execute(null);
                 StartTests.WaitFor(() => TopPage() is HomePage);
