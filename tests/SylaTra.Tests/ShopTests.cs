@@ -97,7 +97,7 @@ namespace SylaTra.Tests
             StartTests.WaitFor(() => store.Products.Any());
             store.ProductSelectedCommand.Execute(store.Products.Single(p => p.ProductName == "Demo Product 1"));
             var detail = ViewModelOf<ProductDetailPage, ProductDetailViewModel>();
-            StartTests.WaitFor(() => detail.SelectedStockOption != null);
+            StartTests.WaitFor(() => detail.SelectedStockOption != null && !detail.IsBusy);
             detail.SelectedStockOption = detail.Product.StockOptions.Single(o => o.Name == "Stock Option 3");
             detail.Quantity = 2;
             detail.AddToBasketCommand.Execute(null);
