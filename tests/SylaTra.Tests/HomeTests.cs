@@ -100,7 +100,7 @@ namespace SylaTra.Tests
                 var modal = WaitForTop<InputModalViewModel>();
                 modal.Amount = 31;
                 modal.SaveCommand.Execute(null);
-                StartTests.WaitFor(() => TopPage() is HomePage && DummyClientData.Students.Single(s => s.StudentSID == "10000").LowBalanceThreshold == 30m && !home.IsPageDirty);
+                StartTests.WaitFor(() => TopPage() is HomePage && DummyClientData.Students.Single(s => s.StudentSID == "10000").LowBalanceThreshold == 30m && !home.IsPageDirty && home.CanEditMealControls);
 
                 home.DailyLimitCommand.Execute(null);
                 modal = WaitForTop<InputModalViewModel>();
