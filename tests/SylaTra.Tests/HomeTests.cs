@@ -30,13 +30,21 @@ namespace SylaTra.Tests
                 Ioc.Register((IEndpointClient)(object)households);
             }
             Assert.Equal(LoginResult.Success, LoginHelper.Instance.Auth(user, "test12").Result.Result);
+            var signedIn = SystemConfiguration.SessionState.Students;
             Shell.Current.GoToAsync("//main/home");
             StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
-            // The home page's own refresh first waits until no worker thread is busy, which never
-            // happens under the test host (its own threads stay busy), so the students are asked
-            // for with the message the app publishes for a reload.
-            Ioc.Resolve<ITinyMessengerHub>().Publish(new RefreshHomeMessage(Shell.Current.CurrentPage));
-            return (HomeViewModel)Shell.Current.CurrentPage.BindingContext;
+            var home = (HomeViewModel)Shell.Current.CurrentPage.BindingContext;
+            // Home's refresh waits while one to four worker threads are busy, as loads may still be
+            // running; the test host keeps one or two busy for good, so the refresh would go on at
+            // some later moment. Five parked worker threads let it go on now, as on a phone.
+            var parked = new ManualResetEventSlim();
+            for (var i = 0; i < 5; i++)
+                ThreadPool.QueueUserWorkItem(_ => parked.Wait());
+            // Home first shows the students the sign-in brought; its refresh loads them again, and
+            // the loaded ones replace them and their selection, and with it any change not yet saved.
+            StartTests.WaitFor(() => home.HasProfileLoaded && home.HomeItems is { } items && items != signedIn && (items.Contains(home.SelectedStudent) || !items.Any()));
+            parked.Set();
+            return home;
         }
 
         /// <summary>Holds the household students back until Arrive is set, as a service may answer them after the students.</summary>
@@ -67,9 +75,11 @@ namespace SylaTra.Tests
 
         static Page TopPage() => Shell.Current.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage;
 
+        /// <summary>Waits until the page of T is on top and the Shell's navigation to it has ended, as a phone's next tap would.</summary>
         static T WaitForTop<T>()
         {
-            StartTests.WaitFor(() => TopPage()?.BindingContext is T);
+            var route = typeof(T).Name.Replace("ViewModel", "Page").ToLowerInvariant();
+            StartTests.WaitFor(() => TopPage()?.BindingContext is T && Shell.Current.CurrentState.Location.OriginalString.Contains(route));
             return (T)TopPage().BindingContext;
         }
 
