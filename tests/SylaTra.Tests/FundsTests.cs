@@ -63,9 +63,7 @@ namespace SylaTra.Tests
         public void AddFunds_PayForTwoStudents_ShowsTheFundingConfirmation()
         {
             var vm = OpenAddFunds();
-            var client = DispatchProxy.Create<IEndpointClient, StartTests.RecordingClient>();
-            ((StartTests.RecordingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
-            Ioc.Register(client);
+            var client = StartTests.RecordingClient.Register<StartTests.RecordingClient>();
             var alerts = new List<string>();
             MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) => { alerts.Add(args.Message); args.SetResult(true); });
 
@@ -82,7 +80,7 @@ namespace SylaTra.Tests
             vm.PayCommand.Execute(null);
 
             StartTests.WaitFor(() => vm.FundingConfirmation != null);
-            Assert.Equal("123", ((StartTests.RecordingClient)(object)client).Calls.Single(c => c.Name == nameof(IEndpointClient.FundStudents)).Args[3]);
+            Assert.Equal("123", client.Calls.Single(c => c.Name == nameof(IEndpointClient.FundStudents)).Args[3]);
             var item = vm.FundingConfirmation.Items.Single();
             Assert.Equal(FundingResult.Success, item.Result);
             Assert.Equal("Timmy, Shelly", item.StudentNames);
@@ -170,9 +168,7 @@ namespace SylaTra.Tests
         public void AutoPaySettings_OpenAndChangeDistrict_LoadsEachOnceAndEndsNotBusy()
         {
             var funds = SignInToFunds();
-            var client = DispatchProxy.Create<IEndpointClient, StartTests.RecordingClient>();
-            ((StartTests.RecordingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
-            Ioc.Register(client);
+            var client = StartTests.RecordingClient.Register<StartTests.RecordingClient>();
             funds.AutoPayCommand.Execute(null);
             var page = WaitForPage<MealMoneyAutoPaySettingsPage>();
             var vm = (MealMoneyAutoPaySettingsViewModel)page.BindingContext;
@@ -182,7 +178,7 @@ namespace SylaTra.Tests
             picker.SelectedItem = picker.ItemsSource.Cast<District>().Single(d => d.DistrictKey == "1234568");
 
             StartTests.WaitFor(() => vm.Settings.ClientKey == "1234568" && !vm.IsBusy);
-            Assert.Equal(2, ((StartTests.RecordingClient)(object)client).Calls.Count(c => c.Name == nameof(IEndpointClient.GetAutopaySettings)));
+            Assert.Equal(2, client.Calls.Count(c => c.Name == nameof(IEndpointClient.GetAutopaySettings)));
         }
 
         [Fact]
@@ -249,9 +245,7 @@ namespace SylaTra.Tests
         {
             SignInToFunds().TransferMoneyCommand.Execute(null);
             var vm = (TransferStudentBalanceViewModel)WaitForPage<TransferStudentBalancePage>().BindingContext;
-            var client = DispatchProxy.Create<IEndpointClient, RefusingClient>();
-            ((RefusingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
-            Ioc.Register(client);
+            StartTests.RecordingClient.Register<RefusingClient>();
             string alert = null;
             MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName, (page, args) =>
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Input;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Helpers;
@@ -67,9 +66,7 @@ namespace SylaTra.Tests
         public void PayInvoices_PaysThePickedInvoicesAsTheirOptionsSay()
         {
             var payInvoices = OpenPayInvoices();
-            var client = DispatchProxy.Create<IEndpointClient, StartTests.RecordingClient>();
-            ((StartTests.RecordingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
-            Ioc.Register(client);
+            var client = StartTests.RecordingClient.Register<StartTests.RecordingClient>();
             var alerts = new List<string>();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => { alerts.Add(alert.Message); alert.SetResult(true); });
             var installments = payInvoices.Invoices.Single(i => i.InvoiceID == "INV-1003");
@@ -87,7 +84,7 @@ namespace SylaTra.Tests
             payInvoices.CardVerificationCode = "123";
             payInvoices.PayCommand.Execute(null);
             StartTests.WaitFor(() => payInvoices.ConfirmationItems != null);
-            Assert.Equal("123", ((StartTests.RecordingClient)(object)client).Calls.Single(c => c.Name == nameof(IEndpointClient.InvoicesPayment)).Args[3]);
+            Assert.Equal("123", client.Calls.Single(c => c.Name == nameof(IEndpointClient.InvoicesPayment)).Args[3]);
 
             // The first installment of INV-1003 (5.00) and INV-2001 in full (15.00), each district
             // with its fee of 2.00: the fees and total shown are those charged.

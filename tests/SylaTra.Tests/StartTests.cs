@@ -57,6 +57,15 @@ namespace SylaTra.Tests
             public IEndpointClient Inner;
             public List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
 
+            /// <summary>Puts a TClient in front of the app's client, where the app resolves it, and returns it.</summary>
+            public static TClient Register<TClient>() where TClient : RecordingClient
+            {
+                var client = (TClient)(object)Create<IEndpointClient, TClient>();
+                client.Inner = Ioc.Resolve<IEndpointClient>();
+                Ioc.Register((IEndpointClient)(object)client);
+                return client;
+            }
+
             protected override object Invoke(MethodInfo targetMethod, object[] args)
             {
                 Calls.Add((targetMethod.Name, args));
@@ -93,13 +102,11 @@ namespace SylaTra.Tests
         public void NewToken_ReachesRegisterForPushNotifications()
         {
             Launch();
-            var client = DispatchProxy.Create<IEndpointClient, RecordingClient>();
-            ((RecordingClient)(object)client).Inner = Ioc.Resolve<IEndpointClient>();
-            Ioc.Register(client);
+            var client = RecordingClient.Register<RecordingClient>();
 
             new SelrozoFirebaseMessagingService().OnNewToken("token-1");
 
-            var call = ((RecordingClient)(object)client).Calls.Single(c => c.Name == nameof(IEndpointClient.RegisterForPushNotifications));
+            var call = client.Calls.Single(c => c.Name == nameof(IEndpointClient.RegisterForPushNotifications));
             Assert.Equal("token-1", call.Args[0]);
         }
 
