@@ -101,10 +101,10 @@ namespace SylaTra.ViewModel.ViewModels
                 // text, so the popup can tick off rules. This requires PasswordValidationMessages
                 // to be set and to contain an entry for each message, or the lookup dereferences
                 // null.
+                result.ToList().ForEach( x =>  { PasswordValidationMessages.FirstOrDefault(y =>y.ErrorMessage == x.Message).IsPassed
+                    = x.Success; });
                 if (result.Count(x => !x.Success) > 0)
                 {
-                        result.ToList().ForEach( x =>  { PasswordValidationMessages.FirstOrDefault(y =>y.ErrorMessage == x.Message).IsPassed
-                            = x.Success; });
                         // All failing messages are joined with newlines, e.g. two failures give
                         // "A\nB".
                         errorText =  result.Where(x => !x.Success).Select(x => x.Message)

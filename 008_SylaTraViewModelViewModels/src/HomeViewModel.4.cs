@@ -148,21 +148,19 @@ public partial class HomeViewModel
     }
 
     /// <summary>
-    /// Shows the student's saved settings; unsaved changes of the previous student are dropped.
+    /// Shows the student's saved settings, or none without a student; unsaved changes of the
+    /// previous student are dropped.
     /// </summary>
     private void selectStudent(Student student)
     {
         _student = student;
-        if (student != null)
-        {
-            LowBalanceWarningAmount = student.LowBalanceWarningAmount;
-            WillReceiveLowBalanceWarning = student.WillReceiveLowBalanceWarning;
-            DailySpendingLimit = student.MealControlDailySpendingLimit;
-            WeeklySpendingLimit = student.MealControlWeeklySpendingLimit;
-            AllowAlaCarte = string.Compare("mealsoralc", student.MealOption, StringComparison.CurrentCultureIgnoreCase) == 0;
-            DailySpendsToggleEnabled = student.MealControlDailySpendingLimit > 0;
-            WeeklySpendsToggleEnabled = student.MealControlWeeklySpendingLimit > 0;
-        }
+        LowBalanceWarningAmount = student?.LowBalanceWarningAmount ?? 0;
+        WillReceiveLowBalanceWarning = student?.WillReceiveLowBalanceWarning == true;
+        DailySpendingLimit = student?.MealControlDailySpendingLimit ?? 0;
+        WeeklySpendingLimit = student?.MealControlWeeklySpendingLimit ?? 0;
+        AllowAlaCarte = string.Compare("mealsoralc", student?.MealOption, StringComparison.CurrentCultureIgnoreCase) == 0;
+        DailySpendsToggleEnabled = DailySpendingLimit > 0;
+        WeeklySpendsToggleEnabled = WeeklySpendingLimit > 0;
 
         IsPageDirty = IsLowBalanceChanged = false;
         // Every value shown depends on the student, so all bindings are read again.
@@ -227,6 +225,11 @@ public partial class HomeViewModel
         get => _student;
         set => selectStudent(value);
     }
+
+    /// <summary>
+    /// Every setting below acts on the selected student, so the page shows them only with one.
+    /// </summary>
+    public bool HasSelectedStudent => _student != null;
 
     public District CurrentDistrict => SystemConfiguration.SessionState.AssociatedDistricts?.FirstOrDefault(d => d.DistrictKey == _student?.ClientKey);
 

@@ -42,6 +42,8 @@ namespace SylaTra.ViewModel.ViewModels
 
         public ICommand RefundCommand => _refundCommand ?? (_refundCommand = new AsyncCommand(async () =>
         {
+            if (Student == null) return;
+
             StudentBalanceTransferResponse response = null;
             await this.DoApiWorkAsync(client =>
             {

@@ -58,6 +58,8 @@ namespace SylaTra.ViewModel.ViewModels
 
         public ICommand TransferCommand => _transferCommand ?? (_transferCommand = new AsyncCommand(async () =>
         {
+            if (FromStudent == null || ToStudent == null) return;
+
             StudentBalanceTransferResponse response = null;
             await this.DoApiWorkAsync(client =>
             {

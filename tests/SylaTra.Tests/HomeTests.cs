@@ -29,6 +29,12 @@ namespace SylaTra.Tests
                 households.Inner = Ioc.Resolve<IEndpointClient>();
                 Ioc.Register((IEndpointClient)(object)households);
             }
+            return SignInAgain(user);
+        }
+
+        /// <summary>Signs in on the app as it runs, and waits for home's own refresh after the sign-in.</summary>
+        static HomeViewModel SignInAgain(string user)
+        {
             Assert.Equal(LoginResult.Success, LoginHelper.Instance.Auth(user, "test12").Result.Result);
             var signedIn = SystemConfiguration.SessionState.Students;
             Shell.Current.GoToAsync("//main/home");
@@ -84,7 +90,7 @@ namespace SylaTra.Tests
         }
 
         /// <summary>Answers every alert with its accept button and returns the messages shown.</summary>
-        static List<string> AcceptAlerts(object subscriber)
+        internal static List<string> AcceptAlerts(object subscriber)
         {
             var messages = new List<string>();
             MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(subscriber, Page.AlertSignalName, (page, alert) =>
@@ -197,6 +203,42 @@ namespace SylaTra.Tests
                 Ioc.Resolve<ITinyMessengerHub>().Publish(new RefreshHomeMessage(home));
                 StartTests.WaitFor(() => settled || TopPage() is ValueAddStudentsPage);
                 Assert.IsType<HomePage>(TopPage());
+            }
+            finally
+            {
+                // Loads still running for this sign-in find its token gone and leave the students alone.
+                DummyUserManager.Instance.ClearAuthenticatedUsers();
+                DummyClientData.Students = students;
+            }
+        }
+
+        [Fact]
+        public void NextSignInWithoutStudents_ShowsNoStudentSettings_AndTheDrawerAddsHouseholdStudentsStepByStep()
+        {
+            var students = DummyClientData.Students;
+            try
+            {
+                SignIn("demo");
+                var page = Shell.Current.CurrentPage;
+                ((AppShellViewModel)Shell.Current.BindingContext).LogoutCommand.Execute(null);
+                StartTests.WaitFor(() => Shell.Current.CurrentPage is LoginPage);
+                var home = SignInAgain("nostudent");
+                Assert.Same(page, Shell.Current.CurrentPage);
+                bool Shown(Element element) => element == page || element is VisualElement { IsVisible: true } && Shown(element.Parent);
+                var lowBalance = page.FindByName<Switch>("LowBalanceWarning");
+                Assert.Equal((false, 0m), (Shown(lowBalance), home.LowBalanceWarningAmount));
+
+                StartTests.WaitFor(() => home.HouseholdStudents.Any());
+                home.HouseholdStudents.First(s => s.FirstName == "Timmy").IsSelected = true;
+                ((HomeDrawerStepOne)home.DrawerSteps[0]).AddSelectedStudentCommand.Execute(null);
+                StartTests.WaitFor(() => home.DrawerStep == 1 && home.HasSelectedStudent);
+                // The step after adding has the summary's button, in the drawer alone.
+                var drawer = page.FindByName<Telerik.XamarinForms.Primitives.RadSideDrawer>("Drawer");
+                var summary = AccountTests.Descendants(drawer).OfType<Button>().Single(b => b.Text == "Summary");
+                Assert.True(((View)summary.Parent).IsVisible && AccountTests.Descendants(drawer.DrawerContent).Contains(summary));
+                summary.SendClicked();
+                Assert.Equal((2, "Timmy"), (home.DrawerStep, ((HomeDrawerStepThree)home.DrawerSteps[2]).FirstName));
+                Assert.True(Shown(lowBalance));
             }
             finally
             {

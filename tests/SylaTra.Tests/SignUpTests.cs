@@ -94,10 +94,20 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public void SignUp_WithBlacklistedPassword_StaysOnAccountStep()
+        public void SignUp_PasswordHelpTicksTheRulesPassed_AndABlacklistedPasswordStaysOnAccountStep()
         {
             var vm = OpenSignUp();
+            var account = (AccountInfoStep)vm.Steps[0];
+            account.PasswordHelpCommand.Execute(null);
+            account.UserName.Value = "jane@mail.example";
+            account.Password.Value = "abc";
+            var rules = AccountTests.Descendants(Shell.Current.CurrentPage).OfType<CheckBox>().Where(c => c.BindingContext is InputErrors).ToList();
+            Assert.True(((View)rules[0].Parent.Parent).IsVisible);
+            // Too short, and without the user name.
+            Assert.Equal(new[] { false, true }, rules.Select(c => c.IsChecked));
+
             EnterAccount(vm, $"jane.{Guid.NewGuid():N}@mail.example", "Blacklisted");
+            Assert.All(rules, c => Assert.True(c.IsChecked));
 
             StartTests.WaitFor(() => vm.IsPasswordBlacklisted && !vm.IsBusy);
             Assert.Equal(0, vm.Step);

@@ -17,10 +17,16 @@ namespace SylaTra.Application.Common
     /// <summary>
     /// A rule in the password help list, ticked off when the password passes it.
     /// </summary>
-    public class InputErrors
+    public class InputErrors : ViewModels.ObservableViewModel
     {
+        private bool _isPassed;
+
         public string ErrorMessage { get; set; }
 
-        public bool IsPassed { get; set; }
+        public bool IsPassed
+        {
+            get => _isPassed;
+            set => SetProperty(ref _isPassed, value);
+        }
     }
 }
