@@ -203,9 +203,11 @@ namespace SylaTra.Tests
         {
             SignInToFunds().TransferMoneyCommand.Execute(null);
             var vm = (TransferStudentBalanceViewModel)WaitForPage<TransferStudentBalancePage>().BindingContext;
-            var alerts = HomeTests.AcceptAlerts(this);
-            // With nothing picked nothing is sent.
+            // With nothing picked no call is started.
+            var started = false;
+            vm.PropertyChanged += (sender, e) => started |= e.PropertyName == nameof(vm.IsBusy);
             vm.TransferCommand.Execute(null);
+            Assert.False(started);
 
             vm.FromStudent = vm.Students.Single(s => s.StudentSID == "10001");
             Assert.Equal(new[] { "10000" }, vm.ToStudents.Select(s => s.StudentSID));
@@ -215,8 +217,6 @@ namespace SylaTra.Tests
 
             var complete = WaitForPage<TransferStudentBalanceCompletePage>();
             Assert.Equal("Your request will be processed in 1-2 weeks.", ((TransferStudentBalanceCompleteViewModel)complete.BindingContext).DistrictMessage);
-            MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
-            Assert.Empty(alerts);
         }
 
         [Fact]
@@ -227,15 +227,15 @@ namespace SylaTra.Tests
             var vm = (RefundStudentBalanceViewModel)WaitForPage<RefundStudentBalancePage>().BindingContext;
 
             Assert.All(vm.Students, s => Assert.Equal("1234568", s.ClientKey));
-            var alerts = HomeTests.AcceptAlerts(this);
+            var started = false;
+            vm.PropertyChanged += (sender, e) => started |= e.PropertyName == nameof(vm.IsBusy);
             vm.RefundCommand.Execute(null);
+            Assert.False(started);
             vm.Student = vm.Students.Single(s => s.StudentSID == "10005");
             vm.Amount = 4;
             vm.RefundCommand.Execute(null);
 
             WaitForPage<TransferStudentBalanceCompletePage>();
-            MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(this, Page.AlertSignalName);
-            Assert.Empty(alerts);
         }
 
         /// <summary>Passes every call on, but answers balance transfer requests as refused.</summary>

@@ -90,7 +90,7 @@ namespace SylaTra.Tests
         }
 
         /// <summary>Answers every alert with its accept button and returns the messages shown.</summary>
-        internal static List<string> AcceptAlerts(object subscriber)
+        static List<string> AcceptAlerts(object subscriber)
         {
             var messages = new List<string>();
             MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(subscriber, Page.AlertSignalName, (page, alert) =>
