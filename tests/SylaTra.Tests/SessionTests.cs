@@ -220,7 +220,7 @@ namespace SylaTra.Tests
             Assert.True(SystemConfiguration.SessionState.IsAuthenticated);
             Assert.NotNull(SystemConfiguration.SessionState.AssociatedDistricts);
             Assert.True(Ioc.Resolve<IPlatformSettings>().GetBooleanValue(SystemConfiguration.IS_BIOMETRIC_ENABLED_KEY));
-            Assert.Single(Shell.Current.Items.SelectMany(i => i.Items).Single(section => section.CurrentItem.Route == "loginpage").Stack);
+            Assert.Single(Shell.Current.Items.SelectMany(i => i.Items).Single(section => section.CurrentItem?.Route == "loginpage").Stack);
         }
 
         [Fact]
