@@ -231,14 +231,14 @@ namespace SylaTra.Tests
                 StartTests.WaitFor(() => home.HouseholdStudents.Any());
                 home.HouseholdStudents.First(s => s.FirstName == "Timmy").IsSelected = true;
                 ((HomeDrawerStepOne)home.DrawerSteps[0]).AddSelectedStudentCommand.Execute(null);
-                StartTests.WaitFor(() => home.DrawerStep == 1 && home.HasSelectedStudent);
+                // Once the added student is selected, the settings show.
+                StartTests.WaitFor(() => home.DrawerStep == 1 && Shown(lowBalance));
                 // The step after adding has the summary's button, in the drawer alone.
                 var drawer = page.FindByName<Telerik.XamarinForms.Primitives.RadSideDrawer>("Drawer");
                 var summary = AccountTests.Descendants(drawer).OfType<Button>().Single(b => b.Text == "Summary");
                 Assert.True(((View)summary.Parent).IsVisible && AccountTests.Descendants(drawer.DrawerContent).Contains(summary));
                 summary.SendClicked();
                 Assert.Equal((2, "Timmy"), (home.DrawerStep, ((HomeDrawerStepThree)home.DrawerSteps[2]).FirstName));
-                Assert.True(Shown(lowBalance));
             }
             finally
             {
