@@ -111,6 +111,14 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public void NotificationSettings_OpenFromTheApplicationContext()
+        {
+            Launch();
+
+            Ioc.Resolve<IPlatformNotificationsRegistrar>().GoToSettings();
+        }
+
+        [Fact]
         public void ConfigStatePush_FetchesAndActivatesRemoteConfig()
         {
             Launch();

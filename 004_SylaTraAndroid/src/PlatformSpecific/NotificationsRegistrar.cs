@@ -102,8 +102,9 @@ namespace SylaTra.Android.PlatformSpecific
         {
             using var intent = new global::Android.Content.Intent(global::Android.Provider.Settings.ActionApplicationDetailsSettings);
             intent.SetData(global::Android.Net.Uri.Parse("package:" + _context.PackageName));
-            // Starting from the application context; this works only when the intent runs as a new
-            // task, which the caller's platform must allow.
+            // Starting from the application context, which Android allows only for an intent that
+            // runs as a new task.
+            intent.AddFlags(global::Android.Content.ActivityFlags.NewTask);
             _context.StartActivity(intent);
         }
 

@@ -1,5 +1,5 @@
-// Stands in for Android.Content, Android.Content.PM and Android.Content.Res of Xamarin.Android (Mono.Android):
-// Context and its system services, Intent with its extras, shared preferences, the app's resources.
+// Stands in for Android.Content, Android.Content.PM, Android.Content.Res and Android.Util's runtime error of Xamarin.Android
+// (Mono.Android): Context and its system services, Intent with its extras, shared preferences, the app's resources.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,9 +36,14 @@ namespace Android.Content
 
         public virtual Resources Resources => AppResources;
 
-        /// <summary>There is no other app to start: the intent is printed.</summary>
+        /// <summary>
+        /// There is no other app to start: the intent is printed. As on Android, a context that is not an activity
+        /// starts only an intent that runs as a new task.
+        /// </summary>
         public virtual void StartActivity(Intent intent)
         {
+            if (!(this is Android.App.Activity) && !intent.Flags.HasFlag(ActivityFlags.NewTask))
+                throw new Android.Util.AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag. Is this really what you want?");
             Console.WriteLine($"[Android] StartActivity {intent.Action} {intent.Data}");
         }
 
@@ -143,6 +148,7 @@ namespace Android.Content
     public enum ActivityFlags
     {
         ClearTop = 0x04000000,
+        NewTask = 0x10000000,
         SingleTop = 0x20000000,
     }
 
@@ -228,6 +234,17 @@ namespace Android.Content
         }
 
         public int Which { get; }
+    }
+}
+
+namespace Android.Util
+{
+    /// <summary>The runtime error Android throws at a call it refuses.</summary>
+    public class AndroidRuntimeException : Exception
+    {
+        public AndroidRuntimeException(string message) : base(message)
+        {
+        }
     }
 }
 
