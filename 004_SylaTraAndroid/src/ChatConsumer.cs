@@ -11,10 +11,9 @@ namespace SylaTra.Android
     public class ChatConsumer : Object, IConsumer
     {
         /// <summary>
-        /// Static, so every instance shares the latest callback; two concurrent availability checks
-        /// both report to whichever was registered last.
+        /// The callback of this consumer's own availability check.
         /// </summary>
-        private static Action<bool> _availableCallback;
+        private Action<bool> _availableCallback;
 
         /// <summary>
         /// Populated by the generated bindings.  Meant to support cross-platform code.

@@ -295,5 +295,17 @@ namespace SylaTra.Tests
             var started = AmazonConnectClient.StartedChats.Single();
             Assert.Equal(("demo-instance", "demo-contact-flow", $"{parent.FirstName} {parent.LastName}"), (started.InstanceId, started.ContactFlowId, started.ParticipantDetails.DisplayName));
         }
+
+        [Fact]
+        public async Task ChatAvailability_TwoChecksAtOnce_AreBothAnswered()
+        {
+            StartTests.Launch();
+            var chatProvider = Ioc.Resolve<IChatProvider>();
+
+            var first = chatProvider.IsAvailableAsync();
+            var second = chatProvider.IsAvailableAsync();
+
+            await Task.WhenAll(first, second).WaitAsync(TimeSpan.FromSeconds(30));
+        }
     }
 }

@@ -65,10 +65,9 @@ namespace SylaTra.Android.PlatformSpecific
         {
             try
             {
-                // The consumer is disposed when this method returns, while LiveAgent may call
-                // Accept later; the callback reaches the caller through ChatConsumer's static
-                // field.
-                using var consumer = new ChatConsumer(result => availableCallback?.Invoke(result));
+                // The consumer is not disposed when this method returns, since LiveAgent calls its
+                // Accept later, with the answer for this check alone.
+                var consumer = new ChatConsumer(result => availableCallback?.Invoke(result));
                 _chat.ChatAvailable(consumer);
             }
             catch (Exception ex)

@@ -1,5 +1,5 @@
 // Stands in for the LiveAgent chat SDK binding (Com.Calnoren.Lac): availability follows from the chat
-// settings it is given, and a started chat is recorded and printed. No chat server is reached.
+// settings it is given and is answered a moment later, and a started chat is recorded and printed. No chat server is reached.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,10 +44,14 @@ namespace Com.Calnoren.Lac
             }
         }
 
-        /// <summary>Answers the consumer with a Boolean: chat is available when the pod, org, deployment and button are all set.</summary>
+        /// <summary>
+        /// Answers the consumer a moment later, as the SDK does once the chat server has replied, with a Boolean: chat is
+        /// available when the pod, org, deployment and button are all set.
+        /// </summary>
         public void ChatAvailable(IConsumer consumer)
         {
-            consumer.Accept(new Java.Lang.Boolean(_ids.All(id => !string.IsNullOrEmpty(id))));
+            var available = _ids.All(id => !string.IsNullOrEmpty(id));
+            System.Threading.Tasks.Task.Delay(100).ContinueWith(_ => consumer.Accept(new Java.Lang.Boolean(available)));
         }
 
         public void Start(Android.App.Activity activity, ChatSession session)
