@@ -124,8 +124,7 @@ namespace SylaTra.Android.PlatformSpecific
         public override void OnAuthenticationFailed()
         {
             // A single unrecognised finger does not end the session: the prompt stays open with
-            // its message shown, but OnFailure is called on every such attempt.
-            OnFailure();
+            // its message shown, and the password fallback waits for OnAuthenticationError.
             AlertView.FindViewById<global::Android.Widget.TextView>(Resource.Id.fingerprintMessage).Visibility = global::Android.Views.ViewStates.Visible;
         }
     }
