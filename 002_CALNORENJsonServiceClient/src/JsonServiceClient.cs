@@ -110,7 +110,7 @@ namespace CALNOREN.JsonService.Client
             return Send(value, client =>
             {
                 return JsonHelper.PostAsJson(client, path, value, cancellationToken);
-            });
+            }, path);
         }
 
         public TResponse Get<TResponse>(IReturn<TResponse> value, CancellationToken cancellationToken = default(CancellationToken))
@@ -135,7 +135,7 @@ namespace CALNOREN.JsonService.Client
             return Send(value, client =>
             {
                 return JsonHelper.Get(client, path, cancellationToken);
-            });
+            }, path);
         }
 
         public TResponse Put<TResponse>(IReturn<TResponse> value, CancellationToken cancellationToken = default(CancellationToken))
@@ -160,7 +160,7 @@ namespace CALNOREN.JsonService.Client
             return Send(value, client =>
             {
                 return JsonHelper.PutAsJson(client, path, value, cancellationToken);
-            });
+            }, path);
         }
 
         public TResponse Delete<TResponse>(IReturn<TResponse> value, CancellationToken cancellationToken = default(CancellationToken))
@@ -185,7 +185,7 @@ namespace CALNOREN.JsonService.Client
             return Send(value, client =>
             {
                 return JsonHelper.DeleteAsJson(client, path, cancellationToken);
-            });
+            }, path);
         }
 
         /// <summary>
@@ -300,9 +300,9 @@ namespace CALNOREN.JsonService.Client
             return result;
         }
 
-        private (TResponse, TErrorResponse) Send<TResponse, TErrorResponse>(IReturn<TResponse, TErrorResponse> value, Func<HttpClient, HttpResponseMessage> client)
+        private (TResponse, TErrorResponse) Send<TResponse, TErrorResponse>(IReturn<TResponse, TErrorResponse> value, Func<HttpClient, HttpResponseMessage> client, string path)
         {
-            return Send(value, null, client);
+            return Send(value, null, client, path);
         }
 
         /// <summary>
@@ -374,7 +374,7 @@ namespace CALNOREN.JsonService.Client
             return Send<TResponse, ResponseMessage>(value, headers, client).Item1;
         }
 
-        protected internal (TResponse, TErrorResponse) Send<TResponse, TErrorResponse>(IReturn<TResponse, TErrorResponse> value, HttpHeaders headers, Func<HttpClient, HttpResponseMessage> client)
+        protected internal (TResponse, TErrorResponse) Send<TResponse, TErrorResponse>(IReturn<TResponse, TErrorResponse> value, HttpHeaders headers, Func<HttpClient, HttpResponseMessage> client, string path = null)
         {
             (TResponse, TErrorResponse) result = (default(TResponse), default(TErrorResponse));
 
@@ -383,9 +383,9 @@ namespace CALNOREN.JsonService.Client
 
             try
             {
-                // The cache key is built from the request's own route and not from the path
-                // argument, so the parameters passed to GetUrl do not change the key.
-                var url = value?.ToUrl();
+                // The cache key is built from the path sent, so the parameters passed to GetUrl
+                // change the key; without a path, from the request's own route.
+                var url = path ?? value?.ToUrl();
 
                 var cache = ShouldCache(value);
                 var usedHeaders = headers ?? GetHeaders(value);
@@ -435,8 +435,8 @@ namespace CALNOREN.JsonService.Client
                     if (ShouldInvalidateCachedTypes(value, out List<Type> types))
                     {
                         // This runs on every successful reply with invalidate types, whether or
-                        // not the reply was cached, and it needs Cache to be set.
-                        Cache.InvalidateCachedTypes(types);
+                        // not the reply was cached; without a Cache there is nothing to invalidate.
+                        Cache?.InvalidateCachedTypes(types);
                     }
                 }
                 else

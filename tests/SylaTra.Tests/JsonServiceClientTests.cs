@@ -30,6 +30,7 @@ namespace SylaTra.Tests
 
         [HttpPost]
         [Route("items", false)]
+        [CacheInvalidateType(typeof(GetCachedItemRequest))]
         public class AddItemRequest : IReturn<Item>
         {
             public string Name { get; set; }
@@ -92,6 +93,7 @@ namespace SylaTra.Tests
         [Fact]
         public void Post_SendsTheRequestAsJson()
         {
+            // AddItemRequest invalidates cached items: with no Cache set, its reply still comes back.
             var item = new JsonServiceClient(_baseUri).Send(new AddItemRequest { Name = "pear" });
 
             Assert.Equal("apple", item.Name);
@@ -132,6 +134,18 @@ namespace SylaTra.Tests
 
             Assert.Equal("apple", item.Name);
             Assert.Single(_requests);
+        }
+
+        [Fact]
+        public void CachedGet_WithOtherParameters_IsSentAgain()
+        {
+            JsonServiceClient.Cache = new MemoryCache();
+            var client = new JsonServiceClient(_baseUri);
+
+            client.Send(new GetCachedItemRequest(), new { Id = 1 });
+            client.Send(new GetCachedItemRequest(), new { Id = 2 });
+
+            Assert.Equal(new[] { "/cached/1", "/cached/2" }, _requests.ConvertAll(r => r.Url));
         }
     }
 }
