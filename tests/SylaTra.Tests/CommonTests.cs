@@ -3,6 +3,7 @@ using SylaTra.Application.Common.ViewModels;
 using SylaTra.Application.Views;
 using SylaTra.Localization;
 using SylaTra.ViewModel.ViewModels;
+using System.Threading.Tasks;
 using TinyMessenger;
 using Xunit;
 
@@ -20,6 +21,17 @@ namespace SylaTra.Tests
         public class FormViewModel : BaseFormsViewModel
         {
             public string Name { get; set; }
+        }
+
+        public class SlowRefreshViewModel : RefreshableFormsViewModel
+        {
+            public bool Refreshed { get; private set; }
+
+            public override async Task Refresh(bool showLoadingIndicator)
+            {
+                await Task.Delay(100);
+                Refreshed = true;
+            }
         }
 
         [Fact]
@@ -53,6 +65,12 @@ namespace SylaTra.Tests
             viewModel.Name = "changed";
 
             Assert.True(viewModel.IsDirty);
+        }
+
+        [Fact]
+        public void GetViewModel_ReturnsItOnceRefreshed()
+        {
+            Assert.True(new SlowRefreshViewModel().GetViewModel<SlowRefreshViewModel>().Refreshed);
         }
 
         [Fact]

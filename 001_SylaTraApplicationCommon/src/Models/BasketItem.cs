@@ -155,15 +155,15 @@ namespace SylaTra.Application.Common.Models
         /// <summary>
         /// Gets the promo sub total.
         /// </summary>
-        /// <value>The quantity multiplied by the price.</value>
+        /// <value>The quantity multiplied by the promo price.</value>
         public decimal PromoSubTotal
         {
             get
             {
-                // Computed the same way as SubTotal and takes no account of PromoPrice. For
-                // example, 3 × 2.50 gives 7.50. Quantity and Price raise no notification, so
-                // bindings to this value do not update when they change.
-                return Quantity * Price;
+                // Computed like SubTotal, from PromoPrice. For example, 3 × 2.50 gives 7.50. No
+                // notification is raised for it, so bindings to this value do not update when
+                // Quantity or PromoPrice change.
+                return Quantity * PromoPrice;
             }
         }
 

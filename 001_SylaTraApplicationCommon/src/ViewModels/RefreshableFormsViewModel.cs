@@ -99,7 +99,7 @@ namespace SylaTra.Application.Common.ViewModels
             if (viewModel is IRefreshableViewModel refreshableViewModel)
             {
                 refreshableViewModel.IsRefreshing = true;
-                refreshableViewModel.Refresh();
+                AsyncHelpers.RunSync(() => refreshableViewModel.Refresh());
                 refreshableViewModel.IsRefreshing = false;
             }
             
