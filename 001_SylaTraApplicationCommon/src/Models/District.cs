@@ -80,10 +80,10 @@ namespace SylaTra.Application.Common.Models
 
         public override int GetHashCode()
         {
-            // A null or empty key falls back to the per-instance hash.
+            // Districts with a null or empty key are equal, so they share one hash.
             if (string.IsNullOrEmpty(this.DistrictKey))
             {
-                return base.GetHashCode();
+                return 0;
             }
 
             return this.DistrictKey.GetHashCode();

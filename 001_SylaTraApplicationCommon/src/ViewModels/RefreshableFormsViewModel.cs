@@ -132,7 +132,7 @@ namespace SylaTra.Application.Common.ViewModels
                         
                     // Settings open only if the user confirms. The method still returns the denied
                     // status either way.
-                    if (await _dialogService.ConfirmAsync("Cannot continue, please allow the application's storage access.", "Access Denied", "Open Settings", "Cancel"))
+                    if (await _dialogService.ConfirmAsync($"Cannot continue, please allow the application's {typeof(TPermission).Name} access.", "Access Denied", "Open Settings", "Cancel"))
                         AppInfo.ShowSettingsUI();
                 }
             }
