@@ -28,7 +28,22 @@ namespace SylaTra.Application.Views
             if (e.Url.Contains("tel:") || e.Url.Contains("mailto:") || e.Url.Contains("google.com"))
             {
                 e.Cancel = true;
-                await Launcher.OpenAsync(new Uri(e.Url));
+                try
+                {
+                    await Launcher.OpenAsync(new Uri(e.Url));
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                finally
+                {
+                    // A cancelled navigation raises no Navigated to clear the busy flag.
+                    if (BindingContext is DisclaimerViewModel model)
+                    {
+                        model.IsBusy = false;
+                    }
+                }
             }
         }
 

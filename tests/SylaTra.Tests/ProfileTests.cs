@@ -295,5 +295,21 @@ namespace SylaTra.Tests
             var started = AmazonConnectClient.StartedChats.Single();
             Assert.Equal(("demo-instance", "demo-contact-flow", $"{parent.FirstName} {parent.LastName}"), (started.InstanceId, started.ContactFlowId, started.ParticipantDetails.DisplayName));
         }
+
+        [Fact]
+        public async Task Privacy_PhoneLink_IsNotLoadedHereAndLeavesThePageNotBusy()
+        {
+            await SignIn("demo");
+            await Navigation.PushAsync(typeof(DisclaimerViewModel), new DisclaimerViewModelParameters { DisclaimerType = DisclaimerType.PrivacyStatement });
+            var page = Current<DisclaimerPage>();
+            var viewModel = (DisclaimerViewModel)page.BindingContext;
+            StartTests.WaitFor(() => viewModel.WebView && !viewModel.IsBusy);
+
+            var link = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "tel:555-0100");
+            ((IWebViewController)((IPageController)page).InternalChildren[0].FindByName<WebView>("TPWebView")).SendNavigating(link);
+
+            Assert.True(link.Cancel);
+            Assert.False(viewModel.IsBusy);
+        }
     }
 }
