@@ -12,7 +12,7 @@ namespace SylaTra.Application.Views.StyleControls
         /// setting it sizes that bar, 250 by default.
         /// </summary>
         public static readonly BindableProperty WidthRequestProperty =
-            BindableProperty.Create("WidthRequest", typeof(double), typeof(BaseContentPage), 250D, BindingMode.OneWay);
+            BindableProperty.Create("WidthRequest", typeof(double), typeof(FlyoutShimmer), 250D, BindingMode.OneWay);
 
         public double WidthRequest
         {
