@@ -114,13 +114,13 @@ namespace SylaTra.ViewModel.ViewModels
         /// <param name="m">The m.</param>
         private async Task Load(LoginModel m = null)
         {
-            // With no model, the current session is wrapped with result Unknown, which sends the
-            // user to the login page below.
+            // With no model, the current session, already signed in, is wrapped with result
+            // Success, which opens the main section below.
             if (m == null)
             {
                 m = new LoginModel
                 {
-                    Result = LoginResult.Undefined,
+                    Result = LoginResult.Success,
                     ReturnedAccount = SystemConfiguration.SessionState.Parent,
                     SecurityToken = SystemConfiguration.SessionState.SecurityContext.SessionToken
                 };

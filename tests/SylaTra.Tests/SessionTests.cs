@@ -139,6 +139,19 @@ namespace SylaTra.Tests
             Assert.True(SystemConfiguration.SessionState.IsAuthenticated);
         }
 
+        [Fact]
+        public void ActivityMadeAgain_WhileSignedIn_OpensHome()
+        {
+            SignIn(LaunchToLogin());
+            StartTests.WaitFor(() => Shell.Current.CurrentPage is HomePage);
+
+            // Android makes the activity again in the same process: the app's memory, with its session, stays.
+            var shell = Shell.Current;
+            StartTests.Start();
+
+            StartTests.WaitFor(() => Shell.Current != shell && Shell.Current.CurrentPage is HomePage);
+        }
+
         [Theory]
         [InlineData(FingerprintAuthenticationResultStatus.Succeeded, typeof(HomePage))]
         [InlineData(FingerprintAuthenticationResultStatus.Failed, typeof(LoginPage))]
