@@ -192,9 +192,9 @@ namespace SylaTra.ViewModel.ViewModels
                     }
                 }
 
-                // Unverified methods go to the security code drawer (index 1) instead of
-                // registering at once; DoneCommand finishes the registration from there.
-                if (!_selectedPaymentMethod.IsVerified)
+                // A method that needs its security code goes to the security code drawer (index 1)
+                // instead of registering at once; DoneCommand finishes the registration from there.
+                if (DisplayCvv)
                 {
                     DrawerStep = 1;
                     DrawerOpen = true;
@@ -218,8 +218,8 @@ namespace SylaTra.ViewModel.ViewModels
         public ICommand DoneCommand => _doneCommand ?? (_doneCommand = new AsyncCommand(async () =>
         {
             // Assumes a method is selected; JoinNowCommand opens this drawer only after checking
-            // SelectedPaymentMethod for null.
-            if (!SelectedPaymentMethod.IsVerified)
+            // SelectedPaymentMethod for null, and asks for the code here only where it shows it.
+            if (DisplayCvv)
             {
                 if (SelectedPaymentMethod.PaymentMethodType == PaymentMethodType.eCheck)
                 {

@@ -229,6 +229,21 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public void FamilyPassOffer_WithNoSecurityCodeAsked_RegistersTheCardAtOnce()
+        {
+            SignIn();
+            SystemConfiguration.SessionState.EnableCreditCardCVV = "none";
+            Ioc.Resolve<Application.Common.Interfaces.INavigationService>().PushAsync(typeof(FamilyPassPostSellViewModel)).Wait();
+            var offer = ViewModelOf<FamilyPassPostSellPage, FamilyPassPostSellViewModel>();
+            StartTests.WaitFor(() => offer.PaymentMethods != null);
+
+            offer.PaymentMethodOptionTappedCommand.Execute(offer.PaymentMethods.First(m => m.PaymentMethodKey == "ZZ10000041"));
+            offer.JoinNowCommand.Execute(null);
+
+            Assert.Equal(75m, ViewModelOf<FamilyPassConfirmationPage, FamilyPassConfirmationViewModel>().FamilyPassAmount);
+        }
+
+        [Fact]
         public void Checkout_PaysOnlyWithAMethodAndItsCode_AndReportsADeclinedCard()
         {
             SignIn();
