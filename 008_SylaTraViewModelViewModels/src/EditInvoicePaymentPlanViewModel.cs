@@ -220,16 +220,20 @@ namespace SylaTra.ViewModel.ViewModels
                 },
                 async args =>
                 {
-                    // Analytics are tracked only when the call succeeds, but the toast and the
-                    // return to the previous screen below run either way.
+                    // Analytics, the toast and the return to the previous screen follow only a
+                    // call that succeeded; a failed one shows an error and stays.
                     if (args.Exception == null)
                     {
                         Log.Debug("[EditInvoicePaymentPlanViewModel] ExecuteSaveCommand. Payment Plan Updated.");
                         // Track on Success
                         Ioc.Resolve<IEventTracker>().TrackEvent("Invoices", "Updated", "PaymentMethod");
+                        _messageDialog.SendToastMessage("Payment Plan Updated");
+                        await PopViewModel();
                     }
-                    _messageDialog.SendToastMessage("Payment Plan Updated");
-                    await PopViewModel();
+                    else
+                    {
+                        _messageDialog.SendMessage(TextProvider.GetText<EditInvoicePaymentPlanViewModel>(LocalizationKeys.ERROR_UNKNOWN), null);
+                    }
                 });
 
             Log.Debug("[EditInvoicePaymentPlanViewModel] ExecuteSaveCommand Completed.");

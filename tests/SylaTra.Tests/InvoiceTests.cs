@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Input;
+using CALNOREN.JsonService.Client;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Helpers;
 using SylaTra.Application.Common.Models;
@@ -117,6 +119,31 @@ namespace SylaTra.Tests
             options.PaymentOptionCommand.Execute("PayInFull");
             StartTests.WaitFor(() => Shell.Current.CurrentPage is PayInvoicesPage);
             Assert.Equal(10.00m, SystemConfiguration.SessionState.Basket.BasketItems.OfType<InvoiceBasketItem>().Single(b => b.BasketItemName == "INV-1003").Price);
+        }
+
+        /// <summary>Passes every call on, but fails the update of a payment plan as a service that cannot be reached.</summary>
+        public class FailingPlanClient : StartTests.RecordingClient
+        {
+            protected override object Invoke(MethodInfo targetMethod, object[] args) =>
+                targetMethod.Name == nameof(IEndpointClient.UpdatePaymentPlan) ? throw new CommunicationFailureException() : base.Invoke(targetMethod, args);
+        }
+
+        [Fact]
+        public void ScheduledPayments_AFailedSaveOfAPlan_SaysSoAndStaysOnThePlan()
+        {
+            var alerts = new List<string>();
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => { alerts.Add(alert.Message); alert.SetResult(true); });
+            var scheduled = Open<ScheduledPaymentsPage, ScheduledPaymentsViewModel>(new InvoicesViewModel().ScheduledPaymentsCommand);
+            StartTests.WaitFor(() => scheduled.PaymentPlans?.Count == 2);
+            var edit = Open<EditInvoicePaymentPlanPage, EditInvoicePaymentPlanViewModel>(scheduled.PaymentPlanTappedCommand, scheduled.PaymentPlans.Single(p => !p.HasAutopaySubscription));
+            StartTests.WaitFor(() => edit.PaymentMethods != null);
+            StartTests.RecordingClient.Register<FailingPlanClient>();
+
+            edit.SelectedPaymentMethod = edit.PaymentMethods.Single(m => m.AccountNumber == "6789");
+            edit.SaveCommand.Execute(null);
+
+            StartTests.WaitFor(() => alerts.Contains("ERROR_UNKNOWN"));
+            Assert.IsType<EditInvoicePaymentPlanPage>(Shell.Current.CurrentPage);
         }
 
         /// <summary>An autopay subscription, or the installment plan of INV-1002.</summary>
