@@ -716,7 +716,7 @@ namespace SylaTra.ViewModel.ViewModels {
                 {
                     var schools = _client.GetSchools(districtSid, null, SystemConfiguration.SessionState.SecurityContext.SessionToken);
 
-                    foreach (var householdStudent in students)
+                    foreach (var householdStudent in students.Where(p => p.DistrictSID == districtSid))
                     {
                         var school = schools.Where(p => p.SchoolNumber == householdStudent.SchoolNumber).FirstOrDefault();
                         if (school != null)

@@ -8,6 +8,7 @@ using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Helpers;
 using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Messages;
+using SylaTra.Application.Common.Models;
 using SylaTra.Application.Views;
 using SylaTra.Service;
 using SylaTra.ViewModel.ViewModels;
@@ -300,6 +301,28 @@ namespace SylaTra.Tests
             page.FindByName<Entry>("StudentId").Text = "10000";
             Button("Review").SendClicked();
             Assert.Equal("Timmy", ((SummaryStep)vm.CurrentStep).StudentInfo.FirstName.Value);
+        }
+
+        /// <summary>Answers two household students of two districts, each district with a school number 1 of its own.</summary>
+        public class TwoDistrictsClient : StartTests.RecordingClient
+        {
+            protected override object Invoke(MethodInfo targetMethod, object[] args) => targetMethod.Name switch
+            {
+                nameof(IEndpointClient.GetHouseholdStudents) => new[] { "A", "B" }.Select(d => new StudentRegistration { FirstName = d, DistrictSID = d, SchoolNumber = "1" }).ToList(),
+                nameof(IEndpointClient.GetSchools) when args[0] is "A" or "B" => new[] { new School { SchoolNumber = "1", SchoolName = "School " + args[0] } },
+                _ => base.Invoke(targetMethod, args)
+            };
+        }
+
+        [Fact]
+        public void AddStudent_HouseholdStudentsOfTwoDistricts_EachWithTheSchoolOfItsDistrict()
+        {
+            SignIn("demo");
+            StartTests.RecordingClient.Register<TwoDistrictsClient>();
+            Ioc.Resolve<INavigationService>().PushAsync(typeof(AddStudentViewModel));
+
+            var vm = WaitForTop<AddStudentViewModel>();
+            Assert.Equal(new[] { "A School A", "B School B" }, vm.HouseholdStudents.Select(s => s.FirstName + " " + s.SchoolName));
         }
 
         [Fact]
