@@ -111,10 +111,11 @@ namespace SylaTra.ViewModel.ViewModels
         }
 
         /// <summary>
-        /// Both questions and both answers must pass. Nothing here compares the two chosen keys.
+        /// Both questions and both answers must pass, and the two chosen keys must differ.
         /// </summary>
         public bool IsValid => SelectedFirstQuestion.IsValid && SelectedSecondQuestion.IsValid &&
-                               FirstAnswer.IsValid && SecondAnswer.IsValid;
+                               FirstAnswer.IsValid && SecondAnswer.IsValid &&
+                               SelectedFirstQuestion.Value?.Key != SelectedSecondQuestion.Value?.Key;
 
         public int Step => 2;
         public Action StepValid { get; set; }

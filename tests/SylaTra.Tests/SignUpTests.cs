@@ -56,6 +56,10 @@ namespace SylaTra.Tests
             security.FirstAnswer.Value = "Phoenix";
             security.SelectedSecondQuestion.Value = security.SecondQuestionList[0];
             security.SecondAnswer.Value = "1234";
+            // The first question changed to the second's: the same question twice does not pass.
+            security.SelectedFirstQuestion.Value = security.FirstQuestionList[1];
+            Assert.False(vm.StepValid);
+            security.SelectedSecondQuestion.Value = security.SecondQuestionList[0];
             vm.NextCommand.Execute(null);
             StartTests.WaitFor(() => vm.Step == 2);
             return vm;
