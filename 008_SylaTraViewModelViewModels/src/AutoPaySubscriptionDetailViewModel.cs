@@ -397,7 +397,7 @@ namespace SylaTra.ViewModel.ViewModels
                         // All marks are cleared, then the current selection is found again by
                         // PaymentMethodKey. The list may hold different instances after a reload,
                         // so reference equality would not find it.
-                        PaymentMethods.ForEach(x =>
+                        PaymentMethods?.ForEach(x =>
                         {
                             x.IsSelected = false;
                         });
