@@ -348,11 +348,16 @@ namespace SylaTra.ViewModel.ViewModels
                 }
             }, async (args) =>
             {
-                // Success shows a toast. A failed save shows nothing here.
-                if (args.Exception == null)
+                // A save that updated the plan on the server shows a toast, and a failed save an
+                // error. A choice kept only on this screen shows neither.
+                if (args.Exception == null && AutopaySubscription.HasAutopaySubscription)
                 {
                     Log.Debug($"[ScheduledPaymentDetailViewModel] ExecuteSaveCommand. AutoPay Subscription Payment Plan Updated.");
                     _messageDialog.SendToastMessage("AutoPay Subscription Payment Plan Updated");
+                }
+                else if (args.Exception != null)
+                {
+                    _messageDialog.SendMessage(TextProvider.GetText<AutoPaySubscriptionDetailViewModel>(LocalizationKeys.ERROR_UNKNOWN), null);
                 }
             });
 
