@@ -996,9 +996,9 @@ namespace SylaTra.ViewModel.ViewModels {
                             District = step2.SelectedDistrict,
                         };
 
-                        // The continuation runs on a thread pool thread, not the UI thread. On
-                        // failure the steps keep their previous district, and only an
-                        // authentication failure logs out.
+                        // The continuation runs on a thread pool thread and hands its work to the
+                        // UI thread, where the steps are bound. On failure the steps keep their
+                        // previous district, and only an authentication failure logs out.
                         Task.Run(() =>
                             {
                                 var district = _client.GetDistrict(step2.SelectedDistrict.DistrictKey, SystemConfiguration.SessionState.SecurityContext.SessionToken);
@@ -1006,7 +1006,7 @@ namespace SylaTra.ViewModel.ViewModels {
 
                                 return (district, departments);
                             })
-                            .ContinueWith((t) =>
+                            .ContinueWith((t) => RunOnUiThread(() =>
                                           {
                                               if (t.IsFaulted)
                                               {
@@ -1032,7 +1032,7 @@ namespace SylaTra.ViewModel.ViewModels {
                                               // The district has changed, so any school picked
                                               // earlier no longer applies.
                                               ss.SelectedSchool = null;
-                                          });
+                                          }));
                     }
                 }
             }
