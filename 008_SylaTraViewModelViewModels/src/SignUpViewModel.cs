@@ -149,12 +149,12 @@ namespace SylaTra.ViewModel.ViewModels
 
                             signUp.Update(results);
 
-                            Progress = 100;
+                            Progress = 1;
                         }
                         else
                         {
                             // Progress is the step's own Step number times 0.33; for example, a
-                            // step reporting 2 gives 0.66. The finish step instead sets 100.
+                            // step reporting 2 gives 0.66. The finish step instead sets 1, complete.
                             Progress = Steps[value].Step * 0.33;
                         }
                     }
