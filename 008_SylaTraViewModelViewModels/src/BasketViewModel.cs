@@ -1309,7 +1309,7 @@ namespace SylaTra.ViewModel.ViewModels
         {
             await this.DoApiWorkAsync(client =>
                 {
-                    if (SessionState.Basket.BasketItems.Select(b => b is StoreBasketItem).Count() == 1)
+                    if (SessionState.Basket.BasketItems.Where(b => b is StoreBasketItem).Count() == 1)
                     {
                         client.DeletePromoCode(SessionState.SecurityContext.SessionToken,
                             SessionState.Basket.BasketKey);
