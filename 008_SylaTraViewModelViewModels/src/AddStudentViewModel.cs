@@ -35,6 +35,7 @@ namespace SylaTra.ViewModel.ViewModels {
         private readonly Application.Common.Interfaces.IMessageDialog _messageDialog;
         private ISearchParameter<ISearchValue> _searcher;
         private string _searchText;
+        private string _lastSearchText;
         private object _selectedSearchItem;
         public bool StudentAdded;
         private ICommand _backCommand;
@@ -270,6 +271,7 @@ namespace SylaTra.ViewModel.ViewModels {
                 async (args) =>
                 {
                     // Empty or null text clears the results without calling the service.
+                    _lastSearchText = args.NewTextValue;
                     if (string.IsNullOrEmpty(args.NewTextValue))
                     {
                         SearchItems = Enumerable.Empty<ISearchValue>();
@@ -277,8 +279,11 @@ namespace SylaTra.ViewModel.ViewModels {
                     }
 
                     // The searcher calls the service synchronously, so it is run off the UI
-                    // thread.
-                    this.SearchItems = await Task.Run(() => Searcher.Get(args.NewTextValue));
+                    // thread. Only the search for the latest text sets the results, so an earlier
+                    // one that ends last is dropped.
+                    var items = await Task.Run(() => Searcher.Get(args.NewTextValue));
+                    if (args.NewTextValue == _lastSearchText)
+                        this.SearchItems = items;
                 });
         }
 

@@ -33,6 +33,7 @@ namespace SylaTra.ViewModel.ViewModels
         private bool _showDrawer;
         private int _step;
         private ICommand _textChangedCommand;
+        private string _lastSearchText;
         private bool _isPasswordBlacklisted;
         private IEnumerable<ISearchValue> _items = new List<ISearchValue>();
         private double _progress = 0.33;
@@ -356,11 +357,17 @@ namespace SylaTra.ViewModel.ViewModels
 
         public ICommand TextChangedCommand => _textChangedCommand ?? (_textChangedCommand = new AsyncCommand<TextChangedEventArgs>(async args =>
         {
-            // Clearing the search text empties the list without calling the searcher.
+            // Clearing the search text empties the list without calling the searcher. Only the
+            // search for the latest text sets the list, so an earlier one that ends last is dropped.
+            _lastSearchText = args.NewTextValue;
             if (string.IsNullOrEmpty(args.NewTextValue))
                 Items = Enumerable.Empty<ISearchValue>();
             else
-                Items = await Task.Run(() => Searcher.Get(args.NewTextValue));
+            {
+                var items = await Task.Run(() => Searcher.Get(args.NewTextValue));
+                if (args.NewTextValue == _lastSearchText)
+                    Items = items;
+            }
         }));
 
         /// <summary>
