@@ -35,6 +35,7 @@ namespace SylaTra.ViewModel.ViewModels {
         private readonly Application.Common.Interfaces.IMessageDialog _messageDialog;
         private ISearchParameter<ISearchValue> _searcher;
         private string _searchText;
+        private string _lastSearchText;
         private object _selectedSearchItem;
         public bool StudentAdded;
         private ICommand _backCommand;
@@ -270,6 +271,7 @@ namespace SylaTra.ViewModel.ViewModels {
                 async (args) =>
                 {
                     // Empty or null text clears the results without calling the service.
+                    _lastSearchText = args.NewTextValue;
                     if (string.IsNullOrEmpty(args.NewTextValue))
                     {
                         SearchItems = Enumerable.Empty<ISearchValue>();
@@ -277,8 +279,11 @@ namespace SylaTra.ViewModel.ViewModels {
                     }
 
                     // The searcher calls the service synchronously, so it is run off the UI
-                    // thread.
-                    this.SearchItems = await Task.Run(() => Searcher.Get(args.NewTextValue));
+                    // thread. Only the search for the latest text sets the results, so an earlier
+                    // one that ends last is dropped.
+                    var items = await Task.Run(() => Searcher.Get(args.NewTextValue));
+                    if (args.NewTextValue == _lastSearchText)
+                        this.SearchItems = items;
                 });
         }
 
@@ -716,7 +721,7 @@ namespace SylaTra.ViewModel.ViewModels {
                 {
                     var schools = _client.GetSchools(districtSid, null, SystemConfiguration.SessionState.SecurityContext.SessionToken);
 
-                    foreach (var householdStudent in students)
+                    foreach (var householdStudent in students.Where(p => p.DistrictSID == districtSid))
                     {
                         var school = schools.Where(p => p.SchoolNumber == householdStudent.SchoolNumber).FirstOrDefault();
                         if (school != null)
@@ -996,9 +1001,9 @@ namespace SylaTra.ViewModel.ViewModels {
                             District = step2.SelectedDistrict,
                         };
 
-                        // The continuation runs on a thread pool thread, not the UI thread. On
-                        // failure the steps keep their previous district, and only an
-                        // authentication failure logs out.
+                        // The continuation runs on a thread pool thread and hands its work to the
+                        // UI thread, where the steps are bound. On failure the steps keep their
+                        // previous district, and only an authentication failure logs out.
                         Task.Run(() =>
                             {
                                 var district = _client.GetDistrict(step2.SelectedDistrict.DistrictKey, SystemConfiguration.SessionState.SecurityContext.SessionToken);
@@ -1006,7 +1011,7 @@ namespace SylaTra.ViewModel.ViewModels {
 
                                 return (district, departments);
                             })
-                            .ContinueWith((t) =>
+                            .ContinueWith((t) => RunOnUiThread(() =>
                                           {
                                               if (t.IsFaulted)
                                               {
@@ -1032,7 +1037,7 @@ namespace SylaTra.ViewModel.ViewModels {
                                               // The district has changed, so any school picked
                                               // earlier no longer applies.
                                               ss.SelectedSchool = null;
-                                          });
+                                          }));
                     }
                 }
             }

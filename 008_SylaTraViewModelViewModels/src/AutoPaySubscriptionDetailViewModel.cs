@@ -348,11 +348,16 @@ namespace SylaTra.ViewModel.ViewModels
                 }
             }, async (args) =>
             {
-                // Success shows a toast. A failed save shows nothing here.
-                if (args.Exception == null)
+                // A save that updated the plan on the server shows a toast, and a failed save an
+                // error. A choice kept only on this screen shows neither.
+                if (args.Exception == null && AutopaySubscription.HasAutopaySubscription)
                 {
                     Log.Debug($"[ScheduledPaymentDetailViewModel] ExecuteSaveCommand. AutoPay Subscription Payment Plan Updated.");
                     _messageDialog.SendToastMessage("AutoPay Subscription Payment Plan Updated");
+                }
+                else if (args.Exception != null)
+                {
+                    _messageDialog.SendMessage(TextProvider.GetText<AutoPaySubscriptionDetailViewModel>(LocalizationKeys.ERROR_UNKNOWN), null);
                 }
             });
 
@@ -397,7 +402,7 @@ namespace SylaTra.ViewModel.ViewModels
                         // All marks are cleared, then the current selection is found again by
                         // PaymentMethodKey. The list may hold different instances after a reload,
                         // so reference equality would not find it.
-                        PaymentMethods.ForEach(x =>
+                        PaymentMethods?.ForEach(x =>
                         {
                             x.IsSelected = false;
                         });
