@@ -81,8 +81,9 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
                             await MainThread.InvokeOnMainThreadAsync(() => ShowViewModel<MissingProfileInfoViewModel>(vm));
 
                             // The continuation runs only if the modal's task completes normally. A
-                            // cancelled or faulted source skips the follow-up steps.
-                            startTask.ContinueWith(async _ =>
+                            // cancelled or faulted source skips the follow-up steps. The pass waits
+                            // for the steps, so their failure reaches the catch below.
+                            startTask = startTask.ContinueWith(async _ =>
                                                 {
                                                     // start the rest of the app
                                                     var nextSteps = InternalRefreshNextSteps();
@@ -99,17 +100,17 @@ public partial class HomeViewModel : RefreshableFormsViewModel, IQueryAttributab
 
                                                     await nextSteps;
 
-                                                }, TaskContinuationOptions.OnlyOnRanToCompletion);
+                                                }, TaskContinuationOptions.OnlyOnRanToCompletion).Unwrap();
                         }
                         else
                         {
                             await MainThread.InvokeOnMainThreadAsync(() => ShowViewModel<MissingPhoneViewModel>(vm));
 
-                            startTask.ContinueWith(async _ =>
+                            startTask = startTask.ContinueWith(async _ =>
                                                 {
                                                     // start the rest of the app
-                                                    return InternalRefreshNextSteps();
-                                                }, TaskContinuationOptions.OnlyOnRanToCompletion);
+                                                    await InternalRefreshNextSteps();
+                                                }, TaskContinuationOptions.OnlyOnRanToCompletion).Unwrap();
                         }
                     }
                     else
