@@ -327,8 +327,8 @@ namespace SylaTra.ViewModel.ViewModels
           else
           {
             // Falls back to the first available filter, which is null when no student has a
-            // matching district and enrollment.
-            ParameterHelper.Instance.SetParameter("SchoolFilters", SchoolFilterItems.FirstOrDefault());
+            // matching district and enrollment, or the session has no student list.
+            ParameterHelper.Instance.SetParameter("SchoolFilters", SchoolFilterItems?.FirstOrDefault());
           }
           ParameterHelper.Instance.SetParameter("AvailableSchoolFilters", SchoolFilterItems);
           return Shell.Current.GoToAsync($"storepage?groups={selectedProductGroupId}");

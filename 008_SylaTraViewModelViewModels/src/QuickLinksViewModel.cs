@@ -169,7 +169,7 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                 GetStoreSchoolsList();
                 // A school is matched only when the link's client key names an associated district
                 // and its id matches a SchoolSID in that district; otherwise the first available
-                // filter is used, which is null when there are none.
+                // filter is used, which is null when there are none or no student list.
                 var school = SessionState.AssociatedDistricts?.FirstOrDefault(x => x.DistrictKey == clientKey)?.Schools?.FirstOrDefault(x => x.SchoolSID == id);
                 if (!string.IsNullOrEmpty(school?.SchoolSID))
                 {
@@ -177,7 +177,7 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                 }
                 else
                 {
-                    ParameterHelper.Instance.SetParameter("SchoolFilters", Linq.FirstOrDefault(SchoolFilterItems));
+                    ParameterHelper.Instance.SetParameter("SchoolFilters", SchoolFilterItems?.FirstOrDefault());
                 }
                 ParameterHelper.Instance.SetParameter("AvailableSchoolFilters", SchoolFilterItems);
                 // The category is passed through unencoded; with no selectedProductGroupIDs the
