@@ -281,9 +281,16 @@ namespace SylaTra.ViewModel.ViewModels
 
         public ICommand CallCommand => _callCommand ?? (_callCommand = new Command(async () =>
         {
-            // SUPPORT_NUMBER is put straight into a tel: URI. Exceptions from Launcher are not
-            // caught here.
-            await Launcher.OpenAsync(new Uri("tel:" + SystemConfiguration.SUPPORT_NUMBER));
+            // SUPPORT_NUMBER is put straight into a tel: URI. A device that cannot open it only
+            // logs the error.
+            try
+            {
+                await Launcher.OpenAsync(new Uri("tel:" + SystemConfiguration.SUPPORT_NUMBER));
+            }
+            catch (Exception ex)
+            {
+                Log.Error($"[DisclaimerViewModel] CallCommand Error: {ex}");
+            }
 
         }));
 
