@@ -286,11 +286,11 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                 quicklinksItems.Add(q);
         }
         
-        // The existing lists are cleared and refilled in place rather than replaced, so the change
-        // events raised afterwards are what tell bindings to reload.
-        QuickLinkItems.Clear();
-        QuickLinkSchoolCardItems.Clear();
-        ToolsQuickLinkItems.Clear();
+        // New lists are filled rather than the shown ones, so the change events raised afterwards
+        // hand bindings another list, which they reload.
+        _qickLinkItems = new List<QuickLinkGroup>();
+        _quickLinkSchoolCardItems = new List<QuickLinkSchoolGroup>();
+        _toolsQickLinkItems = new List<QuickLinkGroup>();
 
         // School cards are sorted by group title, while the other two lists keep the order in
         // which each group title first appears.

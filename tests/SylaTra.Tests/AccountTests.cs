@@ -180,7 +180,7 @@ namespace SylaTra.Tests
         }
 
         [Fact]
-        public void QuickLinks_TapAWebLink_OpensTheBrowser()
+        public void QuickLinks_TapAWebLink_OpensTheBrowser_AndARefreshShowsTheServicesLinks()
         {
             SignIn();
             var shell = (AppShellViewModel)Shell.Current.BindingContext;
@@ -191,6 +191,18 @@ namespace SylaTra.Tests
             Tap(page, o => o is QuickLinkItems q && q.Link.Text == "2021 Yearbooks");
 
             StartTests.WaitFor(() => DeviceLog.Entries.LastOrDefault() == "Launcher open https://www.google.com/");
+
+            var link = Service.DummyClientData.QuickLinksHomeItems[0].CardList[0].Link;
+            try
+            {
+                link.Text = "2022 Yearbooks";
+                ((QuickLinksViewModel)page.BindingContext).RefreshCommand.Execute(null);
+                StartTests.WaitFor(() => Descendants(page).OfType<Label>().Any(l => l.Text == "2022 Yearbooks"));
+            }
+            finally
+            {
+                link.Text = "2021 Yearbooks";
+            }
         }
     }
 }
