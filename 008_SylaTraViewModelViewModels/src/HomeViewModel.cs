@@ -270,12 +270,18 @@ namespace SylaTra.ViewModel.ViewModels
     /// <value>The quick link tapped command.</value>
     public ICommand<QuickLinkSchoolCardItems> QuickLinkTappedCommand => _quickLinkTappedCommand ??= new AsyncCommand<QuickLinkSchoolCardItems>(async q =>
     {
-      // IsBusy is set for the whole time HandleUrl is awaited, including the navigation.
+      // IsBusy is set for the whole time HandleUrl is awaited, including the navigation, and
+      // cleared however it ends.
       IsBusy = true;
 
-      await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
-
-      IsBusy = false;
+      try
+      {
+        await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
+      }
+      finally
+      {
+        IsBusy = false;
+      }
     });
 
     private Task HandleUrl(QuickLinkItemLink link, string clientKey, string groupTitle, string id)

@@ -109,8 +109,14 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                    (_schoolTappedCommand = new AsyncCommand<QuickLinkSchoolCardItems>(async q =>
                    {
                        IsBusy = true;
-                       await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
-                       IsBusy = false;
+                       try
+                       {
+                           await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
+                       }
+                       finally
+                       {
+                           IsBusy = false;
+                       }
                    }));
         }
     }
@@ -123,8 +129,14 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                    (_quickLinkTappedCommand = new AsyncCommand<QuickLinkItems>(async q =>
                    {
                        IsBusy = true;
-                       await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
-                       IsBusy = false;
+                       try
+                       {
+                           await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
+                       }
+                       finally
+                       {
+                           IsBusy = false;
+                       }
                    }));
         }
     }
