@@ -445,8 +445,9 @@ namespace SylaTra.ViewModel.ViewModels
           }
         }
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        CrashLogger.LogException(ex);
       }
     }
 
