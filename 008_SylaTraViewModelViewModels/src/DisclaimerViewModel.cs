@@ -194,6 +194,8 @@ namespace SylaTra.ViewModel.ViewModels
             {
                 _departments = value;
                 RaisePropertyChanged(() => Departments);
+                // WebView depends on Departments too.
+                RaisePropertyChanged(() => WebView);
             }
         }
 
