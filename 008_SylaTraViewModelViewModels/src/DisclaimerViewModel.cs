@@ -370,7 +370,7 @@ namespace SylaTra.ViewModel.ViewModels
             if (_parameters?.DisclaimerType == DisclaimerType.ContactUs)
             {
                 // we need to wait for config before we can check if aws chat is enabled
-                await Settings.AwsConfig.Load().ContinueWith(t => IsChatEnabled = !t.IsFaulted);
+                await Settings.AwsConfig.Load().ContinueWith(t => IsChatEnabled = !t.IsFaulted && Settings.AwsConfig.AwsChatEnabled);
 
                 // Without AWS chat, the fallback provider needs all four settings. Only then does
                 // the feature flag decide whether chat is enabled.
