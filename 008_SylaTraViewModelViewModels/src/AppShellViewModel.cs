@@ -311,10 +311,9 @@ namespace SylaTra.ViewModel.ViewModels
                                             var clientKeys = SystemConfiguration.SessionState.Students.Select(s => s.ClientKey).Distinct();
                                             foreach (var clientKey in clientKeys)
                                             {
-                                                // The match is a substring test, so a district key
-                                                // contained in a longer key also excludes that
-                                                // student's client key.
-                                                if (!districtsWithoutEmail.Any(x => x.Contains(clientKey)))
+                                                // The match is exact, so only a client key that is
+                                                // the key of a district without email is left out.
+                                                if (!districtsWithoutEmail.Contains(clientKey))
                                                 {
                                                     clientsCanRefundBalance.Add(clientKey);
                                                 }
