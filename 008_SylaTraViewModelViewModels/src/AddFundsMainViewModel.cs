@@ -59,17 +59,18 @@ namespace SylaTra.ViewModel.ViewModels
              {
                  if (arg.IsFaulted)
                  {
-                     // An expired session logs out and skips every message; other faults fall
-                     // through with whatever keys were collected before the failure.
+                     // An expired session logs out and skips every message; other faults show
+                     // the error, as the keys collected before the failure are not all there is.
                      if (arg.Exception?.InnerException is CALNOREN.JsonService.Client.NotAuthenticatedException)
                      {
                          this.Logout(true);
                          return;
                      }
+                     _messageDialog.SendMessage(TextProvider.GetText<BaseFormsViewModel>(LocalizationKeys.ERROR_UNKNOWN));
+                     return;
                  }
 
-                 // This message depends only on district settings, so it appears even when the
-                 // flag calls failed.
+                 // This message depends only on district settings.
                  if (!SessionState.AssociatedDistricts.Any(d => d.CanRequestStudentBalanceTransfer))
                  {
                      _messageDialog.SendMessage(TextProvider.GetText<AppShellViewModel>("gLJyb2crjl"));

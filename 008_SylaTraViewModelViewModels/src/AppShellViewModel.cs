@@ -261,6 +261,14 @@ namespace SylaTra.ViewModel.ViewModels
                                 },
                                 async completed =>
                                 {
+                                    // A failed flag request shows the error, not a count of the
+                                    // keys collected before it.
+                                    if (completed.IsFaulted)
+                                    {
+                                        _messageDialog.SendMessage(TextProvider.GetText<BaseFormsViewModel>(LocalizationKeys.ERROR_UNKNOWN));
+                                        return;
+                                    }
+
                                     // Checks run in order: some district allows transfers, then at
                                     // least two eligible students, then at least one with a
                                     // positive balance. The first failure shows its message and
