@@ -25,6 +25,7 @@ namespace SylaTra.ViewModel.ViewModels
     public class InvoicesViewModel : BaseFormsViewModel
     {
         private ITinyMessengerHub _messenger;
+        private TinyMessageSubscriptionToken _notificationQueuedToken;
 
         private ICommand _payInvoicesCommand;
         private ICommand _scheduledPaymentsCommand;
@@ -72,10 +73,10 @@ namespace SylaTra.ViewModel.ViewModels
 
             Log.Debug("[InvoicesViewModel] Start.");
             var hub = Ioc.Resolve<ITinyMessengerHub>();
-            // Each call to Start adds another subscription, so calling it twice makes every queued
-            // notification trigger the drain twice; the drain itself is harmless to repeat because
-            // the queue empties.
-            hub.Subscribe<NotificationQueuedMessage>(m => { ProcessMessages(); });
+            // Start runs each time the screen shows, so the subscription of the call before is
+            // replaced and every queued notification triggers one drain.
+            hub.Unsubscribe<NotificationQueuedMessage>(_notificationQueuedToken);
+            _notificationQueuedToken = hub.Subscribe<NotificationQueuedMessage>(m => { ProcessMessages(); });
             Log.Debug("[InvoicesViewModel] Start Completed.");
 
         }
