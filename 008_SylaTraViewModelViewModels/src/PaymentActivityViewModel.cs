@@ -195,10 +195,9 @@ namespace SylaTra.ViewModel.ViewModels
 
 				StudentsList = studentsWithPlaceholder;
 				
-				// Assigns the field rather than the property, so no change notification is raised
-				// for SelectedStudent or SelectedStudentText here. Index 0 always exists because
-				// the placeholder is added first.
-				_selectedStudent = StudentsList[0];
+				// The full history is shown, so the selection is "all students", which is null as
+				// when the placeholder row is picked; the caption follows.
+				SelectedStudent = null;
 			});
 			Log.Debug("[PaymentActivityViewModel] Refresh Complete");
 
