@@ -72,9 +72,8 @@ namespace SylaTra.ViewModel.ViewModels
                     {
                         var exc = args.Exception?.InnerException;
 
-                        // Cancellation and lost authentication return early. Communication and
-                        // JSON service failures are only logged, so Init still completes and the
-                        // screen stays usable.
+                        // Cancellation and lost authentication return early. Other failures are
+                        // only logged, so Init still completes and the screen stays usable.
                         if (exc is OperationCanceledException)
                         {
                             Log.Debug($"[StoreViewModel] Init. Operation Cancelled");
@@ -96,6 +95,10 @@ namespace SylaTra.ViewModel.ViewModels
                         else if (args.Exception?.InnerException is JsonServiceException jex)
                         {
                             Log.Debug($"[StoreViewModel] Init Json Service Exception: {jex.Message}");
+                        }
+                        else
+                        {
+                            Log.Error("[StoreViewModel] Init Error", exc);
                         }
                     }
                 }
