@@ -7,6 +7,7 @@ using System.Windows.Input;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
 using SylaTra.Application.Common.Helpers;
+using SylaTra.Application.Common.Interfaces;
 using SylaTra.Application.Common.Logging;
 using SylaTra.Application.Common.Models;
 using static SylaTra.Application.Common.SystemConfiguration;
@@ -158,6 +159,10 @@ namespace SylaTra.ViewModel.ViewModels
                         this.Logout(true);
                         return;
                     }
+
+                    // Any other failure shows the error and keeps the list shown.
+                    Ioc.Resolve<IMessageDialog>().SendMessage(TextProvider.GetText<BaseFormsViewModel>(LocalizationKeys.ERROR_UNKNOWN));
+                    return;
                 }
           
                 PaymentMethods.Clear();
