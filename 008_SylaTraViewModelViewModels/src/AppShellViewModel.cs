@@ -261,6 +261,14 @@ namespace SylaTra.ViewModel.ViewModels
                                 },
                                 async completed =>
                                 {
+                                    // A failed flag request shows the error, not a count of the
+                                    // keys collected before it.
+                                    if (completed.IsFaulted)
+                                    {
+                                        _messageDialog.SendMessage(TextProvider.GetText<BaseFormsViewModel>(LocalizationKeys.ERROR_UNKNOWN));
+                                        return;
+                                    }
+
                                     // Checks run in order: some district allows transfers, then at
                                     // least two eligible students, then at least one with a
                                     // positive balance. The first failure shows its message and
@@ -311,10 +319,9 @@ namespace SylaTra.ViewModel.ViewModels
                                             var clientKeys = SystemConfiguration.SessionState.Students.Select(s => s.ClientKey).Distinct();
                                             foreach (var clientKey in clientKeys)
                                             {
-                                                // The match is a substring test, so a district key
-                                                // contained in a longer key also excludes that
-                                                // student's client key.
-                                                if (!districtsWithoutEmail.Any(x => x.Contains(clientKey)))
+                                                // The match is exact, so only a client key that is
+                                                // the key of a district without email is left out.
+                                                if (!districtsWithoutEmail.Contains(clientKey))
                                                 {
                                                     clientsCanRefundBalance.Add(clientKey);
                                                 }

@@ -194,6 +194,8 @@ namespace SylaTra.ViewModel.ViewModels
             {
                 _departments = value;
                 RaisePropertyChanged(() => Departments);
+                // WebView depends on Departments too.
+                RaisePropertyChanged(() => WebView);
             }
         }
 
@@ -281,9 +283,16 @@ namespace SylaTra.ViewModel.ViewModels
 
         public ICommand CallCommand => _callCommand ?? (_callCommand = new Command(async () =>
         {
-            // SUPPORT_NUMBER is put straight into a tel: URI. Exceptions from Launcher are not
-            // caught here.
-            await Launcher.OpenAsync(new Uri("tel:" + SystemConfiguration.SUPPORT_NUMBER));
+            // SUPPORT_NUMBER is put straight into a tel: URI. A device that cannot open it only
+            // logs the error.
+            try
+            {
+                await Launcher.OpenAsync(new Uri("tel:" + SystemConfiguration.SUPPORT_NUMBER));
+            }
+            catch (Exception ex)
+            {
+                Log.Error($"[DisclaimerViewModel] CallCommand Error: {ex}");
+            }
 
         }));
 
@@ -361,7 +370,7 @@ namespace SylaTra.ViewModel.ViewModels
             if (_parameters?.DisclaimerType == DisclaimerType.ContactUs)
             {
                 // we need to wait for config before we can check if aws chat is enabled
-                await Settings.AwsConfig.Load().ContinueWith(t => IsChatEnabled = !t.IsFaulted);
+                await Settings.AwsConfig.Load().ContinueWith(t => IsChatEnabled = !t.IsFaulted && Settings.AwsConfig.AwsChatEnabled);
 
                 // Without AWS chat, the fallback provider needs all four settings. Only then does
                 // the feature flag decide whether chat is enabled.

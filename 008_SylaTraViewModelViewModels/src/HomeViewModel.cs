@@ -270,12 +270,18 @@ namespace SylaTra.ViewModel.ViewModels
     /// <value>The quick link tapped command.</value>
     public ICommand<QuickLinkSchoolCardItems> QuickLinkTappedCommand => _quickLinkTappedCommand ??= new AsyncCommand<QuickLinkSchoolCardItems>(async q =>
     {
-      // IsBusy is set for the whole time HandleUrl is awaited, including the navigation.
+      // IsBusy is set for the whole time HandleUrl is awaited, including the navigation, and
+      // cleared however it ends.
       IsBusy = true;
 
-      await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
-
-      IsBusy = false;
+      try
+      {
+        await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
+      }
+      finally
+      {
+        IsBusy = false;
+      }
     });
 
     private Task HandleUrl(QuickLinkItemLink link, string clientKey, string groupTitle, string id)
@@ -327,8 +333,8 @@ namespace SylaTra.ViewModel.ViewModels
           else
           {
             // Falls back to the first available filter, which is null when no student has a
-            // matching district and enrollment.
-            ParameterHelper.Instance.SetParameter("SchoolFilters", SchoolFilterItems.FirstOrDefault());
+            // matching district and enrollment, or the session has no student list.
+            ParameterHelper.Instance.SetParameter("SchoolFilters", SchoolFilterItems?.FirstOrDefault());
           }
           ParameterHelper.Instance.SetParameter("AvailableSchoolFilters", SchoolFilterItems);
           return Shell.Current.GoToAsync($"storepage?groups={selectedProductGroupId}");
@@ -439,8 +445,9 @@ namespace SylaTra.ViewModel.ViewModels
           }
         }
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        CrashLogger.LogException(ex);
       }
     }
 

@@ -109,8 +109,14 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                    (_schoolTappedCommand = new AsyncCommand<QuickLinkSchoolCardItems>(async q =>
                    {
                        IsBusy = true;
-                       await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
-                       IsBusy = false;
+                       try
+                       {
+                           await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
+                       }
+                       finally
+                       {
+                           IsBusy = false;
+                       }
                    }));
         }
     }
@@ -123,8 +129,14 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                    (_quickLinkTappedCommand = new AsyncCommand<QuickLinkItems>(async q =>
                    {
                        IsBusy = true;
-                       await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
-                       IsBusy = false;
+                       try
+                       {
+                           await HandleUrl(q.Link, q.ClientKey, q.GroupTitle, q.Id);
+                       }
+                       finally
+                       {
+                           IsBusy = false;
+                       }
                    }));
         }
     }
@@ -169,7 +181,7 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                 GetStoreSchoolsList();
                 // A school is matched only when the link's client key names an associated district
                 // and its id matches a SchoolSID in that district; otherwise the first available
-                // filter is used, which is null when there are none.
+                // filter is used, which is null when there are none or no student list.
                 var school = SessionState.AssociatedDistricts?.FirstOrDefault(x => x.DistrictKey == clientKey)?.Schools?.FirstOrDefault(x => x.SchoolSID == id);
                 if (!string.IsNullOrEmpty(school?.SchoolSID))
                 {
@@ -177,7 +189,7 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                 }
                 else
                 {
-                    ParameterHelper.Instance.SetParameter("SchoolFilters", Linq.FirstOrDefault(SchoolFilterItems));
+                    ParameterHelper.Instance.SetParameter("SchoolFilters", SchoolFilterItems?.FirstOrDefault());
                 }
                 ParameterHelper.Instance.SetParameter("AvailableSchoolFilters", SchoolFilterItems);
                 // The category is passed through unencoded; with no selectedProductGroupIDs the
@@ -286,11 +298,11 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                 quicklinksItems.Add(q);
         }
         
-        // The existing lists are cleared and refilled in place rather than replaced, so the change
-        // events raised afterwards are what tell bindings to reload.
-        QuickLinkItems.Clear();
-        QuickLinkSchoolCardItems.Clear();
-        ToolsQuickLinkItems.Clear();
+        // New lists are filled rather than the shown ones, so the change events raised afterwards
+        // hand bindings another list, which they reload.
+        _qickLinkItems = new List<QuickLinkGroup>();
+        _quickLinkSchoolCardItems = new List<QuickLinkSchoolGroup>();
+        _toolsQickLinkItems = new List<QuickLinkGroup>();
 
         // School cards are sorted by group title, while the other two lists keep the order in
         // which each group title first appears.
