@@ -132,13 +132,13 @@ namespace SylaTra.Service
 
         /// <summary>
         /// Returns the shared profile instance itself, so any change made by a caller persists for
-        /// later sign-ins. An unknown token gives a default pair with a null Value, and looking
-        /// that up throws ArgumentNullException.
+        /// later sign-ins. An unknown token gives a default pair with a null Value, and so null.
         /// </summary>
         public MobileParentProfileResponse GetParentProfile(string token)
         {
             if (string.IsNullOrEmpty(token)) return null;
             var requestUser = GetUser(token);
+            if (requestUser.Value == null) return null;
 
             ParentProfiles.TryGetValue(requestUser.Value, out var profile);
             return profile;
