@@ -134,6 +134,12 @@ namespace SylaTra.Application.Common
                 case ServiceEnums.MobileLogonResultType.SessionExpired:
                     result = LoginResult.SessionExpired;
                     break;
+                case ServiceEnums.MobileLogonResultType.IncompleteMFA:
+                    result = LoginResult.IncompleteMFA;
+                    break;
+                case ServiceEnums.MobileLogonResultType.InvalidOTP:
+                    result = LoginResult.InvalidOTP;
+                    break;
                 case ServiceEnums.MobileLogonResultType.Undefined:
                     result = LoginResult.Undefined;
                     break;

@@ -1,7 +1,11 @@
 using System.Linq;
+using System.Reflection;
 using SylaTra.Application.Common;
 using SylaTra.Application.Common.Enums;
 using SylaTra.Service;
+using SylaTra.Service.Enums;
+using SylaTra.Service.Interfaces;
+using SylaTra.Service.Models;
 using Xunit;
 
 namespace SylaTra.Tests
@@ -29,6 +33,27 @@ namespace SylaTra.Tests
 
             Assert.Equal(LoginResult.Failed, model.Result);
             Assert.Null(model.SecurityToken);
+        }
+
+        /// <summary>Answers every call with a sign-in result of the kind it holds.</summary>
+        public class LogonEndpoint : DispatchProxy
+        {
+            public MobileLogonResultType Result;
+            protected override object Invoke(MethodInfo targetMethod, object[] args) => new LoginResponse { LoginResult = Result };
+        }
+
+        [Fact]
+        public void Login_AwaitingMfaOrWithABadCode_GivesThoseResults()
+        {
+            var endpoint = DispatchProxy.Create<IEndpoint, LogonEndpoint>();
+            var client = new EndpointClient(endpoint);
+
+            ((LogonEndpoint)(object)endpoint).Result = MobileLogonResultType.IncompleteMFA;
+            Assert.Equal(LoginResult.IncompleteMFA, client.Login("demo", "test12", false, "1.0.0", "tests").Result);
+            ((LogonEndpoint)(object)endpoint).Result = MobileLogonResultType.InvalidOTP;
+            Assert.Equal(LoginResult.InvalidOTP, client.VerifyMfaCode("token", "success", "123456", false).Result);
+            ((LogonEndpoint)(object)endpoint).Result = MobileLogonResultType.InvalidPassword;
+            Assert.Equal(LoginResult.Failed, client.Login("demo", "wrong", false, "1.0.0", "tests").Result);
         }
 
         [Fact]

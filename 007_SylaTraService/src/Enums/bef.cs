@@ -41,13 +41,8 @@ namespace SylaTra.Service.Enums
 		/// Undefined is -1, so it sits apart from every value the enum lists as a result.
 		/// </summary>
 		Undefined = -1,
-		/// <summary>
-		/// These share values with InvalidLoginName and InvalidPassword, so a received 1 or 2
-		/// cannot tell the two meanings apart, and a switch cannot have a case for both names of
-		/// one value.
-		/// </summary>
-		IncompleteMFA = 1,
-		InvalidOTP = 2,
+		IncompleteMFA = 8,
+		InvalidOTP = 9,
 	}
 
 	public enum StudentBalanceTransferResult
