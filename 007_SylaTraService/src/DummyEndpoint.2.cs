@@ -400,9 +400,9 @@ namespace SylaTra.Service
         {
             var user = DummyUserManager.Instance.GetParentProfile(token);
 
-            // Unlike the summary, the supplemental fee here ignores the payment method, so
-            // "demoannualfee" is always charged 1.00, even by echeck.
-            decimal supplementalFee = user.UserLoginID.Equals("demoannualfee") ? 1.00M : 0;
+            // As in the summary, "demoannualfee" is charged 1.00 for a known method other than echeck.
+            string paymentMethodType = DummyClientData.PaymentMethods.FirstOrDefault(x => x.PaymentMethodKey == paymentMethodKey)?.PaymentMethodType;
+            decimal supplementalFee = user.UserLoginID.Equals("demoannualfee") && !string.IsNullOrEmpty(paymentMethodType) && paymentMethodType != "echeck" ? 1.00M : 0;
 
             var districtGroups = items.GroupBy(i => i.ClientKey);
 

@@ -196,10 +196,10 @@ namespace SylaTra.Service
             // Unlike the preview, there is no whitelist and no minimum-order check here.
             promoCode = promoCode != null && promoCode.ToLower() != "save $5" && promoCode.ToLower() != "save$5" ? promoCode : null;
             var laParentProfile = DummyUserManager.Instance.GetParentProfile(token);
+            var laPaymentMethod = DummyClientData.PaymentMethods.FirstOrDefault(x => x.PaymentMethodKey == paymentMethodKey)?.PaymentMethodType;
             var laAnnualFee = 0m;
-            // At checkout the annual fee applies to this login whatever payment method is used, so
-            // it can differ from what the preview showed for echeck.
-            if (laParentProfile.UserLoginID.Equals("demoannualfee"))
+            // At checkout the annual fee applies as the preview showed it: not for echeck.
+            if (laParentProfile.UserLoginID.Equals("demoannualfee") && !string.IsNullOrEmpty(laPaymentMethod) && laPaymentMethod != "echeck")
                 laAnnualFee = 1.00M;
             var basket = GetBasket(token, basketKey, promoCode, cancellationToken);
             var confirms = new List<MobileCartConfirmation>();
