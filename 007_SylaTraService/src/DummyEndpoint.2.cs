@@ -414,9 +414,7 @@ namespace SylaTra.Service
                 // throws.
                 var districtName = DummyClientData.Districts.FirstOrDefault(s => s.DistrictSID == item.Key)
                     .DistrictName;
-                // The seed is the current millisecond (0-999), so groups handled within the same
-                // millisecond get the same OrderID.
-                Random rnd = new Random(System.DateTime.UtcNow.Millisecond);
+                Random rnd = new Random();
                 response.Items.Add(new MobilePaymentResponseItem
                 {
                     OrderID = rnd.Next(1000000, 9999999).ToString(),

@@ -417,9 +417,7 @@ namespace SylaTra.Service
                 // Each group's ClientKey must equal some district's DistrictSID. Otherwise
                 // FirstOrDefault yields null and reading DistrictName throws.
                 string businessAs = DummyClientData.Districts.FirstOrDefault(s => s.DistrictSID == item.Key).DistrictName;
-                // Seeding with the current millisecond means groups handled within the same
-                // millisecond get the same OrderID sequence.
-                Random random = new Random(DateTime.UtcNow.Millisecond);
+                Random random = new Random();
 
                 // Only the first item of a group is tested. A 99.99 amount there marks the whole
                 // group as declined, with no fee and a zero total.
