@@ -310,7 +310,7 @@ namespace SylaTra.Service
                 HouseholdId = GenerateRandomString(8),
                 CanBeFunded = true,
                 PendingAmount = 15,
-                Enrollments = new List<MobileEnrollment> { dummyEnrollments[0] },
+                Enrollments = new List<MobileEnrollment> { dummyEnrollments[3] },
                 LowBalanceThreshold = 10,
                 SendLowBalanceNotification = true,
                 DailySpendingLimitAmount = 20m,
