@@ -34,9 +34,9 @@ namespace SylaTra.Service
             }
 
             // The client filter runs after the type filter, so every branch returns only products
-            // whose ClientKey matches. Count above still holds the total of all demo products, not
-            // the filtered count.
+            // whose ClientKey matches, and Count is the number returned.
             products.Products = products.Products.Where(x => x.ClientKey == clientKey).ToList();
+            products.Count = products.Products.Count;
 
             return products;
         }
@@ -172,8 +172,7 @@ namespace SylaTra.Service
             for (var i = 0; i < stockOptionsList.Count; i++)
             {
                 var option = stockOptionsList[i];
-                // Only the first source option is marked standard. SortOrder is pre-incremented
-                // from 1, so the numbering starts at 2, not 1.
+                // Only the first source option is marked standard. SortOrder counts from 1.
                 var stockOption = new MobileStockOption
                 {
                     IsStandardOption = i == 0,
@@ -185,7 +184,7 @@ namespace SylaTra.Service
                     Eligibility = option.Eligibility,
                     QuantityAvailable = 50,
                     QuantityUnlimited = true,
-                    SortOrder = ++sortOrder,
+                    SortOrder = sortOrder++,
                 };
                 stockOptions.Add(stockOption);
             }
@@ -225,15 +224,15 @@ namespace SylaTra.Service
             var valueToReduct = 0.0;
             var isPercentOff = false;
             // '$' is checked before '%', so a code holding both is treated as a flat amount. A
-            // non-null code with neither sign leaves valueToReduct at 0, so prices pass through
-            // unchanged.
+            // non-null code with neither sign, or with no number after it, leaves valueToReduct at
+            // 0, so prices pass through unchanged.
             if (promoCode != null && promoCode.Contains("$"))
             {
-                valueToReduct = Convert.ToDouble(promoCode.ToLower().Split('$').LastOrDefault());
+                double.TryParse(promoCode.ToLower().Split('$').LastOrDefault(), out valueToReduct);
             }
             else if (promoCode != null && promoCode.Contains("%"))
             {
-                valueToReduct = Convert.ToDouble(promoCode.ToLower().Split('%').LastOrDefault());
+                double.TryParse(promoCode.ToLower().Split('%').LastOrDefault(), out valueToReduct);
                 isPercentOff = true;
             }
             foreach (var item in storeBasketList)
