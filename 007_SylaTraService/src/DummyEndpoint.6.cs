@@ -319,6 +319,7 @@ namespace SylaTra.Service
                     linkedCard.HouseholdId = null;
                     linkedCard.LinkedToHousehold = false;
                     linkedCard.GreenlightChildLinkRejected = false;
+                    DummyClientData.GreenlightStudentBalances.Where(x => x.ChildId == linkedCard.Id).ToList().ForEach(x => { x.HouseholdId = null; x.LinkedToHousehold = false; });
                     // These student flags are cleared only to be set again below, so the student
                     // ends up enabled with the new card's balance.
                     student.IsGreenLightEnabled = false;
@@ -551,7 +552,7 @@ namespace SylaTra.Service
         }
         public void UpdateParentOption(string token, string name, bool val, CancellationToken cancellationToken)
         {
-            DummyClientData.GreenlightAdLargeHide = true;
+            DummyClientData.GreenlightAdLargeHide = val;
         }
         #endregion
 
