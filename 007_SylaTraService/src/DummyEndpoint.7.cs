@@ -116,11 +116,11 @@ namespace SylaTra.Service
 						fpCancelApproved.FamilyPass.FamilyPassStatus = "canceled";
 						fpCancelApproved.FamilyPass.FamilyPassCancelRequested = true;
 						return (fpCancelApproved, default);
-					// Returns the stored status as is, but "fpexpired" mutates this same object to
-					// "expired" and never resets it, so after one "fpexpired" call "fpactive" also
-					// sees "expired".
+					// "fpexpired" sets this same object to "expired", so "fpactive" sets it back.
 					case "fpactive":
-						return (DummyClientData.FamilyPassRegistrations["active"], default);
+						var fpActive = DummyClientData.FamilyPassRegistrations["active"];
+						fpActive.FamilyPass.FamilyPassStatus = "active";
+						return (fpActive, default);
 					case "fpexpired":
 						var fpExpired = DummyClientData.FamilyPassRegistrations["active"];
 						fpExpired.FamilyPass.FamilyPassStatus = "expired";
