@@ -400,9 +400,9 @@ namespace SylaTra.Service
         {
             var user = DummyUserManager.Instance.GetParentProfile(token);
 
-            // Unlike the summary, the supplemental fee here ignores the payment method, so
-            // "demoannualfee" is always charged 1.00, even by echeck.
-            decimal supplementalFee = user.UserLoginID.Equals("demoannualfee") ? 1.00M : 0;
+            // As in the summary, "demoannualfee" is charged 1.00 for a known method other than echeck.
+            string paymentMethodType = DummyClientData.PaymentMethods.FirstOrDefault(x => x.PaymentMethodKey == paymentMethodKey)?.PaymentMethodType;
+            decimal supplementalFee = user.UserLoginID.Equals("demoannualfee") && !string.IsNullOrEmpty(paymentMethodType) && paymentMethodType != "echeck" ? 1.00M : 0;
 
             var districtGroups = items.GroupBy(i => i.ClientKey);
 
@@ -414,9 +414,7 @@ namespace SylaTra.Service
                 // throws.
                 var districtName = DummyClientData.Districts.FirstOrDefault(s => s.DistrictSID == item.Key)
                     .DistrictName;
-                // The seed is the current millisecond (0-999), so groups handled within the same
-                // millisecond get the same OrderID.
-                Random rnd = new Random(System.DateTime.UtcNow.Millisecond);
+                Random rnd = new Random();
                 response.Items.Add(new MobilePaymentResponseItem
                 {
                     OrderID = rnd.Next(1000000, 9999999).ToString(),
