@@ -36,10 +36,14 @@ namespace SylaTra.Application.Common.ViewModels
 
             Log.Debug($"{instanceName} ApplyQueryAttributes Has Parameter of {typeof(T).Name}");
 
-            //pass result to virtual method for input processing
-            OnParameterChange(item);
+            //pass result to virtual method for input processing; its end, or its error, is logged once it ends
+            OnParameterChange(item).ContinueWith(t =>
+            {
+                if (t.IsFaulted)
+                    Log.Error($"{instanceName} OnParameterChange failed.", t.Exception);
 
-            Log.Debug($"{instanceName} ApplyQueryAttributes Completed");
+                Log.Debug($"{instanceName} ApplyQueryAttributes Completed");
+            });
         }
 
         /// <summary>
