@@ -2,7 +2,7 @@
 
 namespace SylaTra.Android
 {
-	// The resource ids the code uses that neither Resource.designer.cs nor Resource.2.designer.cs holds;
+	// The resource ids the code uses that neither Resource.designer.cs nor Resource.Dimension.designer.cs holds;
 	// they name the files under Resources/.
 	public partial class Resource
 	{
