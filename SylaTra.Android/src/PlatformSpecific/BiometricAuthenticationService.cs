@@ -36,10 +36,10 @@ namespace SylaTra.Android.PlatformSpecific
         {
             get
             {
-                var fingerPrintManager = MainActivity.ApplicationContext.GetSystemService(Context.KeyguardService) as KeyguardManager;
+                var keyguardManager = MainActivity.ApplicationContext.GetSystemService(Context.KeyguardService) as KeyguardManager;
                 // All four checks must pass: sensor present, at least one enrolled finger, a
                 // secure lock screen, and the UseBiometric permission granted.
-                if (_fingerPrintManager.IsHardwareDetected && _fingerPrintManager.HasEnrolledFingerprints && fingerPrintManager.IsKeyguardSecure && ContextCompat.CheckSelfPermission(MainActivity, Manifest.Permission.UseBiometric) == Permission.Granted)
+                if (_fingerPrintManager.IsHardwareDetected && _fingerPrintManager.HasEnrolledFingerprints && keyguardManager.IsKeyguardSecure && ContextCompat.CheckSelfPermission(MainActivity, Manifest.Permission.UseBiometric) == Permission.Granted)
                 {
                     return true;
                 }
