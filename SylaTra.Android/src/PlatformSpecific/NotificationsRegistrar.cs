@@ -3,7 +3,7 @@ using SylaTra.Application.Common;
 using SylaTra.Application.Common.Logging;
 using System;
 using System.Linq;
-using AnotherApplication = Android.App.Application;
+using AApplication = Android.App.Application;
 using FirebaseApp = Firebase.FirebaseApp;
 
 
@@ -17,7 +17,7 @@ namespace SylaTra.Android.PlatformSpecific
         /// <summary>
         /// The context
         /// </summary>
-        private readonly global::Android.Content.Context _context = AnotherApplication.Context;
+        private readonly global::Android.Content.Context _context = AApplication.Context;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="NotificationsRegistrar"/> class.
