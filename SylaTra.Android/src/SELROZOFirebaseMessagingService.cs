@@ -155,7 +155,7 @@ namespace SylaTra.Android
             var iconBitmap = global::Android.Graphics.BitmapFactory.DecodeResource(Resources, Resource.Mipmap.selrozo_logo);
 
             // Check our OS version
-            if ((int)global::Android.OS.Build.VERSION.SdkInt < (int)BuildVersionCodes.O)
+            if (global::Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 // Using pre-Android O so use the Notification class and skip channels.
                 using (var builder = new Notification.Builder(this)
@@ -190,7 +190,7 @@ namespace SylaTra.Android
         {
             // Below Lollipop the full-colour logo is used, since the monochrome status icon
             // resource is meant for the later tinting style.
-            if ((int)global::Android.OS.Build.VERSION.SdkInt < (int)BuildVersionCodes.Lollipop)
+            if (global::Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             {
                 //Don't want to crash app if OS is not defined for user
                 return Resource.Mipmap.selrozo_logo;
