@@ -65,7 +65,7 @@ namespace SylaTra.Android.PlatformSpecific
         }
 
         /// <summary>
-        /// Gets log cat information.  The information is limited to MySchooBucks log messages.
+        /// Gets log cat information.  The information is limited to SylaTra log messages.
         /// To log this information, use the Log class instead of Debug.
         /// </summary>
         /// <returns>Gets log cat information for SylaTra only.</returns>
