@@ -218,7 +218,7 @@ namespace SylaTra.Service
             var invoiceBasketList = DummyClientData.InvoiceBasketList;
 
             // The result is discarded. This call only advances the shared random state.
-            var _ = GetRandomList((DummyClientData.Students));
+            var _ = GetRandomList(DummyClientData.Students);
 
             var newStoreBasketList = new List<MobileStoreBasketItem>();
             var valueToReduct = 0.0;
@@ -347,7 +347,7 @@ namespace SylaTra.Service
                     // InvoiceKey is not among the demo invoices.
                     if (!Double.TryParse(item.Payment, out finalPayment))
                     {
-                        finalPayment = (Double)(Double)invoice.Items.Sum(x => x.InvoiceItemTotalPayments);
+                        finalPayment = (Double)invoice.Items.Sum(x => x.InvoiceItemTotalPayments);
                     }
                     invoiceBasketItem.FirstOrDefault().Price = finalPayment;
                     continue;
@@ -357,7 +357,7 @@ namespace SylaTra.Service
                     var finalPayment = 0.0;
                     if (!Double.TryParse(item.Payment, out finalPayment))
                     {
-                        finalPayment = (Double)(Double)invoice.Items.Sum(x => x.InvoiceItemTotalPayments);
+                        finalPayment = (Double)invoice.Items.Sum(x => x.InvoiceItemTotalPayments);
                     }
                     DummyClientData.InvoiceBasketList.Add(new MobileInvoiceBasketItem
                     {
