@@ -382,7 +382,7 @@ namespace SylaTra.Service
             // Each sample student shows one eligibility case: purchasable with a stock option, not
             // eligible, needing a required product first, at the purchase limit, or blocked by an
             // invoice due.
-            var results = new List<MobileProductHouseholdStudent>
+            return new List<MobileProductHouseholdStudent>
             {
                 new MobileProductHouseholdStudent
                 {
@@ -420,8 +420,6 @@ namespace SylaTra.Service
                     StudentNumber = "10004"
                 }
             };
-
-            return results;
         }
 
         public GetStudentProductStockOptionsResponse? GetStockOptionsForStudent(string token, string clientKey, string studentKey, string productKey, CancellationToken cancellationToken = default)

@@ -76,11 +76,9 @@ namespace SylaTra.Service
                 if (matchingSchoolSIDs == null)
                     return new GetSchoolsResponse();
 
-                var listSchoolSIDs = matchingSchoolSIDs;
-
                 // The query is lazy, so mapping entries are re-enumerated for each school during
                 // AddRange.
-                var schoolList = DummyClientData.Schools.Where(s => listSchoolSIDs.Contains(s.SchoolSID));
+                var schoolList = DummyClientData.Schools.Where(s => matchingSchoolSIDs.Contains(s.SchoolSID));
                 var response = new GetSchoolsResponse();
 
                 if (schoolList != null)

@@ -448,9 +448,7 @@ namespace SylaTra.Service
         { 
             
             // Null when no entry has this card Id.
-            var studentBal = DummyClientData.GreenlightStudentBalances.Where(x => x.ChildId == childId).FirstOrDefault();
-
-            return studentBal;
+            return DummyClientData.GreenlightStudentBalances.Where(x => x.ChildId == childId).FirstOrDefault();
         }
 
         public (StudentBalanceTransferResponse Response, StatusResponseV2 Status) RefundStudentBalance(
@@ -479,13 +477,11 @@ namespace SylaTra.Service
         {
             // FamilyId is a fresh random 8-digit string on each call, so it is not stable between
             // requests.
-            var result = new MobileGreenlightHouseholdBalances()
+            return new MobileGreenlightHouseholdBalances()
             {
                 FamilyId = GenerateRandomNumberString(8),
                 ChildAccountBalances = DummyClientData.GreenlightStudentBalances
             };
-
-            return result;
         }
         #endregion
 
