@@ -334,11 +334,11 @@ namespace SylaTra.Service
         /// </summary>
         private static T? SimulateEndpoint<T>(Func<T>? func)
         {
-            var lnSeed = new Random().Next(500, 1500);
+            var delay = new Random().Next(500, 1500);
 
             try
             {
-                System.Threading.Thread.Sleep(lnSeed);
+                System.Threading.Thread.Sleep(delay);
 
                 if (func != null)
                 {

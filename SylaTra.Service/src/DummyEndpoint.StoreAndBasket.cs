@@ -387,16 +387,16 @@ namespace SylaTra.Service
             {
                 // Basket items with no matching key in the update list are left untouched. Keys in
                 // the update list that match nothing in the basket are ignored silently.
-                var _basket = basketItems.FirstOrDefault(x => x.BasketItemKey == b.BasketItemKey);
-                if (_basket == null)
+                var update = basketItems.FirstOrDefault(x => x.BasketItemKey == b.BasketItemKey);
+                if (update == null)
                 {
                     return;
                 }
-                b.Quantity = _basket.Quantity;
+                b.Quantity = update.Quantity;
                 // Currency style lets values such as "$3.50" parse, using the current culture's
                 // symbol and separators. If parsing fails, the quantity is still updated but the
                 // price is kept.
-                if (Double.TryParse(_basket.UnitPrice, System.Globalization.NumberStyles.Currency, null, out var value))
+                if (Double.TryParse(update.UnitPrice, System.Globalization.NumberStyles.Currency, null, out var value))
                 {
                     b.Price = value;
                 }
