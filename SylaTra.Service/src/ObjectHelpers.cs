@@ -19,31 +19,31 @@ namespace SylaTra.Service
         {
             var objectType = myobj.GetType();
             var target = typeof(T);
-            var x = (T)Activator.CreateInstance(target, false);
-            var z = from source in objectType.GetMembers().ToList()
+            var result = (T)Activator.CreateInstance(target, false);
+            var sourceProperties = from source in objectType.GetMembers().ToList()
                     where source.MemberType == MemberTypes.Property
                     select source;
-            IEnumerable<MemberInfo> d;
-            d = from source in target.GetMembers().ToList()
+            IEnumerable<MemberInfo> targetProperties;
+            targetProperties = from source in target.GetMembers().ToList()
                 where source.MemberType == MemberTypes.Property
                 select source;
-            // The filter compares d with itself, so it keeps every property of T. Properties that
-            // the source lacks are dropped by the null check below.
-            var members = d.Where(memberInfo => d.Select(c => c.Name)
+            // The filter compares targetProperties with itself, so it keeps every property of T.
+            // Properties that the source lacks are dropped by the null check below.
+            var members = targetProperties.Where(memberInfo => targetProperties.Select(c => c.Name)
                .ToList().Contains(memberInfo.Name)).ToList();
 
             foreach (var memberInfo in members)
             {
-                var propertyInfo = typeof(T).GetProperty(memberInfo.Name);
-                var propertyInfo1 = myobj.GetType().GetProperty(memberInfo.Name);
-                if (propertyInfo1 == null) continue;
-                var value = propertyInfo1.GetValue(myobj, null);
+                var targetProperty = typeof(T).GetProperty(memberInfo.Name);
+                var sourceProperty = myobj.GetType().GetProperty(memberInfo.Name);
+                if (sourceProperty == null) continue;
+                var value = sourceProperty.GetValue(myobj, null);
                 // Throws if the value's type does not fit the target property, or if the target
                 // property has no setter.
-                propertyInfo.SetValue(x, value, null);
+                targetProperty.SetValue(result, value, null);
             }
 
-            return x;
+            return result;
         }
 
         /// <summary>
