@@ -218,7 +218,7 @@ namespace SylaTra.Service
             var invoiceBasketList = DummyClientData.InvoiceBasketList;
 
             // The result is discarded. This call only advances the shared random state.
-            var _ = GetRandomList((DummyClientData.Students));
+            var _ = GetRandomList(DummyClientData.Students);
 
             var newStoreBasketList = new List<MobileStoreBasketItem>();
             var valueToReduct = 0.0;
@@ -347,7 +347,7 @@ namespace SylaTra.Service
                     // InvoiceKey is not among the demo invoices.
                     if (!Double.TryParse(item.Payment, out finalPayment))
                     {
-                        finalPayment = (Double)(Double)invoice.Items.Sum(x => x.InvoiceItemTotalPayments);
+                        finalPayment = (Double)invoice.Items.Sum(x => x.InvoiceItemTotalPayments);
                     }
                     invoiceBasketItem.FirstOrDefault().Price = finalPayment;
                     continue;
@@ -357,7 +357,7 @@ namespace SylaTra.Service
                     var finalPayment = 0.0;
                     if (!Double.TryParse(item.Payment, out finalPayment))
                     {
-                        finalPayment = (Double)(Double)invoice.Items.Sum(x => x.InvoiceItemTotalPayments);
+                        finalPayment = (Double)invoice.Items.Sum(x => x.InvoiceItemTotalPayments);
                     }
                     DummyClientData.InvoiceBasketList.Add(new MobileInvoiceBasketItem
                     {
@@ -387,16 +387,16 @@ namespace SylaTra.Service
             {
                 // Basket items with no matching key in the update list are left untouched. Keys in
                 // the update list that match nothing in the basket are ignored silently.
-                var _basket = basketItems.FirstOrDefault(x => x.BasketItemKey == b.BasketItemKey);
-                if (_basket == null)
+                var update = basketItems.FirstOrDefault(x => x.BasketItemKey == b.BasketItemKey);
+                if (update == null)
                 {
                     return;
                 }
-                b.Quantity = _basket.Quantity;
+                b.Quantity = update.Quantity;
                 // Currency style lets values such as "$3.50" parse, using the current culture's
                 // symbol and separators. If parsing fails, the quantity is still updated but the
                 // price is kept.
-                if (Double.TryParse(_basket.UnitPrice, System.Globalization.NumberStyles.Currency, null, out var value))
+                if (Double.TryParse(update.UnitPrice, System.Globalization.NumberStyles.Currency, null, out var value))
                 {
                     b.Price = value;
                 }
