@@ -4,6 +4,8 @@ namespace SylaTra.Application.Common.Models
     using System.ComponentModel;
     using System.Linq.Expressions;
     using System;
+    using SylaTra.Application.Common.Helpers;
+    using SylaTra.Localization.Interfaces;
 
     /// <summary>
     /// Basket item.
@@ -18,7 +20,7 @@ namespace SylaTra.Application.Common.Models
         /// </summary>
         public void RaisePropertyChanged<T>(Expression<Func<T>> property)
         {
-            var name = SylaTra.Application.Common.Helpers.PropertyNameExtensions.GetPropertyNameFromExpression(this, property);
+            var name = this.GetPropertyNameFromExpression(property);
             RaisePropertyChanged(name);
         }
 
@@ -88,7 +90,7 @@ namespace SylaTra.Application.Common.Models
             {
                 // Resolves the text provider from Ioc on every read and formats the current
                 // Quantity into the "BasketQuantity" text.
-                return SylaTra.Localization.Interfaces.TextProviderExtensions.GetText<BasketItem>(Ioc.Resolve<SylaTra.Localization.Interfaces.ITextProvider>(), "BasketQuantity", Quantity);
+                return TextProviderExtensions.GetText<BasketItem>(Ioc.Resolve<ITextProvider>(), "BasketQuantity", Quantity);
             }
         }
 
