@@ -80,19 +80,19 @@ namespace SylaTra.Application.Common.ViewModels
 
             // Subscriptions are made per instance on construction, and the tokens are kept in
             // fields. Each handler copies the broadcast count into a bound property.
-            _cartToken = _messenger?.Subscribe<CartAmountMessage>((obj) =>
+            _cartToken = _messenger?.Subscribe<CartAmountMessage>((message) =>
             {
-                BasketCount = obj.CartCount;
+                BasketCount = message.CartCount;
             });
 
-            _alertToken = _messenger?.Subscribe<AlertCountMessage>((obj) =>
+            _alertToken = _messenger?.Subscribe<AlertCountMessage>((message) =>
             {
-                UnreadMessagesCount = obj.BadgeCount;
+                UnreadMessagesCount = message.BadgeCount;
             });
 
-            _invoiceToken = _messenger?.Subscribe<InvoiceCountMessage>((obj) =>
+            _invoiceToken = _messenger?.Subscribe<InvoiceCountMessage>((message) =>
             {
-                InvoiceBadge = obj.BadgeCount;
+                InvoiceBadge = message.BadgeCount;
             });
 
             // Seeds the badges from global state so that a page created after the last broadcast
