@@ -127,12 +127,12 @@ namespace SylaTra.Application.Common.ViewModels
                 {
                     // A dialog service must be registered. Without one, a denied permission throws
                     // instead of prompting.
-                    if (!Ioc.TryResolve(out IMessageDialog _dialogService))
+                    if (!Ioc.TryResolve(out IMessageDialog dialogService))
                         throw new Exception("Config error: Looking for type 'IMessageDialog' in the Ioc and it was not found.");
                         
                     // Settings open only if the user confirms. The method still returns the denied
                     // status either way.
-                    if (await _dialogService.ConfirmAsync($"Cannot continue, please allow the application's {typeof(TPermission).Name} access.", "Access Denied", "Open Settings", "Cancel"))
+                    if (await dialogService.ConfirmAsync($"Cannot continue, please allow the application's {typeof(TPermission).Name} access.", "Access Denied", "Open Settings", "Cancel"))
                         AppInfo.ShowSettingsUI();
                 }
             }
