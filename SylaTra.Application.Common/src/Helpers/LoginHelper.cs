@@ -43,7 +43,7 @@ namespace SylaTra.Application.Common.Helpers
                 string token = platformSettings?.GetValue(SystemConfiguration.SESSION_TOKEN_KEY);
 
                 if (string.IsNullOrEmpty(token))
-                    return ((LoginModel)null, false, LoginResult.Undefined);
+                    return (null, false, LoginResult.Undefined);
 
                 try
                 {
@@ -59,7 +59,7 @@ namespace SylaTra.Application.Common.Helpers
                 catch (Exception ex)
                 {
                     Log.Error("[LoginHelper] RestoreSavedSession failed.", ex);
-                    return ((LoginModel)null, false, LoginResult.CommunicationError);
+                    return (null, false, LoginResult.CommunicationError);
                 }
             });
         }
