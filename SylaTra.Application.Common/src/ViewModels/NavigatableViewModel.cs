@@ -43,8 +43,8 @@ namespace SylaTra.Application.Common.ViewModels
         }
 
         /// <summary>
-        /// Forwards to the Type overload, which always pushes the new root with isMasterDetail set
-        /// to true.
+        /// Forwards to the Type overload, which always pushes the new root with wrapInNavigation
+        /// set to true.
         /// </summary>
         public void ShowViewModelAsRoot<TViewModel>(object parameter = default(object)) where TViewModel : BaseFormsViewModel
         {
@@ -63,8 +63,8 @@ namespace SylaTra.Application.Common.ViewModels
         public void ShowViewModelAsRoot(Type viewModel, object parameter = default(object))
         {
             INavigationService navigationService = Ioc.Resolve<INavigationService>();
-            // Replaces the root rather than pushing onto the current stack. The master-detail
-            // layout is fixed to true for every root.
+            // Replaces the root rather than pushing onto the current stack. wrapInNavigation is
+            // fixed to true for every root.
             navigationService.PushRoot(viewModel, wrapInNavigation: true, parameter);
         }
 
