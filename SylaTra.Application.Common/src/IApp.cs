@@ -6,8 +6,7 @@ namespace SylaTra.Application.Common
 	public interface IApp
 	{
 		/// <summary>
-		/// Declared before Initialize, which suggests components are registered before
-		/// initialisation runs.
+		/// Registers the app's components; the app calls it before Initialize.
 		/// </summary>
 		void RegisterComponents();
 

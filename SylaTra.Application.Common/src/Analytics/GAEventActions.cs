@@ -13,9 +13,6 @@ namespace SylaTra.Application.Common.Analytics
         public const string Updated        = "Updated";
         public const string Selected       = "Selected";
         public const string Requested      = "Requested";
-        /// <summary>
-        /// Spacing only aligns the values and does not change them.
-        /// </summary>
         public const string Payment        = "Payment";
     }
 }

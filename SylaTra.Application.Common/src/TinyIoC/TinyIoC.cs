@@ -42,9 +42,6 @@ namespace TinyIoC
 		/// Fail only if a registration for the exact requested type is not found.
 		/// </summary>
 		Fail,
-		/// <summary>
-		/// GenericsOnly has no summary, unlike the two members above it.
-		/// </summary>
 		GenericsOnly
 	}
 }
