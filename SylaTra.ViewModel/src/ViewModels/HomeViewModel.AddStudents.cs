@@ -44,7 +44,7 @@ namespace SylaTra.ViewModel.ViewModels
             AddStudentResult response;
             // Holds one outcome per selected student, in selection order. The first entry decides
             // which student step three shows and whose settings are loaded.
-            List<AddStudentResponse> _addStudentResponse = new List<AddStudentResponse>();
+            List<AddStudentResponse> addStudentResponses = new List<AddStudentResponse>();
 
             foreach (var s in HouseholdStudents.Where(p => p.IsSelected))
             {
@@ -59,10 +59,10 @@ namespace SylaTra.ViewModel.ViewModels
                 };
 
                 response = client.AddStudent(studentRegDirect, SessionState.SecurityContext.SessionToken);
-                AddStudentResponse asr = new AddStudentResponse();
-                asr.ResponseResult = response;
-                asr.studentRegDirect = new StudentRegistration();
-                asr.studentRegDirect = studentRegDirect; _addStudentResponse.Add(asr);
+                AddStudentResponse addStudentResponse = new AddStudentResponse();
+                addStudentResponse.ResponseResult = response;
+                addStudentResponse.studentRegDirect = new StudentRegistration();
+                addStudentResponse.studentRegDirect = studentRegDirect; addStudentResponses.Add(addStudentResponse);
             }
 
             // This is a one-shot handler for the reload that follows the adds. It takes the place
@@ -78,9 +78,9 @@ namespace SylaTra.ViewModel.ViewModels
                         var homeStep3View = DrawerSteps[2] as HomeDrawerStepThree;
                         if (homeStep3View != null)
                         {
-                            if (_addStudentResponse != null)
+                            if (addStudentResponses != null)
                             {
-                                var firstResponse = _addStudentResponse.FirstOrDefault();
+                                var firstResponse = addStudentResponses.FirstOrDefault();
                                 // Offer "add more" only while at least one household student is
                                 // still unselected.
                                 homeStep3View.IsAddMoreStudent = HouseholdStudents?.Where(x => !x.IsSelected).Count() > 0;
@@ -129,12 +129,12 @@ namespace SylaTra.ViewModel.ViewModels
                                 RaisePropertyChanged(() => CanEditMealControls);
                                 RaisePropertyChanged(() => PushNotificationsEnabled);
 
-                                var IsAllSuccess = _addStudentResponse.Select(g => g.ResponseResult).All(c => c != AddStudentResult.Success);
-                                var IsAllDuplicate = _addStudentResponse.Select(g => g.ResponseResult).All(c => c == AddStudentResult.Success);
+                                var allFailed = addStudentResponses.Select(g => g.ResponseResult).All(c => c != AddStudentResult.Success);
+                                var allSucceeded = addStudentResponses.Select(g => g.ResponseResult).All(c => c == AddStudentResult.Success);
 
-                                homeStep3View.ErrorMessage = IsAllSuccess
+                                homeStep3View.ErrorMessage = allFailed
                                     ? TextProvider.GetText<AddStudentViewModel>("AddSelectedStudentAllFailure")
-                                    : IsAllDuplicate ? TextProvider.GetText<HomeViewModel>("AddStudentSuccess")
+                                    : allSucceeded ? TextProvider.GetText<HomeViewModel>("AddStudentSuccess")
                                     : TextProvider.GetText<AddStudentViewModel>("AddSelectedStudentPartialFailure");
 
                             }

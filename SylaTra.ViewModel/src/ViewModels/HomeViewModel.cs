@@ -368,7 +368,7 @@ namespace SylaTra.ViewModel.ViewModels
 
     private void GetStoreSchoolsList()
     {
-      var quickLinksstudent = SessionState.Students?.Select(x =>
+      var schoolFilters = SessionState.Students?.Select(x =>
       {
         var district = SessionState.AssociatedDistricts?.FirstOrDefault(d => d.DistrictKey == x.ClientKey);
         // Prefers the enrollment in the student's own district and otherwise takes the first one.
@@ -392,7 +392,7 @@ namespace SylaTra.ViewModel.ViewModels
         })
         .GroupBy(x => new { x.DistrictId, x.DistrictName, x.FilterID, x.SchoolID, x.SchoolName })
         .Select(x => x.First());
-      SchoolFilterItems = quickLinksstudent;
+      SchoolFilterItems = schoolFilters;
     }
 
     /// <summary>
