@@ -26,16 +26,16 @@ public class HomeDrawerStepThree : ObservableViewModel, IStep
     /// </summary>
     public ICommand AddMoreCommand => this._addMoreCommand ?? (this._addMoreCommand = new Command(() =>
     {
-        this.FirstCommand.Invoke();
+        this.AddMoreAction.Invoke();
     }));
 
-    private ICommand _doneCommandCommand;
+    private ICommand _doneCommand;
     /// <summary>
     /// Built once on first access. It invokes the second action given to the constructor.
     /// </summary>
-    public ICommand DoneCommand => this._doneCommandCommand ?? (this._doneCommandCommand = new Command(() =>
+    public ICommand DoneCommand => this._doneCommand ?? (this._doneCommand = new Command(() =>
     {
-        this.SecondCommand.Invoke();
+        this.DoneAction.Invoke();
     }));
 
 
@@ -75,9 +75,9 @@ public class HomeDrawerStepThree : ObservableViewModel, IStep
         set => this.SetProperty(ref this._responseError, value);
     }
 
-    public Action FirstCommand { get; set; }
+    public Action AddMoreAction { get; set; }
 
-    public Action SecondCommand { get; set; }
+    public Action DoneAction { get; set; }
 
     private bool _isAddMoreStudent;
     public bool IsAddMoreStudent
@@ -97,9 +97,9 @@ public class HomeDrawerStepThree : ObservableViewModel, IStep
     /// Both actions must be set before the commands run, since they are invoked without a null
     /// check.
     /// </summary>
-    public HomeDrawerStepThree(Action firstAction, Action secondAction)
+    public HomeDrawerStepThree(Action addMoreAction, Action doneAction)
     {
-        this.FirstCommand = firstAction;
-        this.SecondCommand = secondAction;
+        this.AddMoreAction = addMoreAction;
+        this.DoneAction = doneAction;
     }
 }
