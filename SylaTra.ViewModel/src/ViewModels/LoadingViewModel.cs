@@ -111,14 +111,14 @@ namespace SylaTra.ViewModel.ViewModels
         /// <summary>
         /// Loads the specified model.
         /// </summary>
-        /// <param name="m">The m.</param>
-        private async Task Load(LoginModel m = null)
+        /// <param name="model">The model.</param>
+        private async Task Load(LoginModel model = null)
         {
             // With no model, the current session, already signed in, is wrapped with result
             // Success, which opens the main section below.
-            if (m == null)
+            if (model == null)
             {
-                m = new LoginModel
+                model = new LoginModel
                 {
                     Result = LoginResult.Success,
                     ReturnedAccount = SystemConfiguration.SessionState.Parent,
@@ -137,7 +137,7 @@ namespace SylaTra.ViewModel.ViewModels
             }
             
             // Unknown means no confirmed login, so only a known result opens the main section.
-            if (m.Result == LoginResult.Undefined)
+            if (model.Result == LoginResult.Undefined)
             {
                 await Shell.Current.GoToAsync("//loginpage");
             }
