@@ -18,7 +18,7 @@ public class MainTabbedViewModel : BaseFormsViewModel
     {
         Ioc.TryResolve<ITinyMessengerHub>(out _messenger);
 
-        _alertToken = _messenger.Subscribe<AlertCountMessage>(obj => { AlertBadge = obj.BadgeCount; });
+        _alertToken = _messenger.Subscribe<AlertCountMessage>(message => { AlertBadge = message.BadgeCount; });
     }
 
     #region Properties
