@@ -92,23 +92,23 @@ namespace SylaTra.ViewModel.ViewModels
         {
             await this.DoApiWorkAsync(client =>
             {
-                var m = (client.GetMessages(SessionState.SecurityContext.SessionToken, new (), true) ??
+                var messages = (client.GetMessages(SessionState.SecurityContext.SessionToken, new (), true) ??
                         Enumerable.Empty<Message>()).ToList();
 
-                foreach (var mm in m)
+                foreach (var message in messages)
                 {
-                    if (SystemConfiguration.ReadMessages.ContainsKey(mm.MessageKey))
+                    if (SystemConfiguration.ReadMessages.ContainsKey(message.MessageKey))
                     {
-                        mm.HasRead = true;
+                        message.HasRead = true;
                     }
 
-                    if (SystemConfiguration.DismissedMessages.ContainsKey(mm.MessageKey))
+                    if (SystemConfiguration.DismissedMessages.ContainsKey(message.MessageKey))
                     {
-                        mm.HasDismissed = true;
+                        message.HasDismissed = true;
                     }
                 }
 
-                SystemConfiguration.CachedMessages = m;
+                SystemConfiguration.CachedMessages = messages;
             }, args =>
             {
                 UpdateMessages();
