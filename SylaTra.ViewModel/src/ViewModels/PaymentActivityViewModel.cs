@@ -99,17 +99,17 @@ namespace SylaTra.ViewModel.ViewModels
 		});
 
 		private ICommand _selectedStudentCommand;
-		public ICommand SelectedStudentCommand => _selectedStudentCommand ??= new AsyncCommand<Student>(async p =>
+		public ICommand SelectedStudentCommand => _selectedStudentCommand ??= new AsyncCommand<Student>(async student =>
 		{
 			// The placeholder row stands for "all students". It is stored as null so that SortList
 			// and SelectedStudentText treat it as no filter.
-			if (p is StudentPlaceholder)
+			if (student is StudentPlaceholder)
 			{
 				SelectedStudent = null;
 			}
 			else
 			{
-				SelectedStudent = p;
+				SelectedStudent = student;
 			}
 			SortList();
 			DrawerOpen = false;
@@ -129,9 +129,9 @@ namespace SylaTra.ViewModel.ViewModels
 
 		private ICommand _itemSelectedCommand;
 
-		public ICommand ItemSelectedCommand => _itemSelectedCommand ??= new AsyncCommand<PaymentSummary>(async p =>
+		public ICommand ItemSelectedCommand => _itemSelectedCommand ??= new AsyncCommand<PaymentSummary>(async payment =>
 		{
-			await ShowModalViewModel<PaymentDetailViewModel>(p);
+			await ShowModalViewModel<PaymentDetailViewModel>(payment);
 		});
 
 		public override async Task Refresh()
