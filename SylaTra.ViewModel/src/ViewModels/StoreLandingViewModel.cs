@@ -239,10 +239,10 @@ namespace SylaTra.ViewModel.ViewModels
                 .SelectMany(x => x.Enrollments)
                 .GroupBy(x => x.SchoolID)
                 .Select(g => g.First())
-                .Select(a => new FilterItemModel
+                .Select(enrollment => new FilterItemModel
                 {
-                    FilterID = a.SchoolID,
-                    FilterName = a.SchoolName,
+                    FilterID = enrollment.SchoolID,
+                    FilterName = enrollment.SchoolName,
                     Selected = false
                 })
                 .ToList();
