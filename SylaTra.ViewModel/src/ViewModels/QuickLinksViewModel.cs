@@ -27,8 +27,8 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
 {
     private ViewType _viewType;
     private string ViewModelText = $"[QuickLinksViewModel]";
-    private IList<QuickLinkGroup> _qickLinkItems = new List<QuickLinkGroup>();
-    private IList<QuickLinkGroup> _toolsQickLinkItems = new List<QuickLinkGroup>();
+    private IList<QuickLinkGroup> _quickLinkItems = new List<QuickLinkGroup>();
+    private IList<QuickLinkGroup> _toolsQuickLinkItems = new List<QuickLinkGroup>();
     private IList<QuickLinkSchoolGroup> _quickLinkSchoolCardItems = new List<QuickLinkSchoolGroup>();
     private IEnumerable<SchoolFilter> _schoolFilterItems = new List<SchoolFilter>();
 
@@ -41,19 +41,19 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
 
     public IList<QuickLinkGroup> QuickLinkItems
     {
-        get => _qickLinkItems; 
+        get => _quickLinkItems; 
         set
         {
-            _qickLinkItems = value; 
+            _quickLinkItems = value; 
             RaisePropertyChanged(() => QuickLinkItems); 
         }
     }  
     public IList<QuickLinkGroup> ToolsQuickLinkItems
     {
-        get => _toolsQickLinkItems; 
+        get => _toolsQuickLinkItems; 
         set
         {
-            _toolsQickLinkItems = value; 
+            _toolsQuickLinkItems = value; 
             RaisePropertyChanged(() => ToolsQuickLinkItems);
         }
     }
@@ -300,9 +300,9 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
         
         // New lists are filled rather than the shown ones, so the change events raised afterwards
         // hand bindings another list, which they reload.
-        _qickLinkItems = new List<QuickLinkGroup>();
+        _quickLinkItems = new List<QuickLinkGroup>();
         _quickLinkSchoolCardItems = new List<QuickLinkSchoolGroup>();
-        _toolsQickLinkItems = new List<QuickLinkGroup>();
+        _toolsQuickLinkItems = new List<QuickLinkGroup>();
 
         // School cards are sorted by group title, while the other two lists keep the order in
         // which each group title first appears.
@@ -329,8 +329,8 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
         // the first whose SchoolNumber is. Students without a match are dropped, and the result is
         // null when there are no students.
         SchoolFilterItems = SessionState.Students?
-            .Select(x => new {x, district = SessionState.AssociatedDistricts?.FirstOrDefault(d => d.DistrictKey == x.ClientKey)})
-            .Select(x => new { x.district, enrollment = x.x.Enrollments?.FirstOrDefault(e => x.district?.Schools?.FirstOrDefault(d => d.SchoolSID == e.SchoolSID) != null) ?? x.x.Enrollments?.FirstOrDefault(e => x.district?.Schools?.FirstOrDefault(d => d.SchoolNumber == e.SchoolNumber) != null) })
+            .Select(x => new { student = x, district = SessionState.AssociatedDistricts?.FirstOrDefault(d => d.DistrictKey == x.ClientKey)})
+            .Select(x => new { x.district, enrollment = x.student.Enrollments?.FirstOrDefault(e => x.district?.Schools?.FirstOrDefault(d => d.SchoolSID == e.SchoolSID) != null) ?? x.student.Enrollments?.FirstOrDefault(e => x.district?.Schools?.FirstOrDefault(d => d.SchoolNumber == e.SchoolNumber) != null) })
             .Where(x => x.district != null && x.enrollment != null)
             .Select(x => new SchoolFilter
             {
