@@ -19,7 +19,6 @@ using SylaTra.Application.Common.ViewModels;
 using SylaTra.ViewModel.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Linq = System.Linq.Enumerable;
 
 namespace SylaTra.ViewModel.ViewModels;
     
@@ -163,17 +162,17 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
 
             // Segments keep their trailing slash except the last, so this matches only when
             // "getstoremain" is the final path segment with no trailing slash.
-            if (Linq.Any(absoluteUri.Segments, x => x == "getstoremain") && SessionState.DisplayStore)
+            if (absoluteUri.Segments.Any(x => x == "getstoremain") && SessionState.DisplayStore)
             {
                 return Shell.Current.GoToAsync("//main/store");
             }
 
-            if (Linq.Any(absoluteUri.Segments, x => x == "listbalances") && SessionState.DisplayMeals)
+            if (absoluteUri.Segments.Any(x => x == "listbalances") && SessionState.DisplayMeals)
             {
                 return Shell.Current.GoToAsync("//main/funds");
             }
 
-            if (Linq.Any(absoluteUri.Segments, x => x == "getlistproducts") && SessionState.DisplayStore)
+            if (absoluteUri.Segments.Any(x => x == "getlistproducts") && SessionState.DisplayStore)
             {
                 string? category = queryParams.Get("selectedProductGroupIDs");
                 // The school filters must be rebuilt before the lookup below, because
@@ -194,7 +193,7 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                 ParameterHelper.Instance.SetParameter("AvailableSchoolFilters", SchoolFilterItems);
                 // The category is passed through unencoded; with no selectedProductGroupIDs the
                 // query becomes "groups=" with an empty value.
-                return Shell.Current.GoToAsync($"{"storepage"}?groups={category}");
+                return Shell.Current.GoToAsync($"storepage?groups={category}");
             }
         }
         //external url
