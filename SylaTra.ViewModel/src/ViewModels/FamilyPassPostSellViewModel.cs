@@ -325,26 +325,26 @@ namespace SylaTra.ViewModel.ViewModels
         }
 
         public ICommand PaymentMethodOptionTappedCommand =>
-            _paymentMethodOptionTappedCommand ?? (_paymentMethodOptionTappedCommand = new Command<PaymentMethod>(async s =>
+            _paymentMethodOptionTappedCommand ?? (_paymentMethodOptionTappedCommand = new Command<PaymentMethod>(async method =>
             {
                 // Clears every highlight first so at most one item stays marked after the tap.
                 PaymentMethods?.ForEach(m => m.IsSelected = false);
 
-                if (s is AddPaymentMethodPlaceHolder)
+                if (method is AddPaymentMethodPlaceHolder)
                 {
                     await ShowViewModel<AddPaymentMethodViewModel>(new PaymentMethodViewModelParameters
                     {
-                        PaymentMethod = s,
-                        PaymentMethodType = s.PaymentMethodType,
+                        PaymentMethod = method,
+                        PaymentMethodType = method.PaymentMethodType,
                         ShowEcheck = false
                     });
                 }
-                else if (s.HasExpired)
+                else if (method.HasExpired)
                 {
                     await ShowViewModel<AddPaymentMethodViewModel>(new PaymentMethodViewModelParameters
                     {
-                        PaymentMethod = s,
-                        PaymentMethodType = s.PaymentMethodType,
+                        PaymentMethod = method,
+                        PaymentMethodType = method.PaymentMethodType,
                         ShowEcheck = false
                     });
                 }
@@ -352,8 +352,8 @@ namespace SylaTra.ViewModel.ViewModels
                 {
                     // Goes through the property setter so the expired and declined checks and the
                     // length reset run here too.
-                    SelectedPaymentMethod = s;
-                    s.IsSelected = true;
+                    SelectedPaymentMethod = method;
+                    method.IsSelected = true;
                     DrawerOpen = false;
                 }
             }));
