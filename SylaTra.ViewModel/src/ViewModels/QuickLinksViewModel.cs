@@ -19,7 +19,6 @@ using SylaTra.Application.Common.ViewModels;
 using SylaTra.ViewModel.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Linq = System.Linq.Enumerable;
 
 namespace SylaTra.ViewModel.ViewModels;
     
@@ -27,8 +26,8 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
 {
     private ViewType _viewType;
     private string ViewModelText = $"[QuickLinksViewModel]";
-    private IList<QuickLinkGroup> _qickLinkItems = new List<QuickLinkGroup>();
-    private IList<QuickLinkGroup> _toolsQickLinkItems = new List<QuickLinkGroup>();
+    private IList<QuickLinkGroup> _quickLinkItems = new List<QuickLinkGroup>();
+    private IList<QuickLinkGroup> _toolsQuickLinkItems = new List<QuickLinkGroup>();
     private IList<QuickLinkSchoolGroup> _quickLinkSchoolCardItems = new List<QuickLinkSchoolGroup>();
     private IEnumerable<SchoolFilter> _schoolFilterItems = new List<SchoolFilter>();
 
@@ -41,19 +40,19 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
 
     public IList<QuickLinkGroup> QuickLinkItems
     {
-        get => _qickLinkItems; 
+        get => _quickLinkItems; 
         set
         {
-            _qickLinkItems = value; 
+            _quickLinkItems = value; 
             RaisePropertyChanged(() => QuickLinkItems); 
         }
     }  
     public IList<QuickLinkGroup> ToolsQuickLinkItems
     {
-        get => _toolsQickLinkItems; 
+        get => _toolsQuickLinkItems; 
         set
         {
-            _toolsQickLinkItems = value; 
+            _toolsQuickLinkItems = value; 
             RaisePropertyChanged(() => ToolsQuickLinkItems);
         }
     }
@@ -163,17 +162,17 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
 
             // Segments keep their trailing slash except the last, so this matches only when
             // "getstoremain" is the final path segment with no trailing slash.
-            if (Linq.Any(absoluteUri.Segments, x => x == "getstoremain") && SessionState.DisplayStore)
+            if (absoluteUri.Segments.Any(x => x == "getstoremain") && SessionState.DisplayStore)
             {
                 return Shell.Current.GoToAsync("//main/store");
             }
 
-            if (Linq.Any(absoluteUri.Segments, x => x == "listbalances") && SessionState.DisplayMeals)
+            if (absoluteUri.Segments.Any(x => x == "listbalances") && SessionState.DisplayMeals)
             {
                 return Shell.Current.GoToAsync("//main/funds");
             }
 
-            if (Linq.Any(absoluteUri.Segments, x => x == "getlistproducts") && SessionState.DisplayStore)
+            if (absoluteUri.Segments.Any(x => x == "getlistproducts") && SessionState.DisplayStore)
             {
                 string? category = queryParams.Get("selectedProductGroupIDs");
                 // The school filters must be rebuilt before the lookup below, because
@@ -194,7 +193,7 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
                 ParameterHelper.Instance.SetParameter("AvailableSchoolFilters", SchoolFilterItems);
                 // The category is passed through unencoded; with no selectedProductGroupIDs the
                 // query becomes "groups=" with an empty value.
-                return Shell.Current.GoToAsync($"{"storepage"}?groups={category}");
+                return Shell.Current.GoToAsync($"storepage?groups={category}");
             }
         }
         //external url
@@ -300,9 +299,9 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
         
         // New lists are filled rather than the shown ones, so the change events raised afterwards
         // hand bindings another list, which they reload.
-        _qickLinkItems = new List<QuickLinkGroup>();
+        _quickLinkItems = new List<QuickLinkGroup>();
         _quickLinkSchoolCardItems = new List<QuickLinkSchoolGroup>();
-        _toolsQickLinkItems = new List<QuickLinkGroup>();
+        _toolsQuickLinkItems = new List<QuickLinkGroup>();
 
         // School cards are sorted by group title, while the other two lists keep the order in
         // which each group title first appears.
@@ -329,8 +328,8 @@ public class QuickLinksViewModel : RefreshableFormsViewModel
         // the first whose SchoolNumber is. Students without a match are dropped, and the result is
         // null when there are no students.
         SchoolFilterItems = SessionState.Students?
-            .Select(x => new {x, district = SessionState.AssociatedDistricts?.FirstOrDefault(d => d.DistrictKey == x.ClientKey)})
-            .Select(x => new { x.district, enrollment = x.x.Enrollments?.FirstOrDefault(e => x.district?.Schools?.FirstOrDefault(d => d.SchoolSID == e.SchoolSID) != null) ?? x.x.Enrollments?.FirstOrDefault(e => x.district?.Schools?.FirstOrDefault(d => d.SchoolNumber == e.SchoolNumber) != null) })
+            .Select(x => new { student = x, district = SessionState.AssociatedDistricts?.FirstOrDefault(d => d.DistrictKey == x.ClientKey)})
+            .Select(x => new { x.district, enrollment = x.student.Enrollments?.FirstOrDefault(e => x.district?.Schools?.FirstOrDefault(d => d.SchoolSID == e.SchoolSID) != null) ?? x.student.Enrollments?.FirstOrDefault(e => x.district?.Schools?.FirstOrDefault(d => d.SchoolNumber == e.SchoolNumber) != null) })
             .Where(x => x.district != null && x.enrollment != null)
             .Select(x => new SchoolFilter
             {
