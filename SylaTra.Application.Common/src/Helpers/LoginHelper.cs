@@ -31,11 +31,11 @@ namespace SylaTra.Application.Common.Helpers
         }
 
         /// <summary>
-        /// Signs in again with the saved token. clearOnFail is true when the session is restored
+        /// Signs in again with the saved token. sessionUsable is true when the session is restored
         /// or only awaits MFA; false (no saved token, refused, or unreachable) means the login
         /// page.
         /// </summary>
-        public Task<(LoginModel model, bool clearOnFail, LoginResult result)> RestoreSavedSession()
+        public Task<(LoginModel model, bool sessionUsable, LoginResult result)> RestoreSavedSession()
         {
             return Task.Run(() =>
             {

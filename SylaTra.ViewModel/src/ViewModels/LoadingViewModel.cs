@@ -46,10 +46,10 @@ namespace SylaTra.ViewModel.ViewModels
             if (!SystemConfiguration.SessionState.IsAuthenticated)
             {
                 #region Try To login using secure saved session.
-                (LoginModel model, bool clearOnFail, LoginResult result) = await LoginHelper.Instance
+                (LoginModel model, bool sessionUsable, LoginResult result) = await LoginHelper.Instance
                                                        .RestoreSavedSession();
                 // Not awaited so Init returns immediately; navigation happens later from RunIt.
-                _ = RunIt((model, clearOnFail, result));
+                _ = RunIt((model, sessionUsable, result));
                 #endregion
             }
             else
@@ -63,10 +63,9 @@ namespace SylaTra.ViewModel.ViewModels
 
         public async Task RunIt((LoginModel, bool, LoginResult) result)
         {
-            (LoginModel model, bool clearOnFail, LoginResult loginResult) = result;
-            // A false clearOnFail means the saved session was not usable, so the user goes
-            // straight to the login page.
-            if (!clearOnFail)
+            (LoginModel model, bool sessionUsable, LoginResult loginResult) = result;
+            // A saved session that is not usable sends the user straight to the login page.
+            if (!sessionUsable)
             {
                 await Shell.Current.GoToAsync("//loginpage");
                 return;
@@ -164,7 +163,7 @@ namespace SylaTra.ViewModel.ViewModels
             // If the MFA fails, start it over.
             if (mfaResult != LoginResult.Success)
             {
-                // Passing clearOnFail false makes RunIt go straight to the login page.
+                // Passing sessionUsable false makes RunIt go straight to the login page.
                 await RunIt((null, false, LoginResult.Undefined));
                 return;
             }
