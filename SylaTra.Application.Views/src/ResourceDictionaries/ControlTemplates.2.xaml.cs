@@ -44,7 +44,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 			return null;
 		}
 
-		private sealed partial class z
+		private sealed partial class BackWithHeaderBuilder
 		{
 			internal object LoadDataTemplate()
 			{
@@ -116,13 +116,13 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 			}
 		}
 
-		private sealed class aa
+		private sealed class HeaderOnlyBuilder
 		{
 			internal object[] parentValues;
 
 			internal ControlTemplates root;
 
-			public aa()
+			public HeaderOnlyBuilder()
 			{
 			}
 
@@ -161,13 +161,13 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 			}
 		}
 
-		private sealed partial class ab
+		private sealed partial class CloseBackBuilder
 		{
 			internal object[] parentValues;
 
 			internal ControlTemplates root;
 
-			public ab()
+			public CloseBackBuilder()
 			{
 			}
 		}

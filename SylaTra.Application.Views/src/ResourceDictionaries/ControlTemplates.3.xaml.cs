@@ -7,7 +7,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
     {
         #region DataTemplates
 
-        private sealed partial class ab
+        private sealed partial class CloseBackBuilder
         {
             internal object LoadDataTemplate()
             {
@@ -76,12 +76,12 @@ namespace SylaTra.Application.Views.ResourceDictionaries
             }
         }
 
-        private sealed class ac
+        private sealed class CloseWithHeaderBuilder
         {
             internal object[] parentValues;
             internal ControlTemplates root;
 
-            public ac()
+            public CloseWithHeaderBuilder()
             {
             }
 
@@ -157,12 +157,12 @@ namespace SylaTra.Application.Views.ResourceDictionaries
             }
         }
 
-        private sealed partial class ad
+        private sealed partial class CloseBackWithHeaderBuilder
         {
             internal object[] parentValues;
             internal ControlTemplates root;
 
-            public ad()
+            public CloseBackWithHeaderBuilder()
             {
             }
         }

@@ -7,7 +7,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 {
     public partial class ControlTemplates : ResourceDictionary
     {
-        private sealed partial class ae
+        private sealed partial class HomeTitleBuilder
         {
             internal object LoadDataTemplate()
             {

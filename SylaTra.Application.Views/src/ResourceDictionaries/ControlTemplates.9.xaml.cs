@@ -7,7 +7,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 {
   public partial class ControlTemplates : ResourceDictionary
   {
-    private sealed partial class ai
+    private sealed partial class GreenlightTitleBuilder
     {
       internal object LoadDataTemplate()
       {

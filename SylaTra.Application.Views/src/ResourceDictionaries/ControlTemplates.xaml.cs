@@ -28,43 +28,43 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 			Add ("BackOnlyTemplate", new ControlTemplate (CreateBackOnlyContent));
 
 			var backWithHeader = new ControlTemplate ();
-			((IDataTemplate)backWithHeader).LoadTemplate = new z { root = this, parentValues = ParentValues (backWithHeader) }.LoadDataTemplate;
+			((IDataTemplate)backWithHeader).LoadTemplate = new BackWithHeaderBuilder { root = this, parentValues = ParentValues (backWithHeader) }.LoadDataTemplate;
 			Add ("BackWithHeaderTemplate", backWithHeader);
 
 			var headerOnly = new ControlTemplate ();
-			((IDataTemplate)headerOnly).LoadTemplate = new aa { root = this, parentValues = ParentValues (headerOnly) }.LoadDataTemplate;
+			((IDataTemplate)headerOnly).LoadTemplate = new HeaderOnlyBuilder { root = this, parentValues = ParentValues (headerOnly) }.LoadDataTemplate;
 			Add ("HeaderOnlyTemplate", headerOnly);
 
 			var closeBack = new ControlTemplate ();
-			((IDataTemplate)closeBack).LoadTemplate = new ab { root = this, parentValues = ParentValues (closeBack) }.LoadDataTemplate;
+			((IDataTemplate)closeBack).LoadTemplate = new CloseBackBuilder { root = this, parentValues = ParentValues (closeBack) }.LoadDataTemplate;
 			Add ("CloseBackTemplate", closeBack);
 
 			var closeWithHeader = new ControlTemplate ();
-			((IDataTemplate)closeWithHeader).LoadTemplate = new ac { root = this, parentValues = ParentValues (closeWithHeader) }.LoadDataTemplate;
+			((IDataTemplate)closeWithHeader).LoadTemplate = new CloseWithHeaderBuilder { root = this, parentValues = ParentValues (closeWithHeader) }.LoadDataTemplate;
 			Add ("CloseWithHeaderTemplate", closeWithHeader);
 
 			var closeBackWithHeader = new ControlTemplate ();
-			((IDataTemplate)closeBackWithHeader).LoadTemplate = new ad { root = this, parentValues = ParentValues (closeBackWithHeader) }.LoadDataTemplate;
+			((IDataTemplate)closeBackWithHeader).LoadTemplate = new CloseBackWithHeaderBuilder { root = this, parentValues = ParentValues (closeBackWithHeader) }.LoadDataTemplate;
 			Add ("CloseBackWithHeaderTemplate", closeBackWithHeader);
 
 			var homeTitle = new ControlTemplate ();
-			((IDataTemplate)homeTitle).LoadTemplate = new ae { root = this, parentValues = ParentValues (homeTitle) }.LoadDataTemplate;
+			((IDataTemplate)homeTitle).LoadTemplate = new HomeTitleBuilder { root = this, parentValues = ParentValues (homeTitle) }.LoadDataTemplate;
 			Add ("HomeTitleControlTemplate", homeTitle);
 
 			var mainTitle = new ControlTemplate ();
-			((IDataTemplate)mainTitle).LoadTemplate = new af { root = this, parentValues = ParentValues (mainTitle) }.LoadDataTemplate;
+			((IDataTemplate)mainTitle).LoadTemplate = new MainTitleBuilder { root = this, parentValues = ParentValues (mainTitle) }.LoadDataTemplate;
 			Add ("MainTitleControlTemplate", mainTitle);
 
 			var cartOnlyTitle = new ControlTemplate ();
-			((IDataTemplate)cartOnlyTitle).LoadTemplate = new ag { root = this, parentValues = ParentValues (cartOnlyTitle) }.LoadDataTemplate;
+			((IDataTemplate)cartOnlyTitle).LoadTemplate = new CartOnlyTitleBuilder { root = this, parentValues = ParentValues (cartOnlyTitle) }.LoadDataTemplate;
 			Add ("CartOnlyTitleControlTemplate", cartOnlyTitle);
 
 			var messagesOnlyTitle = new ControlTemplate ();
-			((IDataTemplate)messagesOnlyTitle).LoadTemplate = new ah { root = this, parentValues = ParentValues (messagesOnlyTitle) }.LoadDataTemplate;
+			((IDataTemplate)messagesOnlyTitle).LoadTemplate = new MessagesOnlyTitleBuilder { root = this, parentValues = ParentValues (messagesOnlyTitle) }.LoadDataTemplate;
 			Add ("MessagesOnlyTitleControlTemplate", messagesOnlyTitle);
 
 			var greenlightTitle = new ControlTemplate ();
-			((IDataTemplate)greenlightTitle).LoadTemplate = new ai { root = this, parentValues = ParentValues (greenlightTitle) }.LoadDataTemplate;
+			((IDataTemplate)greenlightTitle).LoadTemplate = new GreenlightTitleBuilder { root = this, parentValues = ParentValues (greenlightTitle) }.LoadDataTemplate;
 			Add ("GreenlightTitleControlTemplate", greenlightTitle);
 		}
 
@@ -109,24 +109,24 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 			};
 		}
 
-		private sealed partial class z
+		private sealed partial class BackWithHeaderBuilder
 		{
 			internal object[] parentValues;
 			internal ControlTemplates root;
 		}
 
-		private sealed partial class ad
+		private sealed partial class CloseBackWithHeaderBuilder
 		{
 			internal object LoadDataTemplate () => root.LoadPageHeaderTemplate ();
 		}
 
-		private sealed partial class ae
+		private sealed partial class HomeTitleBuilder
 		{
 			internal object[] parentValues;
 			internal ControlTemplates root;
 		}
 
-		private sealed class af
+		private sealed class MainTitleBuilder
 		{
 			internal object[] parentValues;
 			internal ControlTemplates root;
@@ -134,7 +134,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 			internal object LoadDataTemplate () => root.LoadDataTemplate ();
 		}
 
-		private sealed class ag
+		private sealed class CartOnlyTitleBuilder
 		{
 			internal object[] parentValues;
 			internal ControlTemplates root;
@@ -142,7 +142,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 			internal object LoadDataTemplate () => root.CreateCartToolbarContent ();
 		}
 
-		private sealed class ah
+		private sealed class MessagesOnlyTitleBuilder
 		{
 			internal object[] parentValues;
 			internal ControlTemplates root;
@@ -185,7 +185,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 			}
 		}
 
-		private sealed partial class ai
+		private sealed partial class GreenlightTitleBuilder
 		{
 			internal object[] parentValues;
 			internal ControlTemplates root;
