@@ -11,7 +11,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
         /// BindingContext exposes UnreadMessagesCount, BasketCount, ShowCartIcon, MessageCommand
         /// and ShowCartCommand.
         /// </summary>
-        public View LoadDataTemplate()
+        public View CreateMainToolbarContent()
         {
             // Only Android gets right padding; other platforms keep the default Thickness of zero.
             StackLayout toolbarStackLayout = new StackLayout()

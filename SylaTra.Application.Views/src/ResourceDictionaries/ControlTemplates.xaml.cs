@@ -131,7 +131,7 @@ namespace SylaTra.Application.Views.ResourceDictionaries
 			internal object[] parentValues;
 			internal ControlTemplates root;
 
-			internal object LoadDataTemplate () => root.LoadDataTemplate ();
+			internal object LoadDataTemplate () => root.CreateMainToolbarContent ();
 		}
 
 		private sealed class CartOnlyTitleBuilder
