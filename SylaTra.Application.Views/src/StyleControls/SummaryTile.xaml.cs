@@ -76,13 +76,13 @@ namespace SylaTra.Application.Views.StyleControls
         {
             get
             {
-                var tSV = (string)GetValue(DisabledIconProperty);
+                var icon = (string)GetValue(DisabledIconProperty);
                 // An empty or null DisabledIcon falls back to Icon, so a tile needs only one icon
                 // unless its states should differ.
-                if (string.IsNullOrEmpty(tSV))
+                if (string.IsNullOrEmpty(icon))
                     return (string)GetValue(IconProperty);
                 else
-                    return tSV;
+                    return icon;
             }
             set { SetValue(DisabledIconProperty, value); }
         }
@@ -98,12 +98,12 @@ namespace SylaTra.Application.Views.StyleControls
         {
             get
             {
-                var tSV = (string)GetValue(HighlightIconProperty);
+                var icon = (string)GetValue(HighlightIconProperty);
                 // Same fallback as DisabledIcon: empty or null means Icon is used.
-                if (string.IsNullOrEmpty(tSV))
+                if (string.IsNullOrEmpty(icon))
                     return (string)GetValue(IconProperty);
                 else
-                    return tSV;
+                    return icon;
             }
             set { SetValue(HighlightIconProperty, value); }
         }
@@ -118,8 +118,8 @@ namespace SylaTra.Application.Views.StyleControls
             {
                 // Only Normal shows Header. In the other states a new Header is stored, but the
                 // label keeps showing StateText.
-                if (b is SummaryTile tSV)
-                    tSV.HeaderLabel.Text = tSV.TileState == TileState.Normal ? n?.ToString() : tSV.StateText;
+                if (b is SummaryTile tile)
+                    tile.HeaderLabel.Text = tile.TileState == TileState.Normal ? n?.ToString() : tile.StateText;
             }
             );
         public string Header
@@ -137,8 +137,8 @@ namespace SylaTra.Application.Views.StyleControls
             propertyChanged: (b, o, n) =>
             {
                 // Mirror of the Header callback: StateText reaches the label only outside Normal.
-                if (b is SummaryTile tSV)
-                    tSV.HeaderLabel.Text = tSV.TileState == TileState.Normal ? tSV.Header : n?.ToString();
+                if (b is SummaryTile tile)
+                    tile.HeaderLabel.Text = tile.TileState == TileState.Normal ? tile.Header : n?.ToString();
             }
             );
 
@@ -202,41 +202,41 @@ namespace SylaTra.Application.Views.StyleControls
             {
 
                 //updateUI
-                if (b is SummaryTile tSV && n is TileState tStateValue)
+                if (b is SummaryTile tile && n is TileState state)
                 {
                     //header
-                    tSV.HeaderLabel.Text = tStateValue == TileState.Normal ? tSV.Header : tSV.StateText;
+                    tile.HeaderLabel.Text = state == TileState.Normal ? tile.Header : tile.StateText;
 
                     //Icon
-                    switch (tStateValue)
+                    switch (state)
                     {
                         case TileState.Highlight:
                             // Icons are read only here. Changing Icon, HighlightIcon or
                             // DisabledIcon later does not update TheIcon until TileState changes
                             // again.
-                            tSV.TheIcon.Source = tSV.HighlightIcon;
+                            tile.TheIcon.Source = tile.HighlightIcon;
                             // Highlight and Disabled use line height 0; Normal uses 1.25.
-                            tSV.HeaderLabel.LineHeight = 0;
+                            tile.HeaderLabel.LineHeight = 0;
                             // Highlight stays tappable; only Disabled turns IsEnabled off.
-                            tSV.IsEnabled = true;
-                            tSV.HeaderLabel.TextColor = Color.White;
+                            tile.IsEnabled = true;
+                            tile.HeaderLabel.TextColor = Color.White;
                             // The resource indexer throws when a key is missing, so each colour
                             // key used here must exist in Application.Current.Resources.
-                            tSV.Border.BackgroundColor = (Color)Xamarin.Forms.Application.Current.Resources["PrimaryBlueColor"];
+                            tile.Border.BackgroundColor = (Color)Xamarin.Forms.Application.Current.Resources["PrimaryBlueColor"];
                             break;
                         case TileState.Disabled:
-                            tSV.TheIcon.Source = tSV.DisabledIcon;
-                            tSV.HeaderLabel.LineHeight = 0;
-                            tSV.IsEnabled = false;
-                            tSV.HeaderLabel.TextColor = (Color)Xamarin.Forms.Application.Current.Resources["SecondaryTextColor"];
-                            tSV.Border.BackgroundColor = (Color)Xamarin.Forms.Application.Current.Resources["SummaryDisabledBackgroundColor"];
+                            tile.TheIcon.Source = tile.DisabledIcon;
+                            tile.HeaderLabel.LineHeight = 0;
+                            tile.IsEnabled = false;
+                            tile.HeaderLabel.TextColor = (Color)Xamarin.Forms.Application.Current.Resources["SecondaryTextColor"];
+                            tile.Border.BackgroundColor = (Color)Xamarin.Forms.Application.Current.Resources["SummaryDisabledBackgroundColor"];
                             break;
                         case TileState.Normal:
-                            tSV.TheIcon.Source = tSV.Icon;
-                            tSV.HeaderLabel.LineHeight = 1.25;
-                            tSV.IsEnabled = true;
-                            tSV.HeaderLabel.TextColor = (Color)Xamarin.Forms.Application.Current.Resources["PrimaryTextColor"];
-                            tSV.Border.BackgroundColor = Color.White;
+                            tile.TheIcon.Source = tile.Icon;
+                            tile.HeaderLabel.LineHeight = 1.25;
+                            tile.IsEnabled = true;
+                            tile.HeaderLabel.TextColor = (Color)Xamarin.Forms.Application.Current.Resources["PrimaryTextColor"];
+                            tile.Border.BackgroundColor = Color.White;
                             break;
                     }
                 }
