@@ -31,7 +31,7 @@ namespace SylaTra.Application.Views
 		{
 			// This is needed to make the StateView object referenced at the end compile correctly in release mode.
 			// Without this the Release build optimizes away the StateView declaration.
-			var foo = new StateView();
+			var stateView = new StateView();
 
 			// This crazy thing is needed to enable the LoadingView compiled bindings as well. Otherwise they will not be set at runtime.
 			StateLayout.GetStateViews(this);
