@@ -55,8 +55,7 @@ namespace SylaTra.Application.Views
 					var image = titleView?.Children[0] as Image;
 					if (image != null)
 					{
-						var os = Device.RuntimePlatform;
-						switch (os)
+						switch (Device.RuntimePlatform)
 						{
 							case Device.iOS:
 								// With the store button gone, the logo is pushed right by a
@@ -135,8 +134,7 @@ namespace SylaTra.Application.Views
 		/// </summary>
 		private async void OnSaveTapped(object sender, EventArgs e)
 		{
-			var vm = BindingContext;
-			var viewModel = vm as HomeViewModel;
+			var viewModel = BindingContext as HomeViewModel;
 			if (viewModel != null)
 			{
 				var savePath = DependencyService.Get<IPicture>().GetPicturePath(viewModel.PhotoEditedStudent.StudentSID);

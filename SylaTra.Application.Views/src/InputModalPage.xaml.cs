@@ -44,9 +44,8 @@ namespace SylaTra.Application.Views
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            var bindingContext = BindingContext;
 
-            if (bindingContext is InputModalViewModel vm)
+            if (BindingContext is InputModalViewModel vm)
             {
                 // Reacts only when Parameter changes to an InputModalStringValue; any other
                 // property or parameter type returns at once.
