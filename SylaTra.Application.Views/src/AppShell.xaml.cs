@@ -23,8 +23,8 @@ namespace SylaTra.Application.Views
             vm?.Start();
             BindingContext = vm;
 
-            // These two pages are not in the build yet; the job issues for ValueAddStudentsPage and
-            // AddStudentPage restore their routes.
+            // Nothing navigates by the two routes left out: ValueAddStudentsPage and AddStudentPage
+            // are reached by the route App registers for each page, its name in lower case.
             Routing.RegisterRoute("signupcomplete", typeof(SignUpCompletePage));
             //Routing.RegisterRoute("valueaddstudents", typeof(ValueAddStudentsPage));
             //Routing.RegisterRoute("addstudent", typeof(AddStudentPage));
