@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Telerik.XamarinForms.Primitives;
-using System.Windows.Input;
 using Lottie.Forms;
 
 namespace SylaTra.Application.Views
