@@ -157,9 +157,9 @@ namespace SylaTra.Application.Views
 					viewModel.ShowImageEditor = false;
 
 					// Move along
-					if (viewModel.DrawerSteps[4] is HomeDrawerStepFive vm5 && viewModel.DrawerOpen)
+					if (viewModel.DrawerSteps[4] is HomeDrawerStepFive stepFive && viewModel.DrawerOpen)
 					{
-						await vm5.Update(viewModel.PhotoEditedStudent);
+						await stepFive.Update(viewModel.PhotoEditedStudent);
 					}
 				}
 			}

@@ -98,10 +98,10 @@ namespace SylaTra.Application.Views
         private void PART_Entry_OnNativeControlLoaded(object sender, System.EventArgs e)
         {
             // The sender may be some other control type, in which case nothing is focused.
-            var radNumericInput = sender as Telerik.XamarinForms.Input.NumericInput.NumericInputEntry;
-            if (radNumericInput != null)
+            var numericInputEntry = sender as Telerik.XamarinForms.Input.NumericInput.NumericInputEntry;
+            if (numericInputEntry != null)
             {
-                radNumericInput.Focus();
+                numericInputEntry.Focus();
             }
         }
     }
