@@ -31,7 +31,7 @@ namespace SylaTra.Application.Views
 		{
 			// This is needed to make the StateView object referenced at the end compile correctly in release mode.
 			// Without this the Release build optimizes away the StateView declaration.
-			var foo = new StateView();
+			var stateView = new StateView();
 
 			// This crazy thing is needed to enable the LoadingView compiled bindings as well. Otherwise they will not be set at runtime.
 			StateLayout.GetStateViews(this);
@@ -55,8 +55,7 @@ namespace SylaTra.Application.Views
 					var image = titleView?.Children[0] as Image;
 					if (image != null)
 					{
-						var os = Device.RuntimePlatform;
-						switch (os)
+						switch (Device.RuntimePlatform)
 						{
 							case Device.iOS:
 								// With the store button gone, the logo is pushed right by a
@@ -135,8 +134,7 @@ namespace SylaTra.Application.Views
 		/// </summary>
 		private async void OnSaveTapped(object sender, EventArgs e)
 		{
-			var vm = BindingContext;
-			var viewModel = vm as HomeViewModel;
+			var viewModel = BindingContext as HomeViewModel;
 			if (viewModel != null)
 			{
 				var savePath = DependencyService.Get<IPicture>().GetPicturePath(viewModel.PhotoEditedStudent.StudentSID);
@@ -159,9 +157,9 @@ namespace SylaTra.Application.Views
 					viewModel.ShowImageEditor = false;
 
 					// Move along
-					if (viewModel.DrawerSteps[4] is HomeDrawerStepFive vm5 && viewModel.DrawerOpen)
+					if (viewModel.DrawerSteps[4] is HomeDrawerStepFive stepFive && viewModel.DrawerOpen)
 					{
-						await vm5.Update(viewModel.PhotoEditedStudent);
+						await stepFive.Update(viewModel.PhotoEditedStudent);
 					}
 				}
 			}

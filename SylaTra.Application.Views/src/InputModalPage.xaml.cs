@@ -44,9 +44,8 @@ namespace SylaTra.Application.Views
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            var bindingContext = BindingContext;
 
-            if (bindingContext is InputModalViewModel vm)
+            if (BindingContext is InputModalViewModel vm)
             {
                 // Reacts only when Parameter changes to an InputModalStringValue; any other
                 // property or parameter type returns at once.
@@ -99,10 +98,10 @@ namespace SylaTra.Application.Views
         private void PART_Entry_OnNativeControlLoaded(object sender, System.EventArgs e)
         {
             // The sender may be some other control type, in which case nothing is focused.
-            var radNumericInput = sender as Telerik.XamarinForms.Input.NumericInput.NumericInputEntry;
-            if (radNumericInput != null)
+            var numericInputEntry = sender as Telerik.XamarinForms.Input.NumericInput.NumericInputEntry;
+            if (numericInputEntry != null)
             {
-                radNumericInput.Focus();
+                numericInputEntry.Focus();
             }
         }
     }
