@@ -28,9 +28,9 @@ namespace SylaTra.ViewModel
         /// </summary>
         public bool Equals(Error error) => this == error;
 
-        public static bool operator ==(Error a, Error b) => Equals(a, b);
+        public static bool operator ==(Error left, Error right) => Equals(left, right);
 
-        public static bool operator !=(Error a, Error b) => !Equals(a, b);
+        public static bool operator !=(Error left, Error right) => !Equals(left, right);
 
         public override int GetHashCode()
         {
