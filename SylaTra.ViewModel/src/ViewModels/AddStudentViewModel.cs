@@ -69,13 +69,13 @@ namespace SylaTra.ViewModel.ViewModels {
             {
                 try
                 {
-                    var res = _client.LoadMobileParentProfile(SystemConfiguration.SessionState.SecurityContext.SessionToken);
+                    var profile = _client.LoadMobileParentProfile(SystemConfiguration.SessionState.SecurityContext.SessionToken);
 
-                    SubHeaderWithEmailText = TextProvider.GetText<AddStudentViewModel>("SubHeaderWithEmail", res.EmailAddress);
+                    SubHeaderWithEmailText = TextProvider.GetText<AddStudentViewModel>("SubHeaderWithEmail", profile.EmailAddress);
 
-                    var key = res.Region.Keys.ElementAt(0);
+                    var key = profile.Region.Keys.ElementAt(0);
 
-                    var value = res.Region[key];
+                    var value = profile.Region[key];
 
                     _districtRegion = new DistrictRegion
                     {
@@ -86,8 +86,8 @@ namespace SylaTra.ViewModel.ViewModels {
                         },
                         District = new District
                         {
-                            DistrictKey = res.DistrictSID,
-                            DistrictName = res.DistrictName
+                            DistrictKey = profile.DistrictSID,
+                            DistrictName = profile.DistrictName
                         }
                     };
                 }
@@ -383,7 +383,7 @@ namespace SylaTra.ViewModel.ViewModels {
                                          {
                                              foreach (var student in HouseholdStudents.Where(p => p.IsSelected))
                                              {
-                                                 var std = new StudentRegistration
+                                                 var registration = new StudentRegistration
                                                  {
                                                      DistrictSID = student.DistrictSID,
                                                      FirstName = student.FirstName,
@@ -392,11 +392,11 @@ namespace SylaTra.ViewModel.ViewModels {
                                                      SchoolSID = student.SchoolSID,
                                                      DateOfBirth = student.DateOfBirth
                                                  };
-                                                 response = client.AddStudent(std, SystemConfiguration.SessionState.SecurityContext.SessionToken);
+                                                 response = client.AddStudent(registration, SystemConfiguration.SessionState.SecurityContext.SessionToken);
                                                  var res = new AddStudentResponse();
                                                  res.ResponseResult = response;
                                                  res.studentRegDirect = new StudentRegistration();
-                                                 res.studentRegDirect = std;
+                                                 res.studentRegDirect = registration;
                                                  AddStudentResponse.Add(res);
                                              }
                                              // The session student list is refreshed after the
@@ -670,9 +670,7 @@ namespace SylaTra.ViewModel.ViewModels {
                             var value = item.AssociatedObject;
                             if (value is District district)
                             {
-                                var prop = Steps[2];
-
-                                if (prop is DistrictStep step)
+                                if (Steps[2] is DistrictStep step)
                                 {
                                     step.SelectedDistrict = district;
 
@@ -893,20 +891,20 @@ namespace SylaTra.ViewModel.ViewModels {
                 SubmitCommand.Execute(householdStudents);
             }
 
-            if (Steps[1] is AddHouseholdStudentStep x && step == 1)
+            if (Steps[1] is AddHouseholdStudentStep householdStep && step == 1)
             {
-                x.AddStudentSubHeader = SubHeaderWithEmailText;
+                householdStep.AddStudentSubHeader = SubHeaderWithEmailText;
             }
 
             // With nothing ticked, the completed screen shows the single student entered by hand
             // on the summary step.
             if (householdStudents.Count == 0)
             {
-                if (Steps[step] is CompletedStep p && Steps[3] is SummaryStep s)
+                if (Steps[step] is CompletedStep completedStep && Steps[3] is SummaryStep summary)
                 {
-                    p.Update(s.StudentInfo);
-                    p.UpdateSchool(s.SelectedSchool);
-                    p.IsManualAdd = true;
+                    completedStep.Update(summary.StudentInfo);
+                    completedStep.UpdateSchool(summary.SelectedSchool);
+                    completedStep.IsManualAdd = true;
                 }
             }
 
@@ -915,44 +913,43 @@ namespace SylaTra.ViewModel.ViewModels {
             {
                 // Builds one display row per response. The row shows the student ID when there is
                 // one, and the date of birth otherwise.
-                if (Steps[step] is CompletedStep i && Steps[1] is AddHouseholdStudentStep)
+                if (Steps[step] is CompletedStep completedStep && Steps[1] is AddHouseholdStudentStep)
                 {
-                    i.StudentInfoDirects = new List<AddStudentResponse>();
-                    foreach (var std in AddStudentResponse)
+                    completedStep.StudentInfoDirects = new List<AddStudentResponse>();
+                    foreach (var response in AddStudentResponse)
                     {
-                        var stdh = new StudentRegistration
+                        var registration = new StudentRegistration
                         {
-                            FirstName = std.studentRegDirect.FirstName,
-                            LastName = std.studentRegDirect.LastName,
-                            DateOfBirth = std.studentRegDirect.DateOfBirth,
-                            SelectedHeader = (!string.IsNullOrEmpty(std.studentRegDirect.StudentID)) ? TextProvider.GetText<AddStudentViewModel>("StudentID") : TextProvider.GetText<AddStudentViewModel>("DateOfBirth"),
-                            SelectedValue = (!string.IsNullOrEmpty(std.studentRegDirect.StudentID)) ? std.studentRegDirect.StudentID : std.studentRegDirect.DateOfBirth.ToString()
+                            FirstName = response.studentRegDirect.FirstName,
+                            LastName = response.studentRegDirect.LastName,
+                            DateOfBirth = response.studentRegDirect.DateOfBirth,
+                            SelectedHeader = (!string.IsNullOrEmpty(response.studentRegDirect.StudentID)) ? TextProvider.GetText<AddStudentViewModel>("StudentID") : TextProvider.GetText<AddStudentViewModel>("DateOfBirth"),
+                            SelectedValue = (!string.IsNullOrEmpty(response.studentRegDirect.StudentID)) ? response.studentRegDirect.StudentID : response.studentRegDirect.DateOfBirth.ToString()
                         };
 
-                        var res = new AddStudentResponse
+                        var row = new AddStudentResponse
                         {
-                            IsError = (!(std.ResponseResult == AddStudentResult.Success)),
-                            ResponseError = (std.ResponseResult != AddStudentResult.Success) ? TextProvider.GetText<AddStudentViewModel>("CodjTEJXU6") : null,
+                            IsError = (!(response.ResponseResult == AddStudentResult.Success)),
+                            ResponseError = (response.ResponseResult != AddStudentResult.Success) ? TextProvider.GetText<AddStudentViewModel>("CodjTEJXU6") : null,
 
                         };
-                        res.studentRegDirect = new StudentRegistration();
-                        res.studentRegDirect = stdh;
-                        i.StudentInfoDirects.Add(res);
+                        row.studentRegDirect = new StudentRegistration();
+                        row.studentRegDirect = registration;
+                        completedStep.StudentInfoDirects.Add(row);
                     }
-                    // Note the meaning of the two flags, which goes by the code rather than the
-                    // names. The first is true when no student was added; the second is true when
-                    // every student was added. Neither is true for a mixed result. An empty
-                    // response list makes both true, so the first branch wins.
-                    var All_StudentAdded_Success = AddStudentResponse.Select(g => g.ResponseResult).All(c => c != AddStudentResult.Success);
-                    var All_StudentAdded_Failure = AddStudentResponse.Select(g => g.ResponseResult).All(c => c == AddStudentResult.Success);
-                    if (All_StudentAdded_Success)
-                        i.ErrorMessage = TextProvider.GetText<AddStudentViewModel>("AddSelectedStudentAllFailure");
-                    else if (All_StudentAdded_Failure)
-                        i.ErrorMessage = TextProvider.GetText<AddStudentViewModel>("f5rVu3b2G4");
+                    // noneAdded is true when no student was added and allAdded when every student
+                    // was added. Neither is true for a mixed result. An empty response list makes
+                    // both true, so the first branch wins.
+                    var noneAdded = AddStudentResponse.Select(g => g.ResponseResult).All(c => c != AddStudentResult.Success);
+                    var allAdded = AddStudentResponse.Select(g => g.ResponseResult).All(c => c == AddStudentResult.Success);
+                    if (noneAdded)
+                        completedStep.ErrorMessage = TextProvider.GetText<AddStudentViewModel>("AddSelectedStudentAllFailure");
+                    else if (allAdded)
+                        completedStep.ErrorMessage = TextProvider.GetText<AddStudentViewModel>("f5rVu3b2G4");
                     else
-                        i.ErrorMessage = TextProvider.GetText<AddStudentViewModel>("AddSelectedStudentPartialFailure");
+                        completedStep.ErrorMessage = TextProvider.GetText<AddStudentViewModel>("AddSelectedStudentPartialFailure");
 
-                    i.IsManualAdd = false;
+                    completedStep.IsManualAdd = false;
                 }
             }
 
@@ -984,21 +981,20 @@ namespace SylaTra.ViewModel.ViewModels {
             // Entering the summary with a district that differs from the one it holds: the
             // district details and departments are reloaded off the UI thread, and then every step
             // is updated. Nothing happens without a selected district.
-            var ss = (Steps[step] as SummaryStep);
-            if (ss != null)
+            var summaryStep = Steps[step] as SummaryStep;
+            if (summaryStep != null)
             {
-                var prop = (Steps[2]);
-                if (prop is DistrictStep step2)
+                if (Steps[2] is DistrictStep districtStep)
                 {
-                    if (step2.SelectedDistrict == null)
+                    if (districtStep.SelectedDistrict == null)
                         return;
 
-                    if (!step2.SelectedDistrict.DistrictKey.Equals(ss.DistrictRegion?.District?.DistrictKey))
+                    if (!districtStep.SelectedDistrict.DistrictKey.Equals(summaryStep.DistrictRegion?.District?.DistrictKey))
                     {
-                        ss.DistrictRegion = new DistrictRegion
+                        summaryStep.DistrictRegion = new DistrictRegion
                         {
-                            Region = step2.SelectedRegion,
-                            District = step2.SelectedDistrict,
+                            Region = districtStep.SelectedRegion,
+                            District = districtStep.SelectedDistrict,
                         };
 
                         // The continuation runs on a thread pool thread and hands its work to the
@@ -1006,8 +1002,8 @@ namespace SylaTra.ViewModel.ViewModels {
                         // previous district, and only an authentication failure logs out.
                         Task.Run(() =>
                             {
-                                var district = _client.GetDistrict(step2.SelectedDistrict.DistrictKey, SystemConfiguration.SessionState.SecurityContext.SessionToken);
-                                var departments = _client.GetDepartments(SystemConfiguration.SessionState.SecurityContext.SessionToken, step2.SelectedDistrict.DistrictKey);
+                                var district = _client.GetDistrict(districtStep.SelectedDistrict.DistrictKey, SystemConfiguration.SessionState.SecurityContext.SessionToken);
+                                var departments = _client.GetDepartments(SystemConfiguration.SessionState.SecurityContext.SessionToken, districtStep.SelectedDistrict.DistrictKey);
 
                                 return (district, departments);
                             })
@@ -1023,7 +1019,7 @@ namespace SylaTra.ViewModel.ViewModels {
                                               }
                                               _districtRegion = new DistrictRegion
                                               {
-                                                  Region = step2.SelectedRegion,
+                                                  Region = districtStep.SelectedRegion,
                                                   District = t.Result.district
                                               };
 
@@ -1032,11 +1028,11 @@ namespace SylaTra.ViewModel.ViewModels {
                                                   s.UpdateDistrict(t.Result.district);
                                                   s.UpdateDepartments(t.Result.departments);
                                               });
-                                              ss.Update(_districtRegion, this._lookupMode);
+                                              summaryStep.Update(_districtRegion, this._lookupMode);
 
                                               // The district has changed, so any school picked
                                               // earlier no longer applies.
-                                              ss.SelectedSchool = null;
+                                              summaryStep.SelectedSchool = null;
                                           }));
                     }
                 }
@@ -1053,9 +1049,9 @@ namespace SylaTra.ViewModel.ViewModels {
         /// Opens the search drawer (DrawerStep 2) with a fresh district or school searcher, and
         /// clears the previous text, results and selection.
         /// </summary>
-        private void SetSearcherShowDrawer(SearchType s)
+        private void SetSearcherShowDrawer(SearchType searchType)
         {
-            switch (s)
+            switch (searchType)
             {
                 case SearchType.District:
                     Searcher = GetDistrictSearcher();
