@@ -64,7 +64,7 @@ namespace SylaTra.ViewModel.ViewModels
         /// <summary>
         /// Width in device-independent units: a 1080 px wide display at density 3 gives 360.
         /// </summary>
-        public double FlyoutWidth => (DeviceDisplay.MainDisplayInfo).Width / (DeviceDisplay.MainDisplayInfo).Density;
+        public double FlyoutWidth => DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density;
 
         public IList<MenuGroupModel> Menus
         {
@@ -143,11 +143,11 @@ namespace SylaTra.ViewModel.ViewModels
                             p.ShowInvoices = ((p.FeatureFlags.FirstOrDefault(c => c.Key == FeatureFlags.Common.FeatureFlags.EnableInvoices).Value?.Equals("release") ?? false) 
                                               || (p.FeatureFlags.FirstOrDefault(c => c.Key == FeatureFlags.Common.FeatureFlags.EnableInvoices).Value?.Equals("enabled") ?? false));
                         });
-                        foreach (var inv in SystemConfiguration.SessionState.AssociatedDistricts)
+                        foreach (var district in SystemConfiguration.SessionState.AssociatedDistricts)
                         {
                             // Students of districts that hide invoices have their invoice cleared,
                             // so no invoice data from those districts stays in the session.
-                            SystemConfiguration.SessionState.Students.Where(s => !inv.ShowInvoices && s.ClientKey == inv.DistrictKey).ForEach(si => si.Invoice = null);
+                            SystemConfiguration.SessionState.Students.Where(s => !district.ShowInvoices && s.ClientKey == district.DistrictKey).ForEach(si => si.Invoice = null);
                         }
                         // The tabs and menu entries follow what the districts offer.
                         SystemConfiguration.SessionState.DisplayInvoice = SystemConfiguration.SessionState.AssociatedDistricts.Any(d => d.ShowInvoices);
@@ -173,10 +173,10 @@ namespace SylaTra.ViewModel.ViewModels
                         }
                     }
                 },
-                obj =>
+                task =>
                 {
                     var logoutTitle = TextProvider.GetText<AppShellViewModel>("zYuYVXvoFO");
-                    var items = new List<MenuModel>
+                    var menuGroupOneItems = new List<MenuModel>
                     {
                         new ()
                         {
@@ -237,7 +237,7 @@ namespace SylaTra.ViewModel.ViewModels
                         }
                     };
 
-                    var menuGroupOne = new MenuGroupModel(logoutTitle, items);
+                    var menuGroupOne = new MenuGroupModel(logoutTitle, menuGroupOneItems);
 
                     // The transfer entry needs both a transferring client and meals shown; the
                     // refund entry is nested inside, so it never shows when meals are off.
@@ -381,7 +381,7 @@ namespace SylaTra.ViewModel.ViewModels
 
                     });
 
-                    var items2 = new List<MenuModel>
+                    var menuGroupTwoItems = new List<MenuModel>
                     {
                         new()
                         {
@@ -415,7 +415,7 @@ namespace SylaTra.ViewModel.ViewModels
                         }
                     };
 
-                    var menuGroupTwo = new MenuGroupModel(TextProvider.GetText<AppShellViewModel>("DkwRfkI9HQ"), items2);
+                    var menuGroupTwo = new MenuGroupModel(TextProvider.GetText<AppShellViewModel>("DkwRfkI9HQ"), menuGroupTwoItems);
 
                     // Menus is replaced as a whole list, not changed in place, so SetProperty
                     // raises one change with all groups ready.
