@@ -68,17 +68,17 @@ namespace SylaTra.ViewModel.ViewModels
             }
         }
 
-        private string _title;
+        private string _autoPayTitle;
         public string AutoPayTitle
         {
             get
             {
-                return _title;
+                return _autoPayTitle;
             }
 
             set
             {
-                _title = value;
+                _autoPayTitle = value;
                 RaisePropertyChanged(() => AutoPayTitle);
             }
         }
