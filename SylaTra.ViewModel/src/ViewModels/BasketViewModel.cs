@@ -227,11 +227,11 @@ namespace SylaTra.ViewModel.ViewModels
         public ICommand BasketItemSelectedCommand => _basketItemSelectedCommand ?? (_basketItemSelectedCommand = new AsyncCommand<BasketItem>(async item =>
             {
                 Product product = null;
-                if (item is StoreBasketItem p)
+                if (item is StoreBasketItem storeItem)
                 {
                     await this.DoWorkAsync(() =>
                         {
-                            product = Products.FirstOrDefault(x => x.ProductKey == p.ProductKey);
+                            product = Products.FirstOrDefault(x => x.ProductKey == storeItem.ProductKey);
                         },
                         async args =>
                         {
@@ -401,13 +401,13 @@ namespace SylaTra.ViewModel.ViewModels
 
         internal static void UpdateInvoice(Invoice invoice, BaseFormsViewModel viewModel)
         {
-            invoice.OnInvoiceSelectedCommand = new AsyncCommand<Invoice>(async (obj) =>
+            invoice.OnInvoiceSelectedCommand = new AsyncCommand<Invoice>(async (tappedInvoice) =>
             {
-                var parameter = new InvoicesPaymentOptionsParameter() { Invoice = obj };
+                var parameter = new InvoicesPaymentOptionsParameter() { Invoice = tappedInvoice };
 
                 // Payment options open only for invoices that allow choosing them. Otherwise the
                 // tap does nothing.
-                if (obj.CanSelectPaymentOptions)
+                if (tappedInvoice.CanSelectPaymentOptions)
                 {
 
                     await viewModel.ShowViewModel<InvoicesPaymentOptionsViewModel>(parameter);
@@ -504,9 +504,9 @@ namespace SylaTra.ViewModel.ViewModels
             }
 
             // Only the final line item is flagged, so the list can style the last row differently.
-            if (invoice?.Items?.LastOrDefault() is var a && a != null)
+            if (invoice?.Items?.LastOrDefault() is var lastItem && lastItem != null)
             {
-                a.IsLastItem = true;
+                lastItem.IsLastItem = true;
             }
         }
 
@@ -697,20 +697,18 @@ namespace SylaTra.ViewModel.ViewModels
                     // Nothing is sent unless a positive fund amount is selected.
                     if (!IsFundAmountSelect) return;
                     var basketResponse = new AddBasketModel();
-                    ITinyMessengerHub _messenger = Ioc.Resolve<ITinyMessengerHub>();
+                    ITinyMessengerHub messenger = Ioc.Resolve<ITinyMessengerHub>();
 
                     await this.DoApiWorkAsync(client =>
                         {
-                            var amount = new System.Collections.Generic.List<Service.Models.MealPaymentBasketItemAdd>();
+                            var basketItemAdd = new System.Collections.Generic.List<Service.Models.MealPaymentBasketItemAdd>();
 
-                            amount.Add(new Service.Models.MealPaymentBasketItemAdd
+                            basketItemAdd.Add(new Service.Models.MealPaymentBasketItemAdd
                             {
                                 ClientKey = Student.ClientKey,
                                 StudentKey = Student.StudentSID,
                                 FundingAmount = FundStudent?.FundAmount.ToString()
                             });
-
-                            var basketItemAdd = amount;
 
                             basketResponse = client.AddMealPaymentBasketItem(SessionState.SecurityContext.SessionToken, SessionState.Basket.BasketKey, basketItemAdd);
                             // The basket is reloaded right after the add, so the published count
@@ -723,7 +721,7 @@ namespace SylaTra.ViewModel.ViewModels
                             // reports Succeeded.
                             if (!args.IsFaulted && basketResponse?.Succeeded == true)
                             {
-                                _messenger?.Publish(new CartAmountMessage(this)
+                                messenger?.Publish(new CartAmountMessage(this)
                                 {
                                     CartCount = SessionState.Basket.BasketItems.Count
                                 });
@@ -783,28 +781,28 @@ namespace SylaTra.ViewModel.ViewModels
                     // lookup. Other items skip straight to the update.
                     if (!string.IsNullOrEmpty(item?.Student?.StudentID))
                     {
-                        var SelectedStudent =
+                        var selectedStudent =
                             new ProductHouseholdStudent();
                         await this.DoApiWorkAsync(client =>
                         {
                             var householdStudent = client.GetProductHouseholdStudentData(
                                 SessionState.SecurityContext.SessionToken, item.ClientKey,
                                 item.BasketItemId, SessionState.Basket.BasketKey);
-                            SelectedStudent = householdStudent.Where(p =>
+                            selectedStudent = householdStudent.Where(p =>
                                 p.StudentNumber == item?.Student?.StudentID).FirstOrDefault();
                         });
                         // The limit check runs only when the service returned a household student
                         // whose number matches the item's student. Otherwise the increase goes
                         // ahead unchecked.
-                        if (!string.IsNullOrEmpty(SelectedStudent?.StudentNumber))
+                        if (!string.IsNullOrEmpty(selectedStudent?.StudentNumber))
                         {
                             // A QuantityAvailableToStudent of -1 means no per-student limit, so
                             // the basket sum is not checked.
-                            if (SelectedStudent?.QuantityAvailableToStudent != -1)
+                            if (selectedStudent?.QuantityAvailableToStudent != -1)
                             {
                                 var cartQuantity = SessionState.Basket.BasketItems
                                     ?.Where(p => p.ClientKey == item.ClientKey && p.BasketItemId == item.BasketItemId && p.Student.StudentID ==
-                                                 SelectedStudent?.StudentNumber)?.Sum(b => b.Quantity);
+                                                 selectedStudent?.StudentNumber)?.Sum(b => b.Quantity);
 
                                 // The limit counts every unit already in the basket for the same
                                 // district, item and student, not just this line. For example,
@@ -812,9 +810,9 @@ namespace SylaTra.ViewModel.ViewModels
                                 // is not below 3, so the increase is refused. If the sum is null
                                 // the lifted comparison is false, so the increase is refused as
                                 // well.
-                                if (!(cartQuantity < SelectedStudent?.QuantityAvailableToStudent))
+                                if (!(cartQuantity < selectedStudent?.QuantityAvailableToStudent))
                                 {
-                                    _messageDialog.SendMessage(TextProvider.GetText<BasketViewModel>("PurchaseLimitExceed", SelectedStudent?.QuantityAvailableToStudent), TextProvider.GetText<BasketViewModel>("a1MDnZ2umo"));
+                                    _messageDialog.SendMessage(TextProvider.GetText<BasketViewModel>("PurchaseLimitExceed", selectedStudent?.QuantityAvailableToStudent), TextProvider.GetText<BasketViewModel>("a1MDnZ2umo"));
                                     // The busy flag is cleared by hand on this early return,
                                     // because no QtyUpdate call follows here.
                                     IsBusy = false;
@@ -943,11 +941,11 @@ namespace SylaTra.ViewModel.ViewModels
                 if (ParameterHelper.Instance.TryGetParameter(query["parameter"],
                     out InputModalCurrencyValue updatedAmount))
                 {
-                    var donationModelGet = new DonationModel();
-                    ParameterHelper.Instance.TryGetParameter("donationModel", out donationModelGet);
+                    var donationModel = new DonationModel();
+                    ParameterHelper.Instance.TryGetParameter("donationModel", out donationModel);
                     // With no donation model stored, the returned currency value belongs to the
                     // meal-funding "other amount" flow.
-                    if (donationModelGet == null)
+                    if (donationModel == null)
                     {
                         // IsOtherAmountChanged is set only by the modal's OnChange in
                         // AmountTappedCommand. Without it, the returned value is ignored.
@@ -971,15 +969,15 @@ namespace SylaTra.ViewModel.ViewModels
                     }
                     else
                     {
-                        if (donationModelGet.IsOtherAmountChanged)
+                        if (donationModel.IsOtherAmountChanged)
                         {
                             // Setting amount for other custom amounts when the amount is modified for donation products
-                            var p = Products.Where(x => x.ProductKey == donationModelGet.ProductKey).FirstOrDefault();
+                            var product = Products.Where(x => x.ProductKey == donationModel.ProductKey).FirstOrDefault();
                             // A MinSetPrice or MaxSetPrice of 0 means no bound on that side. For
                             // example, with a minimum of 5 and a maximum of 500, an entry of 2 is
                             // rejected, while with both set to 0 any amount passes.
-                            if ((p.MinSetPrice != 0 && p.MinSetPrice > donationModelGet.AmountModified) ||
-                                (p.MaxSetPrice != 0 && p.MaxSetPrice < donationModelGet.AmountModified))
+                            if ((product.MinSetPrice != 0 && product.MinSetPrice > donationModel.AmountModified) ||
+                                (product.MaxSetPrice != 0 && product.MaxSetPrice < donationModel.AmountModified))
                             {
                                 // After a rejected entry, the custom donation amount is cleared
                                 // and deselected before the message is shown, and nothing is sent.
@@ -988,14 +986,14 @@ namespace SylaTra.ViewModel.ViewModels
                                     x.Amount = 0;
                                     x.IsSelected = false;
                                 });
-                                _messageDialog.SendMessage(TextProvider.GetText<BasketViewModel>("DonationAmountError", CurrencyHelper.ToCurrency(p.MinSetPrice, false), CurrencyHelper.ToCurrency(p.MaxSetPrice, false)),
+                                _messageDialog.SendMessage(TextProvider.GetText<BasketViewModel>("DonationAmountError", CurrencyHelper.ToCurrency(product.MinSetPrice, false), CurrencyHelper.ToCurrency(product.MaxSetPrice, false)),
                                     TextProvider.GetText<BasketViewModel>("a1MDnZ2umo"));
                                 return;
                             }
                             var basketItem =
                                 SessionState.Basket.BasketItems?.Where(
                                     x => x is StoreBasketItem storeItem &&
-                                         storeItem.ProductKey == donationModelGet.ProductKey)
+                                         storeItem.ProductKey == donationModel.ProductKey)
                                     ?.FirstOrDefault();
                             await this.DoApiWorkAsync(client =>
                             {
@@ -1010,14 +1008,14 @@ namespace SylaTra.ViewModel.ViewModels
 
                                 // An amount of -1 means remove only. The existing donation line
                                 // has already been deleted, so nothing is added back.
-                                if (donationModelGet.AmountModified == -1) return;
+                                if (donationModel.AmountModified == -1) return;
                                 var donationProduct = new Service.Models.StoreBasketItemAdd
                                 {
                                     ClientKey = DonationProduct.Product.ClientKey,
                                     ProductKey = DonationProduct.Product.ProductKey,
                                     Quantity = 1,
-                                    UnitPrice = string.Format("{0:G}", donationModelGet.AmountModified),
-                                    StockOptionID = donationModelGet.Id,
+                                    UnitPrice = string.Format("{0:G}", donationModel.AmountModified),
+                                    StockOptionID = donationModel.Id,
                                     EnableSchedule = false
                                 };
 
@@ -1118,7 +1116,7 @@ namespace SylaTra.ViewModel.ViewModels
             await Device.InvokeOnMainThreadAsync(() => IsBusy = true);
 
             //reload the basket
-            void Do(Task args)
+            void OnBasketLoaded(Task args)
             {
                 if (args.IsFaulted)
                 {
@@ -1147,7 +1145,7 @@ namespace SylaTra.ViewModel.ViewModels
                 Device.InvokeOnMainThreadAsync(() => IsBusy = false);
             }
 
-            void action(IEndpointClient client)
+            void LoadBasket(IEndpointClient client)
             {
                 SessionState.Basket = client.GetBasket(SessionState.SecurityContext.SessionToken,
                     SessionState.Basket.BasketKey);
@@ -1212,9 +1210,9 @@ namespace SylaTra.ViewModel.ViewModels
                 }
             }
 
-            // The basket is reloaded through the action, and the outcome, including logout on an
-            // expired session, is handled in Do.
-            await this.DoApiWorkAsync(action, Do);
+            // The basket is reloaded through LoadBasket, and the outcome, including logout on an
+            // expired session, is handled in OnBasketLoaded.
+            await this.DoApiWorkAsync(LoadBasket, OnBasketLoaded);
 
             //Recalcs
             RaisePropertyChanged(() => Total);
@@ -1341,11 +1339,11 @@ namespace SylaTra.ViewModel.ViewModels
                         // TableSections unchanged when the basket is empty.
                         TableSections.Clear();
                         UpdateBasketItems();
-                        if (item is StoreBasketItem p)
+                        if (item is StoreBasketItem storeItem)
                         {
                             // Removing the donation line also resets the donation row's
                             // selections, so it no longer shows a chosen amount.
-                            if (p.ProductKey == DonationProduct?.Product?.ProductKey)
+                            if (storeItem.ProductKey == DonationProduct?.Product?.ProductKey)
                             {
                                 DonationProduct.ResetSelections();
                             }
