@@ -118,7 +118,7 @@ namespace SylaTra.ViewModel.ViewModels
             set
             {
                 //This button should only show in Android if ver is 13 or below 
-               if(value &&  ShowContactUsButton && !IsAndroidVersion14())
+               if(value &&  ShowContactUsButton && !IsAndroid14OrLater())
                 {
                     _isChatEnabled = true;
                    
@@ -135,15 +135,15 @@ namespace SylaTra.ViewModel.ViewModels
         /// Gives false when the version string is not a plain integer, so a value like "14.1" fails
         /// to parse and counts as below 14.
         /// </summary>
-        private bool IsAndroidVersion14()
+        private bool IsAndroid14OrLater()
         {
 
             IPlatformSettings platformSettings = Ioc.Resolve<IPlatformSettings>();
 
-            var OperatingSystem = platformSettings.GetOperatingSystem();
+            var operatingSystem = platformSettings.GetOperatingSystem();
             // Only whole-number version strings reach the comparison. For example, "14" gives true
             // on Android and "13" gives false.
-            if (int.TryParse(platformSettings.GetOperatingSystemVersion(),  out int numericValue) && OperatingSystem == "Android" &&  numericValue >= 14)
+            if (int.TryParse(platformSettings.GetOperatingSystemVersion(),  out int numericValue) && operatingSystem == "Android" &&  numericValue >= 14)
             {
                 return true;
             }
