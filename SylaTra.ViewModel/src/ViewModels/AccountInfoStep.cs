@@ -27,7 +27,7 @@ namespace SylaTra.ViewModel.ViewModels
 
         private ValidationField<District> _district;
 
-        private ICommand _districtCommand;
+        private ICommand _districtTapCommand;
 
         private ValidationField<string> _firstName;
 
@@ -35,7 +35,7 @@ namespace SylaTra.ViewModel.ViewModels
         /// The same command opens the drawer for district search; SelectedDistrictCommand invokes
         /// ShowDrawer again after a pick.
         /// </summary>
-        public ICommand DistrictTapCommand => _districtCommand ?? (_districtCommand = new Command(() =>
+        public ICommand DistrictTapCommand => _districtTapCommand ?? (_districtTapCommand = new Command(() =>
         {
             ShowDrawer?.Invoke();
         }));
