@@ -937,14 +937,13 @@ namespace SylaTra.ViewModel.ViewModels {
                         row.studentRegDirect = registration;
                         completedStep.StudentInfoDirects.Add(row);
                     }
-                    // noneAdded is true when no student was added and allAdded when every student
-                    // was added. Neither is true for a mixed result. An empty response list makes
-                    // both true, so the first branch wins.
-                    var noneAdded = AddStudentResponse.Select(g => g.ResponseResult).All(c => c != AddStudentResult.Success);
-                    var allAdded = AddStudentResponse.Select(g => g.ResponseResult).All(c => c == AddStudentResult.Success);
-                    if (noneAdded)
+                    // Neither flag is true for a mixed result. An empty response list makes both
+                    // true, so the first branch wins.
+                    var allFailed = AddStudentResponse.Select(g => g.ResponseResult).All(c => c != AddStudentResult.Success);
+                    var allSucceeded = AddStudentResponse.Select(g => g.ResponseResult).All(c => c == AddStudentResult.Success);
+                    if (allFailed)
                         completedStep.ErrorMessage = TextProvider.GetText<AddStudentViewModel>("AddSelectedStudentAllFailure");
-                    else if (allAdded)
+                    else if (allSucceeded)
                         completedStep.ErrorMessage = TextProvider.GetText<AddStudentViewModel>("f5rVu3b2G4");
                     else
                         completedStep.ErrorMessage = TextProvider.GetText<AddStudentViewModel>("AddSelectedStudentPartialFailure");
