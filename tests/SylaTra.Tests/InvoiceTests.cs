@@ -17,7 +17,7 @@ using Xunit;
 
 namespace SylaTra.Tests
 {
-    /// <summary>Paying invoices (job 14), and the scheduled payments and payment plans (job 15), signed in as demo.</summary>
+    /// <summary>Paying invoices, and the scheduled payments and payment plans, signed in as demo.</summary>
     public class InvoiceTests : IDisposable
     {
         public InvoiceTests()
